@@ -1,0 +1,32 @@
+namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
+{
+    /// <summary>
+    /// Response class
+    /// </summary>
+    public class Response
+    {
+        /// <summary>
+        /// Gets or sets OK.
+        /// </summary>
+        /// <value>
+        /// The ok.
+        /// </value>
+        public string OK { get; set; }
+
+        /// <summary>
+        /// Gets or sets Command.
+        /// </summary>
+        /// <value>
+        /// The command.
+        /// </value>
+        public string Command { get; set; }
+
+        /// <summary>
+        /// Gets or sets NGL.
+        /// </summary>
+        /// <value>
+        /// The NGL.
+        /// </value>
+        public string NGL { get; set; }
+    }
+}

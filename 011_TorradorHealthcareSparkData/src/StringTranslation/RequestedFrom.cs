@@ -1,0 +1,23 @@
+namespace Torrador.Healthcare.Spark.Data.StringTranslation
+{
+    /// <summary>
+    /// Request from Enum to get translated string from request.
+    /// </summary>
+    public enum RequestedFrom
+    {
+        /// <summary>
+        /// None
+        /// </summary>
+        None = 2,
+
+        /// <summary>
+        /// Application
+        /// </summary>
+        Application = 0,
+
+        /// <summary>
+        /// Service
+        /// </summary>
+        Service = 1
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Torrador.Healthcare.Spark.Common.Logging
+{
+    /// <summary>
+    /// Critical is 0 and the others follow in listed order, ending with Debug at 4.
+    /// </summary>
+    public enum Category
+    {
+        Critical = 0,
+        Exception,
+        Warning,
+        Information,
+        Debug
+    }
+}

@@ -1,0 +1,25 @@
+using System.ComponentModel;
+
+namespace Torrador.Healthcare.Spark.Common
+{
+    public enum ReportType
+    {
+        [Description("MSSReport")]
+        MSSReport = 1,
+
+        [Description("TrendReport")]
+        TrendReport = 2,
+
+        [Description("RankingReport")]
+        RankingReport = 3,
+
+        /// <summary>
+        /// Implicit values continue from 3, so ResultReport is 4 and Favorites is 5.
+        /// </summary>
+        [Description("ResultReport")]
+        ResultReport,
+
+        [Description("Favorites")]
+        Favorites
+    }
+}

@@ -1,0 +1,37 @@
+using System.ComponentModel;
+
+namespace Torrador.Healthcare.Spark.Common
+{
+    /// <summary>
+    /// No values are set, so Day is 0, Saturday is 1 through Friday at 7, and Weekday is 8.
+    /// </summary>
+    public enum ScheduleDayWeekMonthly
+    {
+        [Description("Schedule_Day")]
+        Day,
+
+        [Description("Schedule_Sat")]
+        Saturday,
+
+        [Description("Schedule_Sun")]
+        Sunday,
+
+        [Description("Schedul_Mon")]
+        Monday,
+
+        [Description("Schedule_Tue")]
+        Tuesday,
+
+        [Description("Schedule_Wed")]
+        Wednesday,
+
+        [Description("Schedule_Thur")]
+        Thursday,
+
+        [Description("Schedule_Fri")]
+        Friday,
+
+        [Description("Schedule_Weekday")]
+        Weekday
+    }
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+namespace Torrador.Healthcare.Spark.Common
+{
+    /// <summary>
+    /// Values match ReportScheduleType: SamplePlan is 1 and Report is 2.
+    /// </summary>
+    public enum ScheduleSourceType
+    {
+        [Description("SamplePlan")]
+        SamplePlan = 1,
+
+        [Description("Report")]
+        Report = 2
+    }
+}

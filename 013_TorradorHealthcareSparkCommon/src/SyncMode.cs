@@ -1,0 +1,14 @@
+namespace Torrador.Healthcare.Spark.Common
+{
+    /// <summary>
+    /// Zero-based, so Usb is the default value of this enum.
+    /// </summary>
+    public enum SyncMode
+    {
+        Usb = 0,
+
+        Bluetooth = 1,
+
+        Wifi = 2
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.ComponentModel;
+
+namespace Torrador.Healthcare.Spark.Common
+{
+    /// <summary>
+    /// PassFail is 1 and the rest follow implicitly, ending with PassRangeInvert at 4. The first
+    /// three share values with TestTypeDefaultValue.
+    /// </summary>
+    public enum TestMethodThresholdType
+    {
+        [Description("TestTypeValues Pass/Fail values")]
+        PassFail = 1,
+
+        [Description("TestTypeValues Pass/Fail/Caution values")]
+        PassFailCaution,
+
+        [Description("TestTypeValues PassRange values")]
+        PassRange,
+
+        [Description("TestTypeValues Pass Range Invert values")]
+        PassRangeInvert
+    }
+}

@@ -1,0 +1,19 @@
+using System.ComponentModel;
+
+namespace Torrador.Healthcare.Spark.Common
+{
+    /// <summary>
+    /// Inactive is 0, so it is the default value; Active is 1 and Deleted is 2.
+    /// </summary>
+    public enum TestPlanStatus
+    {
+        [Description("TestPlanStatus_Active")]
+        Inactive = 0,
+
+        [Description("TestPlanStatus_Inactive")]
+        Active = 1,
+
+        [Description("TestPlanStatus_Deleted")]
+        Deleted = 2
+    }
+}

@@ -1,0 +1,41 @@
+using System.ComponentModel;
+
+namespace Torrador.Healthcare.Spark.Common
+{
+    /// <summary>
+    /// ThresholdType enum
+    /// </summary>
+    public enum ThresholdType
+    {
+        /// <summary>
+        /// TestTypeValues including Pass/Fail and Numeric values 
+        /// </summary>
+        [Description("TestTypeValues including Numeric and Pass/Fail values")]
+        TestTypeValuesNumericAndPassFail = 0,
+
+        /// <summary>
+        /// TestTypeValues including Pass/Fail values
+        /// </summary>
+        [Description("TestTypeValues including Pass/Fail values")]
+        OtherTestTypesPassFailValues,
+
+        /// <summary>
+        /// TestTypeValues including Numeric values
+        /// </summary>
+        [Description("TestTypeValues including numeric values")]
+        OtherTestTypesNumericValues
+    }
+
+    /// <summary>
+    /// Numeric is 2 and PassFail is 1, listed in the reverse of value order. These numbers do not
+    /// line up with ThresholdType, which starts at 0.
+    /// </summary>
+    public enum ThresholdTypeDisplay
+    {
+        [Description("Numeric")]
+        Numeric = 2,
+
+        [Description("Pass/Fail")]
+        PassFail = 1
+    }
+}

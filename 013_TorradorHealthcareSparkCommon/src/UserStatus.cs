@@ -1,0 +1,34 @@
+using System.ComponentModel;
+
+namespace Torrador.Healthcare.Spark.Common
+{
+    /// <summary>
+    /// UserStatus
+    /// </summary>
+    public enum UserStatus
+    {
+        /// <summary>
+        /// Status = Active
+        /// </summary>
+        [Description("UsrStatus_Active")]
+        Active = 1,
+
+        /// <summary>
+        /// Status = Inactive.
+        /// </summary>
+        [Description("UsrStatus_InActive")]
+        Inactive = 2,
+
+        /// <summary>
+        /// Status = Locked
+        /// </summary>
+        [Description("UsrStatus_Locked")]
+        Locked = 3,
+
+        /// <summary>
+        /// Status = Deleted
+        /// </summary>
+        [Description("Deleted")]
+        Deleted = 4
+    }
+}
