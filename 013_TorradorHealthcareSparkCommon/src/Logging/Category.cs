@@ -11,6 +11,9 @@ namespace Torrador.Healthcare.Spark.Common.Logging
         Exception,
         Warning,
         Information,
-        Debug
+        Debug,
+        Error = Exception,
+        Warn = Warning,
+        Info = Information
     }
 }
