@@ -66,7 +66,13 @@ namespace Torrador.Healthcare.Spark.Common
     public enum DBFeatureType
     {
         BasicDB = 1,
-        FullDB
+        FullDB,
+        /// <summary>
+        /// The wizard's "install new" choice and the install step's SQL Server Express check name
+        /// the same full-database choice.
+        /// </summary>
+        NewInstance = FullDB,
+        SQLExpressDB = FullDB
     }
     public enum DatabaseType
     {
@@ -76,12 +82,30 @@ namespace Torrador.Healthcare.Spark.Common
     public enum SQLAuthentication
     {
         Windows = 1,
-        SQL
+        SQL,
+        /// <summary>
+        /// Other names the callers use for the same two sign-ins.
+        /// </summary>
+        WindowsAuthentication = Windows,
+        Sql = SQL,
+        ServerAuthentication = SQL
     }
     public enum LoginMode
     {
         App = 1,
-        Company
+        Company,
+        /// <summary>
+        /// Application (forms) sign-in with an e-mail address: the wizard stores Lan, the database
+        /// set-up reads Standard, the configuration writes Forms.
+        /// </summary>
+        Standard = App,
+        Lan = App,
+        Forms = App,
+        /// <summary>
+        /// Domain (LDAP) sign-in: the wizard stores Server, an earlier install reads back as Both.
+        /// </summary>
+        Server = Company,
+        Both = Company
     }
     public static class EnumExtension
     {
