@@ -45,7 +45,7 @@ namespace Torrador.Healthcare.Spark.Web
         /// Get locale information to be used in service calling
         /// </summary>
         /// <returns></returns>
-        public static Dictionary<string, string> GetLocaleInformation(UserModel loggedInUser)
+        public static Dictionary<string, string> GetLocaleInformation(UserModel loggedInUser = null)
         {
             var locale = new Dictionary<string, string>();
 
@@ -635,7 +635,7 @@ namespace Torrador.Healthcare.Spark.Web
         /// Sets the Source, Destination and Session type
         /// </summary>
         /// <returns>MessageDetail</returns>
-        public static MessageDetail GetMessageDetailInstance(bool isEstablishConnection)
+        public static MessageDetail GetMessageDetailInstance(bool isEstablishConnection = false)
         {
             string workflowId = string.Empty;
             // Without a WorkFlowId in session, the source is an empty string for every call except

@@ -13,7 +13,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
     using System.Web.Mvc;
 
     [SessionFilter]
-    public class DashboardController : BaseController {
+    public partial class DashboardController : BaseController {
 
         /// <summary>
         ///  Handles GetDashboardDetail in HTTP POST mode

@@ -20,10 +20,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     ///All the application specific activities are defined here.
     ///summary
     [SessionFilter]
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
-        private ReportDefinitionModel reportDefinitionSessionObj;
-
         /// <summary>
         /// This method is used to update the filter report data
         /// </summary>

@@ -21,7 +21,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     /// The Report Controller
     /// </summary>
     [SessionFilter]
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         /// <summary>
         /// Returns the report dashboard as JSON. Bind limits which request fields reach each

@@ -15,13 +15,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     /// Controller for report related operations
     /// </summary>
     [SessionFilter]
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
-        /// <summary>
-        /// Report definition model instance to hold and modify report definition
-        /// </summary>
-        private ReportDefinitionModel reportDefinitionSessionObj;
-
         #region POST
 
         [HttpPost]

@@ -18,7 +18,7 @@ using KendoModel = Kendo.Mvc.UI;
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 {
     [SessionFilter]
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         /// <summary>
         /// To get total number of columns

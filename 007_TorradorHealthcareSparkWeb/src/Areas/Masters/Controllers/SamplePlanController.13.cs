@@ -14,10 +14,8 @@ using Torrador.Healthcare.Spark.Services.Interfaces;
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 {
     [SessionFilter]
-    public class SamplePlanController : BaseController
+    public partial class SamplePlanController : BaseController
     {
-        public int samplePlanId;
-
         public JsonResult PopulateAssignedUsersForSamplePlan(int samplePlanId)
         {
             string errorMessage = string.Empty;

@@ -13,15 +13,8 @@ using System.Web.Mvc;
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 {
     [SessionFilter]
-    public class SamplePlanController : BaseController
+    public partial class SamplePlanController : BaseController
     {
-        /// <summary>
-        /// These fields last only for one request. Anything needed across requests is kept in
-        /// Session.
-        /// </summary>
-        private List<LocationModel> combinedTreeDataSource;
-        private List<ListSamplePlanModel> samplePlans;
-
         #region Public Methods And Events
 
         /// <summary>

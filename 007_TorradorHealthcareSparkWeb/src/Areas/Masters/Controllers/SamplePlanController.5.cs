@@ -21,7 +21,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     /// StaticSessionDataDetails.
     /// </summary>
     [SessionFilter]
-    public class SamplePlanController : BaseController
+    public partial class SamplePlanController : BaseController
     {
         /// <summary>
         /// this method is to save the selected  test points data in memory

@@ -20,7 +20,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     /// earlier in the same session.
     /// </summary>
     [SessionFilter]
-    public class TestPointController : BaseController
+    public partial class TestPointController : BaseController
     {
         /// <summary>
         /// MVC creates a new controller for each request, so this list only carries data within one

@@ -18,7 +18,7 @@ using Torrador.Healthcare.Spark.Web.App_LocalResources;
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 {
     [SessionFilter]
-    public class TestPointController : BaseController
+    public partial class TestPointController : BaseController
     {
         public JsonResult PopulateTestPointDetails([Bind(Include = "Aggregates,Filters,Groups,Page,PageSize,Sorts")] [DataSourceRequest] DataSourceRequest request, bool isFirstTime, bool onlyActive = false, bool viewInactiveFlag = false)
         {
