@@ -3,7 +3,6 @@ using Kendo.Mvc.UI;
 using Microsoft.Reporting.WebForms;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.ViewModels;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Web.App_Code;
 using System;

@@ -6,13 +6,10 @@ using System.Web.Mvc;
 using System.Xml.Linq;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Kendo.Mvc.UI.Fluent;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.Entities;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Web.App_Code;
-using Torrador.Healthcare.Spark.Web.Areas.Masters.Models;
 using Torrador.Healthcare.Spark.Web.Models;
 
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers

@@ -10,7 +10,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     using Kendo.Mvc.Extensions;
     using Kendo.Mvc.UI;
     using Torrador.Healthcare.Spark.Model;
-    using Respository;
     using Services.Interfaces;
     using Web.App_Code;
     using Web.App_LocalResources;

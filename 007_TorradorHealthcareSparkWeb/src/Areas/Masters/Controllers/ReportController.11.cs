@@ -7,8 +7,6 @@ using Torrador.Healthcare.Spark.Common.Enums;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Web.App_Code;
-using Torrador.Healthcare.Spark.Common.Entities;
-using Torrador.Healthcare.Spark.Services.Interfaces.Entities;
 
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 {

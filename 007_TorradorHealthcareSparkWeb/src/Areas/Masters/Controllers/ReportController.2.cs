@@ -9,12 +9,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     using System.Linq;
     using System.Web.Mvc;
     using Torrador.Healthcare.Spark.Common;
-    using Torrador.Healthcare.Spark.Common.Constant;
     using Torrador.Healthcare.Spark.Model;
     using Torrador.Healthcare.Spark.Services.Interfaces;
     using Torrador.Healthcare.Spark.Web.App_Code;
     using Torrador.Healthcare.Spark.Web.App_LocalResources;
-    using Torrador.Healthcare.Spark.Web.Models.MasterModels;
     #endregion
 
     /// <summary>

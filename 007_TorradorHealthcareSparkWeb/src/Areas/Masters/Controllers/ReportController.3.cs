@@ -9,32 +9,14 @@ using System.Web.Mvc;
 using ImageResizer;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.Enums;
-using Torrador.Healthcare.Spark.Model.EquipmentManagement;
-using Torrador.Healthcare.Spark.Model.Logbook.Equipment;
-using Torrador.Healthcare.Spark.Model.Logging;
-using Torrador.Healthcare.Spark.Model.SampleSet;
-using Torrador.Healthcare.Spark.Model.SampleSet.SampleSetAndSamplePlan;
-using Torrador.Healthcare.Spark.Model.VerificationPlanSample.SampleItem;
-using Torrador.Healthcare.Spark.Model.VerificationPlanSample.SampleSetTesterSummary;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Web.App_Code;
-using Torrador.Healthcare.Spark.Web.App_Image;
 using Torrador.Healthcare.Spark.Web.App_LocalResources;
 using Torrador.Healthcare.Spark.Web.Log;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Microsoft.Reporting.WebForms;
 using Torrador.Healthcare.Spark.Common.Enums;
-using Torrador.Healthcare.Spark.Model.LogEntries.Search;
-using Torrador.Healthcare.Spark.Model.Logbook.AuditReport;
-using Torrador.Healthcare.Spark.Model.LogEntries.Activity;
-using Torrador.Healthcare.Spark.Services.Interfaces.Logbook;
-using Torrador.Healthcare.Spark.Model.Logbook.MaintenanceReport;
-using Torrador.Healthcare.Spark.Model.Logbook.BatchRecord;
-using Torrador.Healthcare.Spark.Services.Interfaces.Abstract_Services;
-using Torrador.Healthcare.Spark.Web.Server.CustomController;
-using Torrador.Healthcare.Spark.Web.Server;
 
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 {

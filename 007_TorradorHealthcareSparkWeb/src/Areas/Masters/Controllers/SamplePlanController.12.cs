@@ -6,17 +6,11 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using Torrador.Healthcare.Spark.Common;
-using Torrador.Healthcare.Spark.Common.Kendo;
 using Torrador.Healthcare.Spark.Common.Logging;
-using Torrador.Healthcare.Spark.Common.ServiceLog;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.Common;
 using Torrador.Healthcare.Spark.Services.Interfaces;
-using Torrador.Healthcare.Spark.Web.App_GlobalResources;
 using Torrador.Healthcare.Spark.Web.App_LocalResources;
-using Torrador.Healthcare.Spark.Web.Areas.Masters.Models;
 using Torrador.Healthcare.Spark.Web.App_Code;
-using Torrador.Healthcare.Spark.Model.Common.Masters;
 using System.Globalization;
 
 namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers

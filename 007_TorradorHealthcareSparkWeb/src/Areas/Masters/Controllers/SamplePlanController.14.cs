@@ -7,7 +7,6 @@ using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Web.App_Code;
-using Resources;
 using System.Data;
 using System.Net;
 using System.Web;

@@ -20,7 +20,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     using Torrador.Healthcare.Spark.Services.Interfaces;
     using Torrador.Healthcare.Spark.Web.App_Code;
     using Torrador.Healthcare.Spark.Web.App_LocalResources;
-    using Torrador.Healthcare.Spark.Web.Areas.Masters.Models;
 
     #endregion Namespace
 

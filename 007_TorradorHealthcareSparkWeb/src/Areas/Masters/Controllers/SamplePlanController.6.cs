@@ -11,7 +11,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     using System.Globalization;
     using System.Web;
     using Torrador.Healthcare.Spark.Web.App_LocalResources;
-    using Torrador.Healthcare.Spark.Web.Helpers;
 
     /// <summary>
     /// Description :To perform Sample PLan related tasks

@@ -7,15 +7,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     using Torrador.Healthcare.Spark.Business.Masters;
     using Torrador.Healthcare.Spark.Model;
     using Torrador.Healthcare.Spark.Services.Interfaces;
-    using Torrador.Healthcare.Spark.Web.Areas.Monitoring.Models;
     using Torrador.Healthcare.Spark.Web.Controllers;
     using Torrador.Healthcare.Spark.Web.Models;
-    using Torrador.Healthcare.Spark.Web.Models.Masters;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Web;
-    using System.Web.Optimization;
     using System.Web.Mvc;
     using System.Globalization;
     #endregion using

@@ -6,7 +6,6 @@ using Torrador.Healthcare.Spark.Common;
 
 using Torrador.Healthcare.Spark.Web.App_Code;
 using Torrador.Healthcare.Spark.Web.App_LocalResources;
-using Torrador.Healthcare.Spark.Web.Core.Framework;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Model;
 

@@ -6,7 +6,6 @@ using System.Net.Mail;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Web;
-using System.Web.Http.Filters;
 using System.Web.Mvc;
 using ImageResizer;
 using Kendo.Mvc.Extensions;
@@ -16,7 +15,6 @@ using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Web.App_Code;
 using System.Globalization;
-using Breadcrumb = Torrador.Healthcare.Spark.Model.Breadcrumb;
 
 #endregion
 

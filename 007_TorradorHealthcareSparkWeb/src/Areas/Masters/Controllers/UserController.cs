@@ -4,7 +4,6 @@ using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Web.App_Code;
 using Torrador.Healthcare.Spark.Web.App_LocalResources;
-using Torrador.Healthcare.Spark.Web.Areas.Masters.Models.SearchGrid.User;
 using Torrador.Healthcare.Spark.Web.Enums;
 using Microsoft.Reporting.WebForms;
 using System;

@@ -14,7 +14,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
     using Torrador.Healthcare.Spark.Web.App_Code;
     using Torrador.Healthcare.Spark.Web.App_LocalResources;
     using Torrador.Healthcare.Spark.Web.Enums;
-    using Torrador.Healthcare.Spark.Web.Objects;
     using EnumExtension = Torrador.Healthcare.Spark.Common.EnumExtension;
 
     /// <summary>
