@@ -18,7 +18,13 @@ namespace Torrador.Healthcare.Spark.Business
     {
         All,
         ApplicationDevelopment,
-        Authentication
+        Authentication,
+        /// <summary>
+        /// The OS-specific IIS features. The wizard asks for them as Disabled (the features still
+        /// to enable).
+        /// </summary>
+        IISFeatures,
+        Disabled = IISFeatures
     }
 
     /// <summary>
@@ -190,7 +196,13 @@ namespace Torrador.Healthcare.Spark.Business
     {
         Green,
         Black,
-        Red
+        Red,
+        /// <summary>
+        /// The names the readiness summary uses: Success, Warning and Error.
+        /// </summary>
+        Success = Green,
+        Warning = Black,
+        Error = Red
     }
 
     /// <summary>

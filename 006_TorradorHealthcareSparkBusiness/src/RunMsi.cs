@@ -142,7 +142,7 @@ namespace Torrador.Healthcare.Spark.Business
                 {
                     deletedb = "1";
                 }
-                if (Model.Installer.Instance.IsDeleteDB)
+                if (Model.Installer.Instance.IsDeleteArcDB)
                 {
                     deletedbarc = "1";
                 }

@@ -14,7 +14,6 @@ using System.Globalization;
 
 using Microsoft.Win32;
 using Microsoft.Web.Administration;
-using Torrador.Healthcare.Spark.Model.Extensions;
 using Torrador.Healthcare.Spark.Business.Extensions;
 using Torrador.Healthcare.Spark.Business.Resources;
 
