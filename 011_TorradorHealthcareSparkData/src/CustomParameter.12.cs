@@ -114,7 +114,7 @@ namespace Torrador.Healthcare.Spark.Data
                             }
                             // A Range threshold type keeps no single-value thresholds, so all four
                             // are cleared on the new version.
-                            if (newTestMethodVersion.ThresholdType == (int)ThresholdMethod.Range)
+                            if (newTestMethodVersion.ThresholdType == (int)TestMethodThresholdType.PassRange)
                             {
                                 newTestMethodVersion.PassThreshold = null;
                                 newTestMethodVersion.FailThreshold = null;
@@ -159,7 +159,7 @@ namespace Torrador.Healthcare.Spark.Data
                             testMethodMaster.EditedDate = DateTime.UtcNow;
                             testMethodMaster.EditedBy = userId;
                             testMethodMaster.Order = testMethodViewModel[i].Order;
-                            if (newTestMethodVersion.ThresholdType == (int)ThresholdMethod.Range)
+                            if (newTestMethodVersion.ThresholdType == (int)TestMethodThresholdType.PassRange)
                             {
                                 newTestMethodVersion.PassThreshold = null;
                                 newTestMethodVersion.FailThreshold = null;

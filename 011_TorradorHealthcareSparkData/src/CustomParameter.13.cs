@@ -1,24 +1,17 @@
-using AutoMapper;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using System.Configuration;
 using System.Net.Http;
-using Torrador.Healthcare.Spark.Common.Extensions;
-using Torrador.Healthcare.Spark.Common.CustomException;
 using System;
 using System.Net.Mail;
-using Torrador.Healthcare.Spark.Common.Constants;
-using Torrador.Healthcare.Spark.Logging;
 using Torrador.Healthcare.Spark.Model.Request;
 using Torrador.Healthcare.Spark.Model.Response;
-using Torrador.Healthcare.Spark.Common.Helpers;
-using Torrador.Healthcare.Spark.Common.Models;
 using System.Data.SqlClient;
 using System.Data;
-using Torrador.Healthcare.Spark.Common.AzureKeyVault;
 
 namespace Torrador.Healthcare.Spark.Data
 {
@@ -122,7 +115,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // The mapping is filtered by organisation and joined only to test points that are
                 // not deleted. Distinct keeps each test method once, however many test points use
                 // it.
-                return context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId).Join(context.TestPointMaster.Where(expression => expression.Status != (int)SamplingPointStatus.Deleted), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => (short)(tPTMMapping.TestMethodId)).Distinct().ToList();
+                return context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId).Join(context.TestPointMaster.Where(expression => expression.Status != (int)TestPointStatus.Deleted), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => (short)(tPTMMapping.TestMethodId)).Distinct().ToList();
             }
         }
         #endregion
@@ -209,7 +202,7 @@ namespace Torrador.Healthcare.Spark.Data
                 context.Configuration.ProxyCreationEnabled = false;
                 // Returns the locations mapped to this test method as a test type entity. It
                 // returns an empty array when there are none.
-                int[] locationAssign = context.EntityLocationMapping.Where(ex => ex.OrganizationId == organizationId && ex.EntityType == (int)AttributeType.TestType && ex.EntityID == testMethodId).Select(x => x.LocationId).ToArray();
+                int[] locationAssign = context.EntityLocationMapping.Where(ex => ex.OrganizationId == organizationId && ex.EntityType == (int)LocationMapping.TestType && ex.EntityID == testMethodId).Select(x => x.LocationId).ToArray();
                 return locationAssign;
             }
         }
@@ -223,7 +216,7 @@ namespace Torrador.Healthcare.Spark.Data
                 List<int> result = (from tpm in context.TestPointMaster
                                     join tptm in context.TestPointTestMethodMapping on tpm.TestPointId equals tptm.TestPointId
                                     where tptm.TestMethodId == (short)testMethodId && tpm.OrganizationId == organizationId
-                                      && (tpm.Status == (int)SamplingPointStatus.Active || tpm.Status == (int)SamplingPointStatus.Draft)
+                                      && (tpm.Status == (int)TestPointStatus.Active || tpm.Status == (int)TestPointStatus.Draft)
                                     select tpm.LocationId).Distinct().ToList();
                 // The test point locations are resolved to their top-level plants before they are
                 // matched against the mappings.
@@ -231,7 +224,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Matches test type mappings in the organisation whose location is one of those
                 // plants. The entity id is not filtered here.
                 int[] termLocationIds = (from ex in context.EntityLocationMapping
-                                         where ex.OrganizationId == organizationId && ex.EntityType == (int)AttributeType.TestType
+                                         where ex.OrganizationId == organizationId && ex.EntityType == (int)LocationMapping.TestType
                                          && noTree.Contains(ex.LocationId)
                                          select ex.LocationId).Distinct().ToArray();
                 return termLocationIds;

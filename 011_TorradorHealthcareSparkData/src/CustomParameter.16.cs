@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class CustomParameter
+    public partial class CustomParameter
     {
         /// <summary>
         /// Method to get all custom parameter ids for an organization

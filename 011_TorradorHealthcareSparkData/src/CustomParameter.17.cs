@@ -8,7 +8,7 @@ using System.Data.Entity.Core.Objects;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-	public class CustomParameter
+	public partial class CustomParameter
     {
         /// <summary>
         /// Returns at most five distinct current test method names that contain the search text,

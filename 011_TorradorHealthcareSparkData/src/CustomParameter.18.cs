@@ -1,6 +1,7 @@
 #region NameSpaces
 
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
 using System;
@@ -40,7 +41,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                         .Where(parameter => parameter.OrganizationId == organizationId)
                                                         .SelectMany(parameter => context.OrganizationCustomParameterVersions
                                                         .Where(version => version.OrganizationId == organizationId && version.OrganizationCategoryId == parameter.OrganizationCategoryId && version.ParameterId == parameter.ParameterId &&
-                                                            version.IsCurrent == true && version.Status != (int)ParameterStatus.DELETED),
+                                                            version.IsCurrent == true && version.Status != (int)TestStatus.Deleted),
                                                         (parameter, version) => new { parameter, version })
                                                         .SelectMany(d => context.OrganizationCategoryMaster
                                                         .Where(category => category.OrganizationCategoryId == d.parameter.OrganizationCategoryId && category.OrganizationId == organizationId),

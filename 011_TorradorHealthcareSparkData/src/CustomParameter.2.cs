@@ -4,7 +4,7 @@ using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Common.Enumeration;
+using Torrador.Healthcare.Spark.Common;
 
 namespace Torrador.Healthcare.Spark.Data
 {
@@ -37,7 +37,7 @@ namespace Torrador.Healthcare.Spark.Data
                         tpm => tpm.TestPointId,
                         tpcp => tpcp.TestPointId,
                         (tpm, tpcp) => new { tpm, tpcp })
-                    .Where(h => h.tpcp.ParameterId == parameterId && h.tpm.OrganizationId == organizationId && (h.tpm.Status == (int)TestPointStatus.Activated || h.tpm.Status == (int)TestPointStatus.Deactivated))
+                    .Where(h => h.tpcp.ParameterId == parameterId && h.tpm.OrganizationId == organizationId && (h.tpm.Status == (int)TestPointStatus.Active || h.tpm.Status == (int)TestPointStatus.Inactive))
                     .Select(h => h.tpm.LocationId).Distinct().ToList();
                 // The raw test point locations are replaced by the list returned here before being
                 // matched against the site mappings below.

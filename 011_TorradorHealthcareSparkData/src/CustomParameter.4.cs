@@ -7,7 +7,7 @@ using System.Transactions;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class CustomParameter
+    public partial class CustomParameter
     {
         public void DeleteCustomParameter(int organizationId, List<CustomParameterViewModel> lstDeleteCustomVariable, int userID)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.Entities.Model;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using System.Data.SqlClient;
 

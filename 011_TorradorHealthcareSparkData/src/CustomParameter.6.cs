@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using System.Data.SqlClient;
 using System.Data;
@@ -33,7 +34,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 ,
                                 IsApplicable = parameter.IsApplicable
                                 ,
-                                AssignedLocation = (from loc in context.EntityLocationMapping.Where(ex => ex.EntityID == parameter.ParameterId && ex.EntityType == (int)EntityType.PARAMETER) select loc.LocationId).ToList()
+                                AssignedLocation = (from loc in context.EntityLocationMapping.Where(ex => ex.EntityID == parameter.ParameterId && ex.EntityType == (int)LocationMapping.CleaningVariable) select loc.LocationId).ToList()
                             };
 
                 // A parameter is kept when any of its mapped locations is in

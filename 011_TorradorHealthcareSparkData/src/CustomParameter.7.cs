@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class CustomParameter
+    public partial class CustomParameter
     {
         public List<CustomParameterViewModel> GetCustomParameterForTestPoint(int organizationId, int testPointId, List<int> locationFilterId)
         {

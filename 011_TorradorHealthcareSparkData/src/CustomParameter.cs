@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Entities.Exceptions;
 using System.Data;
 
 namespace Torrador.Healthcare.Spark.Data
@@ -13,7 +13,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// Reads an organization's custom test parameters for one list page, together with a flag
     /// saying whether any parameters were found before location filtering.
     /// </summary>
-    public class CustomParameter
+    public partial class CustomParameter
     {
         /// <summary>
         /// This method will return Custom Parameter with respect of filters.

@@ -5,7 +5,7 @@ namespace Torrador.Healthcare.Spark.Data
     using System.Collections.Generic;
     using System.Linq;
     
-    public class Dashboard
+    public partial class Dashboard
     {
         /// <summary>
         /// Returns the ids of this organization's current test methods in every category of the

@@ -5,6 +5,7 @@ namespace Torrador.Healthcare.Spark.Data
     using System.Collections.Generic;
     using System.Linq;
     using Torrador.Healthcare.Spark.Entities;
+    using Torrador.Healthcare.Spark.Common;
     #endregion
 
     /// <summary>
@@ -32,7 +33,7 @@ namespace Torrador.Healthcare.Spark.Data
                     .AddRange(from expression in masterLocationList
                               where expression.OrganizationId == organizationId
                               where expression.ParentLocationId == parentLocationId
-                              where expression.Status == (int)ModifyStatusIndicator.Active
+                              where expression.Status == (int)LocationStatus.Active
                               select expression);
 
                 // Each direct child is expanded recursively, so the whole subtree is collected.

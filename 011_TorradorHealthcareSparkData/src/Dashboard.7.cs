@@ -143,7 +143,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Keeps active users of the organization who share at least one user location
                 // mapping with userId. The given user is included when active, and each user
                 // appears once.
-                var dbUsers = context.UserMaster.Where(x => x.DefaultOrganization == organizationId && x.Status == Status.Active && x.UserId != 2 && context.EntityLocationMapping.Any(l => l.EntityType == ((int)LocationPlantMapType.User) && x.UserId == l.EntityID && context.EntityLocationMapping.Where(e => e.EntityType == ((int)LocationPlantMapType.User) && e.LocationId == l.LocationId && e.EntityID == userId).Any())).Select(user => user).ToList();
+                var dbUsers = context.UserMaster.Where(x => x.DefaultOrganization == organizationId && x.Status == (int)UserStatus.Active && x.UserId != 2 && context.EntityLocationMapping.Any(l => l.EntityType == ((int)LocationMapping.UserWise) && x.UserId == l.EntityID && context.EntityLocationMapping.Where(e => e.EntityType == ((int)LocationMapping.UserWise) && e.LocationId == l.LocationId && e.EntityID == userId).Any())).Select(user => user).ToList();
 
                 _Testers = dbUsers.Select(x =>
                 {

@@ -14,10 +14,6 @@ namespace Torrador.Healthcare.Spark.Data
     using System.Data.SqlClient;
     using System.Data.Common;
     using Torrador.Healthcare.Spark.Entities;
-    using Torrador.Healthcare.Spark.Common.Localization;
-    using Torrador.Healthcare.Spark.Common.InputEntities;
-    using Torrador.Healthcare.Spark.Common.OutputEntities;
-    using Torrador.Healthcare.Spark.EntityModel;
     using Torrador.Healthcare.Spark.Model;
     public partial class Dashboard
     {

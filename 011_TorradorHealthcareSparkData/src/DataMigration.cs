@@ -199,7 +199,7 @@ namespace Torrador.Healthcare.Spark.Data
                             {
                                 EntityLocationMapping location = new EntityLocationMapping();
                                 location.OrganizationId = master.OrganizationId;
-                                location.EntityType = (int)EntityTypeEnum.User;
+                                location.EntityType = (int)LocationMapping.UserWise;
                                 location.EntityID = master.CreatedBy;
                                 location.LocationId = master.LocationId;
                                 entityLocationMapping.Add(location);
@@ -209,7 +209,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 {
                                     location = new EntityLocationMapping();
                                     location.OrganizationId = master.OrganizationId;
-                                    location.EntityType = (int)EntityTypeEnum.User;
+                                    location.EntityType = (int)LocationMapping.UserWise;
                                     location.EntityID = 2;
                                     location.LocationId = master.LocationId;
                                     entityLocationMapping.Add(location);
@@ -410,7 +410,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         IsNoRepeat = true,
                                         IsRandomizationApplicable = false,
                                         OrganizationId = organizationId,                                        
-                                        Status = (short)Status.Active,
+                                        Status = (short)TestPlanStatus.Active,
                                         TestPlanId = testPlanId,
                                         TestPlanName = item.testPlan.TestPlanName,
                                         TestPlanVersion = (short)1,
@@ -515,7 +515,7 @@ namespace Torrador.Healthcare.Spark.Data
         {
             using (var dbContext = new DataModelContainer())
             {
-                List<LocationMaster> locationMasters = dbContext.LocationMaster.Where(x => x.OrganizationId == organizationId && x.Status == (short)Status.Active).ToList();
+                List<LocationMaster> locationMasters = dbContext.LocationMaster.Where(x => x.OrganizationId == organizationId && x.Status == (short)LocationStatus.Active).ToList();
                 return locationMasters;
             }
         }
@@ -549,7 +549,7 @@ namespace Torrador.Healthcare.Spark.Data
                 dbContext.Configuration.LazyLoadingEnabled = false;
                 var parameterMaster = dbContext.OrganizationCustomParameterMaster
                     .Include("OrganizationCustomParameterVersions")
-                    .Where(x => x.OrganizationId == organizationId && x.OrganizationCustomParameterVersions.Any(y => y.Status != (short)StatusEnum.InActive))
+                    .Where(x => x.OrganizationId == organizationId && x.OrganizationCustomParameterVersions.Any(y => y.Status != (short)TestStatus.Inactive))
                     .ToList();
 
                 return parameterMaster;
@@ -587,7 +587,7 @@ namespace Torrador.Healthcare.Spark.Data
 
             using (var dbContext = new DataModelContainer())
             {
-                testPlanMaster = dbContext.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == (short)Status.Active).ToList();
+                testPlanMaster = dbContext.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == (short)TestPlanStatus.Active).ToList();
             }
 
             return testPlanMaster;
@@ -683,7 +683,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Every status except Deleted is returned, whereas the location and plan reads
                 // keep only Active rows.
                 testPointMaster = dbContext.TestPointMaster
-                    .Where(expression => expression.OrganizationId == organizationId && expression.Status != (short)TestPointStatusEnum.Deleted)
+                    .Where(expression => expression.OrganizationId == organizationId && expression.Status != (short)TestPointStatus.Deleted)
                     .Select(testPoint => testPoint).ToList();
             }
 
@@ -1502,7 +1502,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Only active root locations of this organization at exactly this country, state
                 // and city are read.
-                List<LocationMaster> locationMaster = context.LocationMaster.Where(x => x.CountryId == countryId && x.StateId == stateId && x.CityId == cityId && x.Status == (short)Status.Active && x.ParentLocationId == 0 && x.OrganizationId == organizationId).ToList();
+                List<LocationMaster> locationMaster = context.LocationMaster.Where(x => x.CountryId == countryId && x.StateId == stateId && x.CityId == cityId && x.Status == (short)LocationStatus.Active && x.ParentLocationId == 0 && x.OrganizationId == organizationId).ToList();
                 List<LocationMaster> orderedLocationMaster = locationMaster.OrderBy(x => x.LocationName).ToList();
                 if (locationMaster.Count > 0)
                 {
@@ -1534,7 +1534,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // separate even where the database collation treats them as equal.
                 List<string> orgLocationMasters = context.LocationMaster
                 .Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == (int)LocationLevel.Root &&
-                exp.Status == (short)Status.Active && exp.CountryId == countryId && exp.StateId == stateId && exp.CityId == cityId).Select(exp => exp.LocationName).ToList().Distinct().ToList();
+                exp.Status == (short)LocationStatus.Active && exp.CountryId == countryId && exp.StateId == stateId && exp.CityId == cityId).Select(exp => exp.LocationName).ToList().Distinct().ToList();
                 return orgLocationMasters;
             }
         }

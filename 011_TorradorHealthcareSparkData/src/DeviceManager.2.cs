@@ -9,7 +9,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// <summary>
     /// Holds no state; each call opens and disposes its own context.
     /// </summary>
-    public class DeviceManager
+    public partial class DeviceManager
     {
         /// <summary>
         ///  Get Luminometer Details

@@ -4,7 +4,6 @@ using System.Data.Entity;
 using System.Transactions;
 using Torrador.Healthcare.Spark.Common;
 using System.Linq.Expressions;
-using Torrador.Healthcare.Spark.Common.Helper;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 

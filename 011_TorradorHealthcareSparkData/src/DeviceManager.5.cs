@@ -1,5 +1,4 @@
 using Torrador.Healthcare.Spark.Common;
-using Torrador.Healthcare.Spark.Common.Security;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Model;
 using System;
@@ -31,7 +30,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 var plntLmMapping = DataModelContainer.LuminometerPlantMapping.Where(exp => exp.DeviceSerialNumber == luminometerSerialNumber && exp.OrganizationId == organizationId).ToList();
                 // Unlike GetLevelOnePlantList, an empty filter here yields no plants at all.
-                IEnumerable<LocationMaster> queryResult = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationMasterStatus.Active && locationFilterId.Contains(exp.LocationId)).AsEnumerable();
+                IEnumerable<LocationMaster> queryResult = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active && locationFilterId.Contains(exp.LocationId)).AsEnumerable();
                 // Item3 is true when the device is already mapped to that plant; results are
                 // ordered by location id. The query runs as SQL up to AsEnumerable, so the Tuple
                 // is built in memory.
@@ -56,12 +55,12 @@ namespace Torrador.Healthcare.Spark.Data
 
                     // ToList runs the query first, because LINQ to Entities cannot build a
                     // KeyValuePair through its constructor.
-                    response = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationMasterStatus.Active && locationFilterId.Contains(exp.LocationId)).ToList().Select(x => new KeyValuePair<int, string>(x.LocationId, x.LocationName)).ToList();
+                    response = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active && locationFilterId.Contains(exp.LocationId)).ToList().Select(x => new KeyValuePair<int, string>(x.LocationId, x.LocationName)).ToList();
                 }
                 else
                 {
 
-                    response = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationMasterStatus.Active).ToList().Select(x => new KeyValuePair<int, string>(x.LocationId, x.LocationName)).ToList();
+                    response = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active).ToList().Select(x => new KeyValuePair<int, string>(x.LocationId, x.LocationName)).ToList();
                 }
 
                 return response;
@@ -83,7 +82,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 // Mappings to plants that are inactive or no longer top-level are dropped; the
                 // result order is not sorted.
-                var query = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationMasterStatus.Active && plantIds.Contains(exp.LocationId)).AsEnumerable();
+                var query = DataModelContainer.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active && plantIds.Contains(exp.LocationId)).AsEnumerable();
                 plantIds = query.Select(x => x.LocationId).ToList();
                 return plantIds;
             }
@@ -111,7 +110,7 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         // Every active top-level plant of the organization, with no location
                         // filter.
-                        var plnts = DataModelContainer.LocationMaster.Where(exp => exp.ParentLocationId == 0 && exp.Status == (int)LocationMasterStatus.Active && exp.OrganizationId == organizationId).ToList().Select(Exp => Exp.LocationId).ToList();
+                        var plnts = DataModelContainer.LocationMaster.Where(exp => exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active && exp.OrganizationId == organizationId).ToList().Select(Exp => Exp.LocationId).ToList();
 
                         if (plnts != null && plnts.Count > 0)
                         {

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class DeviceManager
+    public partial class DeviceManager
     {
         /// <summary>
         /// Returns one page of the organization's devices after location, search and sort are

@@ -6,7 +6,7 @@ using Torrador.Healthcare.Spark.Entities.CustomEntities;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-  public class DeviceManager
+  public partial class DeviceManager
   {
     public List<string> GetLumiSearchBoxDataList(int organizationId, string searchkey, List<int> locationFilterId, List<int> LocationID)
     {

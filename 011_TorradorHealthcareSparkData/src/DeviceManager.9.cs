@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
-using static Torrador.Healthcare.Spark.Data.SparkLog;
-using Torrador.Healthcare.Spark.EntityModel.HelperClasses;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using System.Net.Sockets;
 using Torrador.Healthcare.Spark.Common;

@@ -4,7 +4,6 @@ namespace Torrador.Healthcare.Spark.Data {
     using Entities;
     using Entities.CustomEntities;
     using Common;
-    using EntityModel;
     using Model;
     using System.Data.Entity;
 

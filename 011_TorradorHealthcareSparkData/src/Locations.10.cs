@@ -1,28 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Dynamic;
 using System.Data.Entity;
 using System.Data;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.Entities.Custom;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Entities.CustomEntities.Location;
-using Torrador.Healthcare.Spark.Models.Location;
-using Torrador.Healthcare.Spark.Entities.CustomEntities.Organization;
-using Torrador.Healthcare.Spark.Entities.CustomEntities.LuminometerPlantMapping;
-using Torrador.Healthcare.Spark.Common.string_resource_enum;
-using Torrador.Healthcare.Spark.Common.Common;
 using Torrador.Healthcare.Spark.Common.Enums;
-using Torrador.Healthcare.Spark.Entities.CustomEntities.Hierarchy;
-using Dapper;
 using System.Data.SqlClient;
-using EntityFramework.Utilities;
 using System.Transactions;
-using System.Data.Objects.SqlClient;
-using System.Data.Objects;
-using Newtonsoft.Json;
-using Torrador.Healthcare.Spark.Data.Common.Interface;
 
 namespace Torrador.Healthcare.Spark.Data
 {

@@ -4,6 +4,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Transactions;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 
 namespace Torrador.Healthcare.Spark.Data
@@ -11,7 +12,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// <summary>
     /// Locations Data class
     /// </summary>
-    public class Locations
+    public partial class Locations
     {
         /// <summary>
         /// Method to get locations for view report grid
@@ -24,14 +25,14 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Only active locations of the organization are listed, and every row starts
                 // unselected.
-                var locationQuery = context.LocationMaster.Where(location => location.OrganizationId == organizationId && location.Status == (byte)ActiveStatusEnum.Active)
+                var locationQuery = context.LocationMaster.Where(location => location.OrganizationId == organizationId && location.Status == (byte)LocationStatus.Active)
                  .Select(location => new ReportLocationMappingViewModel()
                  {
                      LocationId = location.LocationId,
                      ParentLocationId = location.ParentLocationId,
                      LocationVersion = location.LocationVersion,
                      LocationName = location.LocationName,
-                     LocationTestPointCount = context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status == (byte)ActiveStatusEnum.Active && expression.LocationId == location.LocationId).ToList().Count,
+                     LocationTestPointCount = context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status == (byte)TestPointStatus.Active && expression.LocationId == location.LocationId).ToList().Count,
                      CreatedDate = location.CreatedDate,
                      IsSelected = false
                  });
@@ -164,7 +165,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // ParentLocationId 0 marks a top-level location. Distinct runs in memory on names,
                 // so two top-level locations with the same name yield one entry.
-                var firstLevel = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (byte)ActiveStatusEnum.Active).Select(exp => exp.LocationName).ToList().Distinct().ToList();
+                var firstLevel = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (byte)LocationStatus.Active).Select(exp => exp.LocationName).ToList().Distinct().ToList();
                 return firstLevel;
             }
         }
@@ -180,7 +181,7 @@ namespace Torrador.Healthcare.Spark.Data
             using (DataModelContainer context = new DataModelContainer())
             {
                 // Returns an empty list when the location is missing or inactive, not null.
-                var facilityName = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.LocationId == facilityId && exp.Status == (byte)ActiveStatusEnum.Active).Select(lM => lM.LocationName).ToList();
+                var facilityName = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.LocationId == facilityId && exp.Status == (byte)LocationStatus.Active).Select(lM => lM.LocationName).ToList();
                 return facilityName;
             }
         }
@@ -196,7 +197,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Same top-level filter as the name lookup, but ids are returned, so same-named
                 // locations stay separate.
-                var firstLevel = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (byte)ActiveStatusEnum.Active).Select(exp => exp.LocationId).ToList().Distinct().ToList();
+                var firstLevel = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (byte)LocationStatus.Active).Select(exp => exp.LocationId).ToList().Distinct().ToList();
                 return firstLevel;
             }
         }

@@ -11,7 +11,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// Each method creates and disposes its own DataModelContainer, so no context or connection is
     /// shared between calls.
     /// </summary>
-    public class Locations
+    public partial class Locations
     {
         public List<int> GetLocationHierarchy(int organizationId, int[] locationPlantArray)
         {

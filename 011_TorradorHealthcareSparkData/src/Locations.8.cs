@@ -5,6 +5,7 @@ namespace Torrador.Healthcare.Spark.Data
     using System.Data.SqlClient;
     using System.Linq;
     using Torrador.Healthcare.Spark.Entities;
+    using Torrador.Healthcare.Spark.Common;
     using Torrador.Healthcare.Spark.Model;
 
     /// <summary>
@@ -30,7 +31,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var result = dbContext.LocationMaster.Any(
                     lc =>
                     lc.LocationId != plantId && lc.OrganizationId == organizationId && lc.LocationName == plantName
-                    && lc.Status == (int)Constant.LocationStatus.ACTIVE && lc.Level == (int)Constant.LocationLevel.PLANT);
+                    && lc.Status == (int)LocationStatus.ACTIVE && lc.Level == (int)LocationLevel.Level1);
 
                 // True means no other active plant in the organisation already uses the name.
                 return !result;
@@ -186,7 +187,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // FirstOrDefault on an int column yields 0 when no active child exists, so 0
                     // means the location has no active child facility.
-                    facilityExist = dbContext.LocationMaster.Where(x => x.OrganizationId == organizationId && x.ParentLocationId == locationID && x.Status == (int)Constant.LocationStatus.ACTIVE).Select(x => x.LocationId).FirstOrDefault();
+                    facilityExist = dbContext.LocationMaster.Where(x => x.OrganizationId == organizationId && x.ParentLocationId == locationID && x.Status == (int)LocationStatus.ACTIVE).Select(x => x.LocationId).FirstOrDefault();
                 }
 
                 if (facilityExist > 0 && facilityExist != null)
@@ -217,7 +218,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // This matches plant-level rows of every organisation and any status, unlike
                 // isValidPlantName, which checks one organisation's active plants.
-                LocationMaster locationMaster = dbContext.LocationMaster.FirstOrDefault(x => x.LocationName == LocationName && x.Level == (int)Constant.LocationLevel.PLANT);
+                LocationMaster locationMaster = dbContext.LocationMaster.FirstOrDefault(x => x.LocationName == LocationName && x.Level == (int)LocationLevel.Level1);
                 if (locationMaster != null)
                 {
                     result = true;
@@ -250,7 +251,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // only this organisation's levels.
                 if (dbContext.LocationLevelMaster.Any(x => x.OrganizationId == newLevel.OrganizationId && x.LevelName == newLevel.LevelName))
                 {
-                    result = (int)Constant.ZoneLevelAddUpdateStatus.Dublicate;
+                    result = (int)ZoneLevelAddUpdateStatus.Dublicate;
                     return result;
                 }
 
@@ -272,12 +273,12 @@ namespace Torrador.Healthcare.Spark.Data
                 int locationResultCount = dbContext.LocationLevelMaster.Count();
                 // This count covers every row in the table. At exactly MAX_COUNT the add fails;
                 // above it neither branch runs and 0 is returned.
-                if (locationResultCount == (int)Constant.ZoneLevelCount.MAX_COUNT)
+                if (locationResultCount == (int)ZoneLevelCount.MAX_COUNT)
                 {
-                    result = (int)Constant.ZoneLevelAddUpdateStatus.ZoneLevelAddFailed;
+                    result = (int)ZoneLevelAddUpdateStatus.ZoneLevelAddFailed;
                     return result;
                 }
-                else if (locationResultCount < (int)Constant.ZoneLevelCount.MAX_COUNT)
+                else if (locationResultCount < (int)ZoneLevelCount.MAX_COUNT)
                 {
                     LocationLevelMaster locationLevelMaster = new LocationLevelMaster()
                     {
@@ -293,7 +294,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                     dbContext.LocationLevelMaster.Add(locationLevelMaster);
                     dbContext.SaveChanges();
-                    result = (int)Constant.ZoneLevelAddUpdateStatus.Success;
+                    result = (int)ZoneLevelAddUpdateStatus.Success;
                 }
             }
 
@@ -322,7 +323,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // NotFound is checked first, so a missing level never reports Dublicate.
                 if (!levelFound)
                 {
-                    result = (int)Constant.ZoneLevelAddUpdateStatus.NotFound;
+                    result = (int)ZoneLevelAddUpdateStatus.NotFound;
                     return result;
                 }
 
@@ -330,7 +331,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // succeeds instead of reporting Dublicate.
                 if (dbContext.LocationLevelMaster.Any(x => x.LevelId != levelId && x.OrganizationId == organizationId && x.LevelName == levelName))
                 {
-                    result = (int)Constant.ZoneLevelAddUpdateStatus.Dublicate;
+                    result = (int)ZoneLevelAddUpdateStatus.Dublicate;
                     return result;
                 }
 
@@ -343,7 +344,7 @@ namespace Torrador.Healthcare.Spark.Data
                     locationMaster.EditedBy = userId;
                     locationMaster.EditedDate = DateTime.Now;
                     dbContext.SaveChanges();
-                    result = (int)Constant.ZoneLevelAddUpdateStatus.Success;
+                    result = (int)ZoneLevelAddUpdateStatus.Success;
                 }
             }
 
@@ -377,7 +378,7 @@ namespace Torrador.Healthcare.Spark.Data
                     bool levelFound = dbContext.LocationLevelMaster.Any(x => x.LevelId == LevelId && x.OrganizationId == organizationId);
                     if (!levelFound)
                     {
-                        count = (int)Constant.ZoneLevelAddUpdateStatus.NotFound;
+                        count = (int)ZoneLevelAddUpdateStatus.NotFound;
                         return count;
                     }
 
@@ -389,11 +390,11 @@ namespace Torrador.Healthcare.Spark.Data
                     // leaves count at 0.
                     if (Convert.ToInt32(ReturnValue.Value) == 1)
                     {
-                        count = (int)Constant.ZoneLevelAddUpdateStatus.Dublicate;
+                        count = (int)ZoneLevelAddUpdateStatus.Dublicate;
                     }
                     else if (Convert.ToInt32(ReturnValue.Value) == 2)
                     {
-                        count = (int)Constant.ZoneLevelAddUpdateStatus.Success;
+                        count = (int)ZoneLevelAddUpdateStatus.Success;
                     }
                 }
             }

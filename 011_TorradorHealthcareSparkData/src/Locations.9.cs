@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Model;
 
 namespace Torrador.Healthcare.Spark.Data
@@ -59,7 +60,7 @@ namespace Torrador.Healthcare.Spark.Data
                         // Only active locations block a name, so an inactive location's name can
                         // be reused. The check covers all organizations, and whether case matters
                         // depends on the database collation.
-                        var locationCheck = entityDb.LocationMaster.Where(x => x.LocationName == locationName && x.Status == (int)Status.Active).FirstOrDefault();
+                        var locationCheck = entityDb.LocationMaster.Where(x => x.LocationName == locationName && x.Status == (int)LocationStatus.Active).FirstOrDefault();
                         if (locationCheck != null)
                         {
                             isNewFacilityAdded = 1;
@@ -97,7 +98,7 @@ namespace Torrador.Healthcare.Spark.Data
                             LocationName = newLocation.LocationName,
                             Level = newLocation.Level,
                             ParentLocationId = newLocation.ParentLocationId,
-                            Status = (short)Status.Active,
+                            Status = (short)LocationStatus.Active,
                             IsCurrent = true,
                             CreatedBy = userId,
                             CreatedDate = DateTime.UtcNow,
@@ -144,7 +145,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 using (DataModelContainer entityDb = new DataModelContainer())
                 {
-                    var validLocationId = entityDb.LocationMaster.Where(x => x.LocationId == locationId && x.Status == (short)Status.Active).FirstOrDefault();
+                    var validLocationId = entityDb.LocationMaster.Where(x => x.LocationId == locationId && x.Status == (short)LocationStatus.Active).FirstOrDefault();
 
                     if (validLocationId != null)
                     {
@@ -152,7 +153,7 @@ namespace Torrador.Healthcare.Spark.Data
                         // organization-level rows, so a facility may share an organization's name.
                         // The location being renamed also counts, so renaming it to its current
                         // name returns false.
-                        var locationAlreadyExist = entityDb.LocationMaster.Any(x => x.LocationName == locationName && x.Status == (short)Status.Active && x.Level != (short)LocationHierarchyLevel.OrganizationLevel);
+                        var locationAlreadyExist = entityDb.LocationMaster.Any(x => x.LocationName == locationName && x.Status == (short)LocationStatus.Active && x.Level != (short)LocationLevel.Root);
 
                         // This lookup does not filter on status. Updates go only through the
                         // active check above.

@@ -6,7 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.Entities.ComplexEntities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model.Common.Constants;
 using Torrador.Healthcare.Spark.Common.Enums;
@@ -80,7 +80,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 var testPlanList =
                     entities.TestPlanMaster.Where(
-                        x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId.Value) && x.Status ==(int)Status.Active).ToList();
+                        x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId.Value) && x.Status ==(int)TestPlanStatus.Active).ToList();
                 return testPlanList;
             }
         }
@@ -90,7 +90,7 @@ namespace Torrador.Healthcare.Spark.Data
             using (var entities = new DataModelContainer())
             {
                 var testPointList = entities.TestPointMaster.Where(
-                    x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId) && x.Status != (int)Status.Deleted).ToList();
+                    x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId) && x.Status != (int)TestPointStatus.Deleted).ToList();
                 return testPointList;
             }
         }
@@ -105,10 +105,10 @@ namespace Torrador.Healthcare.Spark.Data
                 var testPointResultCount = entities.TestPointResult.Where(x => locationList.Contains(x.TestPointLocationId)).ToList().Count() > 0 ? true : false;
                 // A user mapping counts only when that user did not create the location and has an
                 // EntityID above 2. Mappings for the creator and for IDs 1 and 2 are ignored.
-                var user =entities.EntityLocationMapping.Join(entities.LocationMaster,entity => entity.LocationId, location => location.LocationId,(entity, location) => new { entity, location }).Where(h => locationList.Contains(h.entity.LocationId) && (h.entity.EntityType == (int)EntityTypes.User && h.entity.EntityID != h.location.CreatedBy && h.entity.EntityID > 2))
+                var user =entities.EntityLocationMapping.Join(entities.LocationMaster,entity => entity.LocationId, location => location.LocationId,(entity, location) => new { entity, location }).Where(h => locationList.Contains(h.entity.LocationId) && (h.entity.EntityType == (int)LocationMapping.UserWise && h.entity.EntityID != h.location.CreatedBy && h.entity.EntityID > 2))
                                                     .Select(h => h.entity.EntityID).ToList().Count() > 0;
 
-                var testMethodMappedWithTest = entities.EntityLocationMapping.Where(x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId) && x.EntityType == (int)EntityTypes.TestMethod).ToList().Count() > 0 ? true : false;
+                var testMethodMappedWithTest = entities.EntityLocationMapping.Where(x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId) && x.EntityType == (int)LocationMapping.TestType).ToList().Count() > 0 ? true : false;
                 var testMethodMappedWithTestWth = entities.CustomParameterLocationMapping.Where(x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId)).ToList().Count() > 0 ? true : false;
                 var plantMapping = entities.LuminometerPlantMapping.Where(x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId)).ToList().Count() > 0 ? true:false;
                 isAssociation = testPointResultCount || user || testMethodMappedWithTest || testMethodMappedWithTestWth || plantMapping;

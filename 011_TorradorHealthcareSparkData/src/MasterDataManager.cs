@@ -2,7 +2,6 @@ namespace Torrador.Healthcare.Spark.Data
 {
     using System.Transactions;
     using Torrador.Healthcare.Spark.Entities;
-    using Torrador.Healthcare.Spark.Entities.Constants;
     using Torrador.Healthcare.Spark.Entities.CustomEntities;
     using Torrador.Healthcare.Spark.Model.Entities;
     using Torrador.Healthcare.Spark.Model.Utilities;

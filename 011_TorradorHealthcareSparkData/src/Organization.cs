@@ -160,7 +160,7 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         var mappingData = new EntityLocationMapping();
                         mappingData.OrganizationId = dataEntry.OrganizationId;
-                        mappingData.EntityType = (int)EntityTypeEnum.CapaComments;
+                        mappingData.EntityType = (int)LocationMapping.CapaComment;
                         mappingData.EntityID = commentId;
                         mappingData.LocationId = locationId;
                         dbContext.EntityLocationMapping.Add(mappingData);
@@ -188,7 +188,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // that are mapped to the comment and also appear in locationFilterId. The list is
                 // read once and reused in the projection.
                 var assignedPlantIds = (from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
-                                        from plant in context.EntityLocationMapping.Where(exp => exp.EntityID == commentId && exp.OrganizationId == organizationId && exp.EntityType == (int)EntityTypeEnum.CapaComments && locationFilterId.Contains(exp.LocationId))
+                                        from plant in context.EntityLocationMapping.Where(exp => exp.EntityID == commentId && exp.OrganizationId == organizationId && exp.EntityType == (int)LocationMapping.CapaComment && locationFilterId.Contains(exp.LocationId))
                                         where location.LocationId == plant.LocationId
                                         select location.LocationId).ToList();
 
@@ -316,7 +316,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // The contact is the earliest-created user whose default organization is this one
                 // and whose role in it is CompanyAdmin. It is null when there is none.
                 var user = context.UserMaster.Where(x => x.DefaultOrganization == organizationId
-                    && x.OrganizationRoleMaster.FirstOrDefault(y => y.OrganizationId == organizationId).RoleLevel == (int)UserRoleLevel.CompanyAdmin).OrderBy(x => x.CreatedDate);
+                    && x.OrganizationRoleMaster.FirstOrDefault(y => y.OrganizationId == organizationId).RoleLevel == (int)RoleLevel.ClientSuperAdmin).OrderBy(x => x.CreatedDate);
                 return user.FirstOrDefault();
             }
         }
@@ -365,8 +365,8 @@ namespace Torrador.Healthcare.Spark.Data
                         context.SaveChanges();
                         // The location mappings are removed after the comment itself, each step in
                         // a separate save.
-                        var assignedLocation = context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)EntityTypeEnum.CapaComments && el.EntityID == comment.CommentId).Select(ex => ex.LocationId).ToList();
-                        context.EntityLocationMapping.RemoveRange(context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)EntityTypeEnum.CapaComments && el.EntityID == comment.CommentId && assignedLocation.Contains(el.LocationId)));
+                        var assignedLocation = context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)LocationMapping.CapaComment && el.EntityID == comment.CommentId).Select(ex => ex.LocationId).ToList();
+                        context.EntityLocationMapping.RemoveRange(context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)LocationMapping.CapaComment && el.EntityID == comment.CommentId && assignedLocation.Contains(el.LocationId)));
                         context.SaveChanges();
                     }
                     else
@@ -428,20 +428,20 @@ namespace Torrador.Healthcare.Spark.Data
                     // are removed, so plants outside the caller's filter keep their mappings.
                     // Example: mapped {1,2,3}, filter {1,2}, assigned {2,4} removes 1, keeps 2 and
                     // 3, and adds 4 below.
-                    context.EntityLocationMapping.RemoveRange(context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)EntityTypeEnum.CapaComments && el.EntityID == comment.CommentId && !assignedLocation.Contains(el.LocationId) && locationFilterId.Contains(el.LocationId)));
+                    context.EntityLocationMapping.RemoveRange(context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)LocationMapping.CapaComment && el.EntityID == comment.CommentId && !assignedLocation.Contains(el.LocationId) && locationFilterId.Contains(el.LocationId)));
 
                     // This query reads the database before SaveChanges, so it still sees the rows
                     // being removed. Those rows are never in assignedLocation, so the Except
                     // result is the same. Except also drops duplicate ids in assignedLocation, so
                     // each new location is mapped once.
-                    var existingAssignedLocation = assignedLocation.ToList().Except(context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)EntityTypeEnum.CapaComments && el.EntityID == comment.CommentId).Select(ex => ex.LocationId).ToList()).ToList();
+                    var existingAssignedLocation = assignedLocation.ToList().Except(context.EntityLocationMapping.Where(el => el.OrganizationId == comment.OrganizationId && el.EntityType == (int)LocationMapping.CapaComment && el.EntityID == comment.CommentId).Select(ex => ex.LocationId).ToList()).ToList();
                     if (existingAssignedLocation != null && existingAssignedLocation.Count > 0)
                     {
                         foreach (var locationId in existingAssignedLocation)
                         {
                             var mappingData = new EntityLocationMapping();
                             mappingData.OrganizationId = comment.OrganizationId;
-                            mappingData.EntityType = (int)EntityTypeEnum.CapaComments;
+                            mappingData.EntityType = (int)LocationMapping.CapaComment;
                             mappingData.EntityID = comment.CommentId;
                             mappingData.LocationId = locationId;
                             context.EntityLocationMapping.Add(mappingData);
@@ -480,7 +480,7 @@ namespace Torrador.Healthcare.Spark.Data
 ,
                         AssignedPlantIds = (
                                   from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
-                                  from plant in context.EntityLocationMapping.Where(exp => exp.EntityID == comments.CommentId && exp.OrganizationId == comments.OrganizationId && exp.EntityType == (int)EntityTypeEnum.CapaComments)
+                                  from plant in context.EntityLocationMapping.Where(exp => exp.EntityID == comments.CommentId && exp.OrganizationId == comments.OrganizationId && exp.EntityType == (int)LocationMapping.CapaComment)
                                   where location.LocationId == plant.LocationId && locationFilterId.Contains(location.LocationId)
                                   select location.LocationId
                               ).ToList()
@@ -584,7 +584,7 @@ namespace Torrador.Healthcare.Spark.Data
                             AssignedPlantIds = (from ex
                                                     in dbContext.EntityLocationMapping
                                                 where ex.EntityID == capaComment.CommentId
-                                                      && ex.EntityType == (int)EntityTypeEnum.CapaComments
+                                                      && ex.EntityType == (int)LocationMapping.CapaComment
                                                 select ex.LocationId).ToList()
                         });
                 // A comment is kept when at least one of its mapped locations appears in
@@ -607,7 +607,7 @@ namespace Torrador.Healthcare.Spark.Data
                     CommentText = capaComment.CommentText,
                     AssignedPlantIds = (
                                   from location in dbContext.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
-                                  from plant in dbContext.EntityLocationMapping.Where(exp => exp.EntityID == capaComment.CommentId && exp.OrganizationId == capaComment.OrganizationId && exp.EntityType == (int)EntityTypeEnum.CapaComments)
+                                  from plant in dbContext.EntityLocationMapping.Where(exp => exp.EntityID == capaComment.CommentId && exp.OrganizationId == capaComment.OrganizationId && exp.EntityType == (int)LocationMapping.CapaComment)
                                   where location.LocationId == plant.LocationId
                                   select location.LocationId
                               ).ToList()
@@ -687,7 +687,7 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         // This collects the distinct ids in assignedLocation that already carry a
                         // comment with the same text. The plant names for those ids are returned.
-                        var existingCCLocationIds = dbContext.CapaComments.Where(expression => expression.OrganizationId == organizationId && expression.CommentText == commentName).SelectMany(cc => dbContext.EntityLocationMapping.Where(elm => elm.OrganizationId == organizationId && elm.EntityID == cc.CommentId && elm.EntityType == (int)EntityTypeEnum.CapaComments && assignedLocation.Contains(elm.LocationId)), (cc, elm) => new { LocationId = elm.LocationId }).Select(ex => ex.LocationId).Distinct();
+                        var existingCCLocationIds = dbContext.CapaComments.Where(expression => expression.OrganizationId == organizationId && expression.CommentText == commentName).SelectMany(cc => dbContext.EntityLocationMapping.Where(elm => elm.OrganizationId == organizationId && elm.EntityID == cc.CommentId && elm.EntityType == (int)LocationMapping.CapaComment && assignedLocation.Contains(elm.LocationId)), (cc, elm) => new { LocationId = elm.LocationId }).Select(ex => ex.LocationId).Distinct();
                         var result = dbContext.LocationMaster.Where(expression => expression.OrganizationId == organizationId && existingCCLocationIds.Contains(expression.LocationId));
                         resultSet = result.Select(location => location.LocationName);
                         commentPlants = result.Select(location => location.LocationName).ToList();
@@ -719,7 +719,7 @@ namespace Torrador.Healthcare.Spark.Data
                         if (dbContext.CapaComments.Any(expression => expression.OrganizationId == organizationId && expression.CommentText == commentName && expression.IsDeleted != true))
                         {
                             // Same lookup as for adding, limited to comments that are not deleted.
-                            var existingCCLocationIds = dbContext.CapaComments.Where(expression => expression.OrganizationId == organizationId && expression.CommentText == commentName && expression.IsDeleted != true).SelectMany(cc => dbContext.EntityLocationMapping.Where(elm => elm.OrganizationId == organizationId && elm.EntityID == cc.CommentId && elm.EntityType == (int)EntityTypeEnum.CapaComments && assignedLocation.Contains(elm.LocationId)), (cc, elm) => new { LocationId = elm.LocationId }).Select(ex => ex.LocationId).Distinct();
+                            var existingCCLocationIds = dbContext.CapaComments.Where(expression => expression.OrganizationId == organizationId && expression.CommentText == commentName && expression.IsDeleted != true).SelectMany(cc => dbContext.EntityLocationMapping.Where(elm => elm.OrganizationId == organizationId && elm.EntityID == cc.CommentId && elm.EntityType == (int)LocationMapping.CapaComment && assignedLocation.Contains(elm.LocationId)), (cc, elm) => new { LocationId = elm.LocationId }).Select(ex => ex.LocationId).Distinct();
                             var plants = dbContext.LocationMaster.Where(expression => expression.OrganizationId == organizationId && existingCCLocationIds.Contains(expression.LocationId));
                             resultSet = plants.Select(location => location.LocationName);
                             commentPlants = plants.Select(location => location.LocationName).ToList();

@@ -36,7 +36,7 @@ namespace Torrador.Healthcare.Spark.Data
                 locationDetails = new List<KeyValuePair<int, string>>();
                 // A facility is an active location with no parent (ParentLocationId 0). An
                 // organization without any yields an empty list, never null.
-                var facilities = context.LocationMaster.Where(loc => loc.OrganizationId == organizationId && loc.ParentLocationId == 0 && loc.Status == (short)AppEnums.LocationStatus.Active)
+                var facilities = context.LocationMaster.Where(loc => loc.OrganizationId == organizationId && loc.ParentLocationId == 0 && loc.Status == (short)LocationStatus.Active)
                        .Select(location => new { locationId = location.LocationId, locationName = location.LocationName }).ToList();
                 if (facilities.Any())
                 {
@@ -645,7 +645,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 // Only mappings on test points not marked deleted are carried
                                 // over.
                                 var mappings = context.TestPointMaster
-                                    .Where(x => x.Status != (short)AppEnums.TestPointStatus.Deleted).Join(
+                                    .Where(x => x.Status != (short)TestPointStatus.Deleted).Join(
                             context.TestPointTestMethodMapping.Where(x => x.OrganizationId == orgnizationId && testmethodstoBeUpdated.Contains(x.TestMethodId)),
                             testpoints => testpoints.TestPointId,
                                         mapping => mapping.TestPointId,
@@ -833,7 +833,7 @@ namespace Torrador.Healthcare.Spark.Data
                             locationmasterDetail.LocationName = record.LocationName;
                             locationmasterDetail.Level = levelId;
                             locationmasterDetail.ParentLocationId = 0;
-                            locationmasterDetail.Status = (short)AppEnums.LocationStatus.Active;
+                            locationmasterDetail.Status = (short)LocationStatus.Active;
                             locationmasterDetail.IsCurrent = true;
                             locationmasterDetail.Description = record.LocationName;
                             locationmasterDetail.CreatedDate = DateTime.UtcNow;

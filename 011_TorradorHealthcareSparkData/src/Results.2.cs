@@ -1,4 +1,3 @@
-using Torrador.Healthcare.Spark.Common.Utilities.AppUtility;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using System;

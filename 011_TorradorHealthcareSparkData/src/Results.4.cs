@@ -15,7 +15,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// Data access for test point results. Each method opens and disposes its own
     /// DataModelContainer, so no tracked entities are shared between calls.
     /// </summary>
-    public class Results
+    public partial class Results
     {
         /// <summary>
         /// Get all the test method base thresholds for the test method
@@ -314,15 +314,15 @@ namespace Torrador.Healthcare.Spark.Data
                             // grades Pass, 200 NeedsCorrection and 300 Fail.
                             if (measurement.ResultValue <= passThreshold)
                             {
-                                measurement.Result = ((int)TestResultType.Pass);
+                                measurement.Result = ((int)TestResult.Pass);
                             }
                             else if (measurement.ResultValue > passThreshold && measurement.ResultValue < failThreshold)
                             {
-                                measurement.Result = ((int)TestResultType.NeedsCorrection);
+                                measurement.Result = ((int)TestResult.Caution);
                             }
                             else if (measurement.ResultValue >= failThreshold)
                             {
-                                measurement.Result = ((int)TestResultType.Fail);
+                                measurement.Result = ((int)TestResult.Fail);
                             }
                         }
 
@@ -421,7 +421,7 @@ namespace Torrador.Healthcare.Spark.Data
                       .Select(t => t.testPointResult.Result).ToList();
 
                     int totalMeasurements = resultData.Count();
-                    int failedMeasurements = resultData.Where(x => x == (int)TestResultType.Fail).Count();
+                    int failedMeasurements = resultData.Where(x => x == (int)TestResult.Fail).Count();
 
                     // When there are no fails the result is 0, so an empty set never reaches the
                     // division. For example, 3 fails out of 12 measurements gives 25.

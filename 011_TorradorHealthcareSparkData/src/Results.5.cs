@@ -6,7 +6,7 @@ namespace Torrador.Healthcare.Spark.Data
     using Torrador.Healthcare.Spark.Entities;
     using Torrador.Healthcare.Spark.Common;
 
-    public class Results
+    public partial class Results
     {
         /// <summary>
         /// This is static, so every pass-rate call replaces the list for all readers.

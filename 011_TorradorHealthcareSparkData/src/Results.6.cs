@@ -113,7 +113,7 @@ namespace Torrador.Healthcare.Spark.Data
                     // This uses the same filter as GetTotalCount, so the result is never above
                     // that count. Only results equal to PASS are counted, after loading them into
                     // memory.
-                    countPass = results.Where(x => x == (short)Resultstatus.PASS).Count();
+                    countPass = results.Where(x => x == (short)TestResult.Pass).Count();
                 }
                 catch (Exception e)
                 {

@@ -12,7 +12,6 @@ namespace Torrador.Healthcare.Spark.Data
 
     public partial class Results
     {
-        public static List<DashBoardView> DashboardResultView { get; set; }
         /// <summary>
         /// Two separate contexts: the first runs GetLocationHierarchy to collect location IDs, the
         /// second queries DashBoardView with them. Results come back ordered by ResultDate, oldest

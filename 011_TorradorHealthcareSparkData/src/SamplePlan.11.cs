@@ -5,8 +5,8 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Data.Common;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Entities.Constants;
 using Torrador.Healthcare.Spark.Model.Enums;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
@@ -14,7 +14,7 @@ using System.Transactions;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class SamplePlan
+    public partial class SamplePlan
     {
         /// <summary>
         /// Returns ids of plans linked to test points at the given locations that the user is not

@@ -1,6 +1,7 @@
 namespace Torrador.Healthcare.Spark.Data
 {
     using Entities;
+    using CustomEntities = Entities.CustomEntities;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -12,7 +12,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// <summary>
     /// Searches active sample plans for an organization within its chosen locations.
     /// </summary>
-    public class SamplePlan
+    public partial class SamplePlan
     {
 
         /// <summary>

@@ -9,7 +9,7 @@ using System.Data;
 using System.Data.Common;
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class SamplePlan
+    public partial class SamplePlan
     {
         public List<string> GetSearchResultForAssignedSamplePlans(int organizationId, PageViewModel pageViewModel, List<int> selectedSamplePlans, int[] locationPlantArray)
         {

@@ -47,7 +47,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                                                    users = context.TestPlanUserMapping.Where(expression => expression.OrganizationId == organizationId
                                                                                                                             && expression.TestPlanId == testPlan.TestPlanId
                                                                                                                             && expression.TestPlanVersion == testPlan.TestPlanVersion).SelectMany(user => context.UserMaster.Where(usr => usr.UserId == user.UserId && usr.DefaultOrganization == user.OrganizationId
-                                                                                                                            && usr.Status == (int)UserMasterEntity.UserMasterStatus.Active), (user, userMaster) => userMaster.FirstName + " " + userMaster.LastName).ToList(),
+                                                                                                                            && usr.Status == (int)UserStatus.Active), (user, userMaster) => userMaster.FirstName + " " + userMaster.LastName).ToList(),
                                                                                    schedule = context.ScheduleDefinitionMaster.FirstOrDefault(expression => expression.OrganizationId == organizationId
                                                                                                                             && expression.ScheduleSourceId == testPlan.TestPlanId)
                                                                                }).Select(x => new ListSamplePlanEntity

@@ -74,7 +74,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Status is stored as an int, so the enum is cast to match. Only drafts are left
                 // out. The query runs at ToList, which must happen before the context is disposed.
-                var testplanIds = context.TestPlanMaster.Where(samplePlan => samplePlan.OrganizationId == orgnizationId && samplePlan.Status != (int)SamplePlanStatus.Draft).Select(samplePlan => samplePlan.TestPlanId);
+                var testplanIds = context.TestPlanMaster.Where(samplePlan => samplePlan.OrganizationId == orgnizationId && samplePlan.Status != (int)TestPlanStatus.Draft).Select(samplePlan => samplePlan.TestPlanId);
                 return testplanIds.ToList();
             }
         }

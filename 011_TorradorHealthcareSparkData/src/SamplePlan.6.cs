@@ -1,7 +1,6 @@
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.EntityModel;
 using Torrador.Healthcare.Spark.Model;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Transactions;
 using Torrador.Healthcare.Spark.Entities;
 using System.Data.SqlClient;
 using Torrador.Healthcare.Spark.Common;
-using Torrador.Healthcare.Spark.EntityModel;
 using Torrador.Healthcare.Spark.Model;
 
 namespace Torrador.Healthcare.Spark.Data

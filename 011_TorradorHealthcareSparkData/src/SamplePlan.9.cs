@@ -10,7 +10,7 @@ using Torrador.Healthcare.Spark.Entities.CustomEntities;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class SamplePlan
+    public partial class SamplePlan
     {
 
         /// <summary>

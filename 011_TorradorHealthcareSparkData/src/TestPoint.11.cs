@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Linq.Expressions;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 
 namespace Torrador.Healthcare.Spark.Data
 {
@@ -45,14 +46,14 @@ namespace Torrador.Healthcare.Spark.Data
                         var matchingTestpoints = containerContext.TestPointMaster
                             .Where(tp => tp.TestPointName == testpoint.TestPointName
                                 && tp.LocationId == testpoint.LocationId
-                                && tp.Status != (int)TestPointStatus.Archive)
+                                && tp.Status != (int)TestPointStatus.Deleted)
                             .Join(
                                 containerContext.TestPlanTestPointMapping.Where(tp => tp.OrganizationId == organizationId),
                                 tpm => tpm.TestPointId,
                                 tptpm => tptpm.TestPointId,
                                 (tpm, tptpm) => new { tpm, tptpm })
                             .Join(
-                                containerContext.TestPlanMaster.Where(sp => sp.OrganizationId == organizationId && sp.Status != (int)TestPlanStatus.Archive),
+                                containerContext.TestPlanMaster.Where(sp => sp.OrganizationId == organizationId && sp.Status != (int)TestPlanStatus.Deleted),
                                 h => h.tptpm.TestPlanId,
                                 spm => spm.TestPlanId,
                                 (h, spm) => h.tptpm.TestPlanId).ToList();

@@ -11,7 +11,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// <summary>
     /// Test Point Service
     /// </summary>
-    public class TestPoint
+    public partial class TestPoint
     {
         /// <summary>
         /// It will delete the Test Points from the database
@@ -68,7 +68,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var plansWithoutTestPoints = context.TestPlanMaster.Where(sp => sp.Status == 1 && sp.TestPlanId != 1 && affectedPlanIds.Contains(sp.TestPlanId) && !context.TestPlanTestPointMapping.Join(context.TestPointMaster.Where(tp => tp.OrganizationId == organizationId && tp.Status == 1), tpm => tpm.TestPointId, tp => tp.TestPointId, (tpm, tp) => new { tpm.TestPlanId }).Any(spm => spm.TestPlanId == sp.TestPlanId)).ToList();
                 plansWithoutTestPoints.ForEach(sp =>
                 {
-                    sp.Status = (short)Status.Inactive;
+                    sp.Status = (short)TestPlanStatus.Inactive;
                 });
 
                 context.SaveChanges();

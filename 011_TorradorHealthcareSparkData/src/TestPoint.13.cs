@@ -5,8 +5,8 @@ using System.Diagnostics;
 using System.Linq;
 
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.EntityModel;
 
 namespace Torrador.Healthcare.Spark.Data
 {

@@ -9,7 +9,7 @@ using Torrador.Healthcare.Spark.Entities.CustomEntities;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class TestPoint
+    public partial class TestPoint
     {
         /// <summary>
         /// Returns 1 when no row with a Status other than 3 has this group and location, 0 when one

@@ -1,4 +1,5 @@
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
 using System;
@@ -32,7 +33,7 @@ namespace Torrador.Healthcare.Spark.Data
                 List<TestPlanTestPointMapping> testPointMapping = context.TestPlanTestPointMapping.Where(x => x.OrganizationId == organizationId).Join(context.TestPointMaster.Where(x => x.OrganizationId == organizationId && x.Status != (int)TestPointStatus.Deleted && x.TestPointName == testPointName && locations.Contains(x.LocationId)), testPlanMapping => testPlanMapping.TestPointId, testPoint => testPoint.TestPointId, (testPlanMapping, testPoint) => testPlanMapping).ToList();
                 if (testPointMapping.Any())
                 {
-                    List<TestPlanMaster> samplePlans = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == (short)Status.Published).ToList();
+                    List<TestPlanMaster> samplePlans = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == (short)TestPlanStatus.Active).ToList();
                     // Filtered in memory: only published plans that hold at least one of those
                     // mappings are checked.
                     List<TestPlanMaster> samplePlanList = samplePlans.Where(x => testPointMapping.Any(y => y.TestPlanId == x.TestPlanId)).ToList();
@@ -51,7 +52,7 @@ namespace Torrador.Healthcare.Spark.Data
                             if (!isLatest)
                             {
                                 TestPlanMaster samplePlanToBeMadeInActive = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.TestPlanId == samplePlan.TestPlanId).FirstOrDefault();
-                                samplePlanToBeMadeInActive.Status = Convert.ToInt16(Status.InActive);
+                                samplePlanToBeMadeInActive.Status = Convert.ToInt16(TestPlanStatus.Inactive);
 
                                 // Each deactivation is saved on its own, so earlier plans stay
                                 // inactive if a later iteration throws.

@@ -91,7 +91,7 @@ namespace Torrador.Healthcare.Spark.Data
                 foreach (var testpointId in testPointIds)
                 {
                     List<int> locationList = new List<int>();
-                    locationList = db_Context.TestPointMaster.Where(exp => exp.OrganizationId == organizationId && exp.TestPointId == testpointId && exp.Status != (int)Enums.Status.Deleted).Select(testPoint => testPoint.LocationId).ToList();
+                    locationList = db_Context.TestPointMaster.Where(exp => exp.OrganizationId == organizationId && exp.TestPointId == testpointId && exp.Status != (int)TestPointStatus.Deleted).Select(testPoint => testPoint.LocationId).ToList();
                     testPointLocationList.Add(locationList);
                 }
 

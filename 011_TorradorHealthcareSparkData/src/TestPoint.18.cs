@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Model = Torrador.Healthcare.Spark.Model;
 using System.Diagnostics;
 using System.Transactions;
@@ -112,7 +113,7 @@ namespace Torrador.Healthcare.Spark.Data
                             // and stays in the group.
                             if (context.LocationMaster.Any(ex => ex.ParentLocationId == removableTestPoint.LocationId && ex.Status == 1))
                             {
-                                removableTestPoint.Status = ((short)(Status.Removed));
+                                removableTestPoint.Status = ((short)(TestPointStatus.Removed));
 
                                 int TestPointGroupId;
                                 // Zero is used when the organization has no test point with a
@@ -130,7 +131,7 @@ namespace Torrador.Healthcare.Spark.Data
                             }
                             else
                             {
-                                removableTestPoint.Status = ((short)(Status.Declined));
+                                removableTestPoint.Status = ((short)(TestPointStatus.Declined));
                             }
                             removableTestPoint.LastEditedBy = userId;
                             removableTestPoint.LastEditDate = System.DateTime.UtcNow;
@@ -189,7 +190,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 AreadyCopiedTestPoint.TestPointVersion = testPointMaster.TestPointVersion;
                                 AreadyCopiedTestPoint.LocationId = testPointMaster.LocationId;
                                 AreadyCopiedTestPoint.TestPointName = testPointMaster.TestPointName;
-                                AreadyCopiedTestPoint.Status = ((short)(Status.Active));
+                                AreadyCopiedTestPoint.Status = ((short)(TestPointStatus.Active));
                                 AreadyCopiedTestPoint.IsCurrent = testPointMaster.IsCurrent;
                                 AreadyCopiedTestPoint.Description = testPointMaster.Description;
                                 // The new copy joins the group settled in the first loop.

@@ -123,8 +123,8 @@ namespace Torrador.Healthcare.Spark.Data
 
                 testPlansToApprove.ForEach(sp =>
                 {
-                    sp.Status = (int)Constants.TestPlanStatus.Approved;
-                    sp.StatusOld = (int)Constants.TestPlanStatus.Old;
+                    sp.Status = (int)TestPlanStatus.Active;
+                    sp.StatusOld = (int)TestPlanStatus.Inactive;
                     sp.UserIdUpdated = userId;
 
                     sp.DateUpdated = DateTime.UtcNow;

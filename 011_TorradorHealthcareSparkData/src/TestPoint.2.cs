@@ -10,7 +10,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// <summary>
     /// Test point
     /// </summary>
-    public class TestPoint
+    public partial class TestPoint
     {
         /// <summary>
         ///  save the data in TestPointMaster, TestPointTestMethodMapping and TestPointCustomParameterMapping Table

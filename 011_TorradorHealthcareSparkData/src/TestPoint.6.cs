@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Transactions;
-using Torrador.Healthcare.Spark.Common.ExceptionHandling;
-using Torrador.Healthcare.Spark.Common.Repositories;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 

@@ -1,5 +1,4 @@
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Entities.StoreProcedureEntities;
 using Torrador.Healthcare.Spark.Model.Base;
 using SparkCommon = Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities;
@@ -15,7 +14,7 @@ using System.Transactions;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class TestPoint
+    public partial class TestPoint
     {
         /// <summary>
         /// Returns the new test point id when a copy is created at the location. When a copy with a

@@ -1,6 +1,5 @@
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.EntityModel;
 using System;
 using System.Linq;
 
@@ -25,7 +24,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // Only active points in the group get a row, and the TestPointId on the passed
                     // mapping is not used in this branch.
-                    var testPoints = contextForTrnsction.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.Status == (byte)StatusEnum.Active).Select(testPoint => testPoint.TestPointId).ToList(); //To get all Test Points under the Test Point Group Id if isToApplyChangesToAll is true
+                    var testPoints = contextForTrnsction.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.Status == (byte)TestPointStatus.Active).Select(testPoint => testPoint.TestPointId).ToList(); //To get all Test Points under the Test Point Group Id if isToApplyChangesToAll is true
                     // An empty group adds nothing, yet SaveChanges still runs and the method
                     // returns true.
                     var j = testPoints.Count;
@@ -51,7 +50,7 @@ namespace Torrador.Healthcare.Spark.Data
                             // limits unset.
                             if (selectedTestTypePassValue != 0.00m || selectedTestTypeFailValue != 0.00m)//Threshold values for non Qualitative Test Method Types are only Modifiable
                             {
-                                if (organizationTMethodVersions.ThresholdType != (short)ThresholdType.Qualitative)
+                                if (organizationTMethodVersions.ThresholdType != (short)TestMethodThresholdType.PassFail)
                                 {
                                     newtstPointTestMethodMapping.ATPPassThreshold = selectedTestTypePassValue;
                                     newtstPointTestMethodMapping.ATPFailThreshold = selectedTestTypeFailValue;
@@ -80,7 +79,7 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         if (selectedTestTypePassValue != 0.00m || selectedTestTypeFailValue != 0.00m)//Threshold values for non Qualitative Test Method Types are only Modifiable
                         {
-                            if (organizationTMethodVersions.ThresholdType != (short)ThresholdType.Qualitative)
+                            if (organizationTMethodVersions.ThresholdType != (short)TestMethodThresholdType.PassFail)
                             {
                                 newtstPointTestMethodMapping.ATPPassThreshold = selectedTestTypePassValue;
                                 newtstPointTestMethodMapping.ATPFailThreshold = selectedTestTypeFailValue;

@@ -10,7 +10,7 @@ using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class User
+    public partial class User
     {
         public KeyValuePair<int, string> ValidateUser(string logOnId, string domain)
         {

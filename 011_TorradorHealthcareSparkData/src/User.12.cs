@@ -11,7 +11,7 @@ using System.Transactions;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class User
+    public partial class User
     {
         ///<Description>Get User For test Plan</Description>
 

@@ -1,6 +1,5 @@
-using Torrador.Healthcare.Spark.Common.Constants;
-using Torrador.Healthcare.Spark.Common.Utilities;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
 using System;
@@ -41,10 +40,10 @@ namespace Torrador.Healthcare.Spark.Data
                         .Where(x => context.EntityLocationMapping.Where(x1 => x1.LocationId == plantId && x1.EntityID == x.UserId).Any())
                         .Where(user => user.DefaultOrganization == organizationId &&
                         user.UserId != 1 &&
-                        user.Status == (int)Status.Active &&
+                        user.Status == (int)UserStatus.Active &&
                          selectedUserId.Contains(user.UserId))
                         .SelectMany(user => user.OrganizationRoleMaster, (user, role) => new { user, role })
-                        .Where(h => h.role.RoleLevel >= (int)UserRoles.ReliabilityEngineer)
+                        .Where(h => h.role.RoleLevel >= (int)RoleLevel.ClientSuperAdmin)
                         .Select(x => new UserListViewModel
                         {
                             Name = x.user.FirstName + Constants.SpaceSeparator + x.user.LastName,
@@ -57,10 +56,10 @@ namespace Torrador.Healthcare.Spark.Data
                     users = context.UserMaster
                         .Where(user => user.DefaultOrganization == organizationId &&
                         user.UserId != 1 &&
-                        user.Status == (int)Status.Active &&
+                        user.Status == (int)UserStatus.Active &&
                         selectedUserId.Contains(user.UserId))
                         .SelectMany(user => user.OrganizationRoleMaster, (user, role) => new { user, role })
-                        .Where(h => h.role.RoleLevel >= (int)UserRoles.ReliabilityEngineer)
+                        .Where(h => h.role.RoleLevel >= (int)RoleLevel.ClientSuperAdmin)
                         .Select(x => new UserListViewModel
                         {
                             Name = x.user.FirstName + Constants.SpaceSeparator + x.user.LastName,

@@ -9,8 +9,6 @@ namespace Torrador.Healthcare.Spark.Data
     using Entity = Torrador.Healthcare.Spark.Entities;
     using Entities = Torrador.Healthcare.Spark.Entities.CustomEntities;
     using Model = Torrador.Healthcare.Spark.Model;
-    using EntityModel = Torrador.Healthcare.Spark.EntityModel.CustomEntities;
-    using Torrador.Healthcare.Spark.Common.Constants;
     using Torrador.Healthcare.Spark.Common;
     using System.Security.Cryptography;
 
@@ -56,16 +54,16 @@ namespace Torrador.Healthcare.Spark.Data
             using (Entity.DataModelContainer context = new Entity.DataModelContainer())
             {
                 listOfPlants = context.EntityLocationMapping.Where(entity => entity.OrganizationId == organizationId &&
-                entity.EntityType == (int)EntityModel.EntityType.USR && entity.EntityID == userId).Select(entity => entity.LocationId).ToList();
+                entity.EntityType == (int)LocationMapping.UserWise && entity.EntityID == userId).Select(entity => entity.LocationId).ToList();
                 // Only active admins whose default organization is this one, excluding user 1. If
                 // the caller is not among them, the result is always false.
                 var userlist = context.UserMaster.Where(user => user.DefaultOrganization == organizationId && user.UserId != 1
-                && user.Status == (int)Constants.EntityStatus.Active && user.CurrentRole == (int)DefaultOrganizationRole.Admin)
+                && user.Status == (int)UserStatus.Active && user.CurrentRole == (int)RoleId.Administrator)
                 .Select(user => user.UserId).ToList();
                 foreach (int plant in listOfPlants)
                 {
                     List<int> assignedLocationList =
-                        context.EntityLocationMapping.Where(a => a.OrganizationId == organizationId && a.EntityType == (int)EntityModel.EntityType.USR && a.LocationId == plant
+                        context.EntityLocationMapping.Where(a => a.OrganizationId == organizationId && a.EntityType == (int)LocationMapping.UserWise && a.LocationId == plant
                     && userlist.Contains(a.EntityID)).Select(a => a.EntityID).ToList();
 
                     // True only when this user is the single qualifying admin mapped to the plant.

@@ -1,6 +1,6 @@
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Entities.Resources;
+using Torrador.Healthcare.Spark.Common;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
@@ -24,7 +24,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // in memory, one user at a time.
                 var userList = objSparkEntities.UserMaster.Where(x =>
                                                             x.DefaultOrganization == organizationId
-                                                            && x.Status != (int)Status.Deleted
+                                                            && x.Status != (int)UserStatus.Deleted
                                                             && x.Email != null
                                                             && x.Email != "").ToList()
                                                         .OrderBy(x => x.UserId)
@@ -40,13 +40,13 @@ namespace Torrador.Healthcare.Spark.Data
                                                             DefaultOrganizationName = x.OrganizationMaster1 != null ? x.OrganizationMaster1.OrganizationName : string.Empty,
                                                             Status = x.Status,
                                                             StatusName =
-                                                                x.Status == (int)Status.Active
+                                                                x.Status == (int)UserStatus.Active
                                                                     ? EnumExtension.GetDescription(
                                                                         ConfigurationStatus.Enabled)
-                                                                    : (x.Status == (int)Status.Inactive
+                                                                    : (x.Status == (int)UserStatus.Inactive
                                                                         ? EnumExtension.GetDescription(
                                                                             ConfigurationStatus.Disabled)
-                                                                        : EnumExtension.GetDescription(Status.Deleted)),
+                                                                        : EnumExtension.GetDescription(UserStatus.Deleted)),
                                                             RolesList = x.UserOrganizationRoleMapping.Select(userorg => userorg.RoleMaster.RoleName).ToList(),
                                                             RoleLevelsList = x.UserOrganizationRoleMapping.Select(userorgmap =>
                                                                                                 userorgmap.RoleMaster.RoleLevel).Distinct().ToList(),

@@ -6,7 +6,7 @@ using Torrador.Healthcare.Spark.Entities.CustomEntities;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class User
+    public partial class User
     {
         /// <summary>
         /// This method gets all Users

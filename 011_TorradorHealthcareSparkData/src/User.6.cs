@@ -1,6 +1,7 @@
 namespace Torrador.Healthcare.Spark.Data
 {
     using Spark.Entities;
+    using Torrador.Healthcare.Spark.Common;
     using Spark.Entities.CustomEntities;
     using System;
     using System.Collections.Generic;
@@ -9,7 +10,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// <summary>
     /// Class represents User
     /// </summary>
-    public class User
+    public partial class User
     {
         #region Public Methods
 
@@ -44,13 +45,13 @@ namespace Torrador.Healthcare.Spark.Data
                     var Inactiveplants = (from entity in context.EntityLocationMapping.Where(x => x.OrganizationId == organizationId)
                                           join location in context.LocationMaster
                                           on entity.LocationId equals location.LocationId
-                                          select new { entity, location }).Where(x => x.location.Status == (short)Status.Inactive)
+                                          select new { entity, location }).Where(x => x.location.Status == (short)LocationStatus.Deleted)
                                           .Select(x => x.location.LocationId).ToList();
                     IQueryable<UserMaster> expression1 = context.UserMaster.Where(expression => ((int?)expression.DefaultOrganization == organizationId) && (expression.UserId != 1) && (context.EntityLocationMapping.Any(x => (Inactiveplants.Contains(x.LocationId) && x.EntityID == expression.UserId))));
                     var Activeplants = (from entity in context.EntityLocationMapping.Where(x => x.OrganizationId == organizationId)
                                         join location in context.LocationMaster
                                         on entity.LocationId equals location.LocationId
-                                        select new { entity, location }).Where(x => x.location.Status == (short)Status.Active)
+                                        select new { entity, location }).Where(x => x.location.Status == (short)LocationStatus.Active)
                                         .Select(x => x.location.LocationId).ToList();
                     IQueryable<UserMaster> expression2 = context.UserMaster.Where(expression => ((int?)expression.DefaultOrganization == organizationId) && (expression.UserId != 1) && (context.EntityLocationMapping.Any(x => (Activeplants.Contains(x.LocationId) && x.EntityID == expression.UserId))));
                     // Keeps users mapped to at least one inactive site and to no active site. For

@@ -57,8 +57,8 @@ namespace Torrador.Healthcare.Spark.Data
             using ( DataModelContainer dbContext = new DataModelContainer( ) )
             {
                 // Accounts whose first name is "Default" are never returned.
-                var list = dbContext.UserMaster.Where( user => user.FirstName != "Default" && user.Status == ( short ) Common.EnumUserStatus.ACTIVE
-                    && user.CurrentRole == ( short ) Common.EnumRoleID.AdminRole )
+                var list = dbContext.UserMaster.Where( user => user.FirstName != "Default" && user.Status == ( short ) Common.UserStatus.Active
+                    && user.CurrentRole == ( short ) Common.RoleId.Administrator )
                     .Select( user => new
                     {
                         user.UserId
@@ -107,7 +107,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 foreach ( UserMaster u in userMasterListFiltered )
                 {
-                    u.Status = ( Int16 ) Common.EnumUserStatus.LOCKED;
+                    u.Status = ( Int16 ) Common.UserStatus.Locked;
 
                     dbContext.Entry( u ).State = EntityState.Modified;
 

@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Linq.Expressions;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.Entities.Common;
-using Torrador.Healthcare.Spark.EntityModel;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Model.Common;
 using Torrador.Healthcare.Spark.Common;
@@ -94,9 +92,9 @@ namespace Torrador.Healthcare.Spark.Data
                         // PlantIds are deleted, so locations outside the filter survive. Example:
                         // mapped {1,2,5}, PlantIds {1,3}, filter {1,2,3}: 2 is removed, 5 is kept
                         // and 3 is added.
-                        context.EntityLocationMapping.RemoveRange(context.EntityLocationMapping.Where(el => el.OrganizationId == user.DefaultOrganization && el.EntityType == (int)EntityType.User && el.EntityID == user.UserId && !PlantIds.Contains(el.LocationId) && locationFilterId.Contains(el.LocationId)));
+                        context.EntityLocationMapping.RemoveRange(context.EntityLocationMapping.Where(el => el.OrganizationId == user.DefaultOrganization && el.EntityType == (int)LocationMapping.UserWise && el.EntityID == user.UserId && !PlantIds.Contains(el.LocationId) && locationFilterId.Contains(el.LocationId)));
 
-                        List<int> newPlantIds = PlantIds.ToList().Except(context.EntityLocationMapping.Where(el => el.OrganizationId == user.DefaultOrganization && el.EntityType == (int)EntityType.User && el.EntityID == user.UserId).Select(ex => ex.LocationId).ToList()).ToList();
+                        List<int> newPlantIds = PlantIds.ToList().Except(context.EntityLocationMapping.Where(el => el.OrganizationId == user.DefaultOrganization && el.EntityType == (int)LocationMapping.UserWise && el.EntityID == user.UserId).Select(ex => ex.LocationId).ToList()).ToList();
 
                         if (newPlantIds != null && newPlantIds.Count > 0)
                         {
@@ -105,7 +103,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 EntityLocationMapping entityLocation = new EntityLocationMapping();
                                 entityLocation.OrganizationId = user.DefaultOrganization;
                                 entityLocation.LocationId = item;
-                                entityLocation.EntityType = (int)EntityType.User;
+                                entityLocation.EntityType = (int)LocationMapping.UserWise;
                                 entityLocation.EntityID = user.UserId;
                                 entityLocation.PrimaryLocationId = primaryLocation;
                                 context.EntityLocationMapping.Add(entityLocation);
@@ -120,7 +118,7 @@ namespace Torrador.Healthcare.Spark.Data
                         {
                             // Only rows whose primary location differs are touched. Rows just
                             // added already carry primaryLocation and are skipped.
-                            var primaryLocationMapping = context.EntityLocationMapping.Where(el => el.OrganizationId == user.DefaultOrganization && el.EntityType == (int)EntityType.User && el.EntityID == user.UserId && el.LocationId == locationId && el.PrimaryLocationId != primaryLocation).FirstOrDefault();
+                            var primaryLocationMapping = context.EntityLocationMapping.Where(el => el.OrganizationId == user.DefaultOrganization && el.EntityType == (int)LocationMapping.UserWise && el.EntityID == user.UserId && el.LocationId == locationId && el.PrimaryLocationId != primaryLocation).FirstOrDefault();
                             if (primaryLocationMapping != null)
                             {
                                 primaryLocationMapping.PrimaryLocationId = primaryLocation;

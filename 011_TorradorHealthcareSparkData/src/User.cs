@@ -1,4 +1,5 @@
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using System;
 using System.Collections.Generic;
@@ -71,7 +72,7 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         // Deleted users are skipped, so their e-mail can be used again. Unlike
                         // login names, the e-mail is not lowercased here.
-                        if (dbConObj.UserMaster.Where(x => x.Status != (short)Constants.UserStatus.Deleted).Count(expression => string.Compare(expression.Email, emailId) == 0) > 0)
+                        if (dbConObj.UserMaster.Where(x => x.Status != (short)UserStatus.Deleted).Count(expression => string.Compare(expression.Email, emailId) == 0) > 0)
                         {
                             return true;
                         }
@@ -81,7 +82,7 @@ namespace Torrador.Healthcare.Spark.Data
                     // e-mail is not a duplicate.
                     if (userId != 0)
                     {
-                        if (dbConObj.UserMaster.Where(x => x.Status != (short)Constants.UserStatus.Deleted).Count(expression => string.Compare(expression.Email, emailId) == 0 && expression.UserId != userId) > 0)
+                        if (dbConObj.UserMaster.Where(x => x.Status != (short)UserStatus.Deleted).Count(expression => string.Compare(expression.Email, emailId) == 0 && expression.UserId != userId) > 0)
                         {
                             return true;
                         }
@@ -106,7 +107,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // Both sides are lowercased, so login names that differ only in case count as
                     // duplicates.
-                    if (dbConObj.UserMaster.Where(x => x.Status != (short)Constants.UserStatus.Deleted).Any(expression => expression.LoginName.ToLower() == logOnName.ToLower()))
+                    if (dbConObj.UserMaster.Where(x => x.Status != (short)UserStatus.Deleted).Any(expression => expression.LoginName.ToLower() == logOnName.ToLower()))
                     {
                         return true;
                     }
@@ -114,7 +115,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 if (userId != 0)
                 {
-                    if (dbConObj.UserMaster.Where(x => x.Status != (short)Constants.UserStatus.Deleted).Any(expression => expression.LoginName.ToLower() == logOnName.ToLower() && expression.UserId != userId))
+                    if (dbConObj.UserMaster.Where(x => x.Status != (short)UserStatus.Deleted).Any(expression => expression.LoginName.ToLower() == logOnName.ToLower() && expression.UserId != userId))
                     {
                         return true;
                     }

@@ -10,7 +10,7 @@ using System.Data.Entity.Infrastructure;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public class Locations
+    public partial class Locations
     {
         /// <summary>
         /// Update location with description.

@@ -733,5 +733,10 @@ namespace Torrador.Healthcare.Spark.Common
         public static string Error_DateRangeAndRetest = "DateRange_Retest";
 
         public static string Error_Retest = "Retest";
+
+        /// <summary>
+        /// Separator between a user's first and last name.
+        /// </summary>
+        public const string SpaceSeparator = " ";
     }
 }

@@ -401,6 +401,12 @@ namespace Torrador.Healthcare.Spark.Common
     /// </summary>
     public enum LocationLevel
     {
+        /// <summary>
+        /// Above the first level: a first-level location has ParentLocationId 0.
+        /// </summary>
+        [Description("Root")]
+        Root = 0,
+
         [Description("Level1")]
         Level1 = 1,
 
@@ -458,7 +464,19 @@ namespace Torrador.Healthcare.Spark.Common
         Deleted,
 
         [Description("LocStatus_Locked")]
-        Locked
+        Locked,
+
+        /// <summary>
+        /// Same value as Active; the data layer names it in upper case.
+        /// </summary>
+        [Description("LocStatus_Active")]
+        ACTIVE = Active,
+
+        /// <summary>
+        /// Same value as Deleted; the data layer names it in upper case.
+        /// </summary>
+        [Description("LocStatus_InActive")]
+        DELETED = Deleted
     }
 
     /// <summary>

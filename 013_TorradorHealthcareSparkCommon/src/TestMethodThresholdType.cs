@@ -9,6 +9,12 @@ namespace Torrador.Healthcare.Spark.Common
     /// </summary>
     public enum TestMethodThresholdType
     {
+        /// <summary>
+        /// No threshold type known, for a result whose test method has no version.
+        /// </summary>
+        [Description("Undefined")]
+        Undefined = 0,
+
         [Description("TestTypeValues Pass/Fail values")]
         PassFail = 1,
 

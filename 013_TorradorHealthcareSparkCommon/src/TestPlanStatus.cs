@@ -14,6 +14,12 @@ namespace Torrador.Healthcare.Spark.Common
         Active = 1,
 
         [Description("TestPlanStatus_Deleted")]
-        Deleted = 2
+        Deleted = 2,
+
+        /// <summary>
+        /// A sample plan not yet published; left out of the sample plan id lists.
+        /// </summary>
+        [Description("TestPlanStatus_Draft")]
+        Draft = 3
     }
 }

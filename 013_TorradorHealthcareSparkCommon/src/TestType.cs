@@ -17,6 +17,30 @@ namespace Torrador.Healthcare.Spark.Common
         /// other test type
         /// </summary>
         [Description("TestTypeOthers")]
-        Other                
+        Other,
+
+        /// <summary>
+        /// Functional test, measured in PSI.
+        /// </summary>
+        [Description("TestTypeFunctional")]
+        Functional,
+
+        /// <summary>
+        /// Functional test under load, measured as a fall-off in percent.
+        /// </summary>
+        [Description("TestTypeLoadedFunctional")]
+        LoadedFunctional,
+
+        /// <summary>
+        /// Operational pressure test, measured as a fall-off in percent.
+        /// </summary>
+        [Description("TestTypeOperationalPressure")]
+        OperationalPressure,
+
+        /// <summary>
+        /// Go/no-go test, graded without thresholds.
+        /// </summary>
+        [Description("TestTypeGoNoGo")]
+        GoNoGo
     }
 }

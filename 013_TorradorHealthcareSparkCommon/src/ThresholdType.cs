@@ -23,7 +23,31 @@ namespace Torrador.Healthcare.Spark.Common
         /// TestTypeValues including Numeric values
         /// </summary>
         [Description("TestTypeValues including numeric values")]
-        OtherTestTypesNumericValues
+        OtherTestTypesNumericValues,
+
+        /// <summary>
+        /// Associate threshold pair of a test point's overridden thresholds.
+        /// </summary>
+        [Description("ATP threshold")]
+        ATPThreshold,
+
+        /// <summary>
+        /// Associate threshold pair under load.
+        /// </summary>
+        [Description("Loading ATP threshold")]
+        LoadingATPThreshold,
+
+        /// <summary>
+        /// Threshold of a functional test, measured in PSI.
+        /// </summary>
+        [Description("Functional threshold")]
+        FunctionalThreshold,
+
+        /// <summary>
+        /// Fall-off threshold under load, measured in percent.
+        /// </summary>
+        [Description("Loading fall-off threshold")]
+        LoadingFalloffThreshold
     }
 
     /// <summary>

@@ -29,6 +29,12 @@ namespace Torrador.Healthcare.Spark.Common
         /// Status = Deleted
         /// </summary>
         [Description("Deleted")]
-        Deleted = 4
+        Deleted = 4,
+
+        /// <summary>
+        /// Same value as Deleted; the data layer names it in upper case.
+        /// </summary>
+        [Description("Deleted")]
+        DELETED = Deleted
     }
 }

@@ -1,4 +1,5 @@
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -52,7 +53,7 @@ namespace Torrador.Healthcare.Spark.Data.Masters
 
                         newEntryLocation.OrganizationId = OrganizationId;
                         newEntryLocation.LocationId = plantId;
-                        newEntryLocation.EntityType = (int)Enums.EntityType.User;
+                        newEntryLocation.EntityType = (int)LocationMapping.UserWise;
                         newEntryLocation.EntityID = userId; // user id
                         // Every new row gets the same primaryLocation, and it is not checked
                         // against PlantsIds.
@@ -80,7 +81,7 @@ namespace Torrador.Healthcare.Spark.Data.Masters
             {
                 // Contains becomes an IN filter. An empty locationFilterId gives an empty result.
                 var items = dataContainer.EntityLocationMapping.Where(a => a.OrganizationId == organizationId)
-                                          .Where(a => a.EntityType == (int)Enums.EntityType.User)
+                                          .Where(a => a.EntityType == (int)LocationMapping.UserWise)
                                           .Where(a => a.EntityID == userId)
                                           .Where(a => locationFilterId.Contains(a.LocationId))
                                           .Select(a => new { a.LocationId }); 
@@ -107,11 +108,11 @@ namespace Torrador.Healthcare.Spark.Data.Masters
                 // The join drops mappings whose location is not Active, and locations missing from
                 // LocationMaster.
                 var items = from a in dataContainer.EntityLocationMapping.Where(a => a.OrganizationId == organizationId
-                                && a.EntityType == (int)Enums.EntityType.User
+                                && a.EntityType == (int)LocationMapping.UserWise
                                 && a.EntityID == userId
                                 && locationFilterId.Contains(a.LocationId))
                             join location in dataContainer.LocationMaster on a.LocationId equals location.LocationId
-                            where location.Status == (int)Enums.EntityStatus.Active
+                            where location.Status == (int)LocationStatus.Active
                             select new { location.LocationId };
                 foreach (var a in items.ToList())
                 {
@@ -135,7 +136,7 @@ namespace Torrador.Healthcare.Spark.Data.Masters
             {
                 // locationFilterId does not narrow this query.
                 var items = dataContainer.EntityLocationMapping.Where(a => a.OrganizationId == organizationId)
-                                 .Where(a => a.EntityType == (int)Enums.EntityType.User)
+                                 .Where(a => a.EntityType == (int)LocationMapping.UserWise)
                                 .Where(a => a.EntityID == userId)
                                          .Select(a => new { a.PrimaryLocationId });
                 // Only the first row's PrimaryLocationId is taken, and row order is unspecified.
@@ -161,7 +162,7 @@ namespace Torrador.Healthcare.Spark.Data.Masters
             {
                 // This picks the lowest facility id. For facilities 7, 3 and 12 it is 3. It throws
                 // when no facility-level location exists.
-                int defaultPrimaryLocationId = dataContainer.LocationMaster.Where(x => x.Level == (int)Enums.LocationLevel.Facility).Select(x => x.LocationId).Min();
+                int defaultPrimaryLocationId = dataContainer.LocationMaster.Where(x => x.Level == (int)LocationLevel.Level1).Select(x => x.LocationId).Min();
                 // Every mapping row, for every organization and entity type, is loaded and
                 // updated. Wait blocks until all rows are enumerated.
                 dataContainer.EntityLocationMapping.ForEachAsync(x => x.PrimaryLocationId = defaultPrimaryLocationId).Wait();
