@@ -1,6 +1,7 @@
 namespace Torrador.Healthcare.Spark.Business
 {
     using System.Collections.Generic;
+    using Torrador.Healthcare.Spark.Business.Extensions;
 
     /// <summary>
     /// The readiness requirements read from the analyzer's requirements file (Spark.xml or MDS.xml)
@@ -410,15 +411,5 @@ namespace Torrador.Healthcare.Spark.Business
         public string SQLPathKeyName { get; set; }
 
         public List<Key> Keys { get; set; }
-    }
-
-    /// <summary>
-    /// A registry key given as its parent's path and its own name.
-    /// </summary>
-    public class Key
-    {
-        public string Parent { get; set; }
-
-        public string Sub { get; set; }
     }
 }
