@@ -36,5 +36,10 @@ namespace Torrador.Healthcare.Spark.Entities
         public int CreatedBy { get; set; }
         public Nullable<System.DateTime> LastEditDate { get; set; }
         public Nullable<int> LastEditedBy { get; set; }
+        public bool IsDeleted { get; set; }
+        public bool IsScheduled { get; set; }
+        public Nullable<short> StatusOld { get; set; }
+        public Nullable<int> UserIdUpdated { get; set; }
+        public Nullable<System.DateTime> DateUpdated { get; set; }
     }
 }

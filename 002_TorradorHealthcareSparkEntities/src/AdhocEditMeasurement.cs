@@ -1,0 +1,22 @@
+using System;
+namespace Torrador.Healthcare.Spark.Entities
+{
+    public partial class AdhocEditMeasurement
+    {
+        public int Id { get; set; }
+        public int OrganizationId { get; set; }
+        public long AdhocResultId { get; set; }
+        public short AdhocMeasurementId { get; set; }
+        public string ReasonForChange { get; set; }
+        public System.DateTime EditDate { get; set; }
+        public int EditedBy { get; set; }
+        public Nullable<short> OldResult { get; set; }
+        public Nullable<short> NewResult { get; set; }
+        public Nullable<double> OldResultValue { get; set; }
+        public Nullable<double> NewResultValue { get; set; }
+        public string OldCapaComments { get; set; }
+        public string NewCapaComments { get; set; }
+        public string OldTester { get; set; }
+        public string NewTester { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+namespace Torrador.Healthcare.Spark.Entities
+{
+    public partial class CountryTimezoneMapping
+    {
+        public short CountryId { get; set; }
+        public short TimezoneId { get; set; }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+namespace Torrador.Healthcare.Spark.Entities.CustomEntities
+{
+    /// <summary>
+    /// One result row of the report dashboard procedure.
+    /// </summary>
+    public class ReportDashBoardView
+    {
+        /// <summary>
+        /// The result id.
+        /// </summary>
+        public long ResultId { get; set; }
+
+        /// <summary>
+        /// The test plan id.
+        /// </summary>
+        public int TestPlanId { get; set; }
+
+        /// <summary>
+        /// The test method id.
+        /// </summary>
+        public short TestMethodId { get; set; }
+
+        /// <summary>
+        /// The location id.
+        /// </summary>
+        public Nullable<int> LocationId { get; set; }
+
+        /// <summary>
+        /// The tester id.
+        /// </summary>
+        public Nullable<int> TesterId { get; set; }
+
+        /// <summary>
+        /// The result.
+        /// </summary>
+        public Nullable<short> Result { get; set; }
+
+        /// <summary>
+        /// The result value.
+        /// </summary>
+        public Nullable<double> ResultValue { get; set; }
+
+        /// <summary>
+        /// The retest.
+        /// </summary>
+        public bool Retest { get; set; }
+
+        /// <summary>
+        /// The re test order.
+        /// </summary>
+        public Nullable<int> ReTestOrder { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+namespace Torrador.Healthcare.Spark.Entities
+{
+    public partial class LicenseTypeMaster
+    {
+        public short LicenseTypeId { get; set; }
+    }
+}
