@@ -1,4 +1,4 @@
-namespace Torrador.Healthcare.Spark.Web
+namespace Torrador.Healthcare.Spark.Model
 {
     /// <summary>
     /// The user preferences form: name, pin, language and the secret question with its answer.
