@@ -42,7 +42,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                                            PassThreshold = testTypeVersions.PassThreshold,
                                                                            ThresholdType = testTypeVersions.ThresholdType,
                                                                            TestMethodSelected = testType.IsApplicable,
-                                                                           LocationId = testType.LocationId,
+                                                                           LocationId = (int)testType.LocationId,
                                                                            ShortName = testTypeVersions.ShortName,
                                                                            LocationName = (from location in context.LocationMaster
                                                                                            where location.OrganizationId == organizationId && testType.LocationId == location.LocationId

@@ -8,8 +8,6 @@ using System.Configuration;
 using System.Net.Http;
 using System;
 using System.Net.Mail;
-using Torrador.Healthcare.Spark.Model.Request;
-using Torrador.Healthcare.Spark.Model.Response;
 using System.Data.SqlClient;
 using System.Data;
 

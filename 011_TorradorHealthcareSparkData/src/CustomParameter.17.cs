@@ -51,7 +51,7 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 if (pageViewModel.LocationID != null)
                 {
-                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => x.LocationId == pageViewModel.LocationID).ToList();
+                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => pageViewModel.LocationID.Contains(x.LocationId)).ToList();
                 }
                 if (pageViewModel.Status != null)
                 {

@@ -72,7 +72,7 @@ namespace Torrador.Healthcare.Spark.Data
                     query = query.Where(x => x.AssignedLocation.All(e => locationFilterId.Contains(e))).ToList();
 
                 if (pageViewModel.LocationID != null)
-                    query = query.Where(x => x.AssignedLocation.Contains((int)pageViewModel.LocationID)).ToList();
+                    query = query.Where(x => x.AssignedLocation.Any(pageViewModel.LocationID.Contains)).ToList();
 
                 if (pageViewModel.Status != null)
                     query = query.Where(x => x.Status == pageViewModel.Status).ToList();

@@ -9,7 +9,6 @@ using Torrador.Healthcare.Spark.Entities;
 using Model = Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Common;
-using EntityModel = Torrador.Healthcare.Spark.EntityModel;
 
 namespace Torrador.Healthcare.Spark.Data
 {
@@ -39,7 +38,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         PassThreshold = testTypeVersions.PassThreshold,
                                         ThresholdType = testTypeVersions.ThresholdType,
                                         TestMethodSelected = testType.IsApplicable,
-                                        LocationId = testType.LocationId,
+                                        LocationId = (int)testType.LocationId,
                                         LocationName = context.LocationMaster.Where(location => location.OrganizationId == organizationId && testType.LocationId == location.LocationId).Select(location => location.LocationName).FirstOrDefault(),
                                         IsAssociatedToTestPoint =
                         (

@@ -59,8 +59,8 @@ namespace Torrador.Healthcare.Spark.Data
 
                 if (pageViewModel.LocationID != null)
                 {
-                    // Exact, case-sensitive match against the location name.
-                    data = data.Where(x => x.LocationName == pageViewModel.LocationID).ToList();
+                    // Keeps the test types of the listed locations.
+                    data = data.Where(x => pageViewModel.LocationID.Contains(x.LocationId)).ToList();
                 }
 
                 if (pageViewModel.Status != null)

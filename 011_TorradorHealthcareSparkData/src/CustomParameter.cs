@@ -127,7 +127,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Every filter from here on runs in memory on the materialized list.
                 if (pageViewModel.LocationID != null)
                 {
-                    listModel = listModel.Where(x => x.ParameterId == pageViewModel.LocationID).ToList();
+                    listModel = listModel.Where(x => pageViewModel.LocationID.Contains(x.ParameterId)).ToList();
                 }
 
                 if (pageViewModel.Status != null)

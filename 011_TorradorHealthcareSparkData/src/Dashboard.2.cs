@@ -83,7 +83,7 @@ namespace Torrador.Healthcare.Spark.Data
                     testTypeArr =
                         dataModel.OrganizationTestMethodMaster.Where(
                             x => x.OrganizationId == organizationId && testTypes.Contains(x.TestMethodId))
-                                 .Select(x => x.TestMethodId)
+                                 .Select(x => (int)x.TestMethodId)
                                  .ToList();
 
                     testTypes = testTypeArr.ToArray();
@@ -123,9 +123,9 @@ namespace Torrador.Healthcare.Spark.Data
       .Where(
            x =>
             ((locations == null || locations.Length == 0
-            || locations.Contains(x.LocationId))) && ((locationPlantArray == null || locationPlantArray.Length == 0
+            || locations.Contains(x.LocationId ?? 0))) && ((locationPlantArray == null || locationPlantArray.Length == 0
             || x.LocationId == 0
-            || locationPlantArray.Contains(x.LocationId)))).ToList();
+            || locationPlantArray.Contains(x.LocationId ?? 0)))).ToList();
 
                 // A 0 in the users array keeps every row; a null or empty array applies no user
                 // filter.

@@ -47,8 +47,8 @@ namespace Torrador.Healthcare.Spark.Data
                 }).ToList().Select(x => new TestMethodMaster
                 {
                     ApplicationId = x.ApplicationId,
-                    FailThreshold = x.FailThreshold,
-                    PassThreshold = x.PassThreshold,
+                    FailThreshold = (int?)x.FailThreshold,
+                    PassThreshold = (int?)x.PassThreshold,
                     ShortName = x.ShortName,
                     SwabTypeRequired = x.SwabTypeRequired,
                     TestMethodId = x.TestMethodId,

@@ -1,5 +1,6 @@
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities;
+using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,7 +17,7 @@ namespace Torrador.Healthcare.Spark.Data
         /// </summary>
         public List<KeyValuePair<int, string>> GetSamplePlantNameList(int organizationId, int userId)
         {
-            BusinessRuleLinq businessUnitLinq = new BusinessRuleLinq();
+            CDFs businessUnitLinq = new CDFs();
             businessUnitLinq.organizationId = organizationId;           
             businessUnitLinq.locationIds = new List<int>();
             using (DataModelContainer dataContext = new DataModelContainer())

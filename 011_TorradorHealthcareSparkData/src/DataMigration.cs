@@ -1620,5 +1620,19 @@ namespace Torrador.Healthcare.Spark.Data
 
             return isExist;
         }
+
+        /// <summary>
+        /// The organization's current sample plans, which imported test points are matched to by
+        /// plan name and plant before a new plan is made.
+        /// </summary>
+        /// <param name="organizationId">The organization.</param>
+        /// <returns>The current plans of the organization.</returns>
+        public List<TestPlanMaster> GetDBTestPlanMapping(int organizationId)
+        {
+            using (var dbContext = new DataModelContainer())
+            {
+                return dbContext.TestPlanMaster.Where(testPlan => testPlan.OrganizationId == organizationId && testPlan.IsCurrent).ToList();
+            }
+        }
     }
 }

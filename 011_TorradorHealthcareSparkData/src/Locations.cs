@@ -8,7 +8,6 @@ using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Model.Common.Constants;
 using Torrador.Healthcare.Spark.Common.Enums;
 
 #endregion

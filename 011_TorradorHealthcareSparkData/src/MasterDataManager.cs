@@ -3,12 +3,8 @@ namespace Torrador.Healthcare.Spark.Data
     using System.Transactions;
     using Torrador.Healthcare.Spark.Entities;
     using Torrador.Healthcare.Spark.Entities.CustomEntities;
-    using Torrador.Healthcare.Spark.Model.Entities;
-    using Torrador.Healthcare.Spark.Model.Utilities;
-    using Torrador.Healthcare.Spark.Model.Utilities.Common;
     using System.Data.SqlClient;
     using System.Data.Entity;
-    using Torrador.Healthcare.Spark.Model.Entities.Messages.ActivityDetail;
 
     /// <summary>
     /// Manages master data such as device plant mappings, test plan user mappings and device sample plans.

@@ -7,7 +7,6 @@ using System.Data.Common;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Model.Enums;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Transactions;

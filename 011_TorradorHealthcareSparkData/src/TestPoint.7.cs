@@ -1,5 +1,4 @@
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.Model.Admin;
 using System;
 using System.Collections.Generic;
 using System.Data;

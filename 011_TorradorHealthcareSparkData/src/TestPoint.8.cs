@@ -1,5 +1,4 @@
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Model.Base;
 using SparkCommon = Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Model;
@@ -7,7 +6,6 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using static Torrador.Healthcare.Spark.Model.Constants;
 using System.Data.Entity.Infrastructure;
 using System.Data.SqlClient;
 using System.Transactions;

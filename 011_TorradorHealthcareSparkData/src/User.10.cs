@@ -21,7 +21,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 if (string.IsNullOrEmpty(domain))
                 {
-                    var validateUser = context.UserMaster.Where(expression => expression.LoginName == logOnId && expression.Status != (int)Model.Enums.UserStatus.ResetPassword);
+                    var validateUser = context.UserMaster.Where(expression => expression.LoginName == logOnId && expression.Status != (int)UserStatus.ResetPassword);
                     // Rows are ordered by user status, lowest first, and only index 0 is used
                     // below, so the status ordering decides which row wins.
                     var validUser = validateUser.OrderByDescending(expression => expression.CreatedDate).SelectMany(user => context.OrganizationMaster.Where(expression => expression.OrganizationId == user.DefaultOrganization).OrderByDescending(e => e.CreatedDate), (user, organization) => new { organizationId = user.DefaultOrganization, organizationKey = organization.OrganizationKey, organizationName = organization.OrganizationName, userStatus = user.Status, lastLoginDateTime = user.LastLoginDateTime }).OrderBy(e => e.userStatus);
@@ -74,7 +74,7 @@ namespace Torrador.Healthcare.Spark.Data
                 createDDlEntity.OrganizationRoles = context.OrganizationRoleMaster.Where(exp => exp.OrganizationId == organizationId && exp.RoleLevel>=3).OrderBy(ex => ex.RoleName).AsEnumerable().Select(exp => new KeyValuePair<short, string>(exp.RoleLevel,exp.RoleName)).ToList();
                 // Projection runs after AsEnumerable because LINQ to Entities cannot translate the
                 // KeyValuePair constructor into SQL.
-                createDDlEntity.SamplePlans = context.TestPlanMaster.Where((expression) => expression.OrganizationId == organizationId && expression.TestPlanId != 1 && expression.Status == (int)Model.Enums.StatusType.Active).AsEnumerable().Select(exp => new KeyValuePair<int, string>(exp.TestPlanId, exp.TestPlanName)).ToList();
+                createDDlEntity.SamplePlans = context.TestPlanMaster.Where((expression) => expression.OrganizationId == organizationId && expression.TestPlanId != 1 && expression.Status == (int)TestPlanStatus.Active).AsEnumerable().Select(exp => new KeyValuePair<int, string>(exp.TestPlanId, exp.TestPlanName)).ToList();
                 return createDDlEntity;
             }
             finally
@@ -95,7 +95,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // A user already in reset-password status does not match, so a repeat call returns
                 // false and writes nothing.
-                var users = from user in context.UserMaster.Where(expression => expression.UserId == userId && expression.Status != (int)Model.Enums.UserStatus.ResetPassword)
+                var users = from user in context.UserMaster.Where(expression => expression.UserId == userId && expression.Status != (int)UserStatus.ResetPassword)
                             select user;
 
                 List<UserMaster> lstUsers = users.ToList();
@@ -104,7 +104,7 @@ namespace Torrador.Healthcare.Spark.Data
                     UserMaster user = lstUsers[0];
 
                     user.ResetPassword = true;
-                    user.Status = (short)Model.Enums.StatusType.Active;
+                    user.Status = (short)UserStatus.Active;
                     // Marking the entry Modified makes SaveChanges write every column of the row.
                     context.Entry(user).State = EntityState.Modified;
                     context.SaveChanges();

@@ -32,12 +32,11 @@ namespace Torrador.Healthcare.Spark.Data
                                                         {
 
                                                             UserId = x.UserId,
-                                                            EmployeeID = x.EmployeeId,
                                                             UserName = x.UserName,
                                                             Email = x.Email,
                                                             UserFirstName = x.FirstName,
                                                             UserLastName = x.LastName,
-                                                            DefaultOrganizationName = x.OrganizationMaster1 != null ? x.OrganizationMaster1.OrganizationName : string.Empty,
+                                                            DefaultOrganizationName = objSparkEntities.OrganizationMaster.Where(organization => organization.OrganizationId == x.DefaultOrganization).Select(organization => organization.OrganizationName).FirstOrDefault() ?? string.Empty,
                                                             Status = x.Status,
                                                             StatusName =
                                                                 x.Status == (int)UserStatus.Active
@@ -47,15 +46,15 @@ namespace Torrador.Healthcare.Spark.Data
                                                                         ? EnumExtension.GetDescription(
                                                                             ConfigurationStatus.Disabled)
                                                                         : EnumExtension.GetDescription(UserStatus.Deleted)),
-                                                            RolesList = x.UserOrganizationRoleMapping.Select(userorg => userorg.RoleMaster.RoleName).ToList(),
-                                                            RoleLevelsList = x.UserOrganizationRoleMapping.Select(userorgmap =>
-                                                                                                userorgmap.RoleMaster.RoleLevel).Distinct().ToList(),
+                                                            RolesList = x.OrganizationRoleMaster.Select(role => role.RoleName).ToList(),
+                                                            RoleLevelsList = x.OrganizationRoleMaster.Select(role =>
+                                                                                                role.RoleLevel).Distinct().ToList(),
                                                         }).ToList();
 
 
                 // Addresses keep the UserId order, and an address shared by two users appears
                 // twice.
-                var emailList = userList.Where(x => x.RoleLevel == (int)RoleLevel.Admin).Select(x => x.Email).ToList();
+                var emailList = userList.Where(x => x.RoleLevelsList.Contains((short)RoleLevel.Admin)).Select(x => x.Email).ToList();
                 return emailList;
             }
         }

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.Common;
 using Torrador.Healthcare.Spark.Common;
 using System.Transactions;
 

@@ -35,6 +35,12 @@ namespace Torrador.Healthcare.Spark.Common
         /// Same value as Deleted; the data layer names it in upper case.
         /// </summary>
         [Description("Deleted")]
-        DELETED = Deleted
+        DELETED = Deleted,
+
+        /// <summary>
+        /// The user's password was reset; the log-on lookup (User.ValidateUser) skips such users.
+        /// </summary>
+        [Description("ResetPassword")]
+        ResetPassword = 5
     }
 }
