@@ -14,6 +14,15 @@ namespace Torrador.Healthcare.Spark.Entities
         /// 24 hours.
         /// </summary>
         public System.TimeSpan ExecutionTime { get; set; }
+        /// <summary>
+        /// ExecutionTime as the database keeps it, "hh:mm:ss" text, since the SQLite stand-in has
+        /// no time type. DataModelContainer maps this to the ExecutionTime column.
+        /// </summary>
+        public string ExecutionTimeText
+        {
+            get { return this.ExecutionTime.ToString("c"); }
+            set { this.ExecutionTime = TimeSpan.Parse(value, System.Globalization.CultureInfo.InvariantCulture); }
+        }
         public bool IsEnabled { get; set; }
         public System.DateTime NextScheduleDateTime { get; set; }
         public long ScheduleSourceId { get; set; }

@@ -17,6 +17,15 @@ namespace Torrador.Healthcare.Spark.Entities
         /// </summary>
         public Nullable<short> DayOfMonth { get; set; }
         public Nullable<System.TimeSpan> TimeOfDay { get; set; }
+        /// <summary>
+        /// TimeOfDay as the database keeps it, "hh:mm:ss" text or null, since the SQLite stand-in
+        /// has no time type. DataModelContainer maps this to the TimeOfDay column.
+        /// </summary>
+        public string TimeOfDayText
+        {
+            get { return this.TimeOfDay.HasValue ? this.TimeOfDay.Value.ToString("c") : null; }
+            set { this.TimeOfDay = value == null ? (TimeSpan?)null : TimeSpan.Parse(value, System.Globalization.CultureInfo.InvariantCulture); }
+        }
         public Nullable<System.DateTime> LastRunDate { get; set; }
         public int CreatedBy { get; set; }
         public System.DateTime CreatedDate { get; set; }

@@ -8,11 +8,11 @@ namespace Torrador.Healthcare.Spark.Entities.Enum
         /// <summary>
         /// Pounds per square inch: functional tests with a functional threshold.
         /// </summary>
-        PSIUnitId = 1,
+        PSIUnitId = 5,
 
         /// <summary>
         /// Percent: loading fall-off thresholds.
         /// </summary>
-        PercentageUnitId = 2
+        PercentageUnitId = 6
     }
 }
