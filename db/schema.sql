@@ -185,14 +185,18 @@ CREATE TABLE [DashBoardView] (
     [ResultValue] float,
     [ResultDate] datetime,
     [Retest] bit NOT NULL,
+    [Adhoc] bit NOT NULL,
+    [Mapped] bit NOT NULL,
+    [Archived] nvarchar,
     [TesterId] int,
     [RecordCreatorId] int NOT NULL,
     [PassThreshold] decimal,
     [FailThreshold] decimal,
     [TestPlanName] nvarchar,
-    [TestPointId] int NOT NULL,
+    [TestPointId] int,
     [TestPointDescription] nvarchar,
     [HierarchicalLocationName] nvarchar,
+    [LocationName] nvarchar,
     [TestMethodShortName] nvarchar,
     [ThresholdType] smallint,
     [TesterName] nvarchar,
@@ -212,7 +216,7 @@ CREATE TABLE [DeviceSyncDetails] (
     [LastSyncTime] datetime NOT NULL,
     [SyncMode] smallint NOT NULL,
     [SyncManagerIdentifier] nvarchar,
-    [SyncBy] int NOT NULL,
+    [SyncBy] int,
     [IsAdminNotified] bit NOT NULL
 );
 CREATE TABLE [EditMeasurement] (
@@ -327,7 +331,8 @@ CREATE TABLE [LuminometerMaster] (
     [FirmwareVersion] nvarchar,
     [FirmwareVersionNew] nvarchar,
     [HardwareVersion] nvarchar,
-    [CalibrationDate] datetime
+    [CalibrationDate] datetime,
+    [CreatedDate] datetime NOT NULL
 );
 CREATE TABLE [LuminometerPlantMapping] (
     [OrganizationId] int NOT NULL,

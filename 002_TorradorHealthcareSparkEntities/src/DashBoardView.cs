@@ -18,14 +18,18 @@ namespace Torrador.Healthcare.Spark.Entities
         public Nullable<double> ResultValue { get; set; }
         public Nullable<System.DateTime> ResultDate { get; set; }
         public bool Retest { get; set; }
+        public bool Adhoc { get; set; }
+        public bool Mapped { get; set; }
+        public string Archived { get; set; }
         public Nullable<int> TesterId { get; set; }
         public int RecordCreatorId { get; set; }
         public Nullable<decimal> PassThreshold { get; set; }
         public Nullable<decimal> FailThreshold { get; set; }
         public string TestPlanName { get; set; }
-        public int TestPointId { get; set; }
+        public Nullable<int> TestPointId { get; set; }
         public string TestPointDescription { get; set; }
         public string HierarchicalLocationName { get; set; }
+        public string LocationName { get; set; }
         public string TestMethodShortName { get; set; }
         public Nullable<short> ThresholdType { get; set; }
         public string TesterName { get; set; }

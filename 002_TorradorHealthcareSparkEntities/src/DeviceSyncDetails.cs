@@ -10,7 +10,7 @@ namespace Torrador.Healthcare.Spark.Entities
         public System.DateTime LastSyncTime { get; set; }
         public short SyncMode { get; set; }
         public string SyncManagerIdentifier { get; set; }
-        public int SyncBy { get; set; }
+        public Nullable<int> SyncBy { get; set; }
         public bool IsAdminNotified { get; set; }
     }
 }

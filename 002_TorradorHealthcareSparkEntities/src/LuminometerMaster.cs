@@ -14,5 +14,6 @@ namespace Torrador.Healthcare.Spark.Entities
         public string FirmwareVersionNew { get; set; }
         public string HardwareVersion { get; set; }
         public Nullable<System.DateTime> CalibrationDate { get; set; }
+        public System.DateTime CreatedDate { get; set; }
     }
 }

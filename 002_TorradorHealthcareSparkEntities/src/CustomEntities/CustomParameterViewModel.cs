@@ -35,7 +35,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The parameter version.
         /// </summary>
-        public short ParameterVersion { get; set; }
+        public int ParameterVersion { get; set; }
 
         /// <summary>
         /// The parameter name.
@@ -63,9 +63,9 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public List<int> AssignedLocation { get; set; }
 
         /// <summary>
-        /// Whether a location of the parameter has a test point that uses it.
+        /// The ids of the parameter's locations that have a test point using it.
         /// </summary>
-        public bool CleaningVariableLocationIdHasAssociatedTestPoint { get; set; }
+        public List<int> CleaningVariableLocationIdHasAssociatedTestPoint { get; set; }
 
         /// <summary>
         /// Whether a test point uses the parameter.

@@ -73,9 +73,9 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public Nullable<short> SyncMode { get; set; }
 
         /// <summary>
-        /// The sync by.
+        /// The name of the user who last synced the luminometer.
         /// </summary>
-        public Nullable<int> SyncBy { get; set; }
+        public string SyncBy { get; set; }
 
         /// <summary>
         /// The sync by name.

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 namespace Torrador.Healthcare.Spark.Entities.CustomEntities
 {
@@ -33,9 +32,9 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public string SortingColumn { get; set; }
 
         /// <summary>
-        /// The status.
+        /// The statuses to list.
         /// </summary>
-        public Nullable<short> Status { get; set; }
+        public List<int> Status { get; set; }
 
         /// <summary>
         /// The ids of the locations to list.

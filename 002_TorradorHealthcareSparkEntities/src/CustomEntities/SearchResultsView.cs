@@ -34,7 +34,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The test method id.
         /// </summary>
-        public short TestMethodId { get; set; }
+        public int TestMethodId { get; set; }
 
         /// <summary>
         /// The test method name.

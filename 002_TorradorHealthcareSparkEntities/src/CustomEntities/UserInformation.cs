@@ -59,11 +59,11 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The user's permission to reset a luminometer.
         /// </summary>
-        public short LuminometerReset { get; set; }
+        public int LuminometerReset { get; set; }
 
         /// <summary>
         /// The user's permission on comments.
         /// </summary>
-        public short CommentsPermission { get; set; }
+        public int CommentsPermission { get; set; }
     }
 }
