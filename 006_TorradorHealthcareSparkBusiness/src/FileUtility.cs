@@ -153,6 +153,8 @@ namespace Torrador.Healthcare.Spark.Business
                 string source = Path.Combine(GetAppPath(), Common.Constants.SyncManagerInstallerFolder, Common.Constants.SyncManagerPackageFolder);
                 string target = Path.Combine(Model.Installer.Instance.DestinationPath, Common.Constants.WebFolderName, "Application", "SyncManagerExecutable");
                 DirectoryCopy(source, target, true);
+                // The package's own wizard (a Custom install) reads its database server from here.
+                Configure.WriteSyncConfigurationFile(target);
                 Utility.SaveLogData("Sync manager package created in " + target);
             }
             catch (Exception ex)

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {

@@ -15,6 +15,7 @@ using System.Configuration;
 using System.Windows.Threading;
 using System.Net.Sockets;
 using System.Windows.Input;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {

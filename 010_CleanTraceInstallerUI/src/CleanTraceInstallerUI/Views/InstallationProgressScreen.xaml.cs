@@ -10,6 +10,7 @@ using System.Security.Principal;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {

@@ -17,12 +17,12 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using CleanTraceInstallerUI.Helpers;
 using System.Timers;
 using System.Security.Principal;
 using System.Windows.Navigation;
 using Torrador.Healthcare.Spark.UI;
 using System.ComponentModel;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {    
@@ -2026,7 +2026,7 @@ namespace CleanTraceInstallerUI.Views
                 //Gets IIS Feature
                 Logger.Info("Start: Verifying IIS Feature in ValidateIISFeatureEnabledStatus() Method ", true, false);
                 // Asks for disabled features, then keeps only those whose State is exactly
-                // "disabled". No list, or nothing disabled, counts as success. On an exception the
+                // "Disabled". No list, or nothing disabled, counts as success. On an exception the
                 // failure carries no feature list.
                 ResultStatus tempResult = analyzer.ValidateIISFeatureEnabledStatus(FeatureType.Disabled);
 
@@ -2036,7 +2036,7 @@ namespace CleanTraceInstallerUI.Views
                 }
                 if (features.Count > 0)
                 {
-                    List<Feature> iisFeatures = features.Where(x => x.State == State.disabled.ToString()).ToList();
+                    List<Feature> iisFeatures = features.Where(x => x.State == State.Disabled.ToString()).ToList();
                     if (iisFeatures != null && iisFeatures.Count > 0)
                     {
                         resultStatus.IsSuccess = false;

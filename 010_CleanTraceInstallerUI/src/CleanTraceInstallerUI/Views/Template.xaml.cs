@@ -1,5 +1,4 @@
 using System.Windows;
-using CleanTraceInstallerBusiness;
 using System.Windows.Controls;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Business;

@@ -1,5 +1,3 @@
-using ClanTraceInstallerCommon;
-using CleanTraceInstallerBusiness;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,6 +8,7 @@ using Torrador.Healthcare.Spark.Model;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {

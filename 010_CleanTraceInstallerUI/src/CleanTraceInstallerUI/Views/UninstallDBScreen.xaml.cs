@@ -1,5 +1,3 @@
-using ClanTraceInstallerCommon;
-using CleanTraceInstallerBusiness;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +7,7 @@ using System.Windows.Media.Imaging;
 using Torrador.Healthcare.Spark.Business;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Model;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {

@@ -5,6 +5,7 @@ using Torrador.Healthcare.Spark.Business;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Model;
 using CleanTraceInstallerUI.Resources;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {

@@ -12,6 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows.Forms;
+using Constants = Torrador.Healthcare.Spark.Common.Constants;
 
 namespace CleanTraceInstallerUI.Views
 {
