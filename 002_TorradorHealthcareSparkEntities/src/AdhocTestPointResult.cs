@@ -24,7 +24,7 @@ namespace Torrador.Healthcare.Spark.Entities
         public Nullable<bool> IsEdited { get; set; }
         public Nullable<int> ResultTakenBy { get; set; }
         public string ResultTakenByName { get; set; }
-        public Nullable<short> OriginalAdhocMeasurementId { get; set; }
+        public Nullable<long> OriginalAdhocMeasurementId { get; set; }
         public string CapaComments { get; set; }
         public Nullable<System.DateTime> CreatedDate { get; set; }
         public Nullable<int> CreatedBy { get; set; }

@@ -21,6 +21,12 @@ namespace Torrador.Healthcare.Spark.Entities
         public bool Adhoc { get; set; }
         public bool Mapped { get; set; }
         public string Archived { get; set; }
+        public Nullable<int> ReTestOrder { get; set; }
+        public short TestMethodVersion { get; set; }
+        public Nullable<int> OriginalMeasurementId { get; set; }
+        public Nullable<System.DateTime> OpenedDate { get; set; }
+        public Nullable<bool> Edited { get; set; }
+        public Nullable<System.DateTime> CreatedDate { get; set; }
         public Nullable<int> TesterId { get; set; }
         public int RecordCreatorId { get; set; }
         public Nullable<decimal> PassThreshold { get; set; }
@@ -31,6 +37,7 @@ namespace Torrador.Healthcare.Spark.Entities
         public string HierarchicalLocationName { get; set; }
         public string LocationName { get; set; }
         public string TestMethodShortName { get; set; }
+        public string UnitName { get; set; }
         public Nullable<short> ThresholdType { get; set; }
         public string TesterName { get; set; }
         public string CapaComments { get; set; }

@@ -12,7 +12,7 @@ namespace Torrador.Healthcare.Spark.Entities
         public Nullable<int> ParentLocationId { get; set; }
         public short Status { get; set; }
         public bool IsCurrent { get; set; }
-        public Nullable<short> CountryId { get; set; }
+        public Nullable<int> CountryId { get; set; }
         public Nullable<int> StateId { get; set; }
         public Nullable<int> CityId { get; set; }
         public string Timezone { get; set; }

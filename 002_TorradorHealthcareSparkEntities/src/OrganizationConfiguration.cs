@@ -7,7 +7,7 @@ namespace Torrador.Healthcare.Spark.Entities
         public string TimezoneName { get; set; }
         public string CountryName { get; set; }
         public string DateFormat { get; set; }
-        public short NumberFormat { get; set; }
+        public Nullable<short> NumberFormat { get; set; }
         public bool IsMilitaryTime { get; set; }
         public short TemperatureUnit { get; set; }
         public Nullable<decimal> ATPPassThreshold { get; set; }

@@ -5,7 +5,7 @@ namespace Torrador.Healthcare.Spark.Entities
     {
         public int UserId { get; set; }
         public string PreferredLocale { get; set; }
-        public string SecretQuestion { get; set; }
+        public Nullable<short> SecretQuestion { get; set; }
         public string SecretAnswer { get; set; }
         public System.DateTime CreatedDate { get; set; }
         public int CreatedBy { get; set; }

@@ -9,8 +9,8 @@ namespace Torrador.Healthcare.Spark.Entities
         public string ReportName { get; set; }
         public string Title { get; set; }
         public short Type { get; set; }
-        public string ChartType { get; set; }
-        public string ChartDimension { get; set; }
+        public short ChartType { get; set; }
+        public short ChartDimension { get; set; }
         public short DateSelection { get; set; }
         public Nullable<System.DateTime> FromDate { get; set; }
         public Nullable<System.DateTime> ToDate { get; set; }

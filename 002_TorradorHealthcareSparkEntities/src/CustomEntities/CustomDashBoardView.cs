@@ -12,6 +12,11 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public long ResultId { get; set; }
 
         /// <summary>
+        /// The organization id.
+        /// </summary>
+        public int OrganizationId { get; set; }
+
+        /// <summary>
         /// The test plan id.
         /// </summary>
         public int TestPlanId { get; set; }
@@ -27,7 +32,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public string TestPointName { get; set; }
 
         /// <summary>
-        /// The test point unique id.
+        /// The id the test point keeps across its versions.
         /// </summary>
         public string TestPointUniqueId { get; set; }
 

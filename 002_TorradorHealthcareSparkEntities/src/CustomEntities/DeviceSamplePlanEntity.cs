@@ -8,9 +8,9 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
     public class DeviceSamplePlanEntity
     {
         /// <summary>
-        /// The database id.
+        /// The plan's database id (TestPlanMaster.DBId) as text.
         /// </summary>
-        public Nullable<Guid> DatabaseId { get; set; }
+        public string DatabaseId { get; set; }
 
         /// <summary>
         /// The test plan id.

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 namespace Torrador.Healthcare.Spark.Entities.CustomEntities
 {
@@ -30,7 +29,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The order.
         /// </summary>
-        public Nullable<short> Order { get; set; }
+        public int Order { get; set; }
 
         /// <summary>
         /// The status.

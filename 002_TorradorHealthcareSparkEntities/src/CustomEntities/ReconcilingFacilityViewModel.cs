@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 namespace Torrador.Healthcare.Spark.Entities.CustomEntities
 {
@@ -25,17 +24,17 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The country id.
         /// </summary>
-        public Nullable<short> CountryId { get; set; }
+        public int CountryId { get; set; }
 
         /// <summary>
         /// The state id.
         /// </summary>
-        public Nullable<int> StateId { get; set; }
+        public int StateId { get; set; }
 
         /// <summary>
         /// The city id.
         /// </summary>
-        public Nullable<int> CityId { get; set; }
+        public int CityId { get; set; }
 
         /// <summary>
         /// The timezone.

@@ -22,9 +22,39 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public short TestMethodId { get; set; }
 
         /// <summary>
+        /// The test point name.
+        /// </summary>
+        public string TestPointName { get; set; }
+
+        /// <summary>
+        /// The id the test point keeps across its versions.
+        /// </summary>
+        public string TestPointUniqueId { get; set; }
+
+        /// <summary>
+        /// The test method short name.
+        /// </summary>
+        public string TestMethodShortName { get; set; }
+
+        /// <summary>
+        /// The threshold type.
+        /// </summary>
+        public Nullable<short> ThresholdType { get; set; }
+
+        /// <summary>
+        /// The unit name.
+        /// </summary>
+        public string UnitName { get; set; }
+
+        /// <summary>
         /// The location id.
         /// </summary>
         public Nullable<int> LocationId { get; set; }
+
+        /// <summary>
+        /// The hierarchical location name.
+        /// </summary>
+        public string HierarchicalLocationName { get; set; }
 
         /// <summary>
         /// The tester id.
@@ -42,6 +72,11 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public Nullable<double> ResultValue { get; set; }
 
         /// <summary>
+        /// The result date.
+        /// </summary>
+        public Nullable<DateTime> ResultDate { get; set; }
+
+        /// <summary>
         /// The retest.
         /// </summary>
         public bool Retest { get; set; }
@@ -50,5 +85,10 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// The re test order.
         /// </summary>
         public Nullable<int> ReTestOrder { get; set; }
+
+        /// <summary>
+        /// The is3 m swab.
+        /// </summary>
+        public bool Is3MSwab { get; set; }
     }
 }

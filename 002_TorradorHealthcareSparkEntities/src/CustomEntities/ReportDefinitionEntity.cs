@@ -35,12 +35,12 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The chart type.
         /// </summary>
-        public string ChartType { get; set; }
+        public short ChartType { get; set; }
 
         /// <summary>
         /// The chart dimension.
         /// </summary>
-        public string ChartDimension { get; set; }
+        public short ChartDimension { get; set; }
 
         /// <summary>
         /// The report date selection.

@@ -27,7 +27,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public string TestPointName { get; set; }
 
         /// <summary>
-        /// The test point unique id.
+        /// The id the test point keeps across its versions.
         /// </summary>
         public string TestPointUniqueId { get; set; }
 

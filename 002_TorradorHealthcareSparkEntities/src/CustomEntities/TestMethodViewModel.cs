@@ -34,7 +34,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The unit id.
         /// </summary>
-        public Nullable<int> UnitId { get; set; }
+        public int UnitId { get; set; }
 
         /// <summary>
         /// The unit name.

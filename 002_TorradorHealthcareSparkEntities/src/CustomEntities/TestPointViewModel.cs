@@ -118,6 +118,11 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public bool isInactiveTestPointAvailable { get; set; }
 
         /// <summary>
+        /// The number of test points the list filter matched.
+        /// </summary>
+        public int FilteredTestPointCount { get; set; }
+
+        /// <summary>
         /// The sample plan name.
         /// </summary>
         public string SamplePlanName { get; set; }
