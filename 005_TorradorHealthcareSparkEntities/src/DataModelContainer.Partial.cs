@@ -174,8 +174,9 @@ namespace Torrador.Healthcare.Spark.Entities
         }
 
         /// <summary>
-        /// Each set exposes one entity type of the model. An entity added to the EDMX needs a
-        /// matching property here to be reachable as a property of the context.
+        /// Each set exposes one entity type of the model. An entity added to the model needs a
+        /// matching property here to be reachable as a property of the context, and its key in
+        /// OnModelCreating.
         /// </summary>
         public DbSet<OrganizationMaster> OrganizationMaster { get; set; }
         public DbSet<CountryMaster> CountryMaster { get; set; }
