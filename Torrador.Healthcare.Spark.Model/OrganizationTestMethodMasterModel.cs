@@ -108,7 +108,7 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets a value indicating whether a test point uses the test method.
         /// </summary>
-        public bool IsAssociatedToTestPoint { get; set; }
+        public bool? IsAssociatedToTestPoint { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether the ATP test type is the only active one.
