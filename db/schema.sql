@@ -1008,7 +1008,7 @@ CREATE TABLE [UserMaster] (
     [ContractOrganization] int,
     [ResetPassword] bit NOT NULL,
     [IsLoginRequired] bit NOT NULL,
-    [IsEnableLuminometerPin] bit,
+    [IsEnableLuminometerPin] bit NOT NULL,
     [PreferencesSet] bit NOT NULL,
     [IsUserNotifiedForPasswordExpiry] bit NOT NULL,
     [LastChangePasswordDate] datetime,

@@ -25,7 +25,7 @@ namespace Torrador.Healthcare.Spark.Entities
         public Nullable<int> ContractOrganization { get; set; }
         public bool ResetPassword { get; set; }
         public bool IsLoginRequired { get; set; }
-        public Nullable<bool> IsEnableLuminometerPin { get; set; }
+        public bool IsEnableLuminometerPin { get; set; }
         public bool PreferencesSet { get; set; }
         public bool IsUserNotifiedForPasswordExpiry { get; set; }
         public Nullable<System.DateTime> LastChangePasswordDate { get; set; }

@@ -135,7 +135,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The is enable luminometer pin.
         /// </summary>
-        public Nullable<bool> IsEnableLuminometerPin { get; set; }
+        public bool IsEnableLuminometerPin { get; set; }
 
         /// <summary>
         /// The reset password.

@@ -100,7 +100,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// <summary>
         /// The default organization configuration step.
         /// </summary>
-        public Nullable<short> DefaultOrganizationConfigurationStep { get; set; }
+        public int DefaultOrganizationConfigurationStep { get; set; }
 
         /// <summary>
         /// The default organization hierarchy level.
