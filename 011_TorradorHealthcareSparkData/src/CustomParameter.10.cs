@@ -42,7 +42,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                                            PassThreshold = testTypeVersions.PassThreshold,
                                                                            ThresholdType = testTypeVersions.ThresholdType,
                                                                            TestMethodSelected = testType.IsApplicable,
-                                                                           LocationId = (int)testType.LocationId,
+                                                                           LocationId = testType.LocationId,
                                                                            ShortName = testTypeVersions.ShortName,
                                                                            LocationName = (from location in context.LocationMaster
                                                                                            where location.OrganizationId == organizationId && testType.LocationId == location.LocationId
@@ -66,7 +66,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // The Contains on the local list becomes part of the database query, so the
                     // location filter runs before rows are materialized.
-                    viewModel = result.Where(x => locationFilterId.Contains(x.LocationId)).ToList();
+                    viewModel = result.Where(x => locationFilterId.Contains(x.LocationId ?? 0)).ToList();
                 }
                 else
                 {

@@ -51,11 +51,11 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 if (pageViewModel.LocationID != null)
                 {
-                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => pageViewModel.LocationID.Contains(x.LocationId)).ToList();
+                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => pageViewModel.LocationID.Contains(x.LocationId ?? 0)).ToList();
                 }
                 if (pageViewModel.Status != null)
                 {
-                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => x.TestMethodSelected == pageViewModel.Status).ToList();
+                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => pageViewModel.Status.Contains(Convert.ToInt32(x.TestMethodSelected))).ToList();
                 }
 
                 List<string> testTypeSearch = new List<string>();

@@ -75,7 +75,7 @@ namespace Torrador.Healthcare.Spark.Data
                     query = query.Where(x => x.AssignedLocation.Any(pageViewModel.LocationID.Contains)).ToList();
 
                 if (pageViewModel.Status != null)
-                    query = query.Where(x => x.Status == pageViewModel.Status).ToList();
+                    query = query.Where(x => pageViewModel.Status.Contains(x.Status)).ToList();
 
                 List<string> data = new List<string>();
                 if (query.Count > 0)

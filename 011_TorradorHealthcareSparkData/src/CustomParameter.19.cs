@@ -38,7 +38,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         PassThreshold = testTypeVersions.PassThreshold,
                                         ThresholdType = testTypeVersions.ThresholdType,
                                         TestMethodSelected = testType.IsApplicable,
-                                        LocationId = (int)testType.LocationId,
+                                        LocationId = testType.LocationId,
                                         LocationName = context.LocationMaster.Where(location => location.OrganizationId == organizationId && testType.LocationId == location.LocationId).Select(location => location.LocationName).FirstOrDefault(),
                                         IsAssociatedToTestPoint =
                         (
@@ -51,7 +51,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // The location filter is added before ToList, so it runs in the database query.
                 if (locationFilterId != null && locationFilterId.Count > 0)
                 {
-                    testMethodModelList = list.Where(x => locationFilterId.Contains(x.LocationId)).ToList();
+                    testMethodModelList = list.Where(x => locationFilterId.Contains(x.LocationId ?? 0)).ToList();
                 }
                 else
                 {

@@ -43,7 +43,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // on the materialized list, which is complete before the context is disposed.
                 if (locationFilterId != null && locationFilterId.Count > 0)
                 {
-                    data = queryable.Where(x => locationFilterId.Contains(x.LocationId)).ToList();
+                    data = queryable.Where(x => locationFilterId.Contains(x.LocationId ?? 0)).ToList();
                 }
                 else
                 {
@@ -60,13 +60,13 @@ namespace Torrador.Healthcare.Spark.Data
                 if (pageViewModel.LocationID != null)
                 {
                     // Keeps the test types of the listed locations.
-                    data = data.Where(x => pageViewModel.LocationID.Contains(x.LocationId)).ToList();
+                    data = data.Where(x => pageViewModel.LocationID.Contains(x.LocationId ?? 0)).ToList();
                 }
 
                 if (pageViewModel.Status != null)
                 {
-                    // Status must be "True" or "False" to match any row.
-                    data = data.Where(x => x.IsAssociatedToTestPoint.ToString() == pageViewModel.Status).ToList();
+                    // Status holds 1 to keep test types associated to a test point, 0 for the others.
+                    data = data.Where(x => pageViewModel.Status.Contains(Convert.ToInt32(x.IsAssociatedToTestPoint))).ToList();
                 }
 
                 if (!string.IsNullOrEmpty(pageViewModel.SearchText))

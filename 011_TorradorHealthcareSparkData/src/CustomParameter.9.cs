@@ -50,7 +50,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // The filter is added to the query, so the database applies it before rows are
                     // loaded.
-                    lst = result.Where(x => locationFilterId.Contains(x.LocationId)).ToList();
+                    lst = result.Where(x => locationFilterId.Contains(x.LocationId ?? 0)).ToList();
                 }
                 else
                 {

@@ -132,7 +132,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 if (pageViewModel.Status != null)
                 {
-                    listModel = listModel.Where(x => x.Status == pageViewModel.Status).ToList();
+                    listModel = listModel.Where(x => pageViewModel.Status.Contains(x.Status)).ToList();
                 }
 
                 // Rows are numbered from 1 before the search filter is applied. A row therefore
