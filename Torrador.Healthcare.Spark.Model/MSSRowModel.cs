@@ -20,7 +20,7 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the unique id of the test point.
         /// </summary>
-        public int? TestPointId { get; set; }
+        public string TestPointId { get; set; }
 
         /// <summary>
         /// Gets or sets the sample plan id.

@@ -40,7 +40,7 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the test method id.
         /// </summary>
-        public short TestMethodId { get; set; }
+        public int TestMethodId { get; set; }
 
         /// <summary>
         /// Gets or sets the test method name.
