@@ -738,5 +738,129 @@ namespace Torrador.Healthcare.Spark.Common
         /// Separator between a user's first and last name.
         /// </summary>
         public const string SpaceSeparator = " ";
+
+        /// <summary>
+        /// Session key of the logged-in user: the web app's name for LoggedUserSessionKey.
+        /// </summary>
+        public const string LoggedInUser = LoggedUserSessionKey;
+
+        /// <summary>
+        /// Session key of the workflow id: the web app's name for WorkflowSessionKey.
+        /// </summary>
+        public const string WorkFlowId = WorkflowSessionKey;
+
+        /// <summary>
+        /// LoginUserModel.RequestType of a log-on (the log-on page sends 1).
+        /// </summary>
+        public const int RequestTypeLogOn = 1;
+
+        /// <summary>
+        /// Authentication status code of a user whose password is migrated (the log-on page's 613).
+        /// </summary>
+        public const int ManageTestKit = 613;
+
+        /// <summary>
+        /// Authentication status code that asks to show the generated password (the log-on page's 614).
+        /// </summary>
+        public const int ShowGeneratedPassword = 614;
+
+        /// <summary>
+        /// Id of the built-in "none" sample plan, which the data layer leaves out of plan lists.
+        /// </summary>
+        public const int TestPlanIdNone = 1;
+
+        /// <summary>
+        /// Error code shown with an unknown user name (the log-on page's 615).
+        /// </summary>
+        public const int ErrorUserValidationFailed = 615;
+
+        /// <summary>
+        /// Error code shown with a password reset link that cannot be read.
+        /// </summary>
+        public const int ErrorInvalidUrl = 640;
+
+        /// <summary>
+        /// Error code shown when the user has no secret question to recover the password with.
+        /// </summary>
+        public const int ErrorSecretQuestionNoSet = 641;
+
+        /// <summary>
+        /// Error code shown when the directory refuses the credentials.
+        /// </summary>
+        public const int ErrorLDAPAuthenticationFailed = 642;
+
+        /// <summary>
+        /// Reset link check: the account is locked or inactive (user status 2).
+        /// </summary>
+        public const int LockedOrInactive = 2;
+
+        /// <summary>
+        /// Reset link check: the account is locked for a while (user status 3).
+        /// </summary>
+        public const int LockedOrInactiveTemporary = 3;
+
+        /// <summary>
+        /// Reset link check: the user is not invited yet (user status 4).
+        /// </summary>
+        public const int NotInvited = 4;
+
+        /// <summary>
+        /// Reset link check: no account has the name.
+        /// </summary>
+        public const int UserAccountNotFound = 5;
+
+        /// <summary>
+        /// Reset link check: no user name was given.
+        /// </summary>
+        public const int UserNotFound = 6;
+
+        /// <summary>
+        /// Reset link check: the link is older than a day.
+        /// </summary>
+        public const int LinkExipred = 7;
+
+        /// <summary>
+        /// Reset link check: the check itself failed.
+        /// </summary>
+        public const int GeneralComException = 8;
+
+        /// <summary>
+        /// Outcome of a user update: updated (UserMessage.UserUpdated).
+        /// </summary>
+        public const int UserUpdated = 6;
+
+        /// <summary>
+        /// Outcome of a user update: failed (UserMessage.UserUpdateFailed).
+        /// </summary>
+        public const int Failed = 8;
+
+        /// <summary>
+        /// Outcome of a user update or password mail: done and the mail sent
+        /// (UserMessage.UserUpdatedAndEmailSent; UserService answers 9).
+        /// </summary>
+        public const int SuccessAndAlsoEmailSent = 9;
+
+        /// <summary>
+        /// Outcome of a password mail that went out: the same as SuccessAndAlsoEmailSent.
+        /// </summary>
+        public const int Success = SuccessAndAlsoEmailSent;
+
+        /// <summary>
+        /// Outcome of a user update or password mail: the mail failed
+        /// (UserMessage.UserUpdatedEmailFailed; UserService answers 10).
+        /// </summary>
+        public const int EmailSendingFailed = 10;
+
+        /// <summary>
+        /// Outcome of a user update: refused, as at least one administrator must stay
+        /// (UserMessage.UserUpdateAtleastOneAdminUser).
+        /// </summary>
+        public const int InvitedUserNotUpdated = 11;
+
+        /// <summary>
+        /// Outcome of a user update: updated, but sending the mail threw
+        /// (UserMessage.UserResetPasswordEmailFailed).
+        /// </summary>
+        public const int SendingEmailException = 13;
     }
 }

@@ -28,7 +28,17 @@ namespace Torrador.Healthcare.Spark.Common
     {
         Ldap = 0,
         Forms,
-        Ads
+        Ads,
+
+        /// <summary>
+        /// The web app's name for Ldap.
+        /// </summary>
+        WinLDAP = Ldap,
+
+        /// <summary>
+        /// The web app's name for Ads.
+        /// </summary>
+        Windows = Ads
     }
 
     public enum ChartType
@@ -217,6 +227,12 @@ namespace Torrador.Healthcare.Spark.Common
 
         [Description("Email")]
         Email,
+
+        /// <summary>
+        /// Delivered to a SharePoint site.
+        /// </summary>
+        [Description("SharePoint")]
+        SharePoint,
     }
 
     /// <summary>
@@ -376,7 +392,22 @@ namespace Torrador.Healthcare.Spark.Common
     public enum FeatureType
     {
         ToggleAccess = 0,
-        NRA
+        NRA,
+
+        /// <summary>
+        /// Feature group of the alert features (user permissions page).
+        /// </summary>
+        Alerts,
+
+        /// <summary>
+        /// Feature group of the device features (user permissions page).
+        /// </summary>
+        Devices,
+
+        /// <summary>
+        /// Feature group of the administration features (user permissions page).
+        /// </summary>
+        Admin
     }
 
     public enum FilterStatus
@@ -796,7 +827,27 @@ namespace Torrador.Healthcare.Spark.Common
         FullAccess = 1,
 
         //// Others than full access and have only read permissions any other task can be added. 
-        ReadAccess = 3
+        ReadAccess = 3,
+
+        /// <summary>
+        /// The web app's name for NoAccess (no permission found).
+        /// </summary>
+        None = NoAccess,
+
+        /// <summary>
+        /// The web app's name for FullAccess.
+        /// </summary>
+        Edit = FullAccess,
+
+        /// <summary>
+        /// The web app's name for ReadAccess.
+        /// </summary>
+        ReadOnly = ReadAccess,
+
+        /// <summary>
+        /// A feature explicitly refused to the role (the web app shows the log-on view).
+        /// </summary>
+        Deny = 2
     }
 
     public enum ReportDateSelection

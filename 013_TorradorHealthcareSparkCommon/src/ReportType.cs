@@ -20,6 +20,12 @@ namespace Torrador.Healthcare.Spark.Common
         ResultReport,
 
         [Description("Favorites")]
-        Favorites
+        Favorites,
+
+        /// <summary>
+        /// The dashboard's own filter (a report opened from the dashboard).
+        /// </summary>
+        [Description("DashBoard")]
+        DashBoard
     }
 }

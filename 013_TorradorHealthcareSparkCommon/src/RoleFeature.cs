@@ -29,7 +29,35 @@ namespace Torrador.Healthcare.Spark.Common
         Organizationpreferences = 11,
         Locationsandfacilities = 12,
         Usersandroles = 13,
-        Luminometers = 14
+        Luminometers = 14,
+        #endregion
+
+        #region Names the web app uses for the features above
+        TestPoints = Testpoints,
+        TestPoint = Testpoints,
+        TestPointManager = Testpoints,
+        DEFINETESTPOINTS = Testpoints,
+        SamplePlans = Sampleplans,
+        SamplePlan = Sampleplans,
+        SamplePlanManager = Sampleplans,
+        SamplePlanManagement = Sampleplans,
+        SPARK_SAMPLE_PLAN = Sampleplans,
+        BenchmarkTestPlanFeatureId = Sampleplans,
+        CustomParameter = Testtypes,
+        CleaningVariable = Cleaningchemicals,
+        DashboardFilter = Reports,
+        Review = Results,
+        Data_Migration = Dataimportexportandarchival,
+        DataArchive = Dataimportexportandarchival,
+        AuditLog = Activitylog,
+        OrganizationConfiguration = Organizationpreferences,
+        Locations = Locationsandfacilities,
+        Location = Locationsandfacilities,
+        LocationManager = Locationsandfacilities,
+        Configuration = Locationsandfacilities,
+        Users = Usersandroles,
+        OrganizationManagement = Usersandroles,
+        DeviceSettings = Luminometers
         #endregion
     }
 }

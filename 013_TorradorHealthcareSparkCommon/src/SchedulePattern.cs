@@ -20,6 +20,11 @@ namespace Torrador.Healthcare.Spark.Common
         Monthly,
 
         [Description("SchedulePattern_Yearly")]
-        Yearly
+        Yearly,
+
+        /// <summary>
+        /// The web app's name for NoSchedule.
+        /// </summary>
+        None = NoSchedule
     }
 }

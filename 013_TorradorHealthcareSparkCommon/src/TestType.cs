@@ -41,6 +41,17 @@ namespace Torrador.Healthcare.Spark.Common
         /// Go/no-go test, graded without thresholds.
         /// </summary>
         [Description("TestTypeGoNoGo")]
-        GoNoGo
+        GoNoGo,
+
+        /// <summary>
+        /// Visual inspection (the dashboard's test type filter).
+        /// </summary>
+        [Description("TestTypeVI")]
+        VI,
+
+        /// <summary>
+        /// The dashboard's name for Other.
+        /// </summary>
+        OTHERS = Other
     }
 }

@@ -14,6 +14,11 @@ namespace Torrador.Healthcare.Spark.Common
         PassFailCaution = 2,
 
         [Description("Test_PassRange")]
-        PassRange = 3
+        PassRange = 3,
+
+        /// <summary>
+        /// A value in nanomoles (not offered for pH test types).
+        /// </summary>
+        nMol = 4
     }
 }

@@ -14,6 +14,11 @@ namespace Torrador.Healthcare.Spark.Common.Logging
         Debug,
         Error = Exception,
         Warn = Warning,
-        Info = Information
+        Info = Information,
+
+        /// <summary>
+        /// Security events (such as a locked account), logged as warnings.
+        /// </summary>
+        Security = Warning
     }
 }

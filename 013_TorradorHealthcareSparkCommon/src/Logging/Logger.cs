@@ -164,7 +164,7 @@ namespace Torrador.Healthcare.Spark.Common.Logging
         /// <summary>    
         ///  Log the exception and appends the message to the provided file path. 
         /// </summary>    
-        private void Log(Category category, string message)
+        public void Log(Category category, string message)
         {
             ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 

@@ -18,7 +18,6 @@ using System.Security.Cryptography.X509Certificates;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Business;
 using Torrador.Healthcare.Spark.Web.Models;
-using Torrador.Healthcare.Spark.Business.Shared;
 using Torrador.Healthcare.Spark.Business.LanguageTransalation;
 using Torrador.Healthcare.Spark.Data.StringTranslation;
 

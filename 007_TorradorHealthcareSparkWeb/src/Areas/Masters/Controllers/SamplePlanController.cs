@@ -4,7 +4,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
     using Microsoft.Reporting.WebForms;
     using Torrador.Healthcare.Spark.Common;
-    using Torrador.Healthcare.Spark.Business.Masters;
     using Torrador.Healthcare.Spark.Model;
     using Torrador.Healthcare.Spark.Services.Interfaces;
     using Torrador.Healthcare.Spark.Web.Controllers;

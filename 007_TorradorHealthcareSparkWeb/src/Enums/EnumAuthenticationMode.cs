@@ -1,0 +1,7 @@
+namespace Torrador.Healthcare.Spark.Web.Enums
+{
+    public enum EnumAuthenticationMode
+    {
+        SPARK = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace Torrador.Healthcare.Spark.Web.Enums
+{
+    public enum ResetUserPassword
+    {
+        UserPasswordReset = 12,
+        EmailNotSent = 13
+    }
+}

@@ -1,0 +1,6 @@
+namespace Torrador.Healthcare.Spark.Web
+{
+    public class RandomizationSamplePlanModel
+    {
+    }
+}
