@@ -26,3 +26,18 @@ VALUES (2, 'en-us', '2024-01-01 00:00:00', 2);
 -- Units: 1 to 4 as 013's Unit enum, 5 and 6 as Entities.Enum.UnitOfMeasurement.
 INSERT INTO [UnitMaster] ([UnitId], [ApplicationId], [UnitName])
 VALUES (1, 4, 'None'), (2, 4, 'RLU'), (3, 4, '°C'), (4, 4, '°F'), (5, 4, 'PSI'), (6, 4, '%');
+
+-- Rows the data layer's tests (tests/Data.Tests) build on: the organization's first two location
+-- levels, one plant at the first level, and the ATP test type (013's TestType.ATP) with its
+-- current version (pass 150, fail 300, pass/fail/caution thresholds, unit RLU).
+INSERT INTO [LocationLevelMaster] ([OrganizationId], [LevelId], [LevelName], [Order], [CreatedDate], [CreatedBy])
+VALUES (1, 1, 'Plant', 1, '2024-01-01 00:00:00', 2), (1, 2, 'Area', 2, '2024-01-01 00:00:00', 2);
+
+INSERT INTO [LocationMaster] ([OrganizationId], [LocationId], [LocationVersion], [LocationName], [Level], [ParentLocationId], [Status], [IsCurrent], [CreatedDate], [CreatedBy])
+VALUES (1, 1, 1, 'Main Plant', 1, 0, 1, 1, '2024-01-01 00:00:00', 2);
+
+INSERT INTO [OrganizationTestMethodMaster] ([OrganizationId], [TestMethodId], [ApplicationId], [TestType], [IsApplicable], [CreatedDate], [CreatedBy], [Order], [IsDeleted], [LocationId])
+VALUES (1, 1, 4, 1, 1, '2024-01-01 00:00:00', 2, 1, 0, 1);
+
+INSERT INTO [OrganizationTestMethodVersions] ([OrganizationId], [TestMethodId], [TestMethodVersion], [TestMethodName], [IsCurrent], [ShortName], [PassThreshold], [FailThreshold], [ThresholdType], [UnitId], [CreatedDate], [CreatedBy])
+VALUES (1, 1, 1, 'ATP', 1, 'ATP', 150, 300, 2, 2, '2024-01-01 00:00:00', 2);

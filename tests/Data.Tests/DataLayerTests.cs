@@ -1,0 +1,127 @@
+namespace Data.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data.SQLite;
+    using System.IO;
+    using System.Linq;
+    using Torrador.Healthcare.Spark.Common;
+    using Torrador.Healthcare.Spark.Data;
+    using Torrador.Healthcare.Spark.Entities.CustomEntities;
+    using Xunit;
+
+    /// <summary>
+    /// The data layer's LINQ jobs, called as the services call them, on a SQLite database made
+    /// from db/ (organization 1 with its administrator, plant 1 and the ATP test type).
+    /// </summary>
+    public class DataLayerTests
+    {
+        public DataLayerTests()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(folder, "spark.db")))
+            {
+                connection.Open();
+                foreach (string script in new[] { "schema.sql", "seed.sql" })
+                {
+                    using (var command = connection.CreateCommand())
+                    {
+                        command.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db", script));
+                        command.ExecuteNonQuery();
+                    }
+                }
+            }
+
+            AppDomain.CurrentDomain.SetData("DataDirectory", folder);
+        }
+
+        [Fact]
+        public void LogOnFindsTheUserByLoginNameAndPassword()
+        {
+            KeyValuePair<int, string> organization = new User().ValidateUser("admin@spark.local", string.Empty);
+
+            Assert.Equal(1, organization.Key);
+            Assert.StartsWith("SPARK|Spark|1|", organization.Value);
+            Assert.True(new ApplicationAuthentication().Authenticate("admin@spark.local", EncryptionHelper.Encrypt("Spark@123")));
+            Assert.False(new ApplicationAuthentication().Authenticate("admin@spark.local", EncryptionHelper.Encrypt("Spark@124")));
+        }
+
+        [Fact]
+        public void LogOnOfAnUnknownLoginFindsNoOrganizationAndFails()
+        {
+            Assert.Equal(0, new User().ValidateUser("nobody@spark.local", string.Empty).Key);
+            Assert.False(new ApplicationAuthentication().Authenticate("nobody@spark.local", EncryptionHelper.Encrypt("Spark@123")));
+        }
+
+        [Fact]
+        public void OrganizationDetailsAreReadAndItsConfigurationStepMovesOnlyForwardUnlessForced()
+        {
+            var organization = new Organization();
+            Assert.Equal("Spark", organization.GetOrganizationDetails(1).OrganizationName);
+
+            organization.UpdateCurrentStep(1, (short)OrganizationConfigurationStep.currentStepLocation, false, 2, false);
+            Assert.Equal((short)OrganizationConfigurationStep.currentStepLocation, organization.GetOrganizationDetails(1).CurrentStep);
+
+            organization.UpdateCurrentStep(1, (short)OrganizationConfigurationStep.currentStepUser, false, 2, false);
+            Assert.Equal((short)OrganizationConfigurationStep.currentStepLocation, organization.GetOrganizationDetails(1).CurrentStep);
+
+            organization.UpdateCurrentStep(1, (short)OrganizationConfigurationStep.currentStepUser, false, 2, true);
+            Assert.Equal((short)OrganizationConfigurationStep.currentStepUser, organization.GetOrganizationDetails(1).CurrentStep);
+        }
+
+        [Fact]
+        public void LocationAddedUnderThePlantIsListed()
+        {
+            var locations = new Locations();
+
+            Assert.Equal(4, locations.AddFacilityDetails(1, 2, 1, "Kitchen"));
+
+            var kitchen = Assert.Single(locations.GetLocations(1, "Unspecified"), location => location.LocationName == "Kitchen");
+            Assert.Equal(2, kitchen.Level);
+            Assert.Equal(1, kitchen.ParentLocationId);
+        }
+
+        [Fact]
+        public void LocationIsNotAddedTwiceNorBelowTheLastDefinedLevelNorUnderAMissingParent()
+        {
+            var locations = new Locations();
+            Assert.Equal(4, locations.AddFacilityDetails(1, 2, 1, "Kitchen"));
+            int kitchenId = locations.GetLocations(1, "Unspecified").Single(location => location.LocationName == "Kitchen").LocationId;
+
+            Assert.Equal(1, locations.AddFacilityDetails(1, 2, 1, "Kitchen"));
+            Assert.Equal(2, locations.AddFacilityDetails(1, 2, kitchenId, "Sink"));
+            Assert.Equal(0, locations.AddFacilityDetails(1, 2, 99, "Sink"));
+            Assert.Equal(2, locations.GetLocations(1, "Unspecified").Count);
+        }
+
+        [Fact]
+        public void TestPointIsSavedWithItsTestTypeAndReadBack()
+        {
+            var testPoint = new TestPoint();
+            var model = new TestPointViewModel
+            {
+                TestPointName = "Door handle",
+                TestPointVersion = 1,
+                Status = (short)TestPointStatus.Active,
+                IsCurrent = true,
+                CreatedDate = DateTime.UtcNow,
+                SelectedLocationIds = new List<int> { 1 },
+                SelectedTestTypes = new List<int> { 1 }
+            };
+
+            int testPointId = Assert.Single(testPoint.AddTestPointWithDetails(model, 1, 2));
+
+            var saved = testPoint.GetTestPointDetails(1, testPointId);
+            Assert.Equal("Door handle", saved.TestPointName);
+            Assert.Equal(1, saved.LocationId);
+            Assert.Equal((short)TestPointStatus.Active, saved.Status);
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                var mapping = context.TestPointTestMethodMapping.Single(m => m.TestPointId == testPointId);
+                Assert.Equal(1, mapping.TestMethodId);
+                Assert.Equal(2, mapping.ThresholdType);
+            }
+        }
+    }
+}
