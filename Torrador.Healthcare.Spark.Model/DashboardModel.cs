@@ -137,5 +137,20 @@ namespace Torrador.Healthcare.Spark.Model
         /// Gets or sets a value indicating whether nothing is selected.
         /// </summary>
         public bool isSelectedNone { get; set; }
+
+        /// <summary>
+        /// Gets or sets the ids of the locations chosen in the additional filter.
+        /// </summary>
+        public List<int> SelectedMoreLocationPlants { get; set; }
+
+        /// <summary>
+        /// Gets or sets the locations to choose from in the additional filter.
+        /// </summary>
+        public List<LocationModel> ReportLocationList { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the global filter is applied.
+        /// </summary>
+        public bool isGlobalFilterApply { get; set; }
     }
 }
