@@ -25,6 +25,11 @@ namespace Torrador.Healthcare.Spark.Web
     public class CommonFunctions
     {
         /// <summary>
+        /// The name a new sample plan starts with, before the user gives one.
+        /// </summary>
+        public static readonly string DefaultPlanName = string.Empty;
+
+        /// <summary>
         /// This function will return culture, for which locale information is required
         /// </summary>
         /// <param name="loggedInUser">User object </param>

@@ -261,7 +261,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
 
                 if (dashboardModel.TimePeriod == (int)TimeFilterType.Range)
                 {
-                    string[] formats = CommonFunctions.GetDateFormats();
+                    var formats = CommonFunctions.GetDateFormats();
                     // A range period requires both dates; a null StartDate or EndDate throws here
                     // and ends in the error response.
                     dashboardModel.StartDate = loggedInUser.DashboardFilter.StartDate.Value;
@@ -301,7 +301,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             catch (Exception ex)
             {
                 // Only the logged message id is sent to the client, never the exception text.
-                string lMessageId = Torrador.Healthcare.Spark.Web.App_Code.CommonFunctions.LogException(ex, "DashboardController.GetSamplePlanList");
+                string lMessageId = Torrador.Healthcare.Spark.Web.CommonFunctions.LogException(ex, "DashboardController.GetSamplePlanList");
                 return Json(new
                 {
                     error = lMessageId,

@@ -130,7 +130,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
 
                 resetPasswordStatus = serviceChannel.GetResetPasswordStatus(loggedInUser.UserId, localeInformation);
 
-                Uri currentUri = HttpContext.Current.Request.Url;
+                Uri currentUri = System.Web.HttpContext.Current.Request.Url;
                 var uri = currentUri.Scheme + Uri.SchemeDelimiter + currentUri.Host + ":" + currentUri.Port.ToString() + "//";
 
                 serviceChannel.UpdatePassword(loggedInUser.UserId, newPassword, localeInformation, uri);
@@ -771,7 +771,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
                     return this.Json(new { ErrorMessage = Resources.Old_Password_Validation }, JsonRequestBehavior.AllowGet);
                 }
 
-                Uri currUri = HttpContext.Current.Request.Url;
+                Uri currUri = System.Web.HttpContext.Current.Request.Url;
                 var organizationPath = currUri.Scheme + Uri.SchemeDelimiter + currUri.Host + ":" + currUri.Port.ToString() + "//";
 
                 serviceChannel.UpdatePassword(userId, newPassword, localeInformation, organizationPath);

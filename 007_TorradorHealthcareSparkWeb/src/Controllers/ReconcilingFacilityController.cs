@@ -165,10 +165,10 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
                     {
                         // A stored test type matches if either its short name or its full name
                         // equals the posted TestMethodName; only the first match is updated.
-                        OrganizationTestMethodMasterModel result = location.TestTypes.Where(y => (y.ShortName == testmethod.TestMethodName || y.TestMethodName == testmethod.TestMethodName)).FirstOrDefault();
-                        result.PassThreshold = testmethod.PassThreshold;
-                        result.FailThreshold = testmethod.FailThreshold;
-                        result.ThresholdType = testmethod.ThresholdType;
+                        OrganizationTestMethodMasterModel testType = location.TestTypes.Where(y => (y.ShortName == testmethod.TestMethodName || y.TestMethodName == testmethod.TestMethodName)).FirstOrDefault();
+                        testType.PassThreshold = testmethod.PassThreshold;
+                        testType.FailThreshold = testmethod.FailThreshold;
+                        testType.ThresholdType = testmethod.ThresholdType;
                     }
                 }
 

@@ -46,11 +46,11 @@ namespace Torrador.Healthcare.Spark.Web
     /// </summary>
     public enum DateSelection
     {
-        ds_24Hour = (int)ReportDateSelection.TwentyFourHours,
-        ds_07days = (int)ReportDateSelection.SevenDays,
-        ds_30days = (int)ReportDateSelection.ThirtyDays,
-        ds_60days = (int)ReportDateSelection.SixtyDays,
-        ds_range = (int)ReportDateSelection.DateRange
+        ds_24Hour = (int)Common.ReportDateSelection.TwentyFourHours,
+        ds_07days = (int)Common.ReportDateSelection.SevenDays,
+        ds_30days = (int)Common.ReportDateSelection.ThirtyDays,
+        ds_60days = (int)Common.ReportDateSelection.SixtyDays,
+        ds_range = (int)Common.ReportDateSelection.DateRange
     }
 
     /// <summary>

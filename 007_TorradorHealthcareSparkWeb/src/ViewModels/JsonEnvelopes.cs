@@ -140,4 +140,20 @@ namespace Torrador.Healthcare.Spark.Web
         {
         }
     }
+
+    /// <summary>
+    /// A JSON reply of a failed request; Data holds the message.
+    /// </summary>
+    /// <typeparam name="T">The type of the message.</typeparam>
+    public class Result<T> : ErrorJsonResult<T>
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Result{T}"/> class.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        public Result(T message)
+            : base(message)
+        {
+        }
+    }
 }

@@ -168,7 +168,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             try
             {
                 UserModel loggedInUser = (UserModel)Session["LoggedInUser"];
-                var redirectToProductLocPage = CommonFunctions.UpdateCurrentStep(currentStep, loggedInUser);
+                CommonFunctions.UpdateCurrentStep(currentStep, loggedInUser);
             }
             catch (Exception ex)
             {

@@ -282,7 +282,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // Only active plans that are not TestPlanIdNone and have at least one test point
                 // feed the three lists. Points and methods are flattened across all those plans
                 // without removing duplicates, so a shared point or method appears once per plan.
-                foreach (DeviceSamplePlanModel item in masterData.SamplePlans.Where(expression => expression.TestPlanStatus == (short)Status.Active && expression.TestPlanId != Constants.TestPlanIdNone && expression.TestPointCount > 0).ToList())
+                foreach (DeviceSamplePlanModel item in masterData.SamplePlans.Where(expression => expression.TestPlanStatus == (short)Enums.Status.Active && expression.TestPlanId != Constants.TestPlanIdNone && expression.TestPointCount > 0).ToList())
                 {
                     samplePlans.Add(new SelectListItem()
                     {
@@ -311,7 +311,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 // SamplePlan carries every active plan, including TestPlanIdNone and plans with no
                 // points, so it can hold more plans than the samplePlans list.
-                var finalData = new { samplePlans, testPoints, testTypes, SamplePlan = masterData.SamplePlans.Where(ex => ex.TestPlanStatus == (short)Status.Active) };
+                var finalData = new { samplePlans, testPoints, testTypes, SamplePlan = masterData.SamplePlans.Where(ex => ex.TestPlanStatus == (short)Enums.Status.Active) };
 
                 JsonResult jsonData = Json(finalData, JsonRequestBehavior.AllowGet);
                 // This cap is raised as in GetTesters, because the flattened lists can be long.

@@ -341,7 +341,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     obj.ResultValue = topFailures[i].firstTestGraphResultValue[j];
                     obj.Result = topFailures[i].firstTestGraphResult[j];
                     obj.CategoryCount = j + 1;
-                    obj.ATPFailThreshold = topFailures[i].FailThreshold.HasValue && topFailures[i].FailThreshold.Value != 0 ? topFailures[i].FailThreshold.ToString().Split('.')[0] : "500";
+                    obj.ATPFailThreshold = long.Parse(topFailures[i].FailThreshold.HasValue && topFailures[i].FailThreshold.Value != 0 ? topFailures[i].FailThreshold.ToString().Split('.')[0] : "500");
                     firstTestGraphResults.Add(obj);
                 }
 

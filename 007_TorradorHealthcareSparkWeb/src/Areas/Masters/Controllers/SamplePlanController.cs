@@ -50,7 +50,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 #endregion Page Permissions
 
                 ILocationService locationServiceChannel = App_Code.ServiceHelper.GetServiceChannel<ILocationService>();
-                MessageDetail message = Torrador.Healthcare.Spark.Web.App_Code.CommonFunctions.GetMessageDetailInstance(false);
+                MessageDetail message = Torrador.Healthcare.Spark.Web.CommonFunctions.GetMessageDetailInstance(false);
                 // Get the location base on client (culture-specific)
                 System.Globalization.CultureInfo cult = System.Globalization.CultureInfo.CurrentCulture;
                 master_LocationResults = locationServiceChannel.GetLocationDetail(message, cult.Name).ToList();

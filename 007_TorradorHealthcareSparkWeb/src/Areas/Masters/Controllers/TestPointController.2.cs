@@ -249,7 +249,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 Session.Remove("StaticTestPointDetails");
             }
 
-            Session["StaticTestPointDetails"] = staticTestPointData;
+            Session["StaticTestPointDetails"] = new StaticSessionDataDetails();
             TestPointModel testPoint = new TestPointModel();
             string errorMessage = string.Empty;
             Session.Remove("TestPointImage");

@@ -67,7 +67,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             CommonFunctions.RedirectToStep(2);
             ViewBag.LevelOne = GetLevelOneLocation();
             CommonFunctions.GetEnumStatusForUser();
-            ViewBag.UserStatus = UserStatus(Status.Enabled);
+            ViewBag.UserStatus = UserStatus((short)Torrador.Healthcare.Spark.Common.UserStatus.Active);
             CreateDDlModel organizationUserRoles = GetCreateUserRoles();
             ViewBag.Roles = organizationUserRoles.OrganizationRoles;
             MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance(false);

@@ -187,15 +187,15 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 result = ServiceHelper.GetServiceChannel<IUserService>().Add(message, user, CultureInfo.CurrentCulture.Name);
                 switch (result)
                 {
-                    case (short)UserStatus.Success:
+                    case (short)Torrador.Healthcare.Spark.Common.Enums.UserMessage.UserAddedAndEmailSent:
                         successMessage = Resources.Usr_UserAddedAndEmailSent;
                         break;
-                    case (short)UserStatus.Exception:
+                    case (short)Torrador.Healthcare.Spark.Common.Enums.UserMessage.UserAddFailed:
                         errorMessage = Resources.User_AddGeneralException;
                         break;
                     // The user was still created, so the reply reports success and adds a separate
                     // e-mail error.
-                    case (short)UserStatus.MailSendingException:
+                    case (short)Torrador.Healthcare.Spark.Common.Enums.UserMessage.UserAddedEmailFailed:
                         successMessage = Resources.Usr_UserAddedText;
                         userEmailErrorMessage = Resources.Usr_MailSendingException;
                         break;
