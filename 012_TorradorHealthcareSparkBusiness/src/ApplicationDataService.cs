@@ -3,7 +3,6 @@ using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Entities.Extensions;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using System;

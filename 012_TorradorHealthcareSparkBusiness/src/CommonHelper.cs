@@ -2,7 +2,6 @@ using Torrador.Healthcare.Spark.Business.Resources;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.Entities.Extensions;
 using Torrador.Healthcare.Spark.Model;
 using System;
 using System.Collections;

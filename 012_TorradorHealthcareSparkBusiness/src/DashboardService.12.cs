@@ -1,15 +1,8 @@
-using Torrador.Healthcare.Spark.Business.Legends;
 using Torrador.Healthcare.Spark.Business.Resources;
 using Torrador.Healthcare.Spark.Common;
-using Torrador.Healthcare.Spark.CommonDataProvider;
-using Torrador.Healthcare.Spark.CommonDataProvider.DataModel;
 using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.ExcelExporter.ExcelManagement;
-using Torrador.Healthcare.Spark.ExcelExporter.ExcelModel;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Security.MembershipService;
-using Torrador.Healthcare.Spark.Security.TokenHandler;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -59,7 +52,7 @@ namespace Torrador.Healthcare.Spark.Business
             string organizationName = string.Empty;
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out appStatusCode);//calling Token Validation
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref appStatusCode);//calling Token Validation
                 #region Get Organization & user Id from Workflow
                 WorkFlowMaster workFlowDetail = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
                 if (workFlowDetail == null)
@@ -117,7 +110,7 @@ namespace Torrador.Healthcare.Spark.Business
             string organizationName = string.Empty;
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out appStatusCode);//calling Token Validation
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref appStatusCode);//calling Token Validation
                 #region Get Organization & user Id from Workflow
                 WorkFlowMaster workFlowDetail = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
                 if (workFlowDetail == null)
@@ -298,7 +291,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out appStatusCode);//calling Token Validation
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref appStatusCode);//calling Token Validation
                 #region Get Organization & user Id from Workflow
                 workFlowDetail = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
                 if (workFlowDetail == null)

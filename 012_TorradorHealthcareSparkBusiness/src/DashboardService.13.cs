@@ -4,7 +4,6 @@ namespace Torrador.Healthcare.Spark.Business
     using Torrador.Healthcare.Spark.Data;
     using Torrador.Healthcare.Spark.Entities;
     using Torrador.Healthcare.Spark.Entities.CustomEntities;
-    using Torrador.Healthcare.Spark.Entities.Enums;
     using Torrador.Healthcare.Spark.Model;
     using Torrador.Healthcare.Spark.Services.Interfaces;
     using System;

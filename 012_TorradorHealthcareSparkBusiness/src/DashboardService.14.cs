@@ -1,13 +1,7 @@
 #region
 
 using Torrador.Healthcare.Spark.Business.Resources;
-using Torrador.Healthcare.Spark.Common.Base;
-using Torrador.Healthcare.Spark.Common.Constant;
-using Torrador.Healthcare.Spark.Common.Localization;
 using Torrador.Healthcare.Spark.Data;
-using Torrador.Healthcare.Spark.Data.Common.Interfaces;
-using Torrador.Healthcare.Spark.Data.Common.RepositoryFactory;
-using Torrador.Healthcare.Spark.Data.Services;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;

@@ -13,7 +13,6 @@ using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
-using static Torrador.Healthcare.Spark.Business.APIAuthorizationHandler;
 
 namespace Torrador.Healthcare.Spark.Business
 {

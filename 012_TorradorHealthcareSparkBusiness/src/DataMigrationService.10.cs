@@ -1,11 +1,8 @@
 using Microsoft.Reporting.WebForms;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Data;
-using Torrador.Healthcare.Spark.Data.Filters;
-using Torrador.Healthcare.Spark.Data.ReflectionMapper.Common;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Entities.StoreProcedure;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using System;

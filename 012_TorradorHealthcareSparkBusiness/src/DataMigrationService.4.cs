@@ -11,8 +11,6 @@ using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Entities;
-using Torrador.Healthcare.Spark.Common.DataStructure;
-using Torrador.Healthcare.Spark.Common.Encryption;
 using System.Diagnostics;
 
 namespace Torrador.Healthcare.Spark.Business

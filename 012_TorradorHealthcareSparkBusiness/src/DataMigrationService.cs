@@ -1,6 +1,5 @@
-using Torrador.Healthcare.Spark.Business.Resources.Messages;
+using Torrador.Healthcare.Spark.Business.Resources;
 using Torrador.Healthcare.Spark.Common;
-using Torrador.Healthcare.Spark.Common.IoC;
 using Torrador.Healthcare.Spark.Common.Logging;
 using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Entities;

@@ -6,7 +6,6 @@ namespace Torrador.Healthcare.Spark.Business
     using Torrador.Healthcare.Spark.Entities;
     using Torrador.Healthcare.Spark.Entities.CustomEntities;
     using Torrador.Healthcare.Spark.Model;
-    using Torrador.Healthcare.Spark.Resource;
     using Torrador.Healthcare.Spark.Services.Interfaces;
     using System;
     using System.Collections.Generic;

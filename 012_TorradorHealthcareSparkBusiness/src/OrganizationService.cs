@@ -43,7 +43,7 @@ namespace Torrador.Healthcare.Spark.Business
                 KeyValueExtractor.SetLocaleInformation(language);
                 // Any status from the authentication check is kept in authenticatedStatus and
                 // becomes the fault status code if a later step fails.
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticatedStatus);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticatedStatus);
 
                 // The check above does not assign the workflow, so it is loaded here and tested
                 // for null separately.
@@ -114,7 +114,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
 
                 workFlowMasterDetails = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -195,10 +195,10 @@ namespace Torrador.Healthcare.Spark.Business
 
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
                 // Both helper calls write authenticated through out, so the value from the second
                 // call is the one reported in a fault.
-                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, out authenticated);
+                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref authenticated);
 
                 // The location is passed by name, and the organization id comes from the workflow,
                 // not the caller.
@@ -253,8 +253,8 @@ namespace Torrador.Healthcare.Spark.Business
 
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
-                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
+                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref authenticated);
 
                 int organizationId = (int)workFlowMasterDetails.OrganizationId;
 
@@ -352,8 +352,8 @@ namespace Torrador.Healthcare.Spark.Business
 
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
-                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
+                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref authenticated);
 
                 CapaCommentsViewModel efComtents = organization.GetCapaCommentById(commentId, workFlowMasterDetails.OrganizationId, locationFilterId);
 
@@ -426,7 +426,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticatedStatus);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticatedStatus);
 
                 workFlowMasterDetails = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -582,7 +582,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticatedStatus);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticatedStatus);
 
                 workFlowMasterDetails = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -644,7 +644,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
 
                 workFlowMasterDetails = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -811,8 +811,8 @@ namespace Torrador.Healthcare.Spark.Business
 
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
-                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
+                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref authenticated);
 
                 allCapacommentsIds = organization.GetAllCapaCommentsIds((int)workFlowMasterDetails.OrganizationId);
             }
@@ -860,8 +860,8 @@ namespace Torrador.Healthcare.Spark.Business
 
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
-                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
+                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref authenticated);
                 int organizationId = (int)workFlowMasterDetails.OrganizationId;
                 // The editor is always the workflow user, whatever EditedBy the client sent.
                 commentModel.EditedBy = workFlowMasterDetails.UserId.Value;
@@ -929,8 +929,8 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out authenticated);
-                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, out authenticated);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref authenticated);
+                workFlowMasterDetails = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref authenticated);
 
                 PageViewModel pg = this.convertPageModelToVM(pageModel);
 

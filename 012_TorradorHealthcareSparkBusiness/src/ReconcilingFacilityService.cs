@@ -32,7 +32,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 // The authentication check reports its result through statusCode. That value
                 // reaches the fault unless a later step overwrites it.
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 WorkflowManager WfManagr = new WorkflowManager();
                 WorkFlowMaster workflow = WfManagr.GetWorkflowDetail(messageDetails.Source);
                 if (workflow == null)
@@ -90,7 +90,7 @@ namespace Torrador.Healthcare.Spark.Business
             string orgName = string.Empty;
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 WorkflowManager WfManagr = new WorkflowManager();
                 WorkFlowMaster workflow = WfManagr.GetWorkflowDetail(messageDetails.Source);
                 if (workflow == null)
@@ -146,7 +146,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 // The locale is set first, before any step that can fail.
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 WorkflowManager WfManagr = new WorkflowManager();
 
                 workflow = WfManagr.GetWorkflowDetail(messageDetails.Source);
@@ -355,7 +355,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 WorkflowManager WfManagr = new WorkflowManager();
 
                 workflow = WfManagr.GetWorkflowDetail(messageDetails.Source);

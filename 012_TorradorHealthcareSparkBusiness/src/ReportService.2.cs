@@ -9,7 +9,6 @@ namespace Torrador.Healthcare.Spark.Business
     using Torrador.Healthcare.Spark.Data;
     using System.IO;
     using Torrador.Healthcare.Spark.Entities;
-    using Torrador.Healthcare.Spark.Entities.Utilities;
     using System.Collections.Generic;
     using System.Xml;
     using System.Xml.XPath;

@@ -1,11 +1,7 @@
 using FileHelpers;
-using Torrador.Healthcare.Spark.Business.Helpers;
-using Torrador.Healthcare.Spark.Common.Resources.ResourcesExtension;
 using Torrador.Healthcare.Spark.Data;
-using Torrador.Healthcare.Spark.Data.Helpers;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.Reports;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -17,7 +17,6 @@ using Torrador.Healthcare.Spark.Data.SchedulePdf;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.Reports;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using System.ServiceModel.Web;
 using System.ServiceModel;

@@ -46,7 +46,7 @@ namespace Torrador.Healthcare.Spark.Business
                 TimeZoneInfo timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById(timezoneName);
 
                 //check workflow Id
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -345,7 +345,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 //check workflow Id
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -500,7 +500,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 //check workflow Id
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -692,7 +692,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 //check workflow Id
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -759,7 +759,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 //check workflow Id
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -877,7 +877,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 //check workflow Id
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -944,7 +944,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 //check workflow Id
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 

@@ -10,15 +10,12 @@ using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Business.Resources;
 using System.Transactions;
-using static Torrador.Healthcare.Spark.Common.Common.HttpStatusCode;
 using Torrador.Healthcare.Spark.Model;
 
 using Torrador.Healthcare.Spark.Common;
 using System.Xml;
 using System.Xml.Linq;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
-using Torrador.Healthcare.Spark.Data.RemoteConnection;
-using Torrador.Healthcare.Spark.Common.Common;
 using HttpStatusCode = System.Net.HttpStatusCode;
 
 namespace Torrador.Healthcare.Spark.Business

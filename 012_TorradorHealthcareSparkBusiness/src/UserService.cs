@@ -2,15 +2,11 @@ using Torrador.Healthcare.Spark.Business.Resources;
 using Torrador.Healthcare.Spark.Common;
 using Torrador.Healthcare.Spark.Common.Logging;
 using Torrador.Healthcare.Spark.Data;
-using Torrador.Healthcare.Spark.Data.Exceptions;
 using Torrador.Healthcare.Spark.Data.Masters;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
-using Torrador.Healthcare.Spark.Services.Interfaces.Utility;
-using Torrador.Healthcare.Spark.Services.Interfaces.Utility.Exceptions;
-using Torrador.Healthcare.Spark.Utility;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -61,7 +57,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -132,7 +128,7 @@ namespace Torrador.Healthcare.Spark.Business
 
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -419,7 +415,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -712,7 +708,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -785,7 +781,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -845,7 +841,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -911,7 +907,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -972,7 +968,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -1194,7 +1190,7 @@ namespace Torrador.Healthcare.Spark.Business
                 {
                     try
                     {
-                        CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                        CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                         WorkflowManager workflowManager = new WorkflowManager();
                         WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -1609,7 +1605,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 isValidUserID = userData.CheckUserIDExists(userObject.UserId);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -1725,7 +1721,7 @@ namespace Torrador.Healthcare.Spark.Business
             bool isValidEditedBy = true;
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -2697,7 +2693,7 @@ namespace Torrador.Healthcare.Spark.Business
             LocationPreferenceModel locationPreferenceModel = new LocationPreferenceModel();
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3143,7 +3139,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3202,7 +3198,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3255,7 +3251,7 @@ namespace Torrador.Healthcare.Spark.Business
             bool returnFlag = false;
             string organizationName = string.Empty;
             short code = 0;
-            CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out code);
+            CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref code);
             WorkflowManager workflowManager = new WorkflowManager();
             WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
 
@@ -3295,7 +3291,7 @@ namespace Torrador.Healthcare.Spark.Business
             short responseMessage = -1;
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3349,7 +3345,7 @@ namespace Torrador.Healthcare.Spark.Business
             WorkFlowMaster workflowMaster = null;
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3421,7 +3417,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3473,7 +3469,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3531,7 +3527,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3576,7 +3572,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 KeyValueExtractor.SetLocaleInformation(language);
 
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3612,7 +3608,7 @@ namespace Torrador.Healthcare.Spark.Business
 
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3677,7 +3673,7 @@ namespace Torrador.Healthcare.Spark.Business
                 {
                     KeyValueExtractor.SetLocaleInformation(language);
 
-                    CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                    CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
                     WorkflowManager workflowManager = new WorkflowManager();
                     WorkFlowMaster workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
@@ -3759,7 +3755,7 @@ namespace Torrador.Healthcare.Spark.Business
             short statusCode = 0;
             try
             {
-                WorkFlowMaster workflowMaster = CommonHelper.GetWorkflowDetail(messageDetails.Source, out statusCode);
+                WorkFlowMaster workflowMaster = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref statusCode);
                 if (workflowMaster == null)
                 {
                     statusCode = 610;
@@ -3809,9 +3805,9 @@ namespace Torrador.Healthcare.Spark.Business
             User user = new User();
             try
             {
-                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, out statusCode);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
 
-                workflowMaster = CommonHelper.GetWorkflowDetail(messageDetails.Source, out statusCode);
+                workflowMaster = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref statusCode);
 
                 users = user.GetAllUsersIds((int)workflowMaster.OrganizationId, LogInUser);
             }
@@ -3856,7 +3852,7 @@ namespace Torrador.Healthcare.Spark.Business
             User user = new User();
             try
             {
-                WorkFlowMaster workflowMaster = CommonHelper.GetWorkflowDetail(messageDetails.Source, out statusCode);
+                WorkFlowMaster workflowMaster = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref statusCode);
                 if (workflowMaster == null)
                 {
                     statusCode = 610;

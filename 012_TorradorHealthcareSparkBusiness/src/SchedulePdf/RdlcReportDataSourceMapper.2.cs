@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Torrador.Healthcare.Spark.Business.SchedulePdf
 {
-    public class RdlcReportDataSourceMapper
+    public partial class RdlcReportDataSourceMapper
     {
         /// <summary>
         /// A selection outside 1 to 10 leaves both dates at today. The keys are always "startDate"

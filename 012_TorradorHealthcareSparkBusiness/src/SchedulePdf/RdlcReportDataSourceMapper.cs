@@ -5,7 +5,6 @@ using Torrador.Healthcare.Spark.Data.StringTranslation;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.Constants;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -22,8 +21,6 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
         /// </summary>
         /// <returns></returns>
         /// 
-        public static System.Data.DataTable firstTestDataCount;
-        public static System.Data.DataTable trendsChartData;
         private static SchedulePdfCustomEntity _scheduleEntity;
         public static SchedulePdfCustomEntity ScheduleEntity { get => _scheduleEntity; set => _scheduleEntity = value; }
 
