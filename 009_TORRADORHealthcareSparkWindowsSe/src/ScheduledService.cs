@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using Torrador.Healthcare.Spark.Services.Interfaces;
+using Torrador.Healthcare.Spark.Web.App_Code;
 using System.IO;
 using System.Linq;
 using System.ServiceProcess;
