@@ -11,8 +11,9 @@ namespace Web.Tests
     /// </summary>
     public class LogOnTests : IClassFixture<WebSiteFixture>
     {
-        private const string AdministratorUserName = SeededAdministrator.UserName;
-        private const string AdministratorPassword = SeededAdministrator.Password;
+        // The administrator db/seed.sql creates.
+        private const string AdministratorUserName = "admin@spark.local";
+        private const string AdministratorPassword = "Spark@123";
 
         private readonly WebSiteFixture site;
 
