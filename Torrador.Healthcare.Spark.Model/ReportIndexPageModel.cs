@@ -21,5 +21,55 @@ namespace Torrador.Healthcare.Spark.Model
         /// Gets or sets the testers.
         /// </summary>
         public List<KeyValuePair<int, string>> TestersData { get; set; }
+
+        /// <summary>
+        /// Gets or sets the testers chosen.
+        /// </summary>
+        public List<int> SelectedTestersData { get; set; }
+
+        /// <summary>
+        /// Gets or sets the locations chosen.
+        /// </summary>
+        public List<int> SelectedLocationsData { get; set; }
+
+        /// <summary>
+        /// Gets or sets the parameters chosen (their composite ids).
+        /// </summary>
+        public List<string> SelectedParametersData { get; set; }
+
+        /// <summary>
+        /// Gets or sets the results chosen.
+        /// </summary>
+        public List<short> SelectedResultData { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether retests are included.
+        /// </summary>
+        public bool IncludeRetest { get; set; }
+
+        /// <summary>
+        /// Gets or sets the lowest result value shown.
+        /// </summary>
+        public double? ResultMin { get; set; }
+
+        /// <summary>
+        /// Gets or sets the highest result value shown.
+        /// </summary>
+        public double? ResultMax { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether first tests are included.
+        /// </summary>
+        public bool includeFirstTest { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether only final tests are included.
+        /// </summary>
+        public bool includeOnlyFinalTest { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether only retests are included.
+        /// </summary>
+        public bool includeOnlyReTest { get; set; }
     }
 }

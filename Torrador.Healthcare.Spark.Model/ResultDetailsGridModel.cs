@@ -15,7 +15,7 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the result id.
         /// </summary>
-        public long ResultId { get; set; }
+        public long? ResultId { get; set; }
 
         /// <summary>
         /// Gets or sets the measurement id.

@@ -84,11 +84,11 @@ namespace Torrador.Healthcare.Spark.Web
     }
 
     /// <summary>
-    /// Location state (LocationModel.State; values as Common.LocationStatus).
+    /// Location change state (LocationModel.State; values as Common.LocationState).
     /// </summary>
     public enum State
     {
-        Deleted = (int)LocationStatus.Deleted
+        Deleted = (int)LocationState.Delete
     }
 
     /// <summary>

@@ -508,7 +508,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                             userModelForValidation.OrganizationConfiguration.TemperatureUnit = locationPreference.TemperatureUnit;
                             userModelForValidation.OrganizationConfiguration.SessionTimeout = locationPreference.SessionTimeout;
                             userModelForValidation.SessionTimeout = locationPreference.SessionTimeout;
-                            userModelForValidation.OrganizationConfiguration.MobileDataStoragePeriod = locationPreference.MobileDataStoragePeriod;
+                            userModelForValidation.OrganizationConfiguration.MobileDataStoragePeriod = (int)locationPreference.MobileDataStoragePeriod;
                             userModelForValidation.OrganizationConfiguration.RequirePasswordforDevice = locationPreference.RequirePasswordForDevice;
                         }
 

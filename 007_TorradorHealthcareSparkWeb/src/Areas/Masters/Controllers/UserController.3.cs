@@ -192,7 +192,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     loggedInUser.Preferences.PreferredLocale = user.LanguagePreference;
                     if (locpref != null)
                     {
-                        loggedInUser.OrganizationConfiguration.MobileDataStoragePeriod = locpref.MobileDataStoragePeriod;
+                        loggedInUser.OrganizationConfiguration.MobileDataStoragePeriod = (int)locpref.MobileDataStoragePeriod;
                         loggedInUser.OrganizationConfiguration.NumberFormat = locpref.NumberFormat;
                         loggedInUser.OrganizationConfiguration.IsMilitaryTime = locpref.IsMilitaryTime;
                         loggedInUser.OrganizationConfiguration.DateFormat = locpref.DateFormat;
