@@ -14,7 +14,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
         /// </summary>
         /// <param name="enumValue">Enum Value</param>
         /// <returns>Return Description string</returns>
-        public static string GetDescription(this Enum enumValue)
+        public static string GetDescription(this System.Enum enumValue)
         {
             DescriptionAttribute[] attributes =
                 (DescriptionAttribute[])enumValue.GetType().

@@ -15,7 +15,6 @@ using Torrador.Healthcare.CleanTrace.SyncManager.Model;
 using Torrador.Healthcare.CleanTrace.SyncManager.ViewModel;
 using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
-using Torrador.Healthcare.Spark.Utility;
 using Torrador.Healthcare.Spark.Web.App_Code;
 using Constant = Torrador.Healthcare.CleanTrace.SyncManager.Data.Constant;
 

@@ -17,6 +17,7 @@ using System.Net.Security;
 using System.Security.Principal;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using EncryptionHelper = Torrador.Healthcare.Spark.Common.EncryptionHelper;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 {

@@ -6,7 +6,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
     using Torrador.Healthcare.CleanTrace.SyncManager.Enum;
     using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
     using Torrador.Healthcare.CleanTrace.SyncManager.Model.Json;
-    using Torrador.Healthcare.CleanTrace.SyncManager.Resources;
     using Torrador.Healthcare.CleanTrace.SyncManager.Services;
     using Torrador.Healthcare.CleanTrace.SyncManager.ViewModel;
     using Torrador.Healthcare.Spark.Model;

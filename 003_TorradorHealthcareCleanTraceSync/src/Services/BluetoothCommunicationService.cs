@@ -191,7 +191,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                             {                    
                                 // A new state machine is made for each connection, so a manual
                                 // sample plan id set on an earlier one is not carried over.
-                                DeviceCommunicationMachine = new DeviceCommunicationStateMachine(init: () => Connected());
+                                DeviceCommunicationMachine = new DeviceCommunicationStateMachine(GetVersionAction: () => Connected());
                                 client = cli;
                                 // The shared session must hold the mode and model before
                                 // CheckVersion starts the exchange.

@@ -192,11 +192,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                         // Authentication is attempted only if the web connection returns 200. If
                         // it does not, DeviceAuthentication is left unchanged and the result stays
                         // Error.
-                        Model.Json.JsonMessage responses = await service.EstablishWebConnection();
+                        MessageDetail responses = await service.EstablishWebConnection();
                         if (responses.StatusCode == 200)
                         {
                             logManager.Log(Category.Information, "AUTHENTICATION_STARTED for Device Serial No.: " + versionInfo.strInstSerialNumber);
-                            Model.Json.JsonMessage authResponses = await service.AuthenticationService();
+                            MessageDetail authResponses = await service.AuthenticationService();
                             if (authResponses.StatusCode == 200)
                             {
                                 // if response is successful, device is authenticated
@@ -297,6 +297,118 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             IWebConnectionService service = new WebServiceConnection();
             service.sessionType = DeviceSession.GetInstance();
             service.UpdateDeviceSyncDetailsService();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public ResultSummaryMessage resultSummaryInfo()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool SendBaudrateMessage()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool GetVersionMessage()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public short GetVersionResponse()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool ValidateDevice()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public short CheckSyncMode()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool RetrieveResultSummaryRequest()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool SynchronizeSamplePlanResult(int samplePlanId)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool SyncApplicationData()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool SyncMasterData()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public short CheckTestPointImageDataRequire()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool SendTestPointImageData()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool UpdateDeviceSyncDetail(SyncMode communicationMode)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// A step of the Spark JSON sync, not used for NG3 (NG3 is synced over the serial port).
+        /// </summary>
+        public bool OnDeviceDisconnect()
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -227,7 +227,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                     {
                         // A new state machine is made for each connection. The mode and model go
                         // into the shared session before CheckVersion fires.
-                        USBStateMachine = new DeviceCommunicationStateMachine(init: () => Connected());
+                        USBStateMachine = new DeviceCommunicationStateMachine(GetVersionAction: () => Connected());
                         DeviceSession.GetInstance().syncMode = SyncMode.Usb;
                         DeviceSession.GetInstance().VersionInformation.PlatformModelNo = "Spark";
                         communicator = new DeviceCommunicator(new NetworkStream(clientSocket));

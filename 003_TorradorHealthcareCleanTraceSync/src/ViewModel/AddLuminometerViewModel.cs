@@ -5,7 +5,6 @@ using Torrador.Healthcare.CleanTrace.SyncManager.Business;
 using Torrador.Healthcare.CleanTrace.SyncManager.Data;
 using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
 using Torrador.Healthcare.CleanTrace.SyncManager.Model;
-using Torrador.Healthcare.CleanTrace.SyncManager.View;
 using Torrador.Healthcare.Spark.Model;
 using System;
 using System.Collections.Generic;

@@ -9,8 +9,6 @@ using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
 using Torrador.Healthcare.CleanTrace.SyncManager.Model;
 using Torrador.Healthcare.CleanTrace.SyncManager.Resources;
 using Torrador.Healthcare.Spark.Model;
-using Torrador.Healthcare.Spark.Model.DataType;
-using Torrador.Healthcare.Spark.Model.ShortDataType;
 using Stateless;
 using System;
 using System.Collections;

@@ -130,7 +130,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
         {
             // Registration is delegated to the CleanTraceView view model obtained through a new
             // locator.
-            CleanTraceViewModel clearnViewModel = new ViewModelLocator().CleanTraceView;
+            CleanTraceSimpleWindowViewModel clearnViewModel = new ViewModelLocator().CleanTraceView;
             clearnViewModel.RegisterDevice();
         }
         public ObservableCollection<Spark.Model.LuminometerModel> Luminometers

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Resources = Torrador.Healthcare.CleanTrace.SyncManager.Resources;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using Torrador.Healthcare.CleanTrace.SyncManager.View;
 using System.Windows;
 using System;
 

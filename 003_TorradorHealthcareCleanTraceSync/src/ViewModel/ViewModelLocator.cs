@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
 using Torrador.Healthcare.CleanTrace.SyncManager.Services;
 
