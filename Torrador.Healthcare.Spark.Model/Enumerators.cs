@@ -15,7 +15,12 @@ namespace Torrador.Healthcare.Spark.Model
             /// <summary>
             /// The workflow id does not exist (see ErrorStatusCode).
             /// </summary>
-            WorkflowIdNotExist = 609
+            WorkflowIdNotExist = 609,
+
+            /// <summary>
+            /// An unexpected error (see ErrorStatusCode).
+            /// </summary>
+            InternalServerError = 608
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 #region
 
 using Torrador.Healthcare.Spark.Business.Resources;
+using Torrador.Healthcare.Spark.Common.Constant;
 using Torrador.Healthcare.Spark.Data;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Model;

@@ -46,7 +46,7 @@ namespace Torrador.Healthcare.Spark.Business
             string serializedDashboardFilter = string.Empty;
             // True for the dashboard itself, or for any other report when the global filter
             // changed. The serialized text is kept for the second save after the model is built.
-            if (reportType == (int) Constants.ReportType.Dashboard || (isGlobalFilterChanged && (reportType != (int) Constants.ReportType.Dashboard)))
+            if (reportType == (int) ReportType.DashBoard || (isGlobalFilterChanged && (reportType != (int) ReportType.DashBoard)))
             {
                 serializedDashboardFilter = SerializeDashboardFilter(dashboardFilter);
                 dashboardService.SaveDashboardFilters(serializedDashboardFilter, dashboardFilter.LocationPlantArray, dashboardFilter.UserId, IsSelectNone); // need to save in db when it is dashboard and first time and update , if the time with watchlist and locationplant changes
@@ -218,7 +218,7 @@ namespace Torrador.Healthcare.Spark.Business
 
             // Non-dashboard reports only. The earlier branch has already filled
             // serializedDashboardFilter under this same condition.
-            if (reportType != (int) Constants.ReportType.Dashboard && isGlobalFilterChanged && reportType != (int) Constants.ReportType.Dashboard)
+            if (reportType != (int) ReportType.DashBoard && isGlobalFilterChanged && reportType != (int) ReportType.DashBoard)
             {
                 dashboardService.SaveDashboardFilters(serializedDashboardFilter, dashboardFilter.LocationPlantArray, dashboardFilter.UserId, IsSelectNone); // need to save in db , if the report is other than Dashboard
             }

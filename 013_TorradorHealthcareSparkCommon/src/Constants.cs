@@ -862,5 +862,95 @@ namespace Torrador.Healthcare.Spark.Common
         /// (UserMessage.UserResetPasswordEmailFailed).
         /// </summary>
         public const int SendingEmailException = 13;
+
+        // Names the business services (012) read.
+
+        /// <summary>Resource key of the application data error message.</summary>
+        public const string ApplicationData = "ApplicationData_GetApplicationData";
+
+        /// <summary>Resource key of the generic error message.</summary>
+        public const string Resource_Key_Generic = "GenericExceptionMessage";
+
+        /// <summary>The Type of an authentication service answer.</summary>
+        public const string AuthenticationServiceResponse = "AuthenticationServiceResponse";
+
+        /// <summary>The Source of an answer to the web app.</summary>
+        public const string SourceSPARK_WEBAPP = SparkWebApp;
+
+        /// <summary>The technical support terminal's log-on name.</summary>
+        public const string ThreeMTCUserID = MMMTSUserKey;
+
+        /// <summary>The organization name used for logs and mail settings before a user is known.</summary>
+        public const string DefaultOrganizationName = "Contoso";
+
+        /// <summary>Common task keys (CommonTaskKey) whose display name depends on the permission.</summary>
+        public const string CTTestPoint = "CTTestPoint";
+        public const string CTUser = "CTUser";
+        public const string CTResult = "CTResult";
+        public const string CTLuminometerDetail = "CTLuminometerDetail";
+        public const string CTLogs = "CTLogs";
+        public const string CTOrgSetting = "CTOrgSetting";
+        public const string CTCapaComment = "CTCapaComment";
+        public const string CTApplyPassFail = "CTApplyPassFail";
+        public const string CTEditSamplePlan = "CTEditSamplePlan";
+        public const string CTSamplePlan = "CTSamplePlan";
+        public const string CTEditResult = "CTEditResult";
+        public const string CTDashBoard = "CTDashBoard";
+
+        /// <summary>User outcome codes 9 and 10 (SuccessAndAlsoEmailSent, EmailSendingFailed).</summary>
+        public const int ConstantNine = 9;
+        public const int ConstantTen = 10;
+
+        /// <summary>The location id that stands for "no location".</summary>
+        public const int ZeroValue = 0;
+
+        /// <summary>Password expiry notice: beyond fifteen days none is given (zero).</summary>
+        public const int FifteenDaysPasswordExpiry = 15;
+        public const int ZeroPasswordExpiry = 0;
+
+        /// <summary>Report rendering format.</summary>
+        public const string PDF = "PDF";
+
+        /// <summary>Number format report parameter: comma (United States) or period (Europe) decimal grouping.</summary>
+        public const string United_States = "en-US";
+        public const string Europe = "de-DE";
+
+        /// <summary>Report data source names.</summary>
+        public const string dsSparkReport = "dsSparkReport";
+        public const string dsFirstTestSummary = "dsFirstTestSummary";
+        public const string dsResultOverview = "dsResultOverview";
+        public const string dsTestPlanTrend = "dsTestPlanTrend";
+        public const string dsMSSGrid = "dsMSSGrid";
+
+        /// <summary>Report schedule frequencies (ScheduleDefinitionMaster.ScheduleFrequencyId; 1-3 as SchedulePattern).</summary>
+        public const short ScheduleFrequencyDaily = 1;
+        public const short ScheduleFrequencyWeekly = 2;
+        public const short ScheduleFrequencyMonthly = 3;
+        public const short ScheduleFrequencyOnce = 4;
+        public const short ScheduleFrequencyQuarterly = 5;
+
+        /// <summary>Week of the month of a monthly schedule (as ScheduleWeekMonthly).</summary>
+        public const short ScheduleMonthlyOrderFirst = 0;
+        public const short ScheduleMonthlyOrderSecond = 1;
+        public const short ScheduleMonthlyOrderThird = 2;
+        public const short ScheduleMonthlyOrderFourth = 3;
+        public const short ScheduleMonthlyOrderLast = 4;
+
+        /// <summary>Day of a monthly schedule (as ScheduleDayWeekMonthly).</summary>
+        public const short ScheduleMonthlyPatternDay = 0;
+        public const short ScheduleDayWeekMonthlySaturday = 1;
+        public const short ScheduleDayWeekMonthlySunday = 2;
+        public const short ScheduleDayWeekMonthlyMonday = 3;
+        public const short ScheduleDayWeekMonthlyTuesday = 4;
+        public const short ScheduleDayWeekMonthlyWednesday = 5;
+        public const short ScheduleDayWeekMonthlyThursday = 6;
+        public const short ScheduleDayWeekMonthlyFriday = 7;
+        public const short ScheduleMonthlyPatternWeekday = 8;
+
+        /// <summary>The dashboard's result filter when none is chosen.</summary>
+        public enum DashboardResultFilter
+        {
+            Default = 0
+        }
     }
 }

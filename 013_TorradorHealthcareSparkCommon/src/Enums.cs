@@ -38,7 +38,23 @@ namespace Torrador.Healthcare.Spark.Common
         /// <summary>
         /// The web app's name for Ads.
         /// </summary>
-        Windows = Ads
+        Windows = Ads,
+
+        /// <summary>
+        /// The business services' name for Ldap.
+        /// </summary>
+        LDAP = Ldap,
+
+        /// <summary>
+        /// The business services' name for Forms: the application's own log-on.
+        /// </summary>
+        NonLDAP = Forms,
+
+        /// <summary>
+        /// The business services' mode when no AuthenticationMode is configured: users log on
+        /// with a login name, which the new-user mails then carry.
+        /// </summary>
+        AT
     }
 
     public enum ChartType
@@ -480,6 +496,11 @@ namespace Torrador.Healthcare.Spark.Common
 
         [Description("LocState_Delete")]
         Delete,
+
+        /// <summary>The business services' names for Add, Edit and Delete.</summary>
+        New = Add,
+        Edited = Edit,
+        Deleted = Delete,
     }
 
     /// <summary>
@@ -667,7 +688,8 @@ namespace Torrador.Healthcare.Spark.Common
         NotificationMessage = 2,
         NotificationSentBy = 3,
         OrganizationId = 4,
-        DeviceId = 5
+        DeviceId = 5,
+        SendTo = 6
     }
 
     public enum NotificationMode
@@ -728,7 +750,11 @@ namespace Torrador.Healthcare.Spark.Common
         /// European format.
         /// </summary>
         [Description("European_Format")]
-        EU
+        EU,
+
+        /// <summary>The business services' names: comma grouping (US) and period grouping (EU).</summary>
+        Comma = US,
+        Period = EU
     }
 
     /// <summary>

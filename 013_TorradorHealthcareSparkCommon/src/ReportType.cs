@@ -26,6 +26,32 @@ namespace Torrador.Healthcare.Spark.Common
         /// The dashboard's own filter (a report opened from the dashboard).
         /// </summary>
         [Description("DashBoard")]
-        DashBoard
+        DashBoard,
+
+        /// <summary>
+        /// The business services' names: report kinds rendered from the report definition of the
+        /// same name (Chart, MSS, Summary, DetailView) and the dashboard widgets a request asks for.
+        /// </summary>
+        [Description("Chart")]
+        Chart,
+
+        [Description("Summary")]
+        Summary,
+
+        [Description("DetailView")]
+        DetailView,
+
+        [Description("MSSGrid")]
+        MSSGrid,
+
+        [Description("ResultOverview")]
+        ResultOverview,
+
+        [Description("TestSummaryWidget")]
+        TestSummaryWidget,
+
+        MSS = MSSReport,
+        Trend = TrendReport,
+        FavoriteReports = Favorites
     }
 }

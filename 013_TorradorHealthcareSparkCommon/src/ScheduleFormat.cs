@@ -10,6 +10,13 @@ namespace Torrador.Healthcare.Spark.Common
         [Description("Csv")]
         Csv = 1,
         [Description("Pdf")]
-        Pdf = 2
+        Pdf = 2,
+
+        /// <summary>The sync manager's (CleanTrace) report format.</summary>
+        [Description("CleanTrace")]
+        CleanTrace = 3,
+
+        CSV = Csv,
+        PDF = Pdf
     }
 }

@@ -11,6 +11,10 @@ namespace Torrador.Healthcare.Spark.Common
         SamplePlan = 1,
 
         [Description("Report")]
-        Report = 2
+        Report = 2,
+
+        /// <summary>A report scheduled for the sync manager (CleanTrace).</summary>
+        [Description("CleanTraceReport")]
+        CleanTraceReport = 3
     }
 }

@@ -20,6 +20,17 @@ namespace Torrador.Healthcare.Spark.Common
         Fail = 3,
 
         [Description("Missed")]
-        Missed = 4
+        Missed = 4,
+
+        /// <summary>A result the device reported as good (not shown as a filter choice).</summary>
+        [Description("Good")]
+        Good = 5,
+
+        /// <summary>A test point the technician bypassed.</summary>
+        [Description("Bypass")]
+        Bypass = 6,
+
+        /// <summary>The business services' name for Missed.</summary>
+        NotDone = Missed
     }
 }

@@ -49,6 +49,16 @@ namespace Torrador.Healthcare.Spark.Common
         [Description("TestTypeVI")]
         VI,
 
+        /// <summary>Cleaning test types the dashboard counts apart.</summary>
+        [Description("TestTypeDeepClean")]
+        DeepClean,
+
+        [Description("TestTypeCleanRoom")]
+        CleanRoom,
+
+        [Description("TestTypeCustom")]
+        Custom,
+
         /// <summary>
         /// The dashboard's name for Other.
         /// </summary>

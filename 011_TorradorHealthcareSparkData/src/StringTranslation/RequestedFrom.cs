@@ -18,6 +18,21 @@ namespace Torrador.Healthcare.Spark.Data.StringTranslation
         /// <summary>
         /// Service
         /// </summary>
-        Service = 1
+        Service = 1,
+
+        /// <summary>
+        /// No requester (the business services' name for None)
+        /// </summary>
+        Unknown = None,
+
+        /// <summary>
+        /// A saved report
+        /// </summary>
+        SavedReport = 3,
+
+        /// <summary>
+        /// A scheduled PDF report
+        /// </summary>
+        SchedulePdfReport = 4
     }
 }

@@ -253,7 +253,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                             LevelOneLocationName = x.FirstOrDefault().LevelOneLocationName,
                             FailAverage = Math.Round(x.Where(r => r.Result == failValue).Select(t => t.ResultValue).Sum().Value / x.Count(y => y.Result == failValue && (!additionalFilter.IncludeOnlyRTestFilter && !additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyFinalTest ? true : !additionalFilter.IncludeOnlyRTestFilter ? y.Retest == false : additionalFilter.IncludeOnlyRTestFilter && !additionalFilter.IncludeFirstTest ? y.Retest == true : true)), 1),
                             firstTestGraphResult = x.Where(tp => tp.Retest == false).Select(d => d.Result).ToList(),
-                            firstTestGraphResultValue = x.Where(tp => tp.Retest == false).Select(y => y.ThresholdType == (int)ThresholdType.PassFail ? (y.Result == (int)Result.Failed ? 100 : 500) : y.ResultValue).ToList(),
+                            firstTestGraphResultValue = x.Where(tp => tp.Retest == false).Select(y => y.ThresholdType == (int)Common.ThresholdTypeDisplay.PassFail ? (y.Result == (int)Common.TestResult.Fail ? 100 : 500) : y.ResultValue).ToList(),
                             FailThreshold = x.FirstOrDefault().FailThreshold,
                             ThresholdType = x.FirstOrDefault().ThresholdType
                         }).Where(x => x.FailedCount > 0).OrderByDescending(x => x.FailedPercentage).ThenBy(x => x.TestPointName).ThenBy(x => x.SpNames[0]).ThenBy(x => x.TestTypeOrder).ToList();

@@ -12,6 +12,9 @@ namespace Torrador.Healthcare.Spark.Common.Logging
         Warning,
         Information,
         Debug,
+
+        /// <summary>Start and end times of long jobs.</summary>
+        Timing,
         Error = Exception,
         Warn = Warning,
         Info = Information,

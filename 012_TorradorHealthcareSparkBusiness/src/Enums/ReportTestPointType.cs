@@ -1,0 +1,15 @@
+namespace Torrador.Healthcare.Spark.Business
+{
+    using Torrador.Healthcare.Spark.Common;
+
+    /// <summary>
+    /// Test point selections of a report (as Common.ReportTestPointSelection).
+    /// </summary>
+    public enum ReportTestPointType
+    {
+        /// <summary>
+        /// Test points of the locations the user chose.
+        /// </summary>
+        UserDefinedLocations = (short)ReportTestPointSelection.ByLocation
+    }
+}

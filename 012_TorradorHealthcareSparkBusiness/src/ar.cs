@@ -1,0 +1,27 @@
+namespace Torrador.Healthcare.Spark.Business
+{
+    /// <summary>
+    /// A month of the first-pass trend with its pass rate: one row of the report's table.
+    /// </summary>
+    public class ar<TMonthValue, TPassRate>
+    {
+        /// <summary>
+        /// Initializes a new instance of the class.
+        /// </summary>
+        public ar(TMonthValue monthValue, TPassRate passRate)
+        {
+            this.MonthValue = monthValue;
+            this.PassRate = passRate;
+        }
+
+        /// <summary>
+        /// Gets the month's label.
+        /// </summary>
+        public TMonthValue MonthValue { get; private set; }
+
+        /// <summary>
+        /// Gets the pass rate.
+        /// </summary>
+        public TPassRate PassRate { get; private set; }
+    }
+}
