@@ -81,7 +81,7 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the end date and time.
         /// </summary>
-        public DateTime ScheduleEndDateTime { get; set; }
+        public DateTime? ScheduleEndDateTime { get; set; }
 
         /// <summary>
         /// Gets or sets how the schedule ends (see ScheduleRecurrenceRange).

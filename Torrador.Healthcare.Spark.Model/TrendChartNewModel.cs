@@ -55,17 +55,17 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the passed count.
         /// </summary>
-        public int Green { get; set; }
+        public double? Green { get; set; }
 
         /// <summary>
         /// Gets or sets the caution count.
         /// </summary>
-        public int Gray { get; set; }
+        public double? Gray { get; set; }
 
         /// <summary>
         /// Gets or sets the failed count.
         /// </summary>
-        public int Red { get; set; }
+        public double? Red { get; set; }
 
         /// <summary>
         /// Gets or sets the first test pass rate.

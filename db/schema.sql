@@ -1065,6 +1065,12 @@ CREATE TABLE [UserTestPointFilters] (
     [DateSelectedFilter] nvarchar,
     PRIMARY KEY ([UserId])
 );
+CREATE TABLE [UserSelectedColumns] (
+    [UserId] int NOT NULL,
+    [SelectedColumns] nvarchar,
+    [ColumnsOrder] nvarchar,
+    PRIMARY KEY ([UserId])
+);
 CREATE TABLE [WorkFlowMaster] (
     [WorkFlowId] uniqueidentifier NOT NULL,
     [RequestorIdentifier] nvarchar,

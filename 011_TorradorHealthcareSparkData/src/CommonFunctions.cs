@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Torrador.Healthcare.Spark.Data
 {
-    public static class CommonFunctions
+    public static partial class CommonFunctions
     {
         public static Tuple<string, bool> getDateAndTimeFormat(int orgId)
         {

@@ -14,7 +14,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// Every method opens and disposes its own context, so returned entities are detached and no
     /// change tracking carries over between calls.
     /// </summary>
-    public class Organization
+    public partial class Organization
     {
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// Each method opens and disposes its own DataModelContainer, so no two calls share a
     /// transaction or change tracking.
     /// </summary>
-    public class Report
+    public partial class Report
     {
         /// <summary>
         /// To check for duplicate report names

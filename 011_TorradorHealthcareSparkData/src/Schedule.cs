@@ -10,7 +10,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// <summary>
     /// Processing each collection date and managing the process
     /// </summary>
-    public class Schedule
+    public partial class Schedule
     {
         /// <summary>
         /// Getting the latest schedule for passed Schedule Id from SamplePlanSchedule Table

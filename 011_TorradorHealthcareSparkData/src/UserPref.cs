@@ -9,7 +9,7 @@ namespace Torrador.Healthcare.Spark.Data
     /// Each method opens and disposes its own DataModelContainer, so entities it returns are
     /// detached and later changes to them are not saved.
     /// </summary>
-    public class UserPref
+    public partial class UserPref
     {
         /// <summary>
         /// AddUserPreferences

@@ -164,8 +164,8 @@ namespace Torrador.Healthcare.Spark.Business
                 user.IsLoginRequired = dbUser.IsLoginRequired;
                 user.UserRole = dbUser.UserRole;
                 user.AssignedLevelOneLocation = dbUser.AssignedLevelOneLocation;
-                user.LuminometerReset = dbUser.LuminometerReset;
-                user.CommentsPermission = dbUser.CommentsPermission;
+                user.LuminometerReset = (short)dbUser.LuminometerReset;
+                user.CommentsPermission = (short)dbUser.CommentsPermission;
                 applicationData.UserDetails.Add(user);
             }
             applicationData.UserCount = applicationData.UserDetails.Count;

@@ -19,6 +19,23 @@ namespace Torrador.Healthcare.Spark.Business
     public class CommonHelper
     {
         /// <summary>
+        /// Status codes of a workflow check: NoError when the workflow was found, else
+        /// WorkflowIdNotExist (as Common.ErrorStatusCode).
+        /// </summary>
+        public enum WorkflowError : short
+        {
+            /// <summary>
+            /// The workflow was found.
+            /// </summary>
+            NoError = 200,
+
+            /// <summary>
+            /// The workflow id does not exist.
+            /// </summary>
+            WorkflowIdNotExist = (short)ErrorStatusCode.WorkflowIdNotExist
+        }
+
+        /// <summary>
         /// Checks whether the workflow id exists.
         /// </summary>
         /// <param name="workflowId">The workflow unique identifier.</param>

@@ -1072,7 +1072,7 @@ namespace Torrador.Healthcare.Spark.Business
                     // Only the first test type's location is named, so a batch spanning several
                     // locations reports just that one. On an empty batch FirstOrDefault gives null
                     // and reading LocationId throws, which ends in the generic catch.
-                    string locationName = customParameter.getLocationName(organizationId, testTypes.FirstOrDefault().LocationId);
+                    string locationName = customParameter.getLocationName(organizationId, testTypes.FirstOrDefault().LocationId.GetValueOrDefault());
                     // The location name follows the resource text directly; no separator is added
                     // here.
                     throw new FaultException(Business.Resources.Messages.TestType_DuplicateName_Msg + locationName);                    

@@ -348,7 +348,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 values.Time,
                                 TimeOfDay = values.Time.Value.TimeOfDay,
                                 values.SampleNumber,
-                                values.ResultValue,
+                                ResultValue = Convert.ToString(values.ResultValue),
                                 values.ParameterNameEn,
                                 values.ParameterNameGb,
                                 values.OrganizationAdd2,
@@ -422,13 +422,13 @@ namespace Torrador.Healthcare.Spark.Business
                             // The stored time is formatted without conversion, and the
                             // organisation's zone abbreviation is appended, for example "... 02:05
                             // PM EST".
-                            resultRow.TimeConverted = data.Time.Value.ToString(dateTimeFormat) + " " + orgTimeZoneShortName;
+                            resultRow.TimeConverted = data.Time.Value.ToString(dateTimeFormat.Item1) + " " + orgTimeZoneShortName;
                             resultRow.Date = data.Time;
                         }
 
                         resultRow.TestPlan = data.TestPlanName;
                         resultRow.SampleIDText = data.SampleIdText;
-                        resultRow.RecordType = data.RecordType;
+                        resultRow.RecordType = Convert.ToString(data.RecordType);
                         resultRow.TestPlanId = data.TestPlanId;
 
                         resultList.Add(resultRow);

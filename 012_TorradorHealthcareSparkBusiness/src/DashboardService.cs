@@ -58,7 +58,7 @@ namespace Torrador.Healthcare.Spark.Business
             // Every TestResult value except Good becomes an option keyed by its numeric value as a
             // short. Its label is the resource string named after the enum member, looked up in
             // the locale set earlier.
-            reportPageParameterData.ResultData = Enum.GetValues(typeof(TestResult)).Cast<TestResult>().Where(testResult => testResult != TestResult.Good).Select(enumItem => new KeyValuePair<short, string>((short)enumItem, resourceMgr.GetString(Enum.GetName(typeof(TestResult), enumItem)))).ToList();
+            reportPageParameterData.ResultData = Enum.GetValues(typeof(TestResult)).Cast<TestResult>().Where(testResult => testResult != TestResult.Good).Select(enumItem => new KeyValuePair<short, string>((short)enumItem, resourceMgr.GetResourceKeyValue(Enum.GetName(typeof(TestResult), enumItem)))).ToList();
             return reportPageParameterData;
         }
 

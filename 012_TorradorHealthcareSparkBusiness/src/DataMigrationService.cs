@@ -474,7 +474,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                 // The data layer receives only the parent location of each imported location.
                 var finalLocations = NG3Data.Locations.Select(x => x.ParentLocation).ToList();
-                dalMigration.AddTestPointsWithMappings(this.OrganizationId, this.UserId, pointsMapping, finalLocations, ref pointsAdded);
+                dalMigration.AddTestPointsWithMappings(this.OrganizationId, this.UserId, pointsMapping, finalLocations, out pointsAdded);
                 // The reported count is what the data layer says it added, not the number of rows
                 // read in the loop.
                 totalPoints = pointsAdded;

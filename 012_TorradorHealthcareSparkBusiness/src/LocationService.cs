@@ -3152,7 +3152,7 @@ namespace Torrador.Healthcare.Spark.Business
                     userId = workFlowMaster.UserId.Value;
                     if (!string.IsNullOrEmpty(LocationName))
                     {
-                        updateSuccess = new Locations().UpdateFacilityDetails(userId, LocationId, LocationName);
+                        updateSuccess = new Locations().UpdateFacilityDetails(userId, LocationId, LocationName) ? 1 : 0;
 
                         if (updateSuccess == 1)
                         {

@@ -44,7 +44,7 @@ namespace Torrador.Healthcare.Spark.Business
                 reportModel.UserName = userManager.GetUserName(reportEntity.OrganizationId, (reportEntity.UserId));
                 reportModel.FromDate = reportEntity.FromDate;
                 reportModel.ToDate = reportEntity.ToDate;
-                reportModel.DateGroupPeriod = reportEntity.DateGroupPeriod;
+                reportModel.DateGroupPeriod = reportEntity.DateGroupPeriod.GetValueOrDefault();
                 // Without schedule details the model's ScheduleDetail keeps its default value.
                 if (reportEntity.ScheduleDetail != null)
                 {

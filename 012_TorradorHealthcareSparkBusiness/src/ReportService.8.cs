@@ -63,8 +63,8 @@ namespace Torrador.Healthcare.Spark.Business
                     //Here assigning the last name into a variable called XLastName.
                     XLastName = XUserInfo[1];
 
-                    // Disabled, not-ready and mail-bounced users are skipped without being logged.
-                    if (usermaster.Status != (byte)User.UserStatus.Disabled && usermaster.Status != (byte)User.UserStatus.NotReady && usermaster.Status != (byte)User.UserStatus.MailBounced)
+                    // Inactive, deleted and locked users are skipped without being logged.
+                    if (usermaster.Status != (byte)Common.UserStatus.Inactive && usermaster.Status != (byte)Common.UserStatus.Deleted && usermaster.Status != (byte)Common.UserStatus.Locked)
                     {
                         // Whether the schedule is due is judged in the recipient's primary
                         // location time zone, not the creator's.

@@ -98,11 +98,11 @@ namespace Torrador.Healthcare.Spark.Business
 
             reportModel.ReportTestPointSelection = reportEntity.ReportTestPointSelection;
             reportModel.DateGroupBy = reportEntity.DateGroupBy;
-            reportModel.DateGroupPeriod = reportEntity.DateGroupPeriod;
+            reportModel.DateGroupPeriod = reportEntity.DateGroupPeriod.GetValueOrDefault();
             reportModel.TestPointGroupBy = reportEntity.TestPointGroupBy;
             reportModel.ResultCategory = reportEntity.ResultCategory;
             reportModel.ScheduleType = reportEntity.ScheduleType;
-            reportModel.ScheduleFrequency = reportEntity.ScheduleFrequency;
+            reportModel.ScheduleFrequency = reportEntity.ScheduleFrequency.GetValueOrDefault();
             foreach (var item in reportEntity.MappedLocations)
             {
                 var lovation = new LocationModel();

@@ -118,7 +118,7 @@ namespace Torrador.Healthcare.Spark.Business
                     scheduleDefinition.ExecutionTime = scheduleDefinitionModel.ExecutionTime;
                     scheduleDefinition.IsEnabled = scheduleDefinitionModel.IsEnabled;
                     scheduleDefinition.NumOfExecutions = scheduleDefinitionModel.NumOfExecutions;
-                    scheduleDefinition.OccuranceCount = scheduleDefinitionModel.OccurrenceCount;
+                    scheduleDefinition.OccuranceCount = scheduleDefinitionModel.OccurrenceCount.GetValueOrDefault();
                     scheduleDefinition.OrganizationId = scheduleDefinitionModel.OrganizationId;
                     scheduleDefinition.ScheduleFrequencyId = scheduleDefinitionModel.ScheduleFrequencyId;
                     scheduleDefinition.ScheduleId = scheduleDefinitionModel.ScheduleId;

@@ -8,6 +8,11 @@ namespace Torrador.Healthcare.Spark.Business
     /// </summary>
     internal class Scheduler
     {
+        /// <summary>
+        /// The ScheduleType of a report that is scheduled (ScheduleType.Auto).
+        /// </summary>
+        internal const short Yes = (short)ScheduleType.Auto;
+
         private ScheduleDefinition scheduleDefinition;
 
         public Scheduler(ScheduleDefinition scheduleDefinition)

@@ -311,9 +311,9 @@ namespace Torrador.Healthcare.Spark.Business
       adhocTestPointResult.Status = (short) 1;
       adhocTestPointResult.TestMethodId = testResultData.TestId;
       adhocTestPointResult.TestMethodVersion = testResultData.TestMethodVersion;
-      adhocTestPointResult.TestPointId = new int?(testResultData.TestPointId);
-      adhocTestPointResult.TestPointVersion = new short?(testResultData.TestPointVersion);
-      adhocTestPointResult.TestPointLocationId = new int?(testResultData.TestPointLocationId);
+      adhocTestPointResult.TestPointId = testResultData.TestPointId;
+      adhocTestPointResult.TestPointVersion = testResultData.TestPointVersion;
+      adhocTestPointResult.TestPointLocationId = testResultData.TestPointLocationId;
       adhocTestPointResult.TestPointName = testResultData.TestPointName;
       adhocTestPointResult.CapaComments = capaComments;
       adhocTestPointResult.LocationName = testResultData.TestPointLocationName;

@@ -160,7 +160,7 @@ namespace Microsoft.Reporting.WinForms
     /// <summary>
     /// Parameters and rendering shared by local and server reports.
     /// </summary>
-    public abstract class Report
+    public abstract class ReportBase
     {
         private readonly List<ReportParameter> parameters = new List<ReportParameter>();
 
@@ -231,7 +231,7 @@ namespace Microsoft.Reporting.WinForms
     /// <summary>
     /// A report rendered here from its data sources.
     /// </summary>
-    public class LocalReport : Report
+    public class LocalReport : ReportBase
     {
         private string definition;
 
@@ -321,7 +321,7 @@ namespace Microsoft.Reporting.WinForms
     /// <summary>
     /// A report of a report server; the stand-in renders it here from its parameters.
     /// </summary>
-    public class ServerReport : Report
+    public class ServerReport : ReportBase
     {
         /// <summary>Gets or sets the report server's address.</summary>
         public Uri ReportServerUrl { get; set; }

@@ -39,7 +39,7 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         public short? AllowedNoOfOccurrances { get; set; }
 
         /// <summary>The number of executions within one interval of a daily schedule.</summary>
-        public short? OccuranceCount { get; set; }
+        public int OccuranceCount { get; set; }
 
         /// <summary>The number of executions so far.</summary>
         public short NumOfExecutions { get; set; }
