@@ -127,36 +127,38 @@ namespace Torrador.Healthcare.Spark.Data
         }
 
         /// <summary>
-        /// Whether deleting the saved report needs a warning, and the names of the schedules that
-        /// use it (each one is deleted with it).
+        /// Whether deleting the saved reports needs a warning, and the names of the schedules that
+        /// use them (each one is deleted with its report).
         /// </summary>
-        public Tuple<bool, List<string>> GetReportDeletionMessage(int organizationId, int reportFilterId, int userId)
+        public Tuple<bool, List<string>> GetReportDeletionMessage(int organizationId, int[] reportFilterIds, int userId)
         {
             using (var context = new DataModelContainer())
             {
+                List<long> ids = reportFilterIds.Select(x => (long)x).ToList();
                 var schedules = context.ScheduleDefinitionMaster
-                    .Where(x => x.OrganizationId == organizationId && x.ScheduleSourceId == reportFilterId && x.ScheduleType == (short)ScheduleSourceType.Report)
+                    .Where(x => x.OrganizationId == organizationId && ids.Contains(x.ScheduleSourceId) && x.ScheduleType == (short)ScheduleSourceType.Report)
                     .Select(x => x.ScheduleName).ToList();
-                bool sharedOrScheduled = schedules.Count > 0 || context.ReportFilterMaster.Any(x => x.OrganizationId == organizationId && x.ReportFilterId == reportFilterId && x.CreatedBy != userId);
+                bool sharedOrScheduled = schedules.Count > 0 || context.ReportFilterMaster.Any(x => x.OrganizationId == organizationId && reportFilterIds.Contains(x.ReportFilterId) && x.CreatedBy != userId);
                 return new Tuple<bool, List<string>>(sharedOrScheduled, schedules);
             }
         }
 
         /// <summary>
-        /// Deletes a saved report with its schedules and report schedule; false when it does not
-        /// exist.
+        /// Deletes saved reports with their schedules and report schedules; false when none of them
+        /// exists.
         /// </summary>
-        public bool DeleteReports(int organizationId, int reportFilterId, int userId)
+        public bool DeleteReports(int organizationId, int[] reportFilterIds, int userId)
         {
             using (var context = new DataModelContainer())
             {
-                var filter = context.ReportFilterMaster.FirstOrDefault(x => x.OrganizationId == organizationId && x.ReportFilterId == reportFilterId);
-                if (filter == null)
+                var filters = context.ReportFilterMaster.Where(x => x.OrganizationId == organizationId && reportFilterIds.Contains(x.ReportFilterId)).ToList();
+                if (filters.Count == 0)
                 {
                     return false;
                 }
 
-                var definitions = context.ScheduleDefinitionMaster.Where(x => x.OrganizationId == organizationId && x.ScheduleSourceId == reportFilterId && x.ScheduleType == (short)ScheduleSourceType.Report).ToList();
+                List<long> ids = reportFilterIds.Select(x => (long)x).ToList();
+                var definitions = context.ScheduleDefinitionMaster.Where(x => x.OrganizationId == organizationId && ids.Contains(x.ScheduleSourceId) && x.ScheduleType == (short)ScheduleSourceType.Report).ToList();
                 foreach (var definition in definitions)
                 {
                     context.SamplePlanSchedule.RemoveRange(context.SamplePlanSchedule.Where(x => x.OrganizationId == organizationId && x.ScheduleDefinitionMasterId == definition.ScheduleId));
@@ -164,8 +166,8 @@ namespace Torrador.Healthcare.Spark.Data
                 }
 
                 context.ScheduleDefinitionMaster.RemoveRange(definitions);
-                context.ScheduleMaster.RemoveRange(context.ScheduleMaster.Where(x => x.OrganizationId == organizationId && x.ReportFilterId == reportFilterId));
-                context.ReportFilterMaster.Remove(filter);
+                context.ScheduleMaster.RemoveRange(context.ScheduleMaster.Where(x => x.OrganizationId == organizationId && reportFilterIds.Contains(x.ReportFilterId)));
+                context.ReportFilterMaster.RemoveRange(filters);
                 context.SaveChanges();
                 return true;
             }

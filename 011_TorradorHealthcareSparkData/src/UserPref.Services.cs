@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
 
@@ -9,9 +10,9 @@ namespace Torrador.Healthcare.Spark.Data
     public partial class UserPref
     {
         /// <summary>
-        /// Saves the result grid columns the user chose and their order.
+        /// Saves the result grid columns the user chose and their order (as comma-separated ids).
         /// </summary>
-        public bool SaveSelectedColumnsData(int userId, string selectedColumns, string columnsOrder)
+        public bool SaveSelectedColumnsData(int userId, List<int> selectedColumns, List<int> columnsOrder)
         {
             using (var context = new DataModelContainer())
             {
@@ -21,8 +22,8 @@ namespace Torrador.Healthcare.Spark.Data
                     columns = context.UserSelectedColumns.Add(new UserSelectedColumns { UserId = userId });
                 }
 
-                columns.SelectedColumns = selectedColumns;
-                columns.ColumnsOrder = columnsOrder;
+                columns.SelectedColumns = selectedColumns == null ? null : string.Join(",", selectedColumns);
+                columns.ColumnsOrder = columnsOrder == null ? null : string.Join(",", columnsOrder);
                 context.SaveChanges();
                 return true;
             }

@@ -1679,7 +1679,7 @@ namespace Torrador.Healthcare.Spark.Business
                 companyName = workFlowDetail.OrganizationName;
                 int organizationId = workFlowDetail.OrganizationId.Value;
 
-                isATPTypeAloneActive = new CustomParameter().IsATPTypeActive(organizationId);
+                isATPTypeAloneActive = new CustomParameter().GetATPTypeAloneActiveStatus(organizationId);
                 return isATPTypeAloneActive;
             }
             catch (Exception exception)

@@ -19,6 +19,7 @@ namespace Torrador.Healthcare.Spark.Business
     using Torrador.Healthcare.Spark.Entities.CustomEntities;
     using Torrador.Healthcare.Spark.Model;
     using Torrador.Healthcare.Spark.Services.Interfaces;
+    using Common = Torrador.Healthcare.Spark.Common;
     #endregion using directive
 
     /// <summary>

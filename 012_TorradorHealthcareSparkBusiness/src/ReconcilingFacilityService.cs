@@ -224,7 +224,7 @@ namespace Torrador.Healthcare.Spark.Business
                 facilityViewModel.CountryId = item.CountryId;
                 // The client's time zone value is translated into the stored form. The reverse
                 // direction uses GetDisplayTimeZoneNameForReconciling.
-                facilityViewModel.Timezone = locationsData.GetTimeZoneForReconciling(item.Timezone);
+                facilityViewModel.Timezone = locationsData.GetTimeZone(item.Timezone);
                 facilityViewModel.StateId = item.StateId;
                 facilityViewModel.CityId = item.CityId;
                 facilityViewModel.ChildLocationIds = item.ChildLocationIds;
@@ -274,7 +274,7 @@ namespace Torrador.Healthcare.Spark.Business
                 facilityModel.LocationId = item.LocationId;
                 facilityModel.LocationName = item.LocationName;
                 facilityModel.CountryId = item.CountryId;
-                facilityModel.Timezone = new Spark.Data.Locations().GetDisplayTimeZoneNameForReconciling(item.Timezone);
+                facilityModel.Timezone = new Spark.Data.Locations().GetDisplayTimeZoneName(item.Timezone);
                 facilityModel.StateId = item.StateId;
                 facilityModel.CityId = item.CityId;
                 facilityModel.ChildLocationIds = item.ChildLocationIds;

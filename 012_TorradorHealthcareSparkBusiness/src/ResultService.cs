@@ -220,7 +220,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 testPointManager1.GetTestPointDetails(organizationId, newResult.TestPointId).LocationId)
                                 .LocationName,
                         TestPointVersion = newResult.TestPointId == 0
-                            ? 1
+                            ? (short)1
                             : testPointManager1.GetTestPointDetails(organizationId, newResult.TestPointId).TestPointVersion
                         ,
                         TestMethodVersion =

@@ -249,6 +249,11 @@ namespace Torrador.Healthcare.Spark.Common
         /// </summary>
         [Description("SharePoint")]
         SharePoint,
+
+        /// <summary>
+        /// The business services' name for Save.
+        /// </summary>
+        SaveToFile = Save,
     }
 
     /// <summary>

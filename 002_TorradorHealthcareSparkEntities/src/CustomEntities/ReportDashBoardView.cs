@@ -200,5 +200,10 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// The multi-component result as text. (analyzer result rows; the result details widget reads them).
         /// </summary>
         public string MultiComponentResultString { get; set; }
+
+        /// <summary>
+        /// The name of the user who took the result (the result details widget reads it).
+        /// </summary>
+        public string TesterName { get; set; }
     }
 }

@@ -4135,5 +4135,32 @@ namespace Torrador.Healthcare.Spark.Business.Resources {
                 return ResourceManager.GetString("WorkflowIdNotFound", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error occurred while processing your request. Please try again later.
+        /// </summary>
+        public static string ErrorOccuredWhileProcessingRequest {
+            get {
+                return ResourceManager.GetString("ErrorOccuredWhileProcessingRequest", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error
+        /// </summary>
+        public static string ErrorResult {
+            get {
+                return ResourceManager.GetString("ErrorResult", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Sampling Error
+        /// </summary>
+        public static string SamplingErrorResult {
+            get {
+                return ResourceManager.GetString("SamplingErrorResult", resourceCulture);
+            }
+        }
     }
 }

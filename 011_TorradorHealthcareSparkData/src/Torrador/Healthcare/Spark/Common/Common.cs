@@ -7,7 +7,7 @@ namespace Torrador.Healthcare.Spark.Common
     /// Data helpers that the data layer calls as Common.Common. They work on a DataModelContainer,
     /// so they live in the data assembly rather than in the Common library.
     /// </summary>
-    public static class Common
+    public static partial class Common
     {
         /// <summary>
         /// Removes the cleaning variable (category) location mappings that point at deleted
