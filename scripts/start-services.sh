@@ -1,0 +1,71 @@
+#!/usr/bin/env bash
+# Serves the business services (012) with fastcgi-mono-server4 behind nginx on 127.0.0.1:
+# http://127.0.0.1:$TORRADOR_SERVICES_PORT/<Service>.svc/<Operation> (POST, JSON), port 8081 by
+# default. Creates the SQLite database 012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db
+# from db/ when it does not exist yet. Build before: dotnet build Torrador.sln.
+# Stop with scripts/stop-services.sh. Settings (environment):
+#   TORRADOR_SERVICES_PORT          nginx port (default 8081)
+#   TORRADOR_SERVICES_FASTCGI_PORT  fastcgi-mono-server4 port (default 9081)
+#   TORRADOR_SERVICES_RUN           folder for the nginx config, pids and logs (default /tmp/torrador-services)
+set -euo pipefail
+ROOT="$(cd "$(dirname "$0")/.." && pwd)"
+SITE="$ROOT/012_TorradorHealthcareSparkBusiness/src"
+RUN="${TORRADOR_SERVICES_RUN:-/tmp/torrador-services}"
+PORT="${TORRADOR_SERVICES_PORT:-8081}"
+FASTCGI_PORT="${TORRADOR_SERVICES_FASTCGI_PORT:-9081}"
+
+if [ ! -f "$SITE/bin/Torrador.Healthcare.Spark.Business.dll" ]; then
+  echo "build first: dotnet build Torrador.sln" >&2
+  exit 1
+fi
+
+TORRADOR_SERVICES_RUN="$RUN" "$ROOT/scripts/stop-services.sh" >/dev/null 2>&1 || true
+mkdir -p "$RUN/nginx" "$RUN/logs" "$RUN/reports" "$SITE/App_Data" /tmp/torrador-services/logs /tmp/torrador-services/reports
+if [ ! -f "$SITE/App_Data/spark.db" ]; then
+  "$ROOT/db/create.sh" "$SITE/App_Data/spark.db"
+fi
+
+cat > "$RUN/nginx/nginx.conf" <<CONF
+worker_processes 1;
+pid $RUN/nginx/nginx.pid;
+error_log $RUN/nginx/error.log;
+events { worker_connections 256; }
+http {
+  access_log $RUN/nginx/access.log;
+  client_body_temp_path $RUN/nginx/body;
+  fastcgi_temp_path $RUN/nginx/fastcgi;
+  proxy_temp_path $RUN/nginx/proxy;
+  uwsgi_temp_path $RUN/nginx/uwsgi;
+  scgi_temp_path $RUN/nginx/scgi;
+  client_max_body_size 100m;
+  fastcgi_read_timeout 600s;
+  server {
+    listen 127.0.0.1:$PORT;
+    root $SITE;
+    location / {
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_param PATH_INFO "";
+      fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
+    }
+  }
+}
+CONF
+
+cd "$SITE"
+MONO_IOMAP=all nohup fastcgi-mono-server4 --applications=/:"$SITE" --socket=tcp:127.0.0.1:$FASTCGI_PORT \
+  > "$RUN/fastcgi.log" 2>&1 < /dev/null &
+echo $! > "$RUN/fastcgi.pid"
+nginx -c "$RUN/nginx/nginx.conf" -p "$RUN/nginx"
+
+# The first request starts the application and builds the service host.
+for _ in $(seq 1 120); do
+  code="$(curl -s -m 60 -o /dev/null -w '%{http_code}' -X POST -H 'Content-Type: application/json' -d '{}' "http://127.0.0.1:$PORT/UserAuthentication.svc/GetAuthenticationMode" || true)"
+  if [ "$code" = 200 ]; then
+    echo "business services: http://127.0.0.1:$PORT/<Service>.svc"
+    exit 0
+  fi
+  sleep 1
+done
+echo "business services did not answer; see $RUN/fastcgi.log" >&2
+exit 1
