@@ -123,8 +123,10 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             IsWindowEnabled = false;
             DisplayStatus = string.Empty;
             UserSession userSession = UserSession.GetInstance();
-            // The user name goes into the session before any service call is made.
+            // The user name and password go into the session before any service call is made;
+            // the authentication reads them from there.
             userSession.UserName = UserName;
+            userSession.Password = Password;
             userSession.VersionInformation.strInstSerialNumber = "TKK532";
             userSession.VersionInformation.strSoftwareVersionNumber = "01";
 
