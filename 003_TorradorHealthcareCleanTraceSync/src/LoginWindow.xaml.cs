@@ -107,6 +107,14 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager
             this.Close();
         }
 
+        /// <summary>
+        /// A PasswordBox's password can't be bound, so it is handed to the view model as it is typed.
+        /// </summary>
+        private void PasswordInput_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((LoginUIViewModel)this.DataContext).Password = this.PasswordInput.Password;
+        }
+
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);
