@@ -22,7 +22,10 @@ fi
 TORRADOR_SERVICES_RUN="$RUN" "$ROOT/scripts/stop-services.sh" >/dev/null 2>&1 || true
 mkdir -p "$RUN/nginx" "$RUN/logs" "$RUN/reports" "$SITE/App_Data" /tmp/torrador-services/logs /tmp/torrador-services/reports
 if [ ! -f "$SITE/App_Data/spark.db" ]; then
-  "$ROOT/db/create.sh" "$SITE/App_Data/spark.db"
+  # Made under another name and moved in, so instances started side by side share one database.
+  "$ROOT/db/create.sh" "$SITE/App_Data/spark.db.$$"
+  mv -n "$SITE/App_Data/spark.db.$$" "$SITE/App_Data/spark.db"
+  rm -f "$SITE/App_Data/spark.db.$$"
 fi
 
 cat > "$RUN/nginx/nginx.conf" <<CONF
