@@ -35,8 +35,8 @@ namespace Torrador.Healthcare.Spark.Business
         /// <summary>The workflow id is not a GUID.</summary>
         public const short AuthenticationServiceWorkflowIdentifierFormatError = (short)ErrorStatusCode.IncorrectFormatOfWorkflowId;
 
-        /// <summary>The luminometer serial number is not known.</summary>
-        public const short AuthenticationServiceForDeviceExist = (short)ErrorStatusCode.IncorrectDeviceSerialNumber;
+        /// <summary>The luminometer serial number is not registered (the sync manager then offers to register it).</summary>
+        public const short AuthenticationServiceForDeviceExist = (short)ErrorStatusCode.DeviceNotRegistered;
 
         /// <summary>The request failed.</summary>
         public const short AuthenticationServiceRequestError = (short)ErrorStatusCode.InternalServerError;
