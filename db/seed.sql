@@ -1,6 +1,7 @@
 -- The plainest data the programs start with: one organization whose set-up wizard has not run
--- yet (so it has no configuration row: the wizard adds it at its end), its two built-in roles,
--- one administrator able to log on, and the units the code reads by id.
+-- yet (with the configuration row an installed organization has: the log-on reads the user's
+-- OrganizationConfiguration), its two built-in roles, one administrator able to log on, the menu
+-- entries and the units the code reads by id.
 --
 -- Administrator: login name admin@spark.local, password Spark@123. Password holds what the
 -- log-on check compares the sent password with: EncryptionHelper.Encrypt("Spark@123") (013).
@@ -22,6 +23,19 @@ INSERT INTO [UserOrganizationRoleMapping] ([UserId], [OrganizationId], [RoleId])
 
 INSERT INTO [UserPreferences] ([UserId], [PreferredLocale], [CreatedDate], [CreatedBy])
 VALUES (2, 'en-us', '2024-01-01 00:00:00', 2);
+
+-- The organization's settings (the set-up wizard's first step edits them): UTC, US number format,
+-- 20 minutes of session, 30 days of device data.
+INSERT INTO [OrganizationConfiguration] ([OrganizationId], [TimezoneName], [NumberFormat], [IsMilitaryTime], [TemperatureUnit], [ChangeTestPointThreshold], [DeleteObjects], [SyncType], [SessionTimeout], [MobileDataStoragePeriod], [RequirePasswordForDevice], [RequireStrongPassword], [CreatedDate], [CreatedBy])
+VALUES (1, 'UTC', 1, 0, 1, 0, 0, 1, 20, 30, 0, 0, '2024-01-01 00:00:00', 2);
+
+-- The menu (UserModel.Menus; the web app's menu shows ids 1 to 4): resource key and address
+-- relative to the web app's root.
+INSERT INTO [Menu] ([MenuId], [MenuKey], [Url], [ImageName])
+VALUES (1, 'Menu_ExecutiveSummary', 'Dashboard/Index', NULL),
+       (2, 'Menu_PlanManagement', 'Masters/SamplePlan/List', NULL),
+       (3, 'Menu_ResourceManagement', 'Masters/TestPoint/Index', NULL),
+       (4, 'Menu_Reports', 'Masters/Report/Index', NULL);
 
 -- Units: 1 to 4 as 013's Unit enum, 5 and 6 as Entities.Enum.UnitOfMeasurement.
 INSERT INTO [UnitMaster] ([UnitId], [ApplicationId], [UnitName])

@@ -6,7 +6,13 @@ if [ -f "$RUN/nginx/nginx.pid" ]; then
   rm -f "$RUN/nginx/nginx.pid"
 fi
 if [ -f "$RUN/fastcgi.pid" ]; then
-  kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null
+  PID="$(cat "$RUN/fastcgi.pid")"
+  kill "$PID" 2>/dev/null
+  # Wait until it has gone, so a new start finds its port free.
+  for _ in $(seq 1 50); do
+    kill -0 "$PID" 2>/dev/null || break
+    sleep 0.2
+  done
   rm -f "$RUN/fastcgi.pid"
 fi
 exit 0

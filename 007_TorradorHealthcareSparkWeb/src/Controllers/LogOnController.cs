@@ -576,12 +576,12 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             UserModel loggedInUser = Session["LoggedInUser"] as UserModel;
             if (loggedInUser != null)
             {
-                FormsAuthentication.GetAuthCookie(loggedInUser.UserId.ToString(CultureInfo.CurrentCulture), false).Expires = DateTime.UtcNow.AddDays(-1);
+                System.Web.Security.FormsAuthentication.GetAuthCookie(loggedInUser.UserId.ToString(CultureInfo.CurrentCulture), false).Expires = DateTime.UtcNow.AddDays(-1);
             }
 
             this.Session.Clear();
             this.Session.Abandon();
-            FormsAuthentication.SignOut();
+            System.Web.Security.FormsAuthentication.SignOut();
             HttpContext.Response.Buffer = true;
             HttpContext.Response.ExpiresAbsolute = DateTime.Now.AddDays(-1);
             HttpContext.Response.Expires = 0;

@@ -33,6 +33,21 @@ namespace Torrador.Healthcare.Spark.Data.StringTranslation
         /// <summary>
         /// A scheduled PDF report
         /// </summary>
-        SchedulePdfReport = 4
+        SchedulePdfReport = 4,
+
+        /// <summary>
+        /// The web app's report pages, which send the user's own locale (as Application)
+        /// </summary>
+        Web = Application,
+
+        /// <summary>
+        /// The web app's report viewer page (as Application)
+        /// </summary>
+        Reports = Application,
+
+        /// <summary>
+        /// The web app's PDF reports (as Application)
+        /// </summary>
+        PdfReports = Application
     }
 }

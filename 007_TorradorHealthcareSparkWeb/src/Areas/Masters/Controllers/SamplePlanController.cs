@@ -37,9 +37,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 #region Page Permissions
 
                 //First view bag is used in the master to take care of header showing to diffrent user roles. if other view bags are there page title will not match.
-                Common.PermissionLevel p = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
+                Torrador.Healthcare.Spark.Common.PermissionLevel p = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
                 //Check DEfine Testpoint Permssion to see wether contents of define Pass/Fail are Editable or viewable.
-                Common.PermissionLevel defectressult_per = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.DEFINETESTPOINTS);
+                Torrador.Healthcare.Spark.Common.PermissionLevel defectressult_per = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.DEFINETESTPOINTS);
 
                 ViewBag.Permission = p;
 
@@ -108,7 +108,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             #region Page Permissions
 
             //First view bag is used in the master to take care of header showing to diffrent user roles. if other view bags are there page title will not match.
-            Common.PermissionLevel p = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
+            Torrador.Healthcare.Spark.Common.PermissionLevel p = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
 
             ViewBag.Permission = p;
 
