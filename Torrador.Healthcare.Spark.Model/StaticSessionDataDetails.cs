@@ -23,13 +23,14 @@ namespace Torrador.Healthcare.Spark.Model
         public List<CustomParameterModel> customParameters { get; set; }
 
         /// <summary>
-        /// Gets or sets the chosen categories, keyed by id.
+        /// Gets or sets the chosen categories, keyed by id (empty at first: the web's test point
+        /// pages add to it on a new instance).
         /// </summary>
-        public Dictionary<int, string> selectedCategoriesNames { get; set; }
+        public Dictionary<int, string> selectedCategoriesNames { get; set; } = new Dictionary<int, string>();
 
         /// <summary>
-        /// Gets or sets the chosen test types, keyed by id.
+        /// Gets or sets the chosen test types, keyed by id (empty at first, as above).
         /// </summary>
-        public Dictionary<int, string> selectedTestTypeNames { get; set; }
+        public Dictionary<int, string> selectedTestTypeNames { get; set; } = new Dictionary<int, string>();
     }
 }

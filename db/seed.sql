@@ -55,3 +55,9 @@ VALUES (1, 1, 4, 1, 1, '2024-01-01 00:00:00', 2, 1, 0, 1);
 
 INSERT INTO [OrganizationTestMethodVersions] ([OrganizationId], [TestMethodId], [TestMethodVersion], [TestMethodName], [IsCurrent], [ShortName], [PassThreshold], [FailThreshold], [ThresholdType], [UnitId], [CreatedDate], [CreatedBy])
 VALUES (1, 1, 1, 'ATP', 1, 'ATP', 150, 300, 2, 2, '2024-01-01 00:00:00', 2);
+
+-- The administrator's role (2, Super Administrator) has full access (013's PermissionLevel 1) to
+-- each of the fourteen features (013's RoleFeature 1 to 14) the web app's screens check.
+INSERT INTO [PermissionMaster] ([OrganizationId], [RoleId], [FeatureId], [Permission])
+VALUES (1, 2, 1, 1), (1, 2, 2, 1), (1, 2, 3, 1), (1, 2, 4, 1), (1, 2, 5, 1), (1, 2, 6, 1), (1, 2, 7, 1),
+       (1, 2, 8, 1), (1, 2, 9, 1), (1, 2, 10, 1), (1, 2, 11, 1), (1, 2, 12, 1), (1, 2, 13, 1), (1, 2, 14, 1);

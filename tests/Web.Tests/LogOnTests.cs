@@ -9,7 +9,8 @@ namespace Web.Tests
     /// <summary>
     /// Log-on through /LogOn/LogOn against the running web app and services.
     /// </summary>
-    public class LogOnTests : IClassFixture<WebSiteFixture>
+    [Collection(WebSiteCollection.Name)]
+    public class LogOnTests
     {
         // The administrator db/seed.sql creates.
         private const string AdministratorUserName = "admin@spark.local";

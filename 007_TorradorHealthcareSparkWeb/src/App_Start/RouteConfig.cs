@@ -9,8 +9,8 @@ namespace Torrador.Healthcare.Spark.Web
     public static class RouteConfig
     {
         /// <summary>
-        /// Registers the Utilities area's route (it has no area registration) and the default
-        /// route, whose start page is LogOn/LogOn.
+        /// Registers the Utilities area's route (it has no area registration), the Home routes and
+        /// the default route, whose start page is LogOn/LogOn.
         /// </summary>
         /// <param name="routes">The route table.</param>
         public static void RegisterRoutes(RouteCollection routes)
@@ -24,6 +24,21 @@ namespace Torrador.Healthcare.Spark.Web
                 new[] { "Torrador.Healthcare.Spark.Web.Areas.Utilities.Controllers" });
             utilities.DataTokens["area"] = "Utilities";
             utilities.DataTokens["UseNamespaceFallback"] = false;
+
+            // The code redirects to "~/home/unauthorized" and "~/home/Introduction1"; these routes
+            // give such addresses the controller and action names the view files carry (view
+            // lookup is case-sensitive on Linux).
+            routes.MapRoute(
+                "HomeUnauthorized",
+                "home/unauthorized",
+                new { controller = "Home", action = "Unauthorized" },
+                new[] { "Torrador.Healthcare.Spark.Web.Controllers" });
+
+            routes.MapRoute(
+                "Home",
+                "home/{action}/{id}",
+                new { controller = "Home", id = UrlParameter.Optional },
+                new[] { "Torrador.Healthcare.Spark.Web.Controllers" });
 
             routes.MapRoute(
                 "Default",
