@@ -213,7 +213,24 @@ namespace Torrador.Healthcare.Spark.Business
         /// <returns>boolean.</returns>
         public bool NotifyUserForPasswordAboutToExpire()
         {
-            return true;
+            try
+            {
+                // Users are flagged once their mail is sent, so the others are listed again on the
+                // next run.
+                User user = new User();
+                List<string> emails = user.GetUsersForIntimationPasswordExpiry();
+                if (emails.Count > 0 && this.SendNotificationMail(emails, 0))
+                {
+                    user.UpdateUserNotifiedPasswordExpiry(emails);
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ExceptionManager.LogException(ex, "PELDERIO", "UserService.NotifyUserForPasswordAboutToExpire");
+                return false;
+            }
         }
 
         /// <summary>
@@ -395,7 +412,16 @@ namespace Torrador.Healthcare.Spark.Business
         /// <returns>boolean.</returns>
         public bool LockUserForPasswordExpired()
         {
-            return true;
+            try
+            {
+                new User().LockUserForPasswordExpired();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ExceptionManager.LogException(ex, "PELDERIO", "UserService.LockUserForPasswordExpired");
+                return false;
+            }
         }
 
         /// <summary>
