@@ -61,14 +61,6 @@ namespace Scheduler.Tests
 
             using (var db = this.Open())
             {
-                // The notifications need the organization's time zone, which its set-up wizard
-                // saves; the seeded organization has not run it yet.
-                bool addedConfiguration = Scalar(db, "SELECT COUNT(*) FROM OrganizationConfiguration WHERE OrganizationId = 1") == 0;
-                if (addedConfiguration)
-                {
-                    Execute(db, "INSERT INTO OrganizationConfiguration (OrganizationId, TimezoneName, IsMilitaryTime, TemperatureUnit, ChangeTestPointThreshold, DeleteObjects, SyncType, MobileDataStoragePeriod, RequirePasswordForDevice, RequireStrongPassword, CreatedDate, CreatedBy) VALUES (1, 'UTC', 0, 1, 0, 0, 1, 30, 0, 0, @p0, 2)", now);
-                }
-
                 Execute(db, "INSERT INTO UserMaster (LoginName, FirstName, LastName, Email, Status, DefaultOrganization, CurrentRole, ResetPassword, IsLoginRequired, IsEnableLuminometerPin, PreferencesSet, IsUserNotifiedForPasswordExpiry, LastChangePasswordDate, IsDashboardLoaded, CreatedDate, CreatedBy) VALUES ('expired@spark.local', 'Expired', 'Password', 'expired@spark.local', @p0, 1, 2, 0, 1, 0, 1, 0, @p1, 0, @p1, 2)", (short)UserStatus.Active, now.AddMonths(-7));
                 long userId = Scalar(db, "SELECT last_insert_rowid()");
 
@@ -113,10 +105,6 @@ namespace Scheduler.Tests
                     Execute(db, "DELETE FROM ScheduleDefinitionMaster WHERE OrganizationId = 1 AND ScheduleId = @p0", scheduleId);
                     Execute(db, "DELETE FROM TestPlanMaster WHERE OrganizationId = 1 AND TestPlanId = @p0", planId);
                     Execute(db, "DELETE FROM WorkFlowMaster WHERE WorkFlowId = @p0", workflowId);
-                    if (addedConfiguration)
-                    {
-                        Execute(db, "DELETE FROM OrganizationConfiguration WHERE OrganizationId = 1");
-                    }
                 }
             }
         }
@@ -185,7 +173,10 @@ namespace Scheduler.Tests
 
         private List<string> Trace()
         {
-            return File.ReadAllLines(Path.Combine(this.folder, "trace", "SparkWindowsService.log")).ToList();
+            // The program joins folder and file name with a backslash: without MONO_IOMAP=all (as
+            // .ci/run sets it) Mono keeps it in the file's name, beside the folder.
+            string file = Path.Combine(this.folder, "trace", "SparkWindowsService.log");
+            return File.ReadAllLines(File.Exists(file) ? file : Path.Combine(this.folder, "trace\\SparkWindowsService.log")).ToList();
         }
 
         /// <summary>
