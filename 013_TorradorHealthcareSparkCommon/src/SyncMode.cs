@@ -9,6 +9,11 @@ namespace Torrador.Healthcare.Spark.Common
 
         Bluetooth = 1,
 
-        Wifi = 2
+        Wifi = 2,
+
+        /// <summary>
+        /// The sync manager's state machine's name for <see cref="Usb"/>.
+        /// </summary>
+        USB = Usb
     }
 }

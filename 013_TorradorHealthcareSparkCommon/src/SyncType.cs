@@ -10,6 +10,18 @@ namespace Torrador.Healthcare.Spark.Common
         [Description("SyncType_Manual")]
         Manual = 0,
         [Description("SyncType_Automatic")]
-        Auto = 1
+        Auto = 1,
+
+        /// <summary>
+        /// The sync manager's name for <see cref="Auto"/> where it records who synced a device.
+        /// </summary>
+        [Description("SyncType_Automatic")]
+        AutoDownload = Auto,
+
+        /// <summary>
+        /// The sync manager's name for <see cref="Auto"/> where a device asked for the whole sync.
+        /// </summary>
+        [Description("SyncType_Automatic")]
+        ApplicationSync = Auto
     }
 }

@@ -8,6 +8,7 @@ namespace SyncManager.Tests
     using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
     using Torrador.Healthcare.CleanTrace.SyncManager.Model;
     using Torrador.Healthcare.CleanTrace.SyncManager.Model.Json;
+    using Torrador.Healthcare.Spark.Common;
     using Xunit;
 
     /// <summary>

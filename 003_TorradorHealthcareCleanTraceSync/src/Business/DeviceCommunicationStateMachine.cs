@@ -10,6 +10,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
     using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
     using Torrador.Healthcare.CleanTrace.SyncManager.Services;
     using Stateless;
+    using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
 
     /// <summary>
     /// Defines methods,properties and events used in state Machine for synchronize with device

@@ -8,6 +8,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
     using System.Diagnostics;
     using Torrador.Healthcare.CleanTrace.SyncManager.Data;
     using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
+    using Torrador.Healthcare.Spark.Common.Logging;
 
     /// <summary>
     /// A class that define the method used for communication between devide and Sync manager

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO.Ports;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 {

@@ -3,6 +3,7 @@ using System;
 using System.Configuration;
 using System.Security.Authentication;
 using System.ServiceModel;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 {

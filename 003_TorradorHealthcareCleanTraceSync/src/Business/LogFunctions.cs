@@ -1,6 +1,7 @@
 using Torrador.Healthcare.CleanTrace.SyncManager.Data;
 using System;
 using System.Configuration;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 {

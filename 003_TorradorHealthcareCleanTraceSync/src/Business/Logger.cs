@@ -12,11 +12,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
         private string logFilePath;
         private string baseFilePath;
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-
-        /// <summary>
-        /// Serializes the appends of every logger (the sync runs on several threads).
-        /// </summary>
-        private static readonly object FileLock = new object();
     
 
         /// <summary>
@@ -45,55 +40,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
             message = message + separator + exception.Message;
             message = message + separator + exception.StackTrace;
             Log(category, message);
-        }
-
-        /// <summary>
-        /// Logs an exception: its message and stack trace.
-        /// </summary>
-        /// <param name="category"> the category of logging.</param>
-        /// <param name="exception"> the exception to log. </param>
-        public void Log(Category category, Exception exception)
-        {
-            Log(category, exception, exception.GetType().FullName);
-        }
-
-        /// <summary>
-        /// Appends a line with the time, the severity and the message to this logger's file, and
-        /// hands the message to log4net at the same severity.
-        /// </summary>
-        /// <param name="category"> the category of logging.</param>
-        /// <param name="message"> message to log. </param>
-        public void Log(Category category, String message)
-        {
-            string severity;
-            switch (category)
-            {
-                case Category.Critical:
-                    severity = "CRITICAL";
-                    log.Fatal(message);
-                    break;
-                case Category.Exception:
-                    severity = "ERROR";
-                    log.Error(message);
-                    break;
-                case Category.Warning:
-                    severity = "WARNING";
-                    log.Warn(message);
-                    break;
-                case Category.Information:
-                    severity = "INFO";
-                    log.Info(message);
-                    break;
-                default:
-                    severity = "DEBUG";
-                    log.Debug(message);
-                    break;
-            }
-
-            lock (FileLock)
-            {
-                File.AppendAllText(logFilePath, string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}{3}", DateTime.Now, severity, message, Environment.NewLine));
-            }
         }
 
         /// <summary>

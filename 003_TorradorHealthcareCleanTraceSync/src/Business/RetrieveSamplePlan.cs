@@ -17,6 +17,7 @@ using Torrador.Healthcare.Spark.Model;
 using Torrador.Healthcare.Spark.Services.Interfaces;
 using Torrador.Healthcare.Spark.Web.App_Code;
 using Constant = Torrador.Healthcare.CleanTrace.SyncManager.Data.Constant;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Business

@@ -11,6 +11,7 @@ using Torrador.Healthcare.CleanTrace.SyncManager.Data;
 using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
 using Torrador.Healthcare.CleanTrace.SyncManager.Model;
 using System.Windows.Forms;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 {

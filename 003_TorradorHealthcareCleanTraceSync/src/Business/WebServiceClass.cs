@@ -18,6 +18,9 @@ using System.Security.Principal;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using EncryptionHelper = Torrador.Healthcare.Spark.Common.EncryptionHelper;
+using Torrador.Healthcare.Spark.Common.Logging;
+using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
+using SyncType = Torrador.Healthcare.Spark.Common.SyncType;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 {

@@ -7,12 +7,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Enum
     {
         Usb,
         Bluetooth,
-        Wifi,
-
-        /// <summary>
-        /// The state machine's name for <see cref="Usb"/>: the USB listener sets Usb and
-        /// AllowNextCommand tests USB, so both name one value.
-        /// </summary>
-        USB = Usb
+        Wifi
     }
 }

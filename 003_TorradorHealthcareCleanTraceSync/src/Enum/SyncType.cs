@@ -6,19 +6,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Enum
     public enum SyncType
     {
         Manual,
-        Auto,
-
-        /// <summary>
-        /// The organization's automatic sync type (1), under the name UpdateDeviceDetails reads:
-        /// only then is the signed-in user sent as the one who synced.
-        /// </summary>
-        AutoDownload = Auto,
-
-        /// <summary>
-        /// The automatic sync type (1), under the name the result upload reads: the device asked
-        /// for the whole sync, so no summary was collected in the session and no plan is marked
-        /// uploaded there.
-        /// </summary>
-        ApplicationSync = Auto
+        Auto
     }
 }

@@ -2,6 +2,7 @@ using Torrador.Healthcare.CleanTrace.SyncManager.Model;
 using Torrador.Healthcare.CleanTrace.SyncManager.Model.Json;
 using System.Collections.Generic;
 using System.IO.Ports;
+using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Interfaces
 {
@@ -42,7 +43,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Interfaces
 
         bool SendTestPointImageData();
 
-        bool UpdateDeviceSyncDetail(CleanTrace.SyncManager.Enum.SyncMode communicationMode);
+        bool UpdateDeviceSyncDetail(SyncMode communicationMode);
 
         bool OnDeviceDisconnect();
         /// <summary>

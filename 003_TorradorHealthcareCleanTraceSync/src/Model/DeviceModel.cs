@@ -2,6 +2,7 @@ using Torrador.Healthcare.CleanTrace.SyncManager.Data;
 using Torrador.Healthcare.CleanTrace.SyncManager.Services;
 using System;
 using System.Collections.Generic;
+using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
 {
@@ -64,7 +65,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
         /// <value>
         /// The synchronize mode.
         /// </value>
-        public Enum.SyncMode syncMode { get; set; }
+        public SyncMode syncMode { get; set; }
 
         /// <summary>
         /// Gets or sets the sample plans.

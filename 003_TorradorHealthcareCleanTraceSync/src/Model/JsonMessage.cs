@@ -21,6 +21,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
+    using Torrador.Healthcare.Spark.Common.Logging;
+    using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
+    using SyncType = Torrador.Healthcare.Spark.Common.SyncType;
 
     #endregion using
 

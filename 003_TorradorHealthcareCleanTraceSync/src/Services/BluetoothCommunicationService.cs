@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Torrador.Healthcare.CleanTrace.SyncManager.Enum;
+using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
 {

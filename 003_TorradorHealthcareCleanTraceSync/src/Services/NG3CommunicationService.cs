@@ -13,6 +13,8 @@ using System.Configuration;
 using System.IO.Ports;
 using System.Linq;
 using System.Threading.Tasks;
+using Torrador.Healthcare.Spark.Common.Logging;
+using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
 {

@@ -11,6 +11,8 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Torrador.Healthcare.CleanTrace.SyncManager.Data;
 using GalaSoft.MvvmLight;
+using Torrador.Healthcare.Spark.Common.Logging;
+using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
 {

@@ -4,6 +4,8 @@ using Torrador.Healthcare.CleanTrace.SyncManager.Business;
 using Torrador.Healthcare.CleanTrace.SyncManager.Data;
 using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
 using Torrador.Healthcare.Spark.Model;
+using SyncMode = Torrador.Healthcare.Spark.Common.SyncMode;
+using SyncType = Torrador.Healthcare.Spark.Common.SyncType;
 
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
@@ -70,7 +72,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             // Unlike the other calls, this one runs synchronously on the caller's thread. It
             // always reports Usb and Manual, whatever mode the sync used.
             WebServiceClass services = new WebServiceClass(sessionType);
-            return services.UpdateDeviceDetails(Enum.SyncMode.Usb, Enum.SyncType.Manual);
+            return services.UpdateDeviceDetails(SyncMode.Usb, SyncType.Manual);
 
         }
 

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Windows.Forms;
 using System.Windows.Input;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
 {

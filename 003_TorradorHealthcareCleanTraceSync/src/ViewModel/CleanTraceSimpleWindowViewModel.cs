@@ -24,6 +24,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interactivity;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
 {
@@ -103,7 +104,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             IsWindowEnabled = false;
             IsBusyNG3 = false;
             Logger logManager = new Logger(logFileBasePath, "SyncManager", logFileName);
-            logManager.Log(Torrador.Healthcare.CleanTrace.SyncManager.Business.Category.Information, "DEVICE_REGISTRATION_STARTED");
+            logManager.Log(Category.Information, "DEVICE_REGISTRATION_STARTED");
             MessageDetail registerResult = await deviceConnectionService.RegisterDeviceService();
             // Applies the chosen language to the current thread again after the await, so the
             // resource texts shown below follow the language picked in ExecuteMyCommand. If no
@@ -117,7 +118,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo(SetLanguageDescription);
             }
 
-            logManager.Log(Torrador.Healthcare.CleanTrace.SyncManager.Business.Category.Information, "Status Code : " + registerResult.StatusCode.ToString());
+            logManager.Log(Category.Information, "Status Code : " + registerResult.StatusCode.ToString());
             // 623 opens device setup. The window is enabled again first, and grid options are
             // hidden so the add screen takes their place.
             if (registerResult.StatusCode == 623)
@@ -181,7 +182,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                     };
                     JsonHelper.JsonSerializer(RequestMessage);
 
-                    logManager.Log(Torrador.Healthcare.CleanTrace.SyncManager.Business.Category.Information, "Sending Add Luminometer Request to device.");
+                    logManager.Log(Category.Information, "Sending Add Luminometer Request to device.");
 
                     // New CleanTrace Version
                     if (DeviceSession.GetInstance().VersionInformation.PlatformModelNo != "NG3")

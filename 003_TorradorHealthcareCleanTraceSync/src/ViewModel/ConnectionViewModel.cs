@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using System.Configuration;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
 {

@@ -12,6 +12,7 @@ using System.Windows.Input;
 using Torrador.Healthcare.CleanTrace.SyncManager.Resources;
 using System.Windows;
 using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
 {

@@ -12,6 +12,7 @@ using System.Dynamic;
 using System.Reflection;
 using System.Collections.ObjectModel;
 using System.Windows;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
 {
@@ -167,14 +168,14 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                     {
                         Luminometers.Add(luminometerList[i]);
                     }
-                    LogManager.Log(Business.Category.Information, "GETTING_LUMINOMETER_LIST_IS_SUCCESSFUL Last Synched Luminometers are: " + Luminometers.Count.ToString() + " Luminometers");
+                    LogManager.Log(Category.Information, "GETTING_LUMINOMETER_LIST_IS_SUCCESSFUL Last Synched Luminometers are: " + Luminometers.Count.ToString() + " Luminometers");
                     // The session holds the same collection instance the view is bound to.
                     DeviceSession.GetInstance().ResultDataList.LuminometerModel = Luminometers;
                     _locator.CleanTraceView.LuminometerCount = Luminometers.Count;
                 }
                 else
                 {
-                    LogManager.Log(Business.Category.Information, "GETTING_LUMINOMETER_LIST_IS_SUCCESSFUL Last Synched Luminometers are: " + 0.ToString() + " Luminometers");
+                    LogManager.Log(Category.Information, "GETTING_LUMINOMETER_LIST_IS_SUCCESSFUL Last Synched Luminometers are: " + 0.ToString() + " Luminometers");
                 }
             }
             catch (Exception ex)

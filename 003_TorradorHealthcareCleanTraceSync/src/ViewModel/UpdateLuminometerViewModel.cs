@@ -11,8 +11,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Category = Torrador.Healthcare.CleanTrace.SyncManager.Business.Category;
+using Category = Torrador.Healthcare.Spark.Common.Logging.Category;
 using Constant = Torrador.Healthcare.CleanTrace.SyncManager.Data.Constant;
+using Torrador.Healthcare.Spark.Common.Logging;
 
 namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
 {

@@ -53,6 +53,16 @@ namespace Torrador.Healthcare.Spark.Common.Logging
         }
 
         /// <summary>
+        /// Log the exception, named by its type.
+        /// </summary>
+        /// <param name="category">Logger category.</param>
+        /// <param name="exception">Exception to be logged.</param>
+        public void Log(Category category, Exception exception)
+        {
+            this.Log(category, exception, exception.GetType().FullName);
+        }
+
+        /// <summary>
         /// Checks the input byte to see if the byte is an acceptable byte for the data.  If not, the method returns an empty space for use in its place.
         /// </summary>
         /// <param name="myValue">The input byte</param>
