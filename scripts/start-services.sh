@@ -7,6 +7,8 @@
 #   TORRADOR_SERVICES_PORT          nginx port (default 8081)
 #   TORRADOR_SERVICES_FASTCGI_PORT  fastcgi-mono-server4 port (default 9081)
 #   TORRADOR_SERVICES_RUN           folder for the nginx config, pids and logs (default /tmp/torrador-services)
+#   TORRADOR_SERVICES_OWN_DATABASE  when set, serves the site from $TORRADOR_SERVICES_RUN/site (links to
+#                                   the real one) with a new database of its own in its App_Data
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 SITE="$ROOT/012_TorradorHealthcareSparkBusiness/src"
@@ -21,6 +23,11 @@ fi
 
 TORRADOR_SERVICES_RUN="$RUN" "$ROOT/scripts/stop-services.sh" >/dev/null 2>&1 || true
 mkdir -p "$RUN/nginx" "$RUN/logs" "$RUN/reports" "$SITE/App_Data" /tmp/torrador-services/logs /tmp/torrador-services/reports
+if [ -n "${TORRADOR_SERVICES_OWN_DATABASE:-}" ]; then
+  rm -rf "$RUN/site" && mkdir -p "$RUN/site/App_Data"
+  for entry in "$SITE"/*; do [ "$(basename "$entry")" = App_Data ] || ln -s "$entry" "$RUN/site/"; done
+  SITE="$RUN/site"
+fi
 if [ ! -f "$SITE/App_Data/spark.db" ]; then
   # Made under another name and moved in, so instances started side by side share one database.
   "$ROOT/db/create.sh" "$SITE/App_Data/spark.db.$$"

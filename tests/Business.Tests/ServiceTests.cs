@@ -1,5 +1,6 @@
 namespace Business.Tests
 {
+    using Spark.Tests;
     using System;
     using System.IO;
     using System.Net;

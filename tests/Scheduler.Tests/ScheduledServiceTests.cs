@@ -1,5 +1,6 @@
 namespace Scheduler.Tests
 {
+    using Spark.Tests;
     using System;
     using System.Collections.Generic;
     using System.Data.SQLite;

@@ -1,5 +1,6 @@
 namespace SyncManager.Tests
 {
+    using Spark.Tests;
     using Torrador.Healthcare.CleanTrace.SyncManager.Business;
     using Torrador.Healthcare.CleanTrace.SyncManager.Model;
     using Xunit;
