@@ -35,6 +35,11 @@ namespace ServiceModelWeb
         protected override ServiceHost CreateServiceHost(Type serviceType, Uri[] baseAddresses)
         {
             var host = new WebServiceHost(serviceType, baseAddresses);
+
+            // WebHttpBinding has no session, so .NET makes a new service object for each call;
+            // Mono keeps one for the channel, and a field set by one call (a service's
+            // exceptionMessage) would fail every later call.
+            host.Description.Behaviors.Find<ServiceBehaviorAttribute>().InstanceContextMode = InstanceContextMode.PerCall;
             foreach (Type contract in serviceType.GetInterfaces())
             {
                 if (contract.GetCustomAttributes(typeof(ServiceContractAttribute), true).Length == 0)
