@@ -1084,3 +1084,10 @@ CREATE TABLE [WorkFlowMaster] (
     [LastUsedDate] datetime NOT NULL,
     PRIMARY KEY ([WorkFlowId])
 );
+-- Stands for SQL Server's catalog view sys.database_files: the GUID that tells this database from
+-- others (db/procedures/sys.database_files.sql reads it; seed.sql makes it).
+CREATE TABLE [database_files] (
+    [file_id] int NOT NULL,
+    [file_guid] uniqueidentifier NOT NULL,
+    PRIMARY KEY ([file_id])
+);

@@ -61,3 +61,9 @@ VALUES (1, 1, 1, 'ATP', 1, 'ATP', 150, 300, 2, 2, '2024-01-01 00:00:00', 2);
 INSERT INTO [PermissionMaster] ([OrganizationId], [RoleId], [FeatureId], [Permission])
 VALUES (1, 2, 1, 1), (1, 2, 2, 1), (1, 2, 3, 1), (1, 2, 4, 1), (1, 2, 5, 1), (1, 2, 6, 1), (1, 2, 7, 1),
        (1, 2, 8, 1), (1, 2, 9, 1), (1, 2, 10, 1), (1, 2, 11, 1), (1, 2, 12, 1), (1, 2, 13, 1), (1, 2, 14, 1);
+
+-- The database's own GUID (SQL Server's sys.database_files.file_guid), made at random when the
+-- database is created.
+INSERT INTO [database_files] ([file_id], [file_guid])
+SELECT 1, lower(substr(h, 1, 8) || '-' || substr(h, 9, 4) || '-4' || substr(h, 14, 3) || '-' || substr('89ab', 1 + abs(random()) % 4, 1) || substr(h, 18, 3) || '-' || substr(h, 21, 12))
+FROM (SELECT hex(randomblob(16)) AS h);

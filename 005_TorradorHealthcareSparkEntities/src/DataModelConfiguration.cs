@@ -10,8 +10,10 @@ namespace Torrador.Healthcare.Spark.Entities
     /// <summary>
     /// Entity Framework settings of DataModelContainer, found by EF in the context's assembly. The
     /// database stand-in is SQLite: a connection string whose providerName is "System.Data.SQLite"
-    /// gets SQLite's provider factory and EF provider services, and the context never creates or
-    /// drops its database (the schema comes from db/).
+    /// gets SQLite's provider factory and EF provider services, through ProcedureProviderFactory and
+    /// ProcedureProviderServices, whose commands run the SQL Server stored procedures from their
+    /// SQLite bodies (db/procedures); the context never creates or drops its database (the schema
+    /// comes from db/).
     /// </summary>
     public class DataModelConfiguration : DbConfiguration
     {
@@ -26,16 +28,17 @@ namespace Torrador.Healthcare.Spark.Entities
         /// </summary>
         public DataModelConfiguration()
         {
-            this.SetProviderFactory(SQLiteProviderName, SQLiteFactory.Instance);
+            this.SetProviderFactory(SQLiteProviderName, ProcedureProviderFactory.Instance);
             this.SetProviderFactory("System.Data.SQLite.EF6", SQLiteProviderFactory.Instance);
-            this.SetProviderServices(SQLiteProviderName, (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
+            this.SetProviderServices(SQLiteProviderName, ProcedureProviderServices.Instance);
             this.SetProviderFactoryResolver(new SQLiteProviderFactoryResolver());
             this.SetDatabaseInitializer<DataModelContainer>(null);
         }
 
         /// <summary>
         /// Gives EF the factory of an open connection. The SQLite connection names no factory of
-        /// its own, so it gets SQLite's; any other connection keeps the one it names.
+        /// its own, so it gets SQLite's; the context's ProcedureConnection gets its own; any other
+        /// connection keeps the one it names.
         /// </summary>
         private class SQLiteProviderFactoryResolver : IDbProviderFactoryResolver
         {
@@ -44,6 +47,11 @@ namespace Torrador.Healthcare.Spark.Entities
             /// </summary>
             public DbProviderFactory ResolveProviderFactory(DbConnection connection)
             {
+                if (connection is ProcedureConnection)
+                {
+                    return ProcedureProviderFactory.Instance;
+                }
+
                 return connection is SQLiteConnection ? SQLiteFactory.Instance : DbProviderFactories.GetFactory(connection);
             }
         }
