@@ -67,3 +67,17 @@ VALUES (1, 2, 1, 1), (1, 2, 2, 1), (1, 2, 3, 1), (1, 2, 4, 1), (1, 2, 5, 1), (1,
 INSERT INTO [database_files] ([file_id], [file_guid])
 SELECT 1, lower(substr(h, 1, 8) || '-' || substr(h, 9, 4) || '-4' || substr(h, 14, 3) || '-' || substr('89ab', 1 + abs(random()) % 4, 1) || substr(h, 18, 3) || '-' || substr(h, 21, 12))
 FROM (SELECT hex(randomblob(16)) AS h);
+
+-- The custom categories (master data) and the organization's copy of them, which a new
+-- organization gets at its set-up wizard's step 0 (the seed starts at step 1): 012
+-- DefaultDataService.InsertDefaultData copies every CustomCategory row, numbered 1, 2, ... in
+-- order (OrganizationCategoryService.InsertDefaultOrganizationCategory). The sync manager sends
+-- chemical, tool and cleaning method as categories 1, 2 and 3 (003 RetrieveSamplePlan); the web
+-- names Cleaning Frequency beside them; 5 to 8 are the user-defined ones (the CSV export's UD1 to
+-- UD4 headers), 8 the one test variables are added to (013 Constants.UDCategoryId).
+INSERT INTO [CustomCategory] ([Id], [Category], [IsUserDefine], [IsNumericType])
+VALUES (1, 'Chemical Name', 0, 0), (2, 'Tool Name', 0, 0), (3, 'Cleaning Method', 0, 0), (4, 'Cleaning Frequency', 0, 0),
+       (5, 'UD1', 1, 0), (6, 'UD2', 1, 0), (7, 'UD3', 1, 0), (8, 'UD4', 1, 0);
+
+INSERT INTO [OrganizationCategoryMaster] ([OrganizationId], [OrganizationCategoryId], [CategoryName], [IsUserDefine], [IsNumericType])
+SELECT 1, [Id], [Category], [IsUserDefine], [IsNumericType] FROM [CustomCategory] ORDER BY [Id];

@@ -20,10 +20,9 @@ namespace Web.Tests
         // wizard's last step, a report's data, the plan being made), "LOGON" for signing in again.
         // Not walked, as their data does not come back from the services here: SamplePlan/List
         // and BatchEditSamplePlan (011 SamplePlan calls the SQL Server procedure
-        // USP_UserWiseLocationHierarchyIds), TestPoint/BatchEditTestPoints (the service's
-        // GetTestPointsDataList fails), CapaComments/EditCapaComment (011 GetCapaCommentById projects
-        // a local list, which EF refuses) and Variable/EditTestVariable (no cleaning variable: its
-        // categories come with the default data of a step-0 organization).
+        // USP_UserWiseLocationHierarchyIds), TestPoint/BatchEditTestPoints (011 TestPoint's
+        // GetTestPointList calls the procedure GetTestPointsList) and Variable/EditTestVariable
+        // (011 CustomParameter's GetTestVariable calls the procedure GetLevelOneLocations).
         private static readonly string[] Walk =
         {
             // Finishing the wizard runs the procedure USP_AssignUsersToLocation after saving the
@@ -37,6 +36,7 @@ namespace Web.Tests
             "/Configuration/OrganizationConfiguration/OrganizationConfiguration", "/Configuration/OrganizationImage/Index",
             "/Masters/AssignUsers/Index", "/Masters/AuditLog/Index", "/Masters/AuditLog/TestPlanTestPoint", "/Masters/AuditLog/RolePermissions", "/Masters/AuditLog/TestPlanUser",
             "/Masters/CapaComments/Index", "/Masters/CapaComments/AddCapaComment",
+            "POST /Masters/CapaComments/AddComment?CommentText=Wiped down&AssignedPlantIds=1", "/Masters/CapaComments/EditCapaComment?commentId=1",
             "/Masters/DataArchival/Index", "/Masters/DataExport/Index",
             "/Masters/DataMigration/Index", "/Masters/DataMigration/Mapping", "/Masters/DataMigration/Result", "/Masters/DataMigration/TimeZoneMapping", "/Masters/DataMigration/AddNG3ConversionTool",
             "/Masters/EditResult/Index", "/Masters/EditResult/List", "/Masters/EditResult/AddResult",
