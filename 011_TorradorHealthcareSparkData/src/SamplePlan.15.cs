@@ -38,10 +38,12 @@ namespace Torrador.Healthcare.Spark.Data
                 // Restricts to the given organization and leaves out plan id 1. Users count only
                 // when they are mapped to the plan's current version, are active, and have this
                 // organization as their default. Each user name is first name, a space, then last
-                // name.
+                // name. The plans are filtered in SQL and projected in memory, as a plan's first
+                // schedule and weekly pattern are whole rows, which SQLite, having no APPLY join,
+                // cannot select beside the plan.
                 var objCountdata = context.TestPlanMaster.Where(expression => expression.OrganizationId == organizationId
                                                                                && testPlanIds.Contains(expression.TestPlanId)
-                                                                               && expression.TestPlanId != 1).Select(testPlan => new
+                                                                               && expression.TestPlanId != 1).AsEnumerable().Select(testPlan => new
                                                                                {
                                                                                    testPlan,
                                                                                    users = context.TestPlanUserMapping.Where(expression => expression.OrganizationId == organizationId
@@ -57,13 +59,13 @@ namespace Torrador.Healthcare.Spark.Data
                                                                                    TestPlanName = x.testPlan.TestPlanName,
                                                                                    TestPlanStatus = x.testPlan.Status,
                                                                                    TestPlanSchedulePattern = x.testPlan.IsScheduleApplicable == true && x.schedule != null ? x.schedule.ScheduleFrequencyId : (short)0,
-                                                                                   NextScheduledDate = x.testPlan.IsScheduleApplicable == false ? (DateTime?)null : context.SamplePlanSchedule.Any(expression => expression.OrganizationId == organizationId 
+                                                                                   NextScheduledDate = x.testPlan.IsScheduleApplicable == false || x.schedule == null ? (DateTime?)null : context.SamplePlanSchedule.Any(expression => expression.OrganizationId == organizationId 
                                                                                                        && (expression.ScheduleDate > DateTime.UtcNow) && (expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId))
                                                                                                        ? (DateTime?)context.SamplePlanSchedule.FirstOrDefault(expression => expression.OrganizationId == organizationId
                                                                                                        && (expression.ScheduleDate > DateTime.UtcNow) && (expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId)).ScheduleDate : (DateTime?)null,
                                                                                    CreatedDate = x.testPlan.CreatedDate,
                                                                                    UserName = x.users,
-                                                                                   ScheduleWeeklyPattern = context.ScheduleDaysOfWeek.Where(expression => expression.ScheduleId == x.schedule.ScheduleId).FirstOrDefault(),
+                                                                                   ScheduleWeeklyPattern = x.schedule == null ? null : context.ScheduleDaysOfWeek.Where(expression => expression.ScheduleId == x.schedule.ScheduleId).FirstOrDefault(),
                                                                                    IsAssociatedToTestPoint = false,
                                                                                    ScheduleForSamplePlan = x.schedule
                                                                                }).OrderByDescending(expression => expression.TestPlanStatus).ThenBy(expression => expression.CreatedDate).ToList();

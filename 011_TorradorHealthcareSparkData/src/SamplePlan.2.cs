@@ -34,8 +34,10 @@ namespace Torrador.Healthcare.Spark.Data
             // list is returned. Returning a deferred query would fail once the context is gone.
             using (var context = new DataModelContainer())
             {
-                // The whole projection becomes one SQL query. testPlanIds.Contains turns into an
-                // IN list, so an empty id list gives an empty result. A plan is kept only if it
+                // The plans are filtered in one SQL query (testPlanIds.Contains turns into an IN
+                // list, so an empty id list gives an empty result); the projection runs in memory,
+                // its look-ups one query each, as a plan's first schedule and weekly pattern are
+                // whole rows, which SQLite, having no APPLY join, cannot select beside the plan. A plan is kept only if it
                 // has a mapping to one of the organisation's test points, in any version.
                 // IsAssociatedToTestPoint looks only at the plan's current version and needs a
                 // test point with status 1. Assigned users are listed only if their status is 1
@@ -50,7 +52,7 @@ namespace Torrador.Healthcare.Spark.Data
                         .Any(TPM => TPM.TestPlanId == expression.TestPlanId)
                     && expression.TestPlanId != 1
                     && expression.Status != 2
-                    && testPlanIds.Contains(expression.TestPlanId)).Select(testPlan => new
+                    && testPlanIds.Contains(expression.TestPlanId)).AsEnumerable().Select(testPlan => new
                  {
                      testPlan = testPlan,
                      users = (from user in context.TestPlanUserMapping.Where(expression => expression.OrganizationId == organizationId
@@ -71,13 +73,13 @@ namespace Torrador.Healthcare.Spark.Data
                      TestPlanName = x.testPlan.TestPlanName,
                      TestPlanStatus = x.testPlan.Status,
                      TestPlanSchedulePattern = x.testPlan.IsScheduleApplicable == true && x.schedule != null ? x.schedule.ScheduleFrequencyId : (short)0,
-                     NextScheduledDate = x.testPlan.IsScheduleApplicable == false ? null
+                     NextScheduledDate = x.testPlan.IsScheduleApplicable == false || x.schedule == null ? null
                         : context.SamplePlanSchedule.Any(expression => expression.OrganizationId == organizationId && expression.ScheduleDate > DateTime.UtcNow && expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId)
                             ? (DateTime?)context.SamplePlanSchedule.FirstOrDefault(expression => expression.OrganizationId == organizationId && expression.ScheduleDate > DateTime.UtcNow && expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId).ScheduleDate
                             : null,
                      CreatedDate = x.testPlan.CreatedDate,
                      UserName = x.users,
-                     ScheduleWeeklyPattern = context.ScheduleDaysOfWeek.Where(expression => expression.ScheduleId == x.schedule.ScheduleId).FirstOrDefault(),
+                     ScheduleWeeklyPattern = x.schedule == null ? null : context.ScheduleDaysOfWeek.Where(expression => expression.ScheduleId == x.schedule.ScheduleId).FirstOrDefault(),
                      IsAssociatedToTestPoint = x.testPlanMapping.Contains(1) ? true : false,
                      IsRandomizationApplicable = x.testPlan.IsRandomizationApplicable,
                      ScheduleForSamplePlan = x.schedule

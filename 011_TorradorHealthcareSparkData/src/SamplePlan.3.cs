@@ -18,8 +18,9 @@ namespace Torrador.Healthcare.Spark.Data
                 // These IDs limit the list to plans this user may see. Contains on them becomes a
                 // SQL IN clause.
                 var testPlanIds = this.GetTestPlanIds(organizationId, UserId, locationPlantArray);
-                // This stays an unexecuted query, so the optional filters below add to the same
-                // SQL. A plan is listed only if it maps to at least one test point of this
+                // The plans are filtered in SQL; the projection and the optional filters below
+                // run in memory, as a plan's first schedule and weekly pattern are whole rows,
+                // which SQLite, having no APPLY join, cannot select beside the plan. A plan is listed only if it maps to at least one test point of this
                 // organization. Users are matched on the plan's current version, and only active
                 // users whose default organization matches are kept.
                 var testPlanList =
@@ -31,6 +32,7 @@ namespace Torrador.Healthcare.Spark.Data
                                          expression.TestPlanId != 1 &&
                                          expression.Status != 2 &&
                                          testPlanIds.Contains(expression.TestPlanId))
+                    .AsEnumerable()
                     .Select(testPlan => new
                     {
                         testPlan = testPlan,
@@ -82,7 +84,7 @@ namespace Torrador.Healthcare.Spark.Data
                     TestPlanName = x.testPlan.TestPlanName,
                     TestPlanStatus = x.testPlan.Status,
                     TestPlanSchedulePattern = x.testPlan.IsScheduleApplicable == true && x.schedule != null ? x.schedule.ScheduleFrequencyId : (short)0,
-                    NextScheduledDate = x.testPlan.IsScheduleApplicable == false ? null : context.SamplePlanSchedule.Where(expression => expression.OrganizationId == organizationId &&
+                    NextScheduledDate = x.testPlan.IsScheduleApplicable == false || x.schedule == null ? null : context.SamplePlanSchedule.Where(expression => expression.OrganizationId == organizationId &&
                                             expression.ScheduleDate > DateTime.UtcNow &&
                                             expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId
                                             ).Any()
@@ -93,7 +95,7 @@ namespace Torrador.Healthcare.Spark.Data
                                             : null,
                     CreatedDate = x.testPlan.CreatedDate,
                     UserName = x.users,
-                    ScheduleWeeklyPattern = context.ScheduleDaysOfWeek.Where(y => y.ScheduleId == x.schedule.ScheduleId).FirstOrDefault(),
+                    ScheduleWeeklyPattern = x.schedule == null ? null : context.ScheduleDaysOfWeek.Where(y => y.ScheduleId == x.schedule.ScheduleId).FirstOrDefault(),
                     IsAssociatedToTestPoint = x.testPlanMapping.Contains((short)1) ? true : false,
                     IsRandomizationApplicable = x.testPlan.IsRandomizationApplicable,
                     ScheduleForSamplePlan = x.schedule
