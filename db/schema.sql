@@ -1091,3 +1091,17 @@ CREATE TABLE [database_files] (
     [file_guid] uniqueidentifier NOT NULL,
     PRIMARY KEY ([file_id])
 );
+-- Each location's top-level location (plant) and its path from there ("Plant > Area > Room"), as
+-- several procedure bodies (db/procedures) read them.
+CREATE VIEW [LocationPath] AS
+WITH RECURSIVE Up(OrganizationId, LocationId, AncestorId, ParentLocationId, Path) AS (
+    SELECT OrganizationId, LocationId, LocationId, ParentLocationId, LocationName FROM LocationMaster
+    UNION ALL
+    SELECT u.OrganizationId, u.LocationId, l.LocationId, l.ParentLocationId, l.LocationName || ' > ' || u.Path
+    FROM Up u
+    JOIN LocationMaster l ON l.OrganizationId = u.OrganizationId AND l.LocationId = u.ParentLocationId
+)
+SELECT u.OrganizationId, u.LocationId, u.AncestorId AS PlantId, p.LocationName AS PlantName, u.Path AS HierarchicalLocationName
+FROM Up u
+JOIN LocationMaster p ON p.OrganizationId = u.OrganizationId AND p.LocationId = u.AncestorId
+WHERE u.ParentLocationId = 0 OR u.ParentLocationId IS NULL;
