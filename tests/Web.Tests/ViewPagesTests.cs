@@ -17,12 +17,12 @@ namespace Web.Tests
     {
         // The GET actions that return a view, with the arguments they need, in the order a user
         // reaches them; a "POST" line stands for what the screen before posts first (the set-up
-        // wizard's last step, a report's data, the plan being made), "LOGON" for signing in again.
+        // wizard's last step, a report's data, the plan being made; "JSON" where its page sends
+        // JSON), "LOGON" for signing in again.
         // Not walked, as their data does not come back from the services here: SamplePlan/List
         // and BatchEditSamplePlan (011 SamplePlan calls the SQL Server procedure
-        // USP_UserWiseLocationHierarchyIds), TestPoint/BatchEditTestPoints (011 TestPoint's
-        // GetTestPointList calls the procedure GetTestPointsList) and Variable/EditTestVariable
-        // (011 CustomParameter's GetTestVariable calls the procedure GetLevelOneLocations).
+        // USP_UserWiseLocationHierarchyIds) and TestPoint/BatchEditTestPoints (011 TestPoint's
+        // GetTestPointList calls the procedure GetTestPointsList).
         private static readonly string[] Walk =
         {
             // Finishing the wizard runs the procedure USP_AssignUsersToLocation after saving the
@@ -57,6 +57,8 @@ namespace Web.Tests
             "/Masters/UserPreferences/Index", "/Masters/UserPreferences/UserPreferences",
             "/Masters/Variable/Index", "/Masters/Variable/GetCleaningVariable", "/Masters/Variable/DefaultValues", "/Masters/Variable/AddTestType",
             "/Masters/Variable/EditTestType?testMethodId=1", "/Masters/Variable/AddTestVariable",
+            "JSON /Masters/Variable/AddTestVariable {\"variableName\":\"Wet wipe\",\"assignedLocation\":[1]}",
+            "/Masters/Variable/EditTestVariable?categoryId=8&parameterId=1&parameterVersion=1",
         };
 
         private readonly WebSiteFixture site;
@@ -86,6 +88,11 @@ namespace Web.Tests
                         {
                             var parts = step.Substring(5).Split('?');
                             await client.PostAsync(parts[0], Form(parts[1]));
+                        }
+                        else if (step.StartsWith("JSON "))
+                        {
+                            var parts = step.Substring(5).Split(new[] { ' ' }, 2);
+                            await client.PostAsync(parts[0], new StringContent(parts[1], System.Text.Encoding.UTF8, "application/json"));
                         }
                         else
                         {
