@@ -1,6 +1,7 @@
 -- The application's database on SQLite, the stand-in for its SQL Server database: one table for
--- every DbSet of DataModelContainer (005) with the columns and keys of its entity, and the
--- UserOrganizationRoleMapping table behind UserMaster.OrganizationRoleMaster. Type names are the
+-- every DbSet of DataModelContainer (005) with the columns and keys of its entity (DashBoardView,
+-- which the code only reads, is a view over the results, at the end), and the UserOrganizationRoleMapping
+-- table behind UserMaster.OrganizationRoleMaster. Type names are the
 -- ones the SQLite EF6 provider maps: int, smallint, integer (64-bit), bit, datetime, decimal,
 -- float, nvarchar, blob, uniqueidentifier. create.sh runs this file, then seed.sql.
 CREATE TABLE [AdhocEditMeasurement] (
@@ -168,52 +169,6 @@ CREATE TABLE [CustomParameterLocationMapping] (
 CREATE TABLE [DashboardSPMapping] (
     [Id] int NOT NULL,
     PRIMARY KEY ([Id])
-);
-CREATE TABLE [DashBoardView] (
-    [ResultId] integer NOT NULL,
-    [MeasurementId] int NOT NULL,
-    [TestMethodId] smallint NOT NULL,
-    [OrganizationId] int NOT NULL,
-    [TestPlanId] int NOT NULL,
-    [LocationId] int,
-    [TestPointName] nvarchar,
-    [TestPointUniqueId] nvarchar,
-    [TestMethodName] nvarchar,
-    [MethodName] nvarchar,
-    [TestTypeName] nvarchar,
-    [Result] smallint,
-    [ResultValue] float,
-    [ResultDate] datetime,
-    [Retest] bit NOT NULL,
-    [Adhoc] bit NOT NULL,
-    [Mapped] bit NOT NULL,
-    [Archived] nvarchar,
-    [ReTestOrder] int,
-    [TestMethodVersion] smallint NOT NULL,
-    [OriginalMeasurementId] int,
-    [OpenedDate] datetime,
-    [Edited] bit,
-    [CreatedDate] datetime,
-    [TesterId] int,
-    [RecordCreatorId] int NOT NULL,
-    [PassThreshold] decimal,
-    [FailThreshold] decimal,
-    [TestPlanName] nvarchar,
-    [TestPointId] int,
-    [TestPointDescription] nvarchar,
-    [HierarchicalLocationName] nvarchar,
-    [LocationName] nvarchar,
-    [TestMethodShortName] nvarchar,
-    [UnitName] nvarchar,
-    [ThresholdType] smallint,
-    [TesterName] nvarchar,
-    [CapaComments] nvarchar,
-    [Is3MSwab] bit NOT NULL,
-    [TimeZoneName] nvarchar,
-    [TimeZoneShortName] nvarchar,
-    [LastEditDate] datetime,
-    [LastEditedBy] int,
-    PRIMARY KEY ([ResultId], [MeasurementId], [TestMethodId])
 );
 CREATE TABLE [DeviceSyncDetails] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -1105,3 +1060,25 @@ SELECT u.OrganizationId, u.LocationId, u.AncestorId AS PlantId, p.LocationName A
 FROM Up u
 JOIN LocationMaster p ON p.OrganizationId = u.OrganizationId AND p.LocationId = u.AncestorId
 WHERE u.ParentLocationId = 0 OR u.ParentLocationId IS NULL;
+-- Results moved out of the main tables by the data archival (db/procedures/ArchiveData.sql), with
+-- the columns of the tables they come from.
+CREATE TABLE [ArchiveTestPlanResult] AS SELECT * FROM [TestPlanResult] WHERE 0;
+CREATE TABLE [ArchiveTestPointResult] AS SELECT * FROM [TestPointResult] WHERE 0;
+-- DashBoardView (a set of DataModelContainer the code only reads, and the rows of the dashboard
+-- procedures): one row per measurement of a sample plan's result, main and archived (Archived
+-- "1"), with its plan, test point, test type and location path ("Plant>Area>Room").
+CREATE VIEW [DashBoardView] AS
+SELECT m.ResultId, m.MeasurementId, m.TestMethodId, r.OrganizationId, r.TestPlanId, m.TestPointLocationId AS LocationId,
+       m.TestPointName, CAST(m.TestPointId AS TEXT) AS TestPointUniqueId, m.TestMethodName, m.TestMethodName AS MethodName,
+       m.TestMethodName AS TestTypeName, m.Result, m.ResultValue, m.ResultDate, m.IsRetest AS Retest, m.IsAdhoc AS Adhoc, 1 AS Mapped,
+       r.Archived, m.TestOrder AS ReTestOrder, m.TestMethodVersion, m.OriginalMeasurementId, r.OpenedDate, m.IsEdited AS Edited,
+       m.CreatedDate, m.ResultTakenBy AS TesterId, COALESCE(m.CreatedBy, r.OpenedBy) AS RecordCreatorId,
+       m.ATPPassThreshold AS PassThreshold, m.ATPFailThreshold AS FailThreshold, r.TestPlanName, m.TestPointId,
+       t.Description AS TestPointDescription, replace(lp.HierarchicalLocationName, ' > ', '>') AS HierarchicalLocationName,
+       m.LocationName, v.ShortName AS TestMethodShortName, m.UnitName, m.ThresholdType, m.ResultTakenByName AS TesterName,
+       m.CapaComments, m.Is3MSwab, m.TimeZoneName, m.TimeZoneShortCode AS TimeZoneShortName, m.LastEditDate, m.LastEditedBy
+FROM (SELECT *, '0' AS Archived FROM [TestPlanResult] UNION ALL SELECT *, '1' FROM [ArchiveTestPlanResult]) r
+JOIN (SELECT * FROM [TestPointResult] UNION ALL SELECT * FROM [ArchiveTestPointResult]) m ON m.ResultId = r.ResultId
+LEFT JOIN [TestPointMaster] t ON t.OrganizationId = r.OrganizationId AND t.TestPointId = m.TestPointId AND t.TestPointVersion = m.TestPointVersion
+LEFT JOIN [OrganizationTestMethodVersions] v ON v.OrganizationId = r.OrganizationId AND v.TestMethodId = m.TestMethodId AND v.TestMethodVersion = m.TestMethodVersion
+LEFT JOIN [LocationPath] lp ON lp.OrganizationId = r.OrganizationId AND lp.LocationId = m.TestPointLocationId;

@@ -18,7 +18,9 @@ namespace Torrador.Healthcare.Spark.Entities
     /// StoredProcedure, when the text is "[EXEC] name @a, @b ..." naming a procedure of
     /// db/procedures, or when it is a known SQL Server-only statement, the procedure's SQLite body
     /// runs instead, with the command's parameters (the body names them as the procedure does). A
-    /// DataTable value (a table-valued parameter) becomes the temporary table temp.[name without @].
+    /// DataTable value (a table-valued parameter) becomes the temporary table [@name], which the body
+    /// reads as T-SQL reads the table parameter;
+    /// a parameter of the body that the caller does not pass is NULL, as a T-SQL default.
     /// An output parameter takes the value of the body's result column of the same name. The
     /// body's rows are read through a ProcedureDataReader.
     /// </summary>
@@ -218,11 +220,20 @@ namespace Torrador.Healthcare.Spark.Entities
             {
                 if (body != null && parameter.Value is DataTable table)
                 {
-                    this.FillTable(parameter.ParameterName.TrimStart('@'), table);
+                    this.FillTable("@" + parameter.ParameterName.TrimStart('@'), table);
                 }
                 else
                 {
                     this.Inner.Parameters.Add(parameter as SQLiteParameter ?? new SQLiteParameter(parameter.ParameterName, parameter.DbType) { Value = parameter.Value ?? DBNull.Value });
+                }
+            }
+
+            // A procedure's parameter the caller leaves out takes its default, NULL.
+            foreach (string name in body == null ? Enumerable.Empty<string>() : Regex.Matches(body, @"@\w+").Cast<Match>().Select(match => match.Value).Distinct(StringComparer.OrdinalIgnoreCase))
+            {
+                if (this.parameters.IndexOf(name) < 0)
+                {
+                    this.Inner.Parameters.Add(new SQLiteParameter(name, DBNull.Value));
                 }
             }
 
@@ -257,8 +268,9 @@ namespace Torrador.Healthcare.Spark.Entities
         }
 
         /// <summary>
-        /// Makes the temporary table temp.[name] with the columns and rows of a table-valued
-        /// parameter, on the command's connection and transaction.
+        /// Makes the temporary table [name] ("@" and the parameter's name, so it hides no table of
+        /// the database) with the columns and rows of a table-valued parameter, on the command's
+        /// connection and transaction.
         /// </summary>
         private void FillTable(string name, DataTable table)
         {
@@ -269,7 +281,7 @@ namespace Torrador.Healthcare.Spark.Entities
                 command.CommandText = "DROP TABLE IF EXISTS temp.[" + name + "]; CREATE TEMP TABLE [" + name + "] (" + string.Join(", ", columns) + ")";
                 command.ExecuteNonQuery();
                 command.CommandText = "INSERT INTO temp.[" + name + "] VALUES (" + string.Join(", ", table.Columns.Cast<DataColumn>().Select(column => "@c" + column.Ordinal)) + ")";
-                foreach (DataRow row in table.Rows)
+                foreach (DataRow row in table.Rows.Cast<DataRow>().Where(row => row.RowState != DataRowState.Deleted))
                 {
                     command.Parameters.Clear();
                     foreach (DataColumn column in table.Columns)

@@ -9,14 +9,18 @@ namespace Torrador.Healthcare.Spark.Entities
     using System.Data.SQLite;
 
     /// <summary>
-    /// SQLite's reader over a procedure's rows, except that asking for a column the rows do not
-    /// have throws IndexOutOfRangeException, as SQL Server's reader does (SQLite's answers -1).
-    /// EF's Translate, which the code maps procedure rows with, skips the members of its type that
-    /// have no column only on that exception.
+    /// SQLite's reader over a procedure's rows, except where SQL Server's reader, which the code
+    /// was written for, does otherwise: asking for a column the rows do not have throws
+    /// IndexOutOfRangeException (SQLite's answers -1; EF's Translate, which the code maps procedure
+    /// rows with, skips the members of its type that have no column only on that exception), and
+    /// once NextResult has found no more result sets there are no rows to read (SQLite's reader
+    /// reads one more).
     /// </summary>
     public class ProcedureDataReader : DbDataReader
     {
         private readonly SQLiteDataReader inner;
+
+        private bool finished;
 
         /// <summary>
         /// Wraps SQLite's reader.
@@ -33,7 +37,7 @@ namespace Torrador.Healthcare.Spark.Entities
         public override int FieldCount => this.inner.FieldCount;
 
         /// <inheritdoc />
-        public override bool HasRows => this.inner.HasRows;
+        public override bool HasRows => !this.finished && this.inner.HasRows;
 
         /// <inheritdoc />
         public override bool IsClosed => this.inner.IsClosed;
@@ -128,10 +132,14 @@ namespace Torrador.Healthcare.Spark.Entities
         public override bool IsDBNull(int ordinal) => this.inner.IsDBNull(ordinal);
 
         /// <inheritdoc />
-        public override bool NextResult() => this.inner.NextResult();
+        public override bool NextResult()
+        {
+            this.finished = this.finished || !this.inner.NextResult();
+            return !this.finished;
+        }
 
         /// <inheritdoc />
-        public override bool Read() => this.inner.Read();
+        public override bool Read() => !this.finished && this.inner.Read();
 
         /// <inheritdoc />
         public override void Close() => this.inner.Close();

@@ -140,7 +140,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                         //gets the Location Hierarchy
 
-                        var locationHierarchy = ((IObjectContextAdapter)context).ObjectContext.Translate<int>(reader);
+                        var locationHierarchy = ((IObjectContextAdapter)context).ObjectContext.Translate<int>(reader).ToList();
                         reader.NextResult();
 
                         values.DashBoardView = result.ToList();
