@@ -81,3 +81,9 @@ VALUES (1, 'Chemical Name', 0, 0), (2, 'Tool Name', 0, 0), (3, 'Cleaning Method'
 
 INSERT INTO [OrganizationCategoryMaster] ([OrganizationId], [OrganizationCategoryId], [CategoryName], [IsUserDefine], [IsNumericType])
 SELECT 1, [Id], [Category], [IsUserDefine], [IsNumericType] FROM [CustomCategory] ORDER BY [Id];
+
+-- Sample plan 1 of the organization: the plan the results taken outside any plan belong to. The
+-- sample plan lists leave it out, the dashboard's plan names always hold it, and the plans users
+-- make are numbered after it.
+INSERT INTO [TestPlanMaster] ([OrganizationId], [TestPlanId], [TestPlanVersion], [TestPlanTypeId], [TestPlanName], [Status], [IsCurrent], [RandomPointCount], [IsNoRepeat], [IsRandomizationApplicable], [IsScheduleApplicable], [CreatedDate], [CreatedBy], [IsDeleted], [IsScheduled])
+VALUES (1, 1, 1, 1, 'Ad hoc', 1, 1, 0, 0, 0, 0, '2024-01-01 00:00:00', 2, 0, 0);

@@ -184,13 +184,21 @@ namespace Torrador.Healthcare.Spark.Entities
         }
 
         /// <summary>
-        /// Runs the command; a procedure's rows come through a ProcedureDataReader.
+        /// Runs the command; a procedure's rows come through a ProcedureDataReader, which the
+        /// connection closes when it closes.
         /// </summary>
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
             string body = this.Bind();
             SQLiteDataReader reader = this.Inner.ExecuteReader(behavior);
-            return body == null ? (DbDataReader)reader : new ProcedureDataReader(reader);
+            if (body == null)
+            {
+                return reader;
+            }
+
+            var procedureReader = new ProcedureDataReader(reader);
+            (this.connection as ProcedureConnection)?.Track(procedureReader);
+            return procedureReader;
         }
 
         /// <inheritdoc />

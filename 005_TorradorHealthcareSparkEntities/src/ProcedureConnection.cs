@@ -2,6 +2,7 @@
 // the context and the data layer's own commands use, handing out ProcedureCommands.
 namespace Torrador.Healthcare.Spark.Entities
 {
+    using System.Collections.Generic;
     using System.Data;
     using System.Data.Common;
     using System.Data.SQLite;
@@ -14,6 +15,8 @@ namespace Torrador.Healthcare.Spark.Entities
     /// </summary>
     public class ProcedureConnection : DbConnection
     {
+        private readonly List<DbDataReader> procedureReaders = new List<DbDataReader>();
+
         /// <summary>
         /// Wraps a new SQLite connection; the context's state changes are passed on.
         /// </summary>
@@ -59,8 +62,31 @@ namespace Torrador.Healthcare.Spark.Entities
         /// <inheritdoc />
         public override void Open() => this.Inner.Open();
 
-        /// <inheritdoc />
-        public override void Close() => this.Inner.Close();
+        /// <summary>
+        /// Closes the connection, and first the readers of procedures still open on it: the code
+        /// often closes the connection before it disposes such a reader, and SQLite's connection,
+        /// closed under a statement that is still reading, keeps the database locked for writers
+        /// until the statement is finalized.
+        /// </summary>
+        public override void Close()
+        {
+            foreach (DbDataReader reader in this.procedureReaders)
+            {
+                reader.Close();
+            }
+
+            this.procedureReaders.Clear();
+            this.Inner.Close();
+        }
+
+        /// <summary>
+        /// Notes a procedure's reader, for Close.
+        /// </summary>
+        internal void Track(DbDataReader reader)
+        {
+            this.procedureReaders.RemoveAll(open => open.IsClosed);
+            this.procedureReaders.Add(reader);
+        }
 
         /// <inheritdoc />
         public override void EnlistTransaction(Transaction transaction) => this.Inner.EnlistTransaction(transaction);
