@@ -232,6 +232,13 @@ namespace Torrador.Healthcare.Spark.Entities
                 }
                 else
                 {
+                    // SQLite binds a date as text in its own format only when the type is DateTime
+                    // (SQL Server's DateTime2 would be bound in the culture's format).
+                    if (parameter.DbType == DbType.DateTime2)
+                    {
+                        parameter.DbType = DbType.DateTime;
+                    }
+
                     this.Inner.Parameters.Add(parameter as SQLiteParameter ?? new SQLiteParameter(parameter.ParameterName, parameter.DbType) { Value = parameter.Value ?? DBNull.Value });
                 }
             }

@@ -102,12 +102,14 @@ namespace Torrador.Healthcare.Spark.Data
         /// </summary>
         public List<KeyValuePair<int, string>> GetActiveSamplePlantNameList(int organizationId, int userId, int[] locationPlantArray)
         {
-            int[] locations = locationPlantArray != null && locationPlantArray.Length > 0 ? this.GetLocationHierarchyIds(organizationId, locationPlantArray) : null;
+            // EF cannot compare an array with null inside a query, so "any location" is a flag.
+            bool anyLocation = locationPlantArray == null || locationPlantArray.Length == 0;
+            int[] locations = anyLocation ? new int[0] : this.GetLocationHierarchyIds(organizationId, locationPlantArray);
             using (var context = new DataModelContainer())
             {
                 return (from plan in context.TestPlanMaster
                         where plan.OrganizationId == organizationId && plan.IsCurrent && !plan.IsDeleted && plan.Status == (short)TestPlanStatus.Active
-                            && (locations == null || context.TestPlanTestPointMapping.Any(m => m.OrganizationId == organizationId && m.TestPlanId == plan.TestPlanId && m.TestPlanVersion == plan.TestPlanVersion
+                            && (anyLocation || context.TestPlanTestPointMapping.Any(m => m.OrganizationId == organizationId && m.TestPlanId == plan.TestPlanId && m.TestPlanVersion == plan.TestPlanVersion
                                 && context.TestPointMaster.Any(p => p.TestPointId == m.TestPointId && p.IsCurrent && locations.Contains(p.LocationId))))
                         orderby plan.TestPlanName
                         select new { plan.TestPlanId, plan.TestPlanName }).ToList()
