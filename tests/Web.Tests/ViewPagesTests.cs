@@ -19,14 +19,11 @@ namespace Web.Tests
         // reaches them; a "POST" line stands for what the screen before posts first (the set-up
         // wizard's last step, a report's data, the plan being made; "JSON" where its page sends
         // JSON), "LOGON" for signing in again.
-        // Not walked, as their data does not come back from the services here: SamplePlan/List
-        // and BatchEditSamplePlan (011 SamplePlan calls the SQL Server procedure
-        // USP_UserWiseLocationHierarchyIds) and TestPoint/BatchEditTestPoints (011 TestPoint's
-        // GetTestPointList calls the procedure GetTestPointsList).
+        // Not walked, as its data does not come back from the services here:
+        // TestPoint/BatchEditTestPoints (012 TestPointService.GetTestPointsDataList).
         private static readonly string[] Walk =
         {
-            // Finishing the wizard runs the procedure USP_AssignUsersToLocation after saving the
-            // step, so the step is kept but the session learns it at the next sign-in.
+            // Finishing the wizard (its last step also assigns the administrators to the plants).
             "POST /Masters/SamplePlan/UpdateCurrentStep?currentStep=9", "LOGON",
             "/About/Index", "/Contact/TechnicalSupport", "/Contact/ContactClientAdmin",
             "/Dashboard/Index", "/Dashboard/AddResultComment?timeZone=UTC&samplePlanId=1_1&location=Main Plant~null&resultId=1&data=a~b~c~d~e~f~g&fromLocation=Dashboard",
@@ -51,6 +48,8 @@ namespace Web.Tests
             "/Masters/SamplePlan/Index", "/Masters/SamplePlan/Create",
             "POST /Masters/SamplePlan/SaveSamplePlanDataInMemory?TestPlanName=Daily&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true",
             "/Masters/SamplePlan/AssignUser", "/Masters/SamplePlan/Schedule", "/Masters/SamplePlan/Edit", "/Masters/SamplePlan/ApplyPassFailCriteria",
+            "/Masters/SamplePlan/List", "POST /Masters/SamplePlan/PopulateSamplePlanList?pageModel.PageNumber=1&pageModel.PageSize=20&isPageLoadingFirstime=true",
+            "POST /Masters/SamplePlan/GetBatchEditSamplePlans?SamplePlanModels[0].SamplePlanId=1", "/Masters/SamplePlan/BatchEditSamplePlan",
             "/Masters/TestPoint/Index", "/Masters/TestPoint/CreateTestPoint", "/Masters/TestPoint/ViewTestPoint?testPointId=1&testPointVersion=1",
             "/Masters/TestPoint/EditTestPoint?testPointId=1&testPointVersion=1&isAssociatedToTestPlan=false",
             "/Masters/User/List", "/Masters/User/Add", "/Masters/User/Edit?userId=2&fromLocation=List", "/Masters/User/UserProfile", "/Masters/User/AssignPlans",
