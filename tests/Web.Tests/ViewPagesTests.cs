@@ -19,8 +19,6 @@ namespace Web.Tests
         // reaches them; a "POST" line stands for what the screen before posts first (the set-up
         // wizard's last step, a report's data, the plan being made; "JSON" where its page sends
         // JSON), "LOGON" for signing in again.
-        // Not walked, as its data does not come back from the services here:
-        // TestPoint/BatchEditTestPoints (012 TestPointService.GetTestPointsDataList).
         private static readonly string[] Walk =
         {
             // Finishing the wizard (its last step also assigns the administrators to the plants).
@@ -52,6 +50,8 @@ namespace Web.Tests
             "POST /Masters/SamplePlan/GetBatchEditSamplePlans?SamplePlanModels[0].SamplePlanId=1", "/Masters/SamplePlan/BatchEditSamplePlan",
             "/Masters/TestPoint/Index", "/Masters/TestPoint/CreateTestPoint", "/Masters/TestPoint/ViewTestPoint?testPointId=1&testPointVersion=1",
             "/Masters/TestPoint/EditTestPoint?testPointId=1&testPointVersion=1&isAssociatedToTestPlan=false",
+            "POST /Masters/TestPoint/SaveTestPointDetails?TestPointName=Sink&Status=1&IsCurrent=true&TestPointVersion=1&SelectedTestTypes=1&SelectedLocationIds=1",
+            "POST /Masters/TestPoint/GetBatchEditTestPoints?pageModel.PageNumber=1&pageModel.PageSize=20&TpOrOp=1&SelectedTps[0]=1", "/Masters/TestPoint/BatchEditTestPoints",
             "/Masters/User/List", "/Masters/User/Add", "/Masters/User/Edit?userId=2&fromLocation=List", "/Masters/User/UserProfile", "/Masters/User/AssignPlans",
             "/Masters/UserPreferences/Index", "/Masters/UserPreferences/UserPreferences",
             "/Masters/Variable/Index", "/Masters/Variable/GetCleaningVariable", "/Masters/Variable/DefaultValues", "/Masters/Variable/AddTestType",
