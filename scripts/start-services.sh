@@ -35,38 +35,7 @@ if [ ! -f "$SITE/App_Data/spark.db" ]; then
   rm -f "$SITE/App_Data/spark.db.$$"
 fi
 
-cat > "$RUN/nginx/nginx.conf" <<CONF
-worker_processes 1;
-pid $RUN/nginx/nginx.pid;
-error_log $RUN/nginx/error.log;
-events { worker_connections 256; }
-http {
-  access_log $RUN/nginx/access.log;
-  client_body_temp_path $RUN/nginx/body;
-  fastcgi_temp_path $RUN/nginx/fastcgi;
-  proxy_temp_path $RUN/nginx/proxy;
-  uwsgi_temp_path $RUN/nginx/uwsgi;
-  scgi_temp_path $RUN/nginx/scgi;
-  client_max_body_size 100m;
-  fastcgi_read_timeout 600s;
-  server {
-    listen 127.0.0.1:$PORT;
-    root $SITE;
-    location / {
-      include /etc/nginx/fastcgi_params;
-      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
-      fastcgi_param PATH_INFO "";
-      fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
-    }
-  }
-}
-CONF
-
-cd "$SITE"
-MONO_IOMAP=all nohup fastcgi-mono-server4 --applications=/:"$SITE" --socket=tcp:127.0.0.1:$FASTCGI_PORT \
-  > "$RUN/fastcgi.log" 2>&1 < /dev/null &
-echo $! > "$RUN/fastcgi.pid"
-nginx -c "$RUN/nginx/nginx.conf" -p "$RUN/nginx"
+"$ROOT/scripts/serve-site.sh" "$SITE" "$RUN" "$PORT" "$FASTCGI_PORT"
 
 # The first request starts the application and builds the service host.
 for _ in $(seq 1 120); do

@@ -22,38 +22,7 @@ fi
 "$ROOT/scripts/stop-web.sh" >/dev/null 2>&1 || true
 mkdir -p "$RUN/nginx" "$WEBROOT/Images/TempImages"
 
-cat > "$RUN/nginx/nginx.conf" <<CONF
-worker_processes 1;
-pid $RUN/nginx/nginx.pid;
-error_log $RUN/nginx/error.log;
-events { worker_connections 256; }
-http {
-  access_log off;
-  client_body_temp_path $RUN/nginx/body;
-  fastcgi_temp_path $RUN/nginx/fastcgi;
-  proxy_temp_path $RUN/nginx/proxy;
-  uwsgi_temp_path $RUN/nginx/uwsgi;
-  scgi_temp_path $RUN/nginx/scgi;
-  client_max_body_size 100m;
-  fastcgi_read_timeout 600s;
-  server {
-    listen 127.0.0.1:$PORT;
-    root $WEBROOT;
-    location / {
-      include /etc/nginx/fastcgi_params;
-      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
-      fastcgi_param PATH_INFO "";
-      fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
-    }
-  }
-}
-CONF
-
-cd "$WEBROOT"
-MONO_IOMAP=all nohup fastcgi-mono-server4 --applications=/:"$WEBROOT" --socket=tcp:127.0.0.1:$FASTCGI_PORT \
-  > "$RUN/fastcgi.log" 2>&1 < /dev/null &
-echo $! > "$RUN/fastcgi.pid"
-nginx -c "$RUN/nginx/nginx.conf" -p "$RUN/nginx"
+"$ROOT/scripts/serve-site.sh" "$WEBROOT" "$RUN" "$PORT" "$FASTCGI_PORT"
 
 # The first request compiles the views, so it may take a while.
 for _ in $(seq 1 120); do
