@@ -15,6 +15,8 @@ namespace Torrador.Healthcare.Spark.Common.Logging
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
+        private static readonly object FileLock = new object();
+
         private string logFilePath;
 
         private string baseFilePath;
@@ -201,6 +203,11 @@ namespace Torrador.Healthcare.Spark.Common.Logging
                     severity = "DEBUG";
                     log.Debug(message);
                     break;
+            }
+
+            lock (FileLock)
+            {
+                File.AppendAllText(this.logFilePath, string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}\r\n", DateTime.Now, severity, message));
             }
         }
     }
