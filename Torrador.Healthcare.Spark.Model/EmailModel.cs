@@ -17,12 +17,12 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the recipient addresses.
         /// </summary>
-        public List<string> Mailto { get; set; }
+        public List<string> Mailto { get; set; } = new List<string>();
 
         /// <summary>
         /// Gets or sets the blind copy addresses.
         /// </summary>
-        public List<string> MailBCC { get; set; }
+        public List<string> MailBCC { get; set; } = new List<string>();
 
         /// <summary>
         /// Gets or sets the subject.
@@ -37,6 +37,6 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the attachments.
         /// </summary>
-        public List<Attachment> Attachments { get; set; }
+        public List<Attachment> Attachments { get; set; } = new List<Attachment>();
     }
 }
