@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.ServiceModel;
 
 using Torrador.Healthcare.Spark.Common.Logging;
+using Torrador.Healthcare.Spark.Model;
 
 using Torrador.Healthcare.Spark.Business.Resources;
 
@@ -22,8 +23,9 @@ namespace Torrador.Healthcare.Spark.Business
         public static string LogException(Exception exception, string defaultLogOrganizationName, string source)
         {
             string exceptionMessage = string.Empty;
-            // Matching uses the exact runtime type name, so subclasses of the listed types,
-            // including generic FaultException<T>, do not match and keep an empty message.
+            // Matching uses the exact runtime type name, so subclasses of the listed types do not
+            // match and keep an empty message; a rejection another service call threw
+            // (FaultException<MessageDetail>) keeps the message it carries.
             string exceptionType = exception.GetType().FullName;
             
             // A plain FaultException keeps its own message, because none of the later branches
@@ -31,6 +33,10 @@ namespace Torrador.Healthcare.Spark.Business
             if (exceptionType == typeof(System.ServiceModel.FaultException).FullName)
             {
                 exceptionMessage = exception.Message;
+            }
+            else if (exception is FaultException<MessageDetail>)
+            {
+                exceptionMessage = ((FaultException<MessageDetail>)exception).Detail.ErrorMessage;
             }
 
             if (exceptionType == typeof(System.ArgumentNullException).FullName)
