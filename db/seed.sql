@@ -25,9 +25,9 @@ INSERT INTO [UserPreferences] ([UserId], [PreferredLocale], [CreatedDate], [Crea
 VALUES (2, 'en-us', '2024-01-01 00:00:00', 2);
 
 -- The organization's settings (the set-up wizard's first step edits them): UTC, US number format,
--- 20 minutes of session, 30 days of device data.
-INSERT INTO [OrganizationConfiguration] ([OrganizationId], [TimezoneName], [NumberFormat], [IsMilitaryTime], [TemperatureUnit], [ChangeTestPointThreshold], [DeleteObjects], [SyncType], [SessionTimeout], [MobileDataStoragePeriod], [RequirePasswordForDevice], [RequireStrongPassword], [CreatedDate], [CreatedBy])
-VALUES (1, 'UTC', 1, 0, 1, 0, 0, 1, 20, 30, 0, 0, '2024-01-01 00:00:00', 2);
+-- 20 minutes of session, 30 days of device data, 013's Constants.DefaultDateFormat.
+INSERT INTO [OrganizationConfiguration] ([OrganizationId], [TimezoneName], [DateFormat], [NumberFormat], [IsMilitaryTime], [TemperatureUnit], [ChangeTestPointThreshold], [DeleteObjects], [SyncType], [SessionTimeout], [MobileDataStoragePeriod], [RequirePasswordForDevice], [RequireStrongPassword], [CreatedDate], [CreatedBy])
+VALUES (1, 'UTC', 'MM/dd/yyyy', 1, 0, 1, 0, 0, 1, 20, 30, 0, 0, '2024-01-01 00:00:00', 2);
 
 -- The menu (UserModel.Menus; the web app's menu shows ids 1 to 4): resource key and address
 -- relative to the web app's root.
@@ -42,19 +42,20 @@ INSERT INTO [UnitMaster] ([UnitId], [ApplicationId], [UnitName])
 VALUES (1, 4, 'None'), (2, 4, 'RLU'), (3, 4, '°C'), (4, 4, '°F'), (5, 4, 'PSI'), (6, 4, '%');
 
 -- Rows the data layer's tests (tests/Data.Tests) build on: the organization's first two location
--- levels, one plant at the first level, and the ATP test type (013's TestType.ATP) with its
--- current version (pass 150, fail 300, pass/fail/caution thresholds, unit RLU).
+-- levels, one plant at the first level, and the ATP test type (default test type 1 below, as a
+-- plant's default test types are made) with its current version (pass 150, fail 300,
+-- pass/fail/caution thresholds, unit RLU).
 INSERT INTO [LocationLevelMaster] ([OrganizationId], [LevelId], [LevelName], [Order], [CreatedDate], [CreatedBy])
 VALUES (1, 1, 'Plant', 1, '2024-01-01 00:00:00', 2), (1, 2, 'Area', 2, '2024-01-01 00:00:00', 2);
 
-INSERT INTO [LocationMaster] ([OrganizationId], [LocationId], [LocationVersion], [LocationName], [Level], [ParentLocationId], [Status], [IsCurrent], [CreatedDate], [CreatedBy])
-VALUES (1, 1, 1, 'Main Plant', 1, 0, 1, 1, '2024-01-01 00:00:00', 2);
+INSERT INTO [LocationMaster] ([OrganizationId], [LocationId], [LocationVersion], [LocationName], [Description], [Level], [ParentLocationId], [Status], [IsCurrent], [CreatedDate], [CreatedBy])
+VALUES (1, 1, 1, 'Main Plant', 'Main Plant', 1, 0, 1, 1, '2024-01-01 00:00:00', 2);
 
 INSERT INTO [OrganizationTestMethodMaster] ([OrganizationId], [TestMethodId], [ApplicationId], [TestType], [IsApplicable], [CreatedDate], [CreatedBy], [Order], [IsDeleted], [LocationId])
-VALUES (1, 1, 4, 1, 1, '2024-01-01 00:00:00', 2, 1, 0, 1);
+VALUES (1, 1, 4, 0, 1, '2024-01-01 00:00:00', 2, 1, 0, 1);
 
-INSERT INTO [OrganizationTestMethodVersions] ([OrganizationId], [TestMethodId], [TestMethodVersion], [TestMethodName], [IsCurrent], [ShortName], [PassThreshold], [FailThreshold], [ThresholdType], [UnitId], [CreatedDate], [CreatedBy])
-VALUES (1, 1, 1, 'ATP', 1, 'ATP', 150, 300, 2, 2, '2024-01-01 00:00:00', 2);
+INSERT INTO [OrganizationTestMethodVersions] ([OrganizationId], [TestMethodId], [TestMethodVersion], [TestMethodName], [IsCurrent], [ShortName], [PassThreshold], [FailThreshold], [ThresholdType], [UnitId], [CreatedDate], [CreatedBy], [MinRange], [MaxRange])
+VALUES (1, 1, 1, 'UXL 100 (Surface ATP)', 1, 'UXL100', 150, 300, 2, 2, '2024-01-01 00:00:00', 2, 0, 1000);
 
 -- The administrator's role (2, Super Administrator) has full access (013's PermissionLevel 1) to
 -- each of the fourteen features (013's RoleFeature 1 to 14) the web app's screens check.
@@ -87,3 +88,69 @@ SELECT 1, [Id], [Category], [IsUserDefine], [IsNumericType] FROM [CustomCategory
 -- make are numbered after it.
 INSERT INTO [TestPlanMaster] ([OrganizationId], [TestPlanId], [TestPlanVersion], [TestPlanTypeId], [TestPlanName], [Status], [IsCurrent], [RandomPointCount], [IsNoRepeat], [IsRandomizationApplicable], [IsScheduleApplicable], [CreatedDate], [CreatedBy], [IsDeleted], [IsScheduled])
 VALUES (1, 1, 1, 1, 'Ad hoc', 1, 1, 0, 0, 0, 0, '2024-01-01 00:00:00', 2, 0, 0);
+
+-- The default test types (011 DefaultData.InsertDefaultTestMethodData gives each new plant a copy
+-- of methods 1 to 7, visual inspection first). Ids and short names as 013's TestTypeName (the
+-- short names the dashboard, reports and imports match); ApplicationId 013's
+-- DefaultApplicationId. TestType 0 is the ATP family (ATP range, unit RLU); 3 the other built-in
+-- types, whose result kind is one of 013's TestTypeDefaultValue (the web's types of its own are 1
+-- pass/fail and 2 numeric). ThresholdType: 1 pass/fail, 2 pass/fail/caution, 3 pass range.
+INSERT INTO [TestMethodMaster] ([TestMethodId], [ApplicationId], [TestMethodName], [ShortName], [SwabTypeRequired], [PassThreshold], [FailThreshold], [ThresholdType], [TestType])
+VALUES (1, 4, 'UXL 100 (Surface ATP)', 'UXL100', 1, 150, 300, 2, 0),
+       (2, 4, 'AQF 100 (Free ATP in water)', 'AQF', 1, 150, 300, 2, 0),
+       (3, 4, 'AQT 200 (Total ATP in water)', 'AQT', 1, 150, 300, 2, 0),
+       (4, 4, 'Visual inspection', 'VI', 0, NULL, NULL, 1, 3),
+       (5, 4, 'pH', 'pH', 0, NULL, NULL, 3, 3),
+       (6, 4, 'Temperature', 'Temp', 0, NULL, NULL, 3, 3),
+       (7, 4, 'Chemical residue', 'Chemical', 0, NULL, NULL, 1, 3);
+
+-- Countries and time zones the location and organization forms offer. Time zone ids are the
+-- host's (IANA) ids, which TimeZoneInfo finds here; UTC is the organization's default.
+INSERT INTO [CountryMaster] ([CountryId], [CountryName])
+VALUES (1, 'Australia'), (2, 'Brazil'), (3, 'Canada'), (4, 'China'), (5, 'France'), (6, 'Germany'),
+       (7, 'India'), (8, 'Japan'), (9, 'Mexico'), (10, 'United Kingdom'), (11, 'United States');
+
+INSERT INTO [TimezoneMaster] ([TimezoneId], [Timezone], [DisplayTimezone], [TimeZoneShortName], [CountryName], [UtcOffset])
+VALUES (1, 'UTC', '(UTC) Coordinated Universal Time', 'UTC', NULL, 0),
+       (2, 'America/New_York', '(UTC-05:00) Eastern Time (US & Canada)', 'EST', 'United States', -300),
+       (3, 'America/Chicago', '(UTC-06:00) Central Time (US & Canada)', 'CST', 'United States', -360),
+       (4, 'America/Denver', '(UTC-07:00) Mountain Time (US & Canada)', 'MST', 'United States', -420),
+       (5, 'America/Los_Angeles', '(UTC-08:00) Pacific Time (US & Canada)', 'PST', 'United States', -480),
+       (6, 'America/Mexico_City', '(UTC-06:00) Guadalajara, Mexico City, Monterrey', 'CST', 'Mexico', -360),
+       (7, 'America/Sao_Paulo', '(UTC-03:00) Brasilia', 'BRT', 'Brazil', -180),
+       (8, 'Europe/London', '(UTC+00:00) Dublin, Edinburgh, Lisbon, London', 'GMT', 'United Kingdom', 0),
+       (9, 'Europe/Berlin', '(UTC+01:00) Amsterdam, Berlin, Bern, Rome, Stockholm, Vienna', 'CET', 'Germany', 60),
+       (10, 'Europe/Paris', '(UTC+01:00) Brussels, Copenhagen, Madrid, Paris', 'CET', 'France', 60),
+       (11, 'Asia/Kolkata', '(UTC+05:30) Chennai, Kolkata, Mumbai, New Delhi', 'IST', 'India', 330),
+       (12, 'Asia/Shanghai', '(UTC+08:00) Beijing, Chongqing, Hong Kong, Urumqi', 'CST', 'China', 480),
+       (13, 'Asia/Tokyo', '(UTC+09:00) Osaka, Sapporo, Tokyo', 'JST', 'Japan', 540),
+       (14, 'Australia/Sydney', '(UTC+10:00) Canberra, Melbourne, Sydney', 'AEST', 'Australia', 600);
+
+INSERT INTO [CountryTimezoneMapping] ([CountryId], [TimezoneId])
+VALUES (1, 14), (2, 7), (3, 2), (3, 3), (3, 4), (3, 5), (4, 12), (5, 10), (6, 9), (7, 11), (8, 13), (9, 6),
+       (10, 8), (11, 2), (11, 3), (11, 4), (11, 5);
+
+-- The installed package (the set-up wizard writes a row at each installation): luminometer
+-- registration compares its version with 1.2.4.4, from which the firmware version is kept whole.
+INSERT INTO [ApplicationInformation] ([HostName], [PackageVersion], [InstallationDate])
+VALUES ('localhost', '1.2.4.4', datetime('now'));
+
+-- The role permission screen's features: 013's RoleFeature 1 to 14 in its four groups, each name
+-- shown as it stands unless the services' resources hold it as a key.
+INSERT INTO [RoleFeaturesGroup] ([FeatureGroupId], [FeatureGroupName], [Order])
+VALUES (1, 'Configuration', 1), (2, 'Monitoring', 2), (3, 'Results', 3), (4, 'Administration', 4);
+
+INSERT INTO [RoleFeatureMaster] ([FeatureId], [FeatureName], [FeatureGroupId], [Order])
+VALUES (1, 'Test points', 1, 1), (2, 'Sample plans', 1, 2), (3, 'Test types', 1, 3), (4, 'Comments', 1, 4),
+       (5, 'Cleaning chemicals', 1, 5), (6, 'Reports', 2, 1), (7, 'Results', 3, 1),
+       (8, 'Data import, export and archival', 4, 1), (9, 'Activity log', 4, 2), (10, 'LM1 luminometer reset', 4, 3),
+       (11, 'Organization preferences', 4, 4), (12, 'Locations and facilities', 4, 5), (13, 'Users and roles', 4, 6),
+       (14, 'Luminometers', 4, 7);
+
+-- The organization's administrator role (013's RoleLevel.Admin, 4), to which the locked-account
+-- and schedule notices go, with full access to the fourteen features.
+INSERT INTO [OrganizationRoleMaster] ([OrganizationId], [RoleId], [RoleName], [RoleLevel], [CreatedDate], [CreatedBy], [InheritedFromParent])
+VALUES (1, 3, 'Administrator', 4, '2024-01-01 00:00:00', 2, 0);
+
+INSERT INTO [PermissionMaster] ([OrganizationId], [RoleId], [FeatureId], [Permission])
+SELECT 1, 3, [FeatureId], 1 FROM [RoleFeatureMaster];

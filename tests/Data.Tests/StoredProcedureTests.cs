@@ -88,7 +88,7 @@ namespace Data.Tests
             Assert.True(mapped[0].IsRandom);
             Assert.False(mapped[1].IsRandom);
             Assert.All(mapped, point => Assert.Equal(1, point.PlantId));
-            Assert.All(mapped, point => Assert.Equal("ATP", point.AssociatedTestTypeName));
+            Assert.All(mapped, point => Assert.Equal("UXL 100 (Surface ATP)", point.AssociatedTestTypeName));
             Assert.All(mapped, point => Assert.Equal("Daily", point.SamplePlanName));
         }
 

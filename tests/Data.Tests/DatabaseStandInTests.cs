@@ -1,0 +1,37 @@
+namespace Data.Tests
+{
+    using System.Linq;
+    using Torrador.Healthcare.Spark.Data;
+    using Torrador.Healthcare.Spark.Entities;
+    using Xunit;
+
+    /// <summary>
+    /// What the jobs rest on in the database stand-in: the seeded rows the code reads, queries
+    /// SQLite cannot run as EF writes them, transactions and text comparison as SQL Server's.
+    /// </summary>
+    public class DatabaseStandInTests
+    {
+        public DatabaseStandInTests()
+        {
+            // Makes the database from db/ and points DataDirectory at it.
+            new DataLayerTests();
+        }
+
+        [Fact]
+        public void NewPlantGetsTheDefaultTestTypesVisualInspectionFirst()
+        {
+            int plantId = new Locations().AddLocation(new LocationMaster { OrganizationId = 1, LocationName = "North Plant", Description = "North Plant", Level = 1, ParentLocationId = 0, Status = 1, IsCurrent = true, LocationVersion = 1 }, 2);
+
+            using (var context = new DataModelContainer())
+            {
+                var types = (from t in context.OrganizationTestMethodMaster
+                             join v in context.OrganizationTestMethodVersions on new { t.OrganizationId, t.TestMethodId } equals new { v.OrganizationId, v.TestMethodId }
+                             where t.OrganizationId == 1 && t.LocationId == plantId
+                             orderby t.Order
+                             select new { t.IsApplicable, v.ShortName }).ToList();
+                Assert.Equal(new[] { "VI", "UXL100", "AQF", "AQT", "pH", "Temp", "Chemical" }, types.Select(t => t.ShortName));
+                Assert.Equal(new[] { "VI" }, types.Where(t => t.IsApplicable).Select(t => t.ShortName));
+            }
+        }
+    }
+}
