@@ -129,7 +129,7 @@ namespace Web.Tests
             }
         }
 
-        private static long[] Query(string database, string sql, params long[] values)
+        internal static long[] Query(string database, string sql, params long[] values)
         {
             using (var db = new SQLiteConnection(database).OpenAndReturn())
             using (var command = new SQLiteCommand(sql, db))
@@ -146,7 +146,7 @@ namespace Web.Tests
             }
         }
 
-        private static FormUrlEncodedContent Form(string query)
+        internal static FormUrlEncodedContent Form(string query)
         {
             return new FormUrlEncodedContent(query.Split('&').Select(pair => pair.Split('=')).Select(pair => new KeyValuePair<string, string>(pair[0], pair[1])));
         }
