@@ -117,6 +117,51 @@ namespace Torrador.Healthcare.Spark.Business
                 }
                 else
                 {
+                    // The test point is checked before it is saved.
+                    if (source == null)
+                    {
+                        responseCode = 604;
+                        throw new FaultException("Provided workflow id not exist.");
+                    }
+                    // Validation for empty Location Ids
+                    if (model.SelectedLocationIds == null)
+                    {
+                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Location Id is invalid");
+                    }
+
+                    if (model.SelectedLocationIds.Count <= 0)
+                    {
+                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Location Id is invalid");
+                    }
+                    // Validatation for Selected Test Types
+                    if (model.SelectedTestTypes == null)
+                    {
+                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Selected Test Type  is invalid");
+                    }
+
+                    if (model.SelectedTestTypes.Count <= 0)
+                    {
+                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Selected Test Type  is invalid");
+                    }
+
+                    // Validation for Test Point Name
+                    if (string.IsNullOrEmpty(model.TestPointName))
+                    {
+                        throw new FaultException($"{Resources.Messages.DataMigration_EmptyValue}, TestPointName is null or empty");
+                    }
+                    if (!string.IsNullOrEmpty(locErrorMessage))
+                    {
+                        throw new FaultException($"{ Messages.DataMigration_InvalidValue}, Location ID: {locErrorMessage}");
+                    }
+
+                    if (!locationNameExist)
+                    {
+                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Location Name is invalid");
+                    }
+                    if (model.TestPointName.Length > 100)
+                    {
+                        throw new FaultException(Resources.Messages.TestpointMaxLengthErrorMessage);
+                    }
                     int facilityId = -1;
                     bool thresholdPassFailCheck = false;
                     bool thresholdReqCheck = false;
@@ -172,50 +217,6 @@ namespace Torrador.Healthcare.Spark.Business
                             }
                         }
 
-                    }
-                    if (source == null)
-                    {
-                        responseCode = 604;
-                        throw new FaultException("Provided workflow id not exist.");
-                    }
-                    // Validation for empty Location Ids
-                    if (model.SelectedLocationIds == null)
-                    {
-                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Location Id is invalid");
-                    }
-
-                    if (model.SelectedLocationIds.Count <= 0)
-                    {
-                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Location Id is invalid");
-                    }
-                    // Validatation for Selected Test Types
-                    if (model.SelectedTestTypes == null)
-                    {
-                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Selected Test Type  is invalid");
-                    }
-
-                    if (model.SelectedTestTypes.Count <= 0)
-                    {
-                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Selected Test Type  is invalid");
-                    }
-
-                    // Validation for Test Point Name
-                    if (string.IsNullOrEmpty(model.TestPointName))
-                    {
-                        throw new FaultException($"{Resources.Messages.DataMigration_EmptyValue}, TestPointName is null or empty");
-                    }
-                    if (!string.IsNullOrEmpty(locErrorMessage))
-                    {
-                        throw new FaultException($"{ Messages.DataMigration_InvalidValue}, Location ID: {locErrorMessage}");
-                    }
-
-                    if (!locationNameExist)
-                    {
-                        throw new FaultException($"{Resources.Messages.DataMigration_InvalidValue}, Location Name is invalid");
-                    }
-                    if (model.TestPointName.Length > 100)
-                    {
-                        throw new FaultException(Resources.Messages.TestpointMaxLengthErrorMessage);
                     }
                     return testpointIds;
                 }

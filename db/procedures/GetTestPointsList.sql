@@ -6,9 +6,9 @@
 -- short names joined by commas) and @CustomTestTypeIds (custom test type ids joined by commas;
 -- both empty: any test type), @SortingColumn and @SortingOrder ("Desc" sorts down), @PageNumber
 -- (from 1) and @RowsOfPage, @IsBatchEdit (1: every row, no paging) and @TpOrSP (which page asks;
--- the callers tell nothing that changes the rows by it). It maps the rows onto TestPointViewModel
--- (Translate); the service reads the total from the one extra row with TestPointId -999
--- (FilteredTestPointCount, isInactiveTestPointAvailable), always present.
+-- 1, the test point grid, keeps only the name searched for, as its controller shows it). It maps
+-- the rows onto TestPointViewModel (Translate); the service reads the total from the one extra
+-- row with TestPointId -999 (FilteredTestPointCount, isInactiveTestPointAvailable), always present.
 -- The organization's current test points matching the filters, sorted and paged.
 WITH Located AS (
     SELECT t.*, l.LocationName AS LocationName, COALESCE(l.Status, 1) AS LocationStatus, lp.HierarchicalLocationName AS HierarchicalLocationName
@@ -31,7 +31,9 @@ Filtered AS (
                      WHERE tm.OrganizationId = t.OrganizationId AND tm.TestPointId = t.TestPointId AND tm.TestPointVersion = t.TestPointVersion), '') AS AssociatedTestTypeName
     FROM Located t
     WHERE (CASE WHEN @Status = '' THEN t.Status IN (1, 2) ELSE ',' || replace(@Status, ' ', '') || ',' LIKE '%,' || t.Status || ',%' END)
-      AND t.TestPointName LIKE replace(replace(@SearchText, '[_]', '\_'), '[%]', '\%') ESCAPE '\'
+      AND (CASE WHEN @TpOrSP = 1 AND @SearchText <> '%%'
+                THEN t.TestPointName = replace(replace(substr(@SearchText, 2, length(@SearchText) - 2), '[_]', '_'), '[%]', '%')
+                ELSE t.TestPointName LIKE replace(replace(@SearchText, '[_]', '\_'), '[%]', '\%') ESCAPE '\' END)
       AND ((@testMethodShortNames = '' AND @CustomTestTypeIds = '')
            OR EXISTS (SELECT 1
                       FROM TestPointTestMethodMapping tm

@@ -41,6 +41,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 }
 
                 testPointModel = GetLocations();
+                dynamic testTypes = this.PopulateTestTypes().Data;
+                ((dynamic)ViewBag).SelectedTestTypeNames = testTypes.testTypes;
+                ((dynamic)ViewBag).TestMethods = testTypes.testMethods;
 
                 ((dynamic)ViewBag).ChangeTestPointThreshold = ((UserModel)Session["LoggedInUser"]).OrganizationConfiguration.ChangeTestPointThreshold;
                 ((dynamic)ViewBag).addTPFromSP = addTPFromSP;
@@ -202,6 +205,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // The top-level list is passed along with the full list, which still holds the
                 // child locations.
                 viewTestPointModel.AllTestPointLocations = GetHasChildrenValueOfLocationModel(mainPrentLocations, allLocations);
+                viewTestPointModel = this.GetTestPointForPage(viewTestPointModel, testPointId, testPointVersion);
                 ViewBag.TestPointId = testPointId;
                 ViewBag.TestPointVersion = testPointVersion;
 

@@ -53,6 +53,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // passed as well so that their children can be found.
                 plantLocationList = tpLocationList.FindAll(current => current.ParentLocationId == 0);
                 testPoint.AllTestPointLocations = this.GetHasChildrenValueOfLocationModel(plantLocationList, tpLocationList);
+                testPoint = this.GetTestPointForPage(testPoint, testPointId, testPointVersion);
 
                 this.ViewBag.TestPointId = testPointId;
                 this.ViewBag.TestPointVersion = testPointVersion;
@@ -92,7 +93,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         /// <param name="isToApplyChangesToAll">True if changes to be applied in all Test Plans.</param>
         /// <returns>Returns messages.</returns>
         [HttpPost]
-        public ActionResult EditTestPointDetailsExceptLocations([Bind(Include = "TestPointName,TestPointId,TestPointGroupId,Status,IsCurrent,TestPointVersion,SelectedTestTypes,CustomParameterList,SelectedLocationIds,InactiveLocationIds,testPointImgPath,SelectedTestTypePassValues,SelectedTestTypeFailValues,SelectedTestTypePassThresholdMaxValues,SelectedTestTypeFailThresholdMinValues,isLocationToBeUpdated,isToApplyChangesToAll,IsThresholdOverridden,markSamplePlanAsInactive,markSamplePlanAsInactive")] TestPointModel testPointDetails, bool isLocationToBeUpdated, bool isToApplyChangesToAll)
+        public ActionResult EditTestPointDetailsExceptLocations([Bind(Include = "TestPointName,TestPointId,TestPointGroupId,Status,IsCurrent,TestPointVersion,SelectedTestTypes,CustomParameterList,SelectedLocationIds,InactiveLocationIds,testPointImgPath,SelectedTestTypePassValues,SelectedTestTypeFailValues,SelectedTestTypePassThresholdMaxValues,SelectedTestTypeFailThresholdMinValues,isLocationToBeUpdated,isToApplyChangesToAll,IsThresholdOverridden,markSamplePlanAsInactive,Description")] TestPointModel testPointDetails, bool isLocationToBeUpdated, bool isToApplyChangesToAll)
         {
             string successMessage = string.Empty;
             string errorMessage = string.Empty;
@@ -154,6 +155,19 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
 
             return this.Json(new { errorMessage, successMessage }, JsonRequestBehavior.AllowGet);
+        }
+
+        /// <summary>
+        /// The test point's saved details (as ViewSelectedTestPointDetails answers them) with the
+        /// page's location tree; the organization's test types are put in the session (names) and the
+        /// ViewBag (their limits) first.
+        /// </summary>
+        private TestPointModel GetTestPointForPage(TestPointModel page, string testPointId, string testPointVersion)
+        {
+            this.ViewBag.TestMethods = ((dynamic)this.PopulateTestTypes().Data).testMethods;
+            TestPointModel details = (TestPointModel)this.ViewSelectedTestPointDetails(Convert.ToInt32(testPointId), Convert.ToInt16(testPointVersion), null).Data;
+            details.AllTestPointLocations = page.AllTestPointLocations;
+            return details;
         }
 
         /// <summary>

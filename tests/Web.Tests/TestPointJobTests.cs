@@ -1,0 +1,91 @@
+namespace Web.Tests
+{
+    using System.Collections.Generic;
+    using System.Data.SQLite;
+    using System.IO;
+    using System.Linq;
+    using System.Net.Http;
+    using System.Threading.Tasks;
+    using Xunit;
+
+    /// <summary>
+    /// Test points made, opened and edited through their pages' forms.
+    /// </summary>
+    [Collection(WebSiteCollection.Name)]
+    public class TestPointJobTests
+    {
+        private const string Row = "&Status=1&IsCurrent=true&TestPointVersion=1&TestPointGroupId=0&SelectedTestTypes=1&SelectedLocationIds=1"
+            + "&SelectedTestTypePassValues[0].Key=1&SelectedTestTypePassValues[0].Value=100&SelectedTestTypeFailValues[0].Key=1&SelectedTestTypeFailValues[0].Value=250"
+            + "&IsThresholdOverridden[0].Key=1&IsThresholdOverridden[0].Value=true";
+
+        private readonly WebSiteFixture site;
+
+        public TestPointJobTests(WebSiteFixture site)
+        {
+            this.site = site;
+        }
+
+        [Fact]
+        public async Task TestPointIsSavedAsVersionOneOpenedAndEditedWithItsDescription()
+        {
+            var wizard = this.Rows("SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1").Single();
+            using (var client = this.site.NewClient())
+            try
+            {
+                // The pages need the set-up wizard done (its last step), then a new log-on.
+                await client.PostAsync("/LogOn/LogOn", Form("UserName=admin@spark.local&Password=Spark@123"));
+                await client.PostAsync("/Masters/SamplePlan/UpdateCurrentStep", Form("currentStep=9"));
+                await client.PostAsync("/LogOn/LogOn", Form("UserName=admin@spark.local&Password=Spark@123"));
+
+                // A nameless test point is refused and not saved; a named one is version 1.
+                var refused = await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=&Description=Nameless" + Row);
+                Assert.Contains("TestPointName is null or empty", refused);
+                Assert.Empty(this.Rows("SELECT TestPointId FROM TestPointMaster WHERE Description = 'Nameless'"));
+                await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=Tap&Description=Cold tap" + Row);
+                var saved = this.Rows("SELECT TestPointId, TestPointVersion, TestPointGroupId FROM TestPointMaster WHERE TestPointName = 'Tap'").Single();
+                Assert.Equal("1", saved[1]);
+
+                // The edit page opens without the list first, filled with the test point.
+                var edit = await client.GetStringAsync("/Masters/TestPoint/EditTestPoint?isAssociatedToTestPlan=false&testPointVersion=1&testPointId=" + saved[0]);
+                Assert.Contains("value=\"Tap\"", edit);
+                Assert.Contains("name=\"SelectedTestTypePassValues[0].Value\" value=\"100\"", edit);
+
+                // Its form renames the test point and keeps its description.
+                await Post(client, "/Masters/TestPoint/EditTestPointDetailsExceptLocations", "isToApplyChangesToAll=false&isLocationToBeUpdated=false&TestPointId=" + saved[0]
+                    + "&TestPointName=Tap B&Description=Cold tap" + Row.Replace("TestPointGroupId=0", "TestPointGroupId=" + saved[2]));
+                Assert.Equal(new[] { "Tap B", "Cold tap" }, this.Rows("SELECT TestPointName, Description FROM TestPointMaster WHERE TestPointId = " + saved[0]).Single());
+                Assert.Contains("Cold tap", await client.GetStringAsync("/Masters/TestPoint/ViewTestPoint?testPointVersion=1&testPointId=" + saved[0]));
+            }
+            finally
+            {
+                // Other tests read the seeded organization as one that has not run its wizard.
+                this.Rows("UPDATE OrganizationMaster SET CurrentStep = " + wizard[0] + ", ConfigurationComplete = " + wizard[1] + " WHERE OrganizationId = 1");
+            }
+        }
+
+        private static async Task<string> Post(HttpClient client, string address, string form)
+        {
+            return await (await client.PostAsync(address, Form(form))).Content.ReadAsStringAsync();
+        }
+
+        private static FormUrlEncodedContent Form(string query)
+        {
+            return new FormUrlEncodedContent(query.Split('&').Select(pair => pair.Split('=')).Select(pair => new KeyValuePair<string, string>(pair[0], pair[1])));
+        }
+
+        private List<string[]> Rows(string sql)
+        {
+            var rows = new List<string[]>();
+            using (var db = new SQLiteConnection("Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db")).OpenAndReturn())
+            using (var reader = new SQLiteCommand(sql, db).ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    rows.Add(Enumerable.Range(0, reader.FieldCount).Select(i => reader.GetValue(i).ToString()).ToArray());
+                }
+            }
+
+            return rows;
+        }
+    }
+}
