@@ -133,9 +133,16 @@ namespace Torrador.Healthcare.Spark.Data
                                     {
                                         passValues.Add(teastTypeDetails[i].Find(x => x.OrganizationTestMethodVersions.ShortName == ttShortName).OrganizationTestMethodVersions.PassThreshold);
                                         failValues.Add(teastTypeDetails[i].Find(x => x.OrganizationTestMethodVersions.ShortName == ttShortName).OrganizationTestMethodVersions.FailThreshold);
+                                        isApplicable = isApplicable || additionalTestTypes.First().IsApplicable;
                                     }
+                                }
 
-                                    isApplicable = isApplicable || teastTypeDetails[i].Find(x => x.OrganizationTestMethodVersions.ShortName == ttShortName).IsApplicable;
+                                // The first child that has the type stands for the others; a type
+                                // no child has keeps the catalogue's defaults.
+                                var firstTestType = teastTypeDetails.SelectMany(x => x).FirstOrDefault(x => x.OrganizationTestMethodVersions.ShortName == ttShortName);
+                                if (firstTestType == null)
+                                {
+                                    continue;
                                 }
 
                                 // Criteria differ when any child's pass or fail value differs from
@@ -151,7 +158,7 @@ namespace Torrador.Healthcare.Spark.Data
                                     {
                                         isCriteriaChanged = true;
                                         testTypeNamesChanged.Add(ttShortName);
-                                        var oldTestType = teastTypeDetails.First().Find(x => x.OrganizationTestMethodVersions.ShortName == ttShortName);
+                                        var oldTestType = firstTestType;
                                         oldTestType.IsApplicable = isApplicable;
                                         listVar.Add(oldTestType);
                                     }
@@ -159,7 +166,7 @@ namespace Torrador.Healthcare.Spark.Data
                                     {
                                         // No child applies the type, so conflicting thresholds are
                                         // cleared rather than one child's values being picked.
-                                        var criteriaNotChanged = teastTypeDetails.First().Find(x => x.OrganizationTestMethodVersions.ShortName == ttShortName);
+                                        var criteriaNotChanged = firstTestType;
                                         criteriaNotChanged.IsApplicable = isApplicable;
                                         // This edits the objects handed back in the model. The
                                         // context is never saved in this method, so stored
@@ -174,7 +181,7 @@ namespace Torrador.Healthcare.Spark.Data
                                     // When thresholds match or none were found, the first child's
                                     // row is kept, with IsApplicable set if any child applies the
                                     // type.
-                                    var emptyTestType = teastTypeDetails.First().Find(x => x.OrganizationTestMethodVersions.ShortName == ttShortName);
+                                    var emptyTestType = firstTestType;
                                     emptyTestType.IsApplicable = isApplicable;
                                     listVar.Add(emptyTestType);
                                 }

@@ -1358,6 +1358,8 @@ namespace Torrador.Healthcare.Spark.Business
                         CreatedBy = x.CreatedBy,
                         CountryId = (int)x.CountryId.GetValueOrDefault(),
                         CountryName = x.CountryId.ToString(),
+                        StateId = (int)x.StateId.GetValueOrDefault(),
+                        CityId = (int)x.CityId.GetValueOrDefault(),
                         TimeZone = x.Timezone
                     }).ToList();
         }
