@@ -20,10 +20,11 @@ namespace Torrador.Healthcare.Spark.Data
 			using (var context = new DataModelContainer())
 			{
 				// An auditLogId of 0 selects every entry of the organization; any other value
-				// narrows the result to that one id within it.
+				// narrows the result to that one id within it. The entries are read in SQL and
+				// projected in memory, the user's name one query each, as SQLite has no APPLY join.
 				var auditMaster = context.AuditLogMaster.Where(expressionOne => expressionOne.KeyId == organizationId &&
 				(auditLogId == 0 || expressionOne.AuditLogId == auditLogId))
-				.Select(expressionOne => new AuditLogEntity()
+				.AsEnumerable().Select(expressionOne => new AuditLogEntity()
 				{
 					AuditLogId = expressionOne.AuditLogId,
 					FullName = context.UserMaster.Any(expressionTwo => expressionTwo.UserId == expressionOne.ActionBy) ? context.UserMaster.FirstOrDefault(expressionTwo => expressionTwo.UserId == expressionOne.ActionBy).FirstName + " " + context.UserMaster.FirstOrDefault(expressionTwo => expressionTwo.UserId == expressionOne.ActionBy).LastName : "",
@@ -50,8 +51,10 @@ namespace Torrador.Healthcare.Spark.Data
 			List<AuditLogDetailEntity> auditDetails = null;
 			using (var context = new DataModelContainer())
 			{
+				// The details are read in SQL and their entry and user looked up in memory, as SQLite
+				// has no APPLY join.
 				var auditLog = context.AuditLogDetails.Where(expression => expression.AuditLogId == auditLogId)
-					.Select(expressionOne => new
+					.AsEnumerable().Select(expressionOne => new
 					{
 						details = expressionOne,
 						master = context.AuditLogMaster.FirstOrDefault(expressionTwo => expressionTwo.AuditLogId == expressionOne.AuditLogId),

@@ -34,13 +34,15 @@ namespace Torrador.Healthcare.Spark.Data
                                         select new CustomParameterViewModel
                                         {
                                             CategoryId = version.OrganizationCategoryId,
-                                            CategoryName = context.OrganizationCategoryMaster.FirstOrDefault(y => y.OrganizationCategoryId == version.OrganizationCategoryId).CategoryName,
                                             IsApplicable = orgCustmParamsMaster.IsApplicable,
                                             OrganizationId = organizationId,
                                             ParameterId = version.ParameterId,
                                             ParameterName = version.ParameterName == null ? version.ParameterNumericValue.ToString() : version.ParameterName,
                                             ParameterVersion = (int)version.ParameterVersion
                                         }).Distinct().ToList();
+                // Each category's name is read on its own, as SQLite has no APPLY join to select
+                // it beside the rows.
+                customParameters.ForEach(x => x.CategoryName = context.OrganizationCategoryMaster.Where(y => y.OrganizationCategoryId == x.CategoryId).Select(y => y.CategoryName).FirstOrDefault());
 
                 return customParameters;
             }

@@ -23,14 +23,15 @@ namespace Torrador.Healthcare.Spark.Data
             using (var context = new DataModelContainer())
             {
                 // Only current versions for this site are listed, and a site with none gives an
-                // empty list. The anonymous projection is translated to SQL, and TestMethodMaster
-                // objects are built only after ToList, outside the query. With no site row in
+                // empty list. The versions are read in SQL and the anonymous projection runs in
+                // memory, its look-ups one query each, as SQLite has no APPLY join to select the
+                // first master row beside each version. With no site row in
                 // OrganizationTestMethodMaster, ApplicationId and TestType take the Constants
                 // defaults; with no TestMethodMaster row, SwabTypeRequired is false.
                 // FirstOrDefault has no ordering, so with several matching rows the one used is
                 // not fixed.
                 return context.OrganizationTestMethodVersions.Where(x => x.IsCurrent && x.OrganizationId == organizationId)
-                .Select(x => new
+                .AsEnumerable().Select(x => new
                 {
                     ApplicationId = context.OrganizationTestMethodMaster.Where(o => o.TestMethodId == x.TestMethodId && o.OrganizationId == organizationId).FirstOrDefault() == null ? (short)Constants.DefaultApplicationId :
                                context.OrganizationTestMethodMaster.Where(o => o.TestMethodId == x.TestMethodId && o.OrganizationId == organizationId).FirstOrDefault().ApplicationId,

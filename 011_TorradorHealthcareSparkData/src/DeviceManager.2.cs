@@ -24,8 +24,9 @@ namespace Torrador.Healthcare.Spark.Data
                 DateTime? defaultDate = default(DateTime?);
                 // Sync rows are matched to a device by serial number and organization, not by
                 // LuminometerId. A device with no sync rows gets a null LastSyncTime and SyncMode
-                // and an empty SyncBy. The whole projection runs as one database query.
-                return context.LuminometerMaster.Where(luminometerM => luminometerM.OrganizationId == organizationId).Select(luminometerM => new LuminometerViewModel()
+                // and an empty SyncBy. The devices are read in SQL and projected in memory, the
+                // sync look-ups one query each, as SQLite has no APPLY join.
+                return context.LuminometerMaster.Where(luminometerM => luminometerM.OrganizationId == organizationId).AsEnumerable().Select(luminometerM => new LuminometerViewModel()
                 {
                     LuminometerId = luminometerM.LuminometerId,
                     Name = luminometerM.Name,

@@ -27,9 +27,10 @@ namespace Torrador.Healthcare.Spark.Data
                 DateTime? defaultDate = new DateTime?();
                 // Sync details are matched by serial number and organisation, not by
                 // LuminometerId. The row with the latest LastSyncTime supplies LastSyncTime and
-                // SyncMode. With no sync rows, both are null and SyncBy is an empty string.
+                // SyncMode. With no sync rows, both are null and SyncBy is an empty string. The
+                // device is read in SQL and projected in memory, as SQLite has no APPLY join.
                 var model = context.LuminometerMaster.Where(luminometerM => luminometerM.OrganizationId == organizationId && luminometerM.DeviceSerialNumber == luminometerSerialNumber).
-                     Select(luminometerM =>
+                     AsEnumerable().Select(luminometerM =>
                                  new LuminometerViewModel
                                  {
 

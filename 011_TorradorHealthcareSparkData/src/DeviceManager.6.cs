@@ -23,8 +23,10 @@ namespace Torrador.Healthcare.Spark.Data
                 // Plant names and ids count only active top-level locations (ParentLocationId 0,
                 // Status 1) of this organization. LastSyncTime and SyncMode come from the newest
                 // sync row and are null when the device has none. TimeZoneName is the first
-                // matched plant's time zone, or empty when there is none.
-                deviceDetail = context.LuminometerMaster.Where(luminometerM => luminometerM.OrganizationId == organizationId).Select(luminometerM => new LuminometerViewModel()
+                // matched plant's time zone, or empty when there is none. The devices are read in
+                // SQL and projected in memory, the look-ups one query each, as SQLite has no APPLY
+                // join.
+                deviceDetail = context.LuminometerMaster.Where(luminometerM => luminometerM.OrganizationId == organizationId).AsEnumerable().Select(luminometerM => new LuminometerViewModel()
                 {
                     LuminometerId = luminometerM.LuminometerId,
                     Name = luminometerM.Name,

@@ -37,8 +37,9 @@ namespace Torrador.Healthcare.Spark.Data
                                     });
 
                     // Takes one representative per name and location pair, so each group is
-                    // checked once.
-                    var expandedTestPointFilteredList = testPlanTestPointIdList.Select(tp => tp.tpToDelete)
+                    // checked once; grouped in memory, as SQLite has no APPLY join to take each
+                    // group's first row.
+                    var expandedTestPointFilteredList = testPlanTestPointIdList.Select(tp => tp.tpToDelete).AsEnumerable()
                         .GroupBy(x => new { tpName = x.TestPointName, tpLocation = x.LocationId }).Select(x => x.FirstOrDefault()).ToList();
 
                     var testPointList = testPlanTestPointIdList.Select(tp => tp.tpToDelete).ToList();

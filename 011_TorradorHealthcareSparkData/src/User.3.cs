@@ -20,11 +20,13 @@ namespace Torrador.Healthcare.Spark.Data
             using (var context = new DataModelContainer())
             {
                 // The inner join drops users without a UserPreferences row and repeats a user once
-                // per extra preference row. Both dates must be strictly later than lastSyncTime.
-                var users = (from user in context.UserMaster
-                    where user.DefaultOrganization == organizationId && (user.CreatedDate > lastSyncTime || user.LastEditDate > lastSyncTime) && user.IsEnableLuminometerPin == true &&
-                          user.Status == 1 && user.UserId != 2
+                // per extra preference row. Both dates must be strictly later than lastSyncTime. The
+                // users are filtered in SQL and projected in memory, the look-ups one query each,
+                // as SQLite has no APPLY join.
+                var users = (from user in context.UserMaster.Where(user => user.DefaultOrganization == organizationId && (user.CreatedDate > lastSyncTime || user.LastEditDate > lastSyncTime) && user.IsEnableLuminometerPin == true &&
+                          user.Status == 1 && user.UserId != 2).AsEnumerable()
                     join preference in context.UserPreferences on user.UserId equals preference.UserId
+                    let roleId = user.OrganizationRoleMaster.FirstOrDefault().RoleId
                           select new UserInformation
                           {
                               // A missing Pin becomes 0, and a missing permission row leaves that
@@ -39,8 +41,8 @@ namespace Torrador.Healthcare.Spark.Data
                               IsLoginRequired = user.IsLoginRequired,
                               UserRole = user.OrganizationRoleMaster.FirstOrDefault(role => role.OrganizationId == user.DefaultOrganization).RoleLevel,
                               AssignedLevelOneLocation = context.EntityLocationMapping.Where(ex => ex.EntityID == user.UserId && ex.EntityType == 1).Select(x => x.LocationId).ToList(),
-                              LuminometerReset = context.PermissionMaster.Where(ex => ex.FeatureId == 10 && ex.RoleId == user.OrganizationRoleMaster.FirstOrDefault().RoleId).Select(x => x.Permission).FirstOrDefault(),
-                              CommentsPermission = context.PermissionMaster.Where(ex => ex.FeatureId == 4 && ex.RoleId == user.OrganizationRoleMaster.FirstOrDefault().RoleId).Select(x => x.Permission).FirstOrDefault(),
+                              LuminometerReset = context.PermissionMaster.Where(ex => ex.FeatureId == 10 && ex.RoleId == roleId).Select(x => x.Permission).FirstOrDefault(),
+                              CommentsPermission = context.PermissionMaster.Where(ex => ex.FeatureId == 4 && ex.RoleId == roleId).Select(x => x.Permission).FirstOrDefault(),
                           });
                
                 // Keeps only users with at least one mapped location in the given list, so an

@@ -1,8 +1,11 @@
 namespace Data.Tests
 {
+    using System;
+    using System.Collections.Generic;
     using System.Linq;
     using Torrador.Healthcare.Spark.Data;
     using Torrador.Healthcare.Spark.Entities;
+    using Torrador.Healthcare.Spark.Entities.CustomEntities;
     using Xunit;
 
     /// <summary>
@@ -32,6 +35,23 @@ namespace Data.Tests
                 Assert.Equal(new[] { "VI", "UXL100", "AQF", "AQT", "pH", "Temp", "Chemical" }, types.Select(t => t.ShortName));
                 Assert.Equal(new[] { "VI" }, types.Where(t => t.IsApplicable).Select(t => t.ShortName));
             }
+        }
+
+        [Fact]
+        public void LuminometerListsShowTheLastSyncAndItsUserBesideEachDevice()
+        {
+            var devices = new DeviceManager();
+            devices.RegisterDevice(new LuminometerMaster { OrganizationId = 1, DeviceSerialNumber = "SN-1", Name = "Kitchen", CreatedDate = DateTime.UtcNow });
+            devices.RegisterDevice(new LuminometerMaster { OrganizationId = 1, DeviceSerialNumber = "SN-2", Name = "Dock", CreatedDate = DateTime.UtcNow });
+            devices.AddLuminometerPlantMapping(1, "SN-1", 2);
+            devices.AddDeviceSyncDetail(new DeviceSyncDetails { OrganizationId = 1, DeviceSerialNumber = "SN-1", LastSyncTime = new DateTime(2024, 3, 1), SyncMode = 2, SyncBy = 2 });
+
+            var kitchen = devices.GetLuminometerDetails(1).First();
+            Assert.Equal(new DateTime(2024, 3, 1), kitchen.LastSyncTime);
+            Assert.Equal("Spark Administrator", kitchen.SyncBy);
+            Assert.Equal((short?)2, devices.GetLuminometerData(1, "SN-1").SyncMode);
+            var listed = devices.GetLuminometerDetailList(1, new PageViewModel { PageNumber = 1 }, new List<int> { 1 }).Item1;
+            Assert.Equal(new[] { "Main Plant", "" }, listed.OrderBy(l => l.Name == "Dock").Select(l => l.PlantListName));
         }
     }
 }
