@@ -1,0 +1,111 @@
+namespace Web.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data.SQLite;
+    using System.IO;
+    using System.Net.Http;
+    using System.Text.RegularExpressions;
+    using System.Threading.Tasks;
+    using Xunit;
+
+    /// <summary>
+    /// Results added, found and edited through the Masters/EditResult forms, with the fields their
+    /// pages post.
+    /// </summary>
+    [Collection(WebSiteCollection.Name)]
+    public class EditResultJobTests
+    {
+        private readonly WebSiteFixture site;
+
+        public EditResultJobTests(WebSiteFixture site)
+        {
+            this.site = site;
+        }
+
+        [Fact]
+        public async Task ResultIsAddedFoundAndEditedWithItsPassFail()
+        {
+            var database = "Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db");
+            var wizard = Sql(database, "SELECT CurrentStep || ',' || ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1").Split(',');
+            var point = "Tap " + DateTime.UtcNow.Ticks;
+            try
+            {
+                using (var client = this.site.NewClient())
+                {
+                    await client.PostAsync("/LogOn/LogOn", Form("UserName", "admin@spark.local", "Password", "Spark@123"));
+                    await client.PostAsync("/Masters/SamplePlan/UpdateCurrentStep", Form("currentStep", "9"));
+                    await client.PostAsync("/LogOn/LogOn", Form("UserName", "admin@spark.local", "Password", "Spark@123"));
+                    await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", Form("TestPointName", point, "Status", "1", "IsCurrent", "true", "TestPointVersion", "1", "SelectedTestTypes", "1", "SelectedLocationIds", "1"));
+                    var pointId = Sql(database, "SELECT TestPointId FROM TestPointMaster WHERE TestPointName = @p0", point);
+
+                    // A plan holding the point (the sample plan screens cannot save one yet).
+                    var planId = Sql(database, "SELECT MAX(TestPlanId) + 1 FROM TestPlanMaster");
+                    Sql(database, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled) VALUES (1, @p0, 1, 1, @p1, 1, 1, 0, 0, 0, 0, '2024-01-01', 2, 0, 0)", planId, "Plan " + point);
+                    Sql(database, "INSERT INTO TestPlanTestPointMapping (OrganizationId, TestPlanId, TestPlanVersion, TestPointId, TestPointVersion, [Order], IsRandom, CreatedBy, LocationId) VALUES (1, @p0, 1, @p1, 1, 1, 0, 2, 1)", planId, pointId);
+
+                    // The dashboard sets the plants the result screens search in.
+                    await client.PostAsync("/Dashboard/GetDashboardData", Form("TimePeriod", "3", "isGlobalFilterChanged", "false", "applyGlobalFilter", "false", "isFromDashboard", "true"));
+
+                    var addPage = await client.GetStringAsync("/Masters/EditResult/AddResult");
+                    foreach (var field in new[] { "TestPlanName", "TestPointName", "TestMethodName", "Result", "ResultDate", "ReasonToAdd" })
+                    {
+                        Assert.Contains("name=\"" + field + "\"", addPage);
+                    }
+
+                    var added = await Answer(client.PostAsync("/Masters/EditResult/Add", Form("TestPlanId", planId, "TestPlanName", "Plan " + point, "TestPointId", pointId, "TestPointName", point, "TestMethodId", "1", "TestMethodName", "ATP", "ResultValue", "420", "Result", "3", "ResultDate", "2024-05-02 09:15", "ReasonToAdd", "Paper record", "TimeZoneDisplayName", "UTC", "IsAdhoc", "false")));
+                    Assert.Contains("\"error\":\"\"", added);
+                    var resultId = Sql(database, "SELECT ResultId FROM TestPointResult WHERE TestPointName = @p0 AND TestMethodName = 'ATP' AND Result = 3", point);
+
+                    // The search's test type list starts with the entry that stands for every type.
+                    var searchPage = await client.GetStringAsync("/Masters/EditResult/Index");
+                    var anyType = Regex.Match(searchPage, "name=\"TestMethodName\"><option>([^<]*)<").Groups[1].Value;
+                    var found = await Answer(client.PostAsync("/Masters/EditResult/Search", Form("page", "1", "pageSize", "100", "TestPlanId", planId, "TestMethodName", anyType, "StartDate", "2024-05-01", "EndDate", "2024-05-03")));
+                    Assert.Contains("\"TestPointName\":\"" + point + "\"", found);
+
+                    var editPage = await client.GetStringAsync("/Masters/EditResult/List?ResultId=" + resultId + "&MeasurementId=1&Result=3&ResultValue=420&TesterId=2&TesterName=Spark%20Administrator");
+                    Assert.Contains("name=\"OldResult\" value=\"3\"", editPage);
+                    Assert.Contains("name=\"AssignedUserId\" value=\"2\"", editPage);
+                    var edited = await Answer(client.PostAsync("/Masters/EditResult/Edit", Form("ResultId", resultId, "MeasurementId", "1", "IsAdhoc", "false", "OldResult", "3", "OldResultValue", "420", "NewResult", "1", "NewResultValue", "90", "NewCapaComments", "Re-cleaned", "AssignedUserId", "2", "AssignedUserName", "Spark Administrator", "ReasonForChange", "Misread")));
+                    Assert.Contains("\"error\":\"\"", edited);
+                    Assert.Equal("1|90.0|Re-cleaned|2", Sql(database, "SELECT Result || '|' || ResultValue || '|' || CapaComments || '|' || ResultTakenBy FROM TestPointResult WHERE ResultId = @p0", resultId));
+                    Assert.Equal("3|1|Misread", Sql(database, "SELECT OldResult || '|' || NewResult || '|' || ReasonForChange FROM EditMeasurement WHERE ResultId = @p0", resultId));
+                }
+            }
+            finally
+            {
+                Sql(database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", wizard[0], wizard[1]);
+            }
+        }
+
+        private static async Task<string> Answer(Task<HttpResponseMessage> response)
+        {
+            return await (await response).Content.ReadAsStringAsync();
+        }
+
+        private static FormUrlEncodedContent Form(params string[] pairs)
+        {
+            var fields = new List<KeyValuePair<string, string>>();
+            for (var i = 0; i < pairs.Length; i += 2)
+            {
+                fields.Add(new KeyValuePair<string, string>(pairs[i], pairs[i + 1]));
+            }
+
+            return new FormUrlEncodedContent(fields);
+        }
+
+        private static string Sql(string database, string sql, params string[] values)
+        {
+            using (var db = new SQLiteConnection(database).OpenAndReturn())
+            using (var command = new SQLiteCommand(sql, db))
+            {
+                for (var i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                }
+
+                return Convert.ToString(command.ExecuteScalar());
+            }
+        }
+    }
+}
