@@ -38,6 +38,7 @@ namespace Web.Tests
                     await client.PostAsync("/LogOn/LogOn", Form("UserName", "admin@spark.local", "Password", "Spark@123"));
                     await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", Form("TestPointName", point, "Status", "1", "IsCurrent", "true", "TestPointVersion", "1", "SelectedTestTypes", "1", "SelectedLocationIds", "1"));
                     var pointId = Sql(database, "SELECT TestPointId FROM TestPointMaster WHERE TestPointName = @p0", point);
+                    var type = Sql(database, "SELECT TestMethodName FROM OrganizationTestMethodVersions WHERE TestMethodId = 1 AND IsCurrent = 1");
 
                     // A plan holding the point (the sample plan screens cannot save one yet).
                     var planId = Sql(database, "SELECT MAX(TestPlanId) + 1 FROM TestPlanMaster");
@@ -53,9 +54,9 @@ namespace Web.Tests
                         Assert.Contains("name=\"" + field + "\"", addPage);
                     }
 
-                    var added = await Answer(client.PostAsync("/Masters/EditResult/Add", Form("TestPlanId", planId, "TestPlanName", "Plan " + point, "TestPointId", pointId, "TestPointName", point, "TestMethodId", "1", "TestMethodName", "ATP", "ResultValue", "420", "Result", "3", "ResultDate", "2024-05-02 09:15", "ReasonToAdd", "Paper record", "TimeZoneDisplayName", "UTC", "IsAdhoc", "false")));
+                    var added = await Answer(client.PostAsync("/Masters/EditResult/Add", Form("TestPlanId", planId, "TestPlanName", "Plan " + point, "TestPointId", pointId, "TestPointName", point, "TestMethodId", "1", "TestMethodName", type, "ResultValue", "420", "Result", "3", "ResultDate", "2024-05-02 09:15", "ReasonToAdd", "Paper record", "TimeZoneDisplayName", "UTC", "IsAdhoc", "false")));
                     Assert.Contains("\"error\":\"\"", added);
-                    var resultId = Sql(database, "SELECT ResultId FROM TestPointResult WHERE TestPointName = @p0 AND TestMethodName = 'ATP' AND Result = 3", point);
+                    var resultId = Sql(database, "SELECT ResultId FROM TestPointResult WHERE TestPointName = @p0 AND TestMethodName = @p1 AND Result = 3", point, type);
 
                     // The search's test type list starts with the entry that stands for every type.
                     var searchPage = await client.GetStringAsync("/Masters/EditResult/Index");
