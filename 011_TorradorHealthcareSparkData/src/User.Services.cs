@@ -242,6 +242,7 @@ namespace Torrador.Healthcare.Spark.Data
                     users = users.Where(x => userRoles.Contains(x.CurrentRole)).ToList();
                 }
 
+                var roles = context.OrganizationRoleMaster.Where(r => r.OrganizationId == organizationId).ToList();
                 return users.Select(u => new UserListViewModel
                 {
                     UserId = u.UserId,
@@ -258,6 +259,8 @@ namespace Torrador.Healthcare.Spark.Data
                     Status = u.Status,
                     DefaultOrganization = u.DefaultOrganization,
                     RoleId = u.CurrentRole,
+                    RoleLevel = roles.Where(r => r.RoleId == u.CurrentRole).Select(r => r.RoleLevel).FirstOrDefault(),
+                    RoleName = roles.Where(r => r.RoleId == u.CurrentRole).Select(r => r.RoleName).FirstOrDefault(),
                     IsLoginRequired = u.IsLoginRequired,
                     IsEnableLuminometerPin = u.IsEnableLuminometerPin,
                     ResetPassword = u.ResetPassword,

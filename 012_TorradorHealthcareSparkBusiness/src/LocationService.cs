@@ -2020,6 +2020,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                 // Sets the user id
                 userId = workFlowMaster.UserId.Value;
+                return new Locations().SaveGlobalLocationFilter(userId, selectedLocations);
             }
             catch (FaultException exception)
             {

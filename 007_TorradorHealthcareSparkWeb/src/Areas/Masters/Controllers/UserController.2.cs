@@ -29,6 +29,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
             CreateDDlModel User_Roles = GetCreateUserRoles();
             ViewBag.Roles = User_Roles.OrganizationRoles;
+            ViewBag.SamplePlans = User_Roles.SamplePlans;
             ViewBag.Status = UserStatus(0);
 
             int? AdminUserCount = (int?)Session["AdminUserCount"];
@@ -212,6 +213,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     userlistmodel.LastLoginDateTimeDisplay = ((DateTime)userlistmodel.LastLoginDateTime).ToString(userModel.OrganizationConfiguration.DateFormat + " hh:mm:ss tt", CultureInfo.InvariantCulture);
                 }
                 ViewBag.fromLocation = fromLocation;
+                // The plans the user has now: the form posts them back, as Update unassigns any left out.
+                ViewBag.SamplePlanIds = ServiceHelper.GetServiceChannel<ISamplePlanService>().GetTestPlanAssignedtoUser(messageDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId);
                 return View(userlistmodel);
             }
             catch (Exception ex)

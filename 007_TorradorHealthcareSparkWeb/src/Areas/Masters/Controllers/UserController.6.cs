@@ -326,6 +326,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     SelectedLocations = locationService.GetLevelOneLocationsAssignedToUser(messageDetailInstance, cultureInfo.Name).Select(x => x.Key).ToList();
                 }
+                if (userModel.DashboardFilter == null)
+                {
+                    userModel.DashboardFilter = new DashboardFilter();
+                }
+
                 // The flags are stored exactly as the client sent them, whichever branch chose the
                 // ids.
                 userModel.DashboardFilter.LocationPlantArray = SelectedLocations.ToArray();

@@ -55,6 +55,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 ViewBag.FirstName = "";
             }
+            ViewBag.SamplePlans = this.GetCreateUserRoles().SamplePlans;
             Session["IsEditUser"] = isEdit;
             Session["IsEditUserPageTwoLoadingFirstTime"] = true;
             return View();
