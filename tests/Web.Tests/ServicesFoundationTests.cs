@@ -39,7 +39,7 @@ namespace Web.Tests
             {
                 using (var client = await this.LogOn())
                 {
-                    var answer = await Post(client, "/Masters/User/Add", "FirstName=Ann&LastName=Lee&Email=" + email + "&RoleId=3&Status=1&IsLoginRequired=true&LanguagePreference=1");
+                    var answer = await Post(client, "/Masters/User/Add", "FirstName=Ann&LastName=Lee&Email=" + email + "&RoleLevel=3&Status=1&IsLoginRequired=true&LanguagePreference=1");
                     Assert.Contains("\"Success\":\"User has been Added Successfully.\"", answer);
                 }
 
