@@ -217,10 +217,17 @@ namespace Torrador.Healthcare.Spark.Entities
 
         /// <summary>
         /// Puts the text to run (the body standing for a procedure or statement, else the text
-        /// itself) and the parameters on the SQLite command; returns the body, or null.
+        /// itself), the parameters and the connection's SQLite connection as it is now (it
+        /// changes when it opens in an ambient transaction) on the SQLite command; returns the
+        /// body, or null.
         /// </summary>
         private string Bind()
         {
+            if (this.connection is ProcedureConnection procedureConnection && this.Inner.Connection != procedureConnection.Inner)
+            {
+                this.Inner.Connection = procedureConnection.Inner;
+            }
+
             string body = this.FindBody();
             this.Inner.CommandText = body ?? this.commandText;
             this.Inner.Parameters.Clear();

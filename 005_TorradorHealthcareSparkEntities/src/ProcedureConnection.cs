@@ -15,27 +15,36 @@ namespace Torrador.Healthcare.Spark.Entities
     /// </summary>
     public class ProcedureConnection : DbConnection
     {
+        /// <summary>
+        /// The SQLite connection of each ambient transaction (by its local identifier), open until
+        /// the transaction ends.
+        /// </summary>
+        private static readonly Dictionary<string, SQLiteConnection> TransactionConnections = new Dictionary<string, SQLiteConnection>();
+
         private readonly List<DbDataReader> procedureReaders = new List<DbDataReader>();
+
+        private readonly SQLiteConnection own;
 
         /// <summary>
         /// Wraps a new SQLite connection; the context's state changes are passed on.
         /// </summary>
         public ProcedureConnection()
         {
-            this.Inner = new SQLiteConnection();
-            this.Inner.StateChange += (sender, e) => this.OnStateChange(e);
+            this.own = this.Inner = new SQLiteConnection();
+            this.own.StateChange += (sender, e) => this.OnStateChange(e);
         }
 
         /// <summary>
-        /// The SQLite connection that does the work.
+        /// The SQLite connection that does the work: this connection's own, or while it is open
+        /// in an ambient transaction (TransactionScope), that transaction's.
         /// </summary>
         public SQLiteConnection Inner { get; private set; }
 
         /// <inheritdoc />
         public override string ConnectionString
         {
-            get { return this.Inner.ConnectionString; }
-            set { this.Inner.ConnectionString = value; }
+            get { return this.own.ConnectionString; }
+            set { this.own.ConnectionString = value; }
         }
 
         /// <inheritdoc />
@@ -59,8 +68,46 @@ namespace Torrador.Healthcare.Spark.Entities
         /// <inheritdoc />
         public override void ChangeDatabase(string databaseName) => this.Inner.ChangeDatabase(databaseName);
 
-        /// <inheritdoc />
-        public override void Open() => this.Inner.Open();
+        /// <summary>
+        /// Opens the connection. In an ambient transaction every connection the code opens uses
+        /// one SQLite connection, enlisted in it and kept open until it ends: SQL Server runs the
+        /// several connections of one transaction as one, while SQLite's would each begin a
+        /// transaction of their own and wait for the others' locks (and an enlisted SQLite
+        /// connection closed and opened again, as EF does for each command, is such another).
+        /// </summary>
+        public override void Open()
+        {
+            Transaction ambient = Transaction.Current;
+            if (ambient == null)
+            {
+                this.own.Open();
+                return;
+            }
+
+            string key = ambient.TransactionInformation.LocalIdentifier;
+            lock (TransactionConnections)
+            {
+                if (!TransactionConnections.TryGetValue(key, out SQLiteConnection shared))
+                {
+                    shared = new SQLiteConnection(this.own.ConnectionString);
+                    shared.Open();
+                    TransactionConnections.Add(key, shared);
+                    ambient.TransactionCompleted += (sender, e) =>
+                    {
+                        lock (TransactionConnections)
+                        {
+                            TransactionConnections.Remove(key);
+                        }
+
+                        shared.Dispose();
+                    };
+                }
+
+                this.Inner = shared;
+            }
+
+            this.OnStateChange(new StateChangeEventArgs(ConnectionState.Closed, ConnectionState.Open));
+        }
 
         /// <summary>
         /// Closes the connection, and first the readers of procedures still open on it: the code
@@ -76,7 +123,14 @@ namespace Torrador.Healthcare.Spark.Entities
             }
 
             this.procedureReaders.Clear();
-            this.Inner.Close();
+            if (this.Inner == this.own)
+            {
+                this.own.Close();
+                return;
+            }
+
+            this.Inner = this.own;
+            this.OnStateChange(new StateChangeEventArgs(ConnectionState.Open, ConnectionState.Closed));
         }
 
         /// <summary>
@@ -107,7 +161,8 @@ namespace Torrador.Healthcare.Spark.Entities
         {
             if (disposing)
             {
-                this.Inner.Dispose();
+                this.Close();
+                this.own.Dispose();
             }
 
             base.Dispose(disposing);

@@ -53,5 +53,21 @@ namespace Data.Tests
             var listed = devices.GetLuminometerDetailList(1, new PageViewModel { PageNumber = 1 }, new List<int> { 1 }).Item1;
             Assert.Equal(new[] { "Main Plant", "" }, listed.OrderBy(l => l.Name == "Dock").Select(l => l.PlantListName));
         }
+
+        [Fact]
+        public void ReconciledFacilityIsSavedWithItsPlantsThroughContextsOfOneTransaction()
+        {
+            var facility = new ReconcilingFacilityViewModel { LocationName = "Site A", Timezone = "UTC", ChildLocationIds = new List<int> { 1 } };
+
+            Assert.True(new ReconcilingFacility().UpgradeWithNewLocationData(1, 2, "Location", new List<ReconcilingFacilityViewModel> { facility }));
+
+            using (var context = new DataModelContainer())
+            {
+                var plant = context.LocationMaster.Single(l => l.OrganizationId == 1 && l.LocationId == 1);
+                Assert.Equal(facility.LocationId, plant.ParentLocationId);
+                Assert.Equal("Site A>Main Plant", plant.Description);
+                Assert.Equal(7, context.OrganizationTestMethodMaster.Count(t => t.LocationId == facility.LocationId));
+            }
+        }
     }
 }
