@@ -94,19 +94,69 @@ namespace Torrador.Healthcare.Spark.Data
         {
             using (DataModelContainer context = new DataModelContainer())
             {
-                // ToList runs the query first, so the projection happens in memory. The result is
-                // null if the plan is not found.
-                IEnumerable<ListSamplePlanEntity> testPlanMaster = context.TestPlanMaster.Where(expression => expression.OrganizationId == organizationId && expression.TestPlanId == samplePlanId).ToList().Select(samplePlan => new ListSamplePlanEntity
+                // The plan's current version with its users, test points (in order, with their
+                // test types) and schedule, each part a query of its own (SQLite has no APPLY
+                // join). The result is null if the plan is not found.
+                TestPlanMaster samplePlan = context.TestPlanMaster.Where(expression => expression.OrganizationId == organizationId && expression.TestPlanId == samplePlanId)
+                    .OrderByDescending(expression => expression.IsCurrent).ThenByDescending(expression => expression.TestPlanVersion).FirstOrDefault();
+                if (samplePlan == null)
                 {
+                    return null;
+                }
+
+                List<ListAssignedUsersEntity> users = (from mapping in context.TestPlanUserMapping
+                                                       join user in context.UserMaster on mapping.UserId equals user.UserId
+                                                       where mapping.OrganizationId == organizationId && mapping.TestPlanId == samplePlanId && mapping.TestPlanVersion == samplePlan.TestPlanVersion
+                                                       select new ListAssignedUsersEntity { UserId = user.UserId, UserName = user.FirstName + " " + user.LastName }).ToList();
+                List<TestPlanTestPointMapping> mappings = context.TestPlanTestPointMapping.Where(expression => expression.OrganizationId == organizationId && expression.TestPlanId == samplePlanId && expression.TestPlanVersion == samplePlan.TestPlanVersion).OrderBy(expression => expression.Order).ToList();
+                List<ListTestPointEntity> testPoints = new TestPoint().GetTestPointDetailsById(organizationId, mappings.Select(mapping => mapping.TestPointId).ToList());
+                var testMethods = (from mapping in context.TestPointTestMethodMapping
+                                   join method in context.OrganizationTestMethodVersions on new { mapping.OrganizationId, mapping.TestMethodId } equals new { method.OrganizationId, method.TestMethodId }
+                                   where mapping.OrganizationId == organizationId && method.IsCurrent
+                                   select new { mapping.TestPointId, mapping.TestPointVersion, method.TestMethodId, method.TestMethodName, method.PassThreshold, method.FailThreshold }).ToList();
+                ScheduleDefinitionMaster schedule = context.ScheduleDefinitionMaster.FirstOrDefault(expression => expression.OrganizationId == organizationId && expression.ScheduleSourceId == samplePlanId);
+                List<DateTime> scheduleDates = schedule == null ? new List<DateTime>() : context.SamplePlanSchedule.Where(expression => expression.OrganizationId == organizationId && expression.ScheduleDefinitionMasterId == schedule.ScheduleId).OrderBy(expression => expression.ScheduleDate).Select(expression => expression.ScheduleDate).ToList();
+                foreach (ListTestPointEntity testPoint in testPoints)
+                {
+                    TestPlanTestPointMapping mapping = mappings.First(expression => expression.TestPointId == testPoint.TestPointId);
+                    testPoint.Order = mapping.Order ?? 0;
+                    testPoint.IsRandom = mapping.IsRandom;
+                    testPoint.TestMethods = testMethods.Where(method => method.TestPointId == testPoint.TestPointId && method.TestPointVersion == testPoint.TestPointVersion)
+                        .Select(method => new ListTestMethodEntity { TestMethodId = method.TestMethodId, TestMethodName = method.TestMethodName, PassThreshold = method.PassThreshold, FailThreshold = method.FailThreshold }).ToList();
+                }
+
+                return new ListSamplePlanEntity
+                {
+                    OrganizationId = samplePlan.OrganizationId,
+                    TestPlanId = samplePlan.TestPlanId,
+                    TestPlanVersion = samplePlan.TestPlanVersion,
+                    TestPlanName = samplePlan.TestPlanName,
+                    TestPlanDescription = samplePlan.Description,
+                    TestPlanStatus = samplePlan.Status,
+                    TestPlanSchedulePattern = samplePlan.IsScheduleApplicable && schedule != null ? schedule.ScheduleFrequencyId : (short)0,
+                    NextScheduledDate = scheduleDates.Where(date => date > DateTime.UtcNow).Select(date => (DateTime?)date).FirstOrDefault(),
+                    LastSyncDate = samplePlan.LastResultSyncDate,
+                    LastResultSyncDate = samplePlan.LastResultSyncDate,
+                    CreatedDate = samplePlan.CreatedDate,
+                    UserName = users.Select(user => user.UserName).ToList(),
+                    AssignedUsersCount = users.Count,
+                    AssignedUsers = users,
+                    AssignedTestPointsCount = testPoints.Count,
+                    TestPoints = testPoints.OrderBy(testPoint => testPoint.Order).ToList(),
+                    IsAssociatedToTestPoint = testPoints.Any(testPoint => testPoint.Status == 1),
+                    IsRandomizationApplicable = samplePlan.IsRandomizationApplicable,
+                    IsNoRepeat = samplePlan.IsNoRepeat,
+                    RandomPointCount = samplePlan.RandomPointCount,
                     IsScheduleApplicable = samplePlan.IsScheduleApplicable,
                     IsScheduled = samplePlan.IsScheduled,
                     IsDeleted = samplePlan.IsDeleted,
-                    LastResultSyncDate = samplePlan.LastResultSyncDate,
-                });
-                return testPlanMaster.FirstOrDefault();
+                    ScheduleForSamplePlan = schedule,
+                    ScheduleWeeklyPattern = schedule == null ? null : context.ScheduleDaysOfWeek.FirstOrDefault(expression => expression.OrganizationId == organizationId && expression.ScheduleId == schedule.ScheduleId),
+                    ScheduleDates = scheduleDates
+                };
             }
         }
-        
+
         public List<int> GetSamplePlansForScheduleEnable(int organizationId, bool isScheduleApplicable)
         {
             using (DataModelContainer context = new DataModelContainer())

@@ -10,7 +10,9 @@
 -- SamplePlan, source the plan) is made or replaced, with its weekdays (ScheduleDaysOfWeek), and
 -- its dates to come are generated (SamplePlanSchedule) from the start up to the end date or the
 -- end of the current month, whichever is first; the scheduler (009, GenerateSchedule) adds the
--- later ones. The pattern is applied to the plant's local dates, at the start's time of day.
+-- later ones, every day (once), week or month as the call takes no interval (DailyInterval 1,
+-- OccuranceCount 1 for daily, as 012's Scheduler reads them). The pattern is applied to the
+-- plant's local dates, at the start's time of day.
 INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions)
 SELECT @OrganizationId, (SELECT COALESCE(MAX(ScheduleId), 0) + 1 FROM ScheduleDefinitionMaster WHERE OrganizationId = @OrganizationId),
        1, @Type, @Startdate, '00:00:00', 1, @Startdate, @TestPlanId, 0, datetime('now'), @CreatedBy, 0
@@ -22,6 +24,7 @@ SET ScheduleName = (SELECT TestPlanName FROM TestPlanMaster WHERE OrganizationId
     ExecutionTime = strftime('%H:%M:%S', @Startdate, @TimeDiff || ' minutes'), IsEnabled = 1,
     NextScheduleDateTime = datetime(@Startdate), IsOneTimeOnly = (@Type = 4),
     ScheduleMonthlyOrder = @ScheduleOrder, ScheduleMonthlyPattern = @ScheduleDay,
+    DailyInterval = 1, OccuranceCount = CASE WHEN @Type = 1 THEN 1 END,
     LastEditDate = datetime('now'), LastEditedBy = @CreatedBy
 WHERE OrganizationId = @OrganizationId AND ScheduleSourceId = @TestPlanId AND ScheduleType = 1;
 
@@ -60,7 +63,7 @@ Ranked(Local, WeekDay, MonthDay, MonthDays, SameWeekDayRank, SameWeekDayCount, W
 ),
 Dates(Local) AS (
     SELECT Local FROM Ranked, Bounds
-    WHERE Local >= FirstLocal AND Local <= LastLocal
+    WHERE Local >= FirstLocal AND date(Local) <= date(LastLocal)
       AND (@Type = 1
            OR (@Type = 2 AND substr(@DayOfWeek, 2 * WeekDay + 1, 1) = '1')
            OR (@Type = 3 AND @ScheduleDay = 0 AND ((@ScheduleOrder < 4 AND MonthDay = @ScheduleOrder + 1) OR (@ScheduleOrder = 4 AND MonthDay = MonthDays)))

@@ -16,7 +16,7 @@ namespace Scheduler.Tests
     /// One tick of the scheduler's own timer handler (ScheduledService.OnElapsedTime), run with the
     /// scheduler's app.config pointed at the services the fixture started, on the services' database.
     /// </summary>
-    public class ScheduledServiceTests : IClassFixture<ServicesFixture>
+    public partial class ScheduledServiceTests : IClassFixture<ServicesFixture>
     {
         // The nine service operations of a tick (the tenth task, the log clean-up, is local).
         private static readonly string[] Operations =

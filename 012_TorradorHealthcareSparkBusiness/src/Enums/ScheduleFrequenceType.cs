@@ -8,9 +8,9 @@ namespace Torrador.Healthcare.Spark.Business
     public enum ScheduleFrequenceType
     {
         /// <summary>
-        /// One time only.
+        /// Daily, at fixed times of the day (the Scheduler steps back an hour and on by the times' span).
         /// </summary>
-        FixedTime = 4,
+        FixedTime = 1,
 
         /// <summary>
         /// Weekly.

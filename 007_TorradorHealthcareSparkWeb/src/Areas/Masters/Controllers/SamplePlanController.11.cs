@@ -377,7 +377,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         public JsonResult SaveScheduleRandomizationData([Bind(Include = "SamplePlanId,ScheduleId,ScheduleName,ScheduleIsEnabled,ScheduleStartDateTime," +
                             "ScheduleEndDateTime,SchedulePatternType,ScheduleRecurrenceRangeType,ScheduleDailyPatternTimes,ScheduleDailyPatternDays," +
                                    "ScheduleWeeklyPattern,ScheduleWeeklyPatternRecurrCount,ScheduleMonthlyPatternRecurrCount," +
-                                   "ScheduleEndAfterOccurenceCount,scheduleMonthlyPatternDayOfRecurrence,scheduleMonthlyOrder,ScheduleMonthlyDayWeek,IsNoRepeat,IsRandomizationApplicable,TotalRandomPoints")] ScheduleModel scheduleDetails, bool IsScheduleApplicable, bool SaveOnScheduleBtn)
+                                   "ScheduleEndAfterOccurrenceCount,scheduleMonthlyPatternDayOfRecurrence,scheduleMonthlyOrder,ScheduleMonthlyDayWeek,IsNoRepeat,IsRandomizationApplicable,TotalRandomPoints")] ScheduleModel scheduleDetails, bool IsScheduleApplicable, bool SaveOnScheduleBtn)
         {
             string errorTrack = string.Empty;
             string successMessage = string.Empty;

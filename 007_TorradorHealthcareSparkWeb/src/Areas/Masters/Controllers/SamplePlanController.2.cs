@@ -101,6 +101,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     ViewBag.BreadCrumbFirstStep = Resources.Breadcrum_EditText;
                     ViewBag.IsSamplePlanToEdit = true;
                     TempData["IsSamplePlanToEdit"] = true;
+                    this.PopulateTestPointGridsOfPage();
                     return View("Create");
                 }
             }
@@ -171,6 +172,16 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // On failure the client receives null rather than a status object.
                 return Json(null);
             }
+        }
+
+        /// <summary>
+        /// Loads the create and edit page's two grids as the page does when it opens: the test
+        /// points the plan can take (first time) and those it has.
+        /// </summary>
+        private void PopulateTestPointGridsOfPage()
+        {
+            this.PopulateAllTestPointsToGrid(true, new PageModel());
+            this.CreateSamplePlanPopulateSelectedTestPointGrid(new PageModel());
         }
 
         /// <summary>

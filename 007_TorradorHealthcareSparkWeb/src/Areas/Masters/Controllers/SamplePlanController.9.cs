@@ -116,6 +116,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
 
             ViewBag.Permission = permission;
+            // The users the plan can have (the page's list of available users, loaded with it; none
+            // while the plan has no test point).
+            ViewBag.AvailableUsers = new System.Web.Routing.RouteValueDictionary(this.PopulateAvailableUsers(true, new PageModel { PageNumber = 1 }, null, false).Data)["assignedUserList"];
             if (isSamplePlanToEdit == false)
             {
                 // Peek reads the flag without marking it for removal, so edit mode carries over to

@@ -86,6 +86,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 ViewBag.isAlreadyModified = isAlreadyModified;
                 // TempData holds this flag only for the next request.
                 TempData["IsSamplePlanToEdit"] = false;
+                this.PopulateTestPointGridsOfPage();
 
                 return this.View();
             }
