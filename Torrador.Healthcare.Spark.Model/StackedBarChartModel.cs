@@ -41,23 +41,41 @@ namespace Torrador.Healthcare.Spark.Model
         public int UndefinedCount { get; set; }
 
         /// <summary>
-        /// Gets or sets the passed share in percent.
+        /// Gets the passed share in percent.
         /// </summary>
-        public double PassedPercentage { get; set; }
+        public double PassedPercentage
+        {
+            get { return this.Share(this.PassedCount); }
+        }
 
         /// <summary>
-        /// Gets or sets the caution share in percent.
+        /// Gets the caution share in percent.
         /// </summary>
-        public double CautionPercentage { get; set; }
+        public double CautionPercentage
+        {
+            get { return this.Share(this.CautionCount); }
+        }
 
         /// <summary>
-        /// Gets or sets the failed share in percent.
+        /// Gets the failed share in percent.
         /// </summary>
-        public double FailedPercentage { get; set; }
+        public double FailedPercentage
+        {
+            get { return this.Share(this.FailedCount); }
+        }
 
         /// <summary>
-        /// Gets or sets the undefined share in percent.
+        /// Gets the undefined share in percent.
         /// </summary>
-        public double UndefinedPercentage { get; set; }
+        public double UndefinedPercentage
+        {
+            get { return this.Share(this.UndefinedCount); }
+        }
+
+        private double Share(int count)
+        {
+            int total = this.PassedCount + this.CautionCount + this.FailedCount + this.UndefinedCount;
+            return total == 0 ? 0 : count * 100.0 / total;
+        }
     }
 }

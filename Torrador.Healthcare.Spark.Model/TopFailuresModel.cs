@@ -73,9 +73,12 @@ namespace Torrador.Healthcare.Spark.Model
         public int FailedCount { get; set; }
 
         /// <summary>
-        /// Gets or sets the failed percentage.
+        /// Gets the failed share of the tests in percent, to two decimals.
         /// </summary>
-        public double FailedPercentage { get; set; }
+        public double FailedPercentage
+        {
+            get { return this.TotalTest == 0 ? 0 : System.Math.Round(this.FailedCount * 100.0 / this.TotalTest, 2); }
+        }
 
         /// <summary>
         /// Gets or sets the average failed value.

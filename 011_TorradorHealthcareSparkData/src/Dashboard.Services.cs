@@ -36,7 +36,7 @@ namespace Torrador.Healthcare.Spark.Data
         /// <summary>Gets or sets the sample plan's name.</summary>
         public string TestPlanName { get; set; }
 
-        /// <summary>Gets or sets the sample plan's location.</summary>
+        /// <summary>Gets or sets the location the plan's tests were taken at.</summary>
         public int? LocationId { get; set; }
 
         /// <summary>Gets or sets the location's path.</summary>
@@ -136,11 +136,18 @@ namespace Torrador.Healthcare.Spark.Data
         }
 
         /// <summary>
-        /// Per sample plan, the tests between two dates (first tests only unless retests are
-        /// asked for) at the locations, of the test types and testers given, by outcome.
+        /// Per sample plan and location tested (the dashboard's drill-down takes both), the tests
+        /// between two dates (first tests only unless retests are asked for) at the locations, of
+        /// the test types and testers given, by outcome.
         /// </summary>
         public List<DashboardSamplePlanView> GetCustomDashboardSamplePlanView(int organizationId, DateTime startDate, DateTime endDate, int[] testTypes, int[] samplePlans, int[] locations, int[] users, bool retest, short resultFilter)
         {
+            // The locations count with every location below them, as in GetCustomDashboardView.
+            if (locations != null && locations.Length > 0)
+            {
+                locations = new Locations().GetLocationHierarchy(organizationId, locations).Concat(locations).ToArray();
+            }
+
             using (var context = new DataModelContainer())
             {
                 var rows = context.DashBoardView.Where(x => x.OrganizationId == organizationId && x.ResultDate >= startDate && x.ResultDate <= endDate).ToList()
@@ -150,13 +157,12 @@ namespace Torrador.Healthcare.Spark.Data
                     .Where(x => locations == null || locations.Length == 0 || (x.LocationId.HasValue && locations.Contains(x.LocationId.Value)))
                     .Where(x => users == null || users.Length == 0 || (x.TesterId.HasValue && users.Contains(x.TesterId.Value)))
                     .ToList();
-                var plans = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.IsCurrent).ToList();
-                return rows.GroupBy(x => x.TestPlanId).Select(g => new DashboardSamplePlanView
+                return rows.GroupBy(x => new { x.TestPlanId, x.LocationId }).Select(g => new DashboardSamplePlanView
                 {
                     OrganizationId = organizationId,
-                    TestPlanId = g.Key,
+                    TestPlanId = g.Key.TestPlanId,
                     TestPlanName = g.First().TestPlanName,
-                    LocationId = plans.Where(p => p.TestPlanId == g.Key).Select(p => p.LocationId).FirstOrDefault(),
+                    LocationId = g.Key.LocationId,
                     HierarchicalLocationName = g.First().HierarchicalLocationName,
                     TotalTests = g.Count(),
                     PassCount = g.Count(x => x.Result == (short)TestResult.Pass),

@@ -101,7 +101,7 @@ namespace Torrador.Healthcare.Spark.Business
                 if ((!isGlobalFilterChanged && !applyGlobalFilter) || moreFlitersClicked)
                 {
                     combinedLocList = combinedLocList.Intersect(locationIdList).ToList();
-                    combinedLocs = fromReport && applyGlobalFilter ? dashboardFilter.LocationPlantArray : dashboardFilter.LocationPlantArray.Intersect(additionalFilter.LocationId).ToArray();
+                    combinedLocs = fromReport && applyGlobalFilter ? dashboardFilter.LocationPlantArray : combinedLocList.ToArray();
                 }
                 else
                 {

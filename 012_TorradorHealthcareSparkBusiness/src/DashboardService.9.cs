@@ -232,6 +232,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 x =>
                                     new SingleLineChartItem
                                     {
+                                        ResultDate = x.ResultDate,
                                         ResultDateString = CommonFunctions.getDateString(
                                             x.ResultDate == null ? (DateTime?)null : x.ResultDate.Value,
                                              datetimeFormat,

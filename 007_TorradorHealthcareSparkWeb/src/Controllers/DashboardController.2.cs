@@ -199,17 +199,17 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                     var locations = dashboardFilter.LocationPlantArray.ToList();
                     locations.Insert(0, 0);
                     dashboardFilter.LocationPlantArray = locations.ToArray();
-                    // The additional filter follows the main location list only when the user has
-                    // not opened the extra filters, so a separate choice made there is kept.
-                    if (!moreFlitersClicked) {
-                        additionalFilter.LocationId = dashboardFilter.LocationPlantArray;
-                    }
                 } else {
                     // An explicit location list taken from session data becomes the new previous
                     // selection.
                     if (fromSessionData) {
                         Session["PreviousSelectlocations"] = dashboardFilter.LocationPlantArray;
                     }
+                }
+                // The additional filter follows the main location list only when the user has
+                // not opened the extra filters, so a separate choice made there is kept.
+                if (!moreFlitersClicked) {
+                    additionalFilter.LocationId = dashboardFilter.LocationPlantArray;
                 }
 
                 if (dashboardFilter.DateOptionSelected == null && user.DashboardFilter != null && user.DashboardFilter.DateOptionSelected != null) {

@@ -3,7 +3,9 @@ namespace Torrador.Healthcare.Spark.Business
     using Torrador.Healthcare.Spark.Common;
 
     /// <summary>
-    /// Dashboard time periods of the trend analysis (Day, Week, Month as Common.DashboardTimePeriod).
+    /// Dashboard time periods, numbered as Common.DashboardTimePeriod: 24 hours, 7 days, 30 days,
+    /// 60 days, and Month for the dates the filter gives (DateRange), which GetDateRange also
+    /// takes for every lower number.
     /// </summary>
     public enum Period
     {
@@ -18,18 +20,18 @@ namespace Torrador.Healthcare.Spark.Business
         Week = 2,
 
         /// <summary>
-        /// A month.
+        /// 30 days.
         /// </summary>
-        Month = 3,
+        Quarter = 3,
 
         /// <summary>
-        /// A quarter.
+        /// 60 days.
         /// </summary>
-        Quarter = 4,
+        HalfYear = 4,
 
         /// <summary>
-        /// Half a year.
+        /// The filter's own dates (DateRange).
         /// </summary>
-        HalfYear = 5
+        Month = 5
     }
 }
