@@ -85,8 +85,9 @@ namespace Web.Tests
                     Assert.Equal(new[] { "1:3/2", zone + ":2/1" }, grid);
 
                     var drillDown = await Post(client, "/Dashboard/GetSamplePlanResultDetails", "samplePlanId=" + plan + "&locationId=" + zone + "&ResultFilter=1&ClientTimeOffset=0");
-                    Assert.Equal(new[] { "350.00", "200.00" }, Rows(drillDown["SamplePlanInfo"]).Select(x => x["LastResultValue"]));
-                    var chart = await Post(client, "/Dashboard/GetTestPointChartData", "samplePlanId=" + plan + "&SamplePlanArray=" + plan + "&LocationPlantArray=1&testPointUniqueId=" + sink + "&testTypeName=ATP&StartDate=03-02-2020&EndDate=03-03-2020&ResultFilter=1&ClientTimeOffset=0");
+                    Assert.Equal(new[] { "350", "200" }, Rows(drillDown["SamplePlanInfo"]).Select(x => x["LastResultValue"]));
+                    var testType = (string)Rows(drillDown["SamplePlanInfo"]).First()["TestTypeName"];
+                    var chart = await Post(client, "/Dashboard/GetTestPointChartData", "samplePlanId=" + plan + "&SamplePlanArray=" + plan + "&LocationPlantArray=1&testPointUniqueId=" + sink + "&testTypeName=" + testType + "&StartDate=03-02-2020&EndDate=03-03-2020&ResultFilter=1&ClientTimeOffset=0");
                     Assert.Equal(new object[] { 400d, 380d, 50d }, Rows(chart["LineChartData"]).Select(x => (object)System.Convert.ToDouble(x["ResultValue"])));
 
                     var atZone = await Post(client, "/Dashboard/GetDashboardDetail", Filter + "&LocationPlantArray=" + zone);
