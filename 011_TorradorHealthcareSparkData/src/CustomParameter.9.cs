@@ -40,6 +40,10 @@ namespace Torrador.Healthcare.Spark.Data
                         TestMethodSelected = testType.IsApplicable,
                         LocationId = (int)testType.LocationId,
                         ShortName = testTypeVersions.ShortName,
+                        TestType = testType.TestType,
+                        Order = testType.Order,
+                        MinRangeValue = testTypeVersions.MinRange,
+                        MaxRangeValue = testTypeVersions.MaxRange,
                         LocationName = context.LocationMaster.Where(location => location.OrganizationId == organizationId && location.LocationId == (int)testType.LocationId).Select(location => location.LocationName).FirstOrDefault(),
                         IsAssociatedToTestPoint = context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId).Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => (short)tPTMMapping.TestMethodId).Where(testMethodId => testMethodId == testType.TestMethodId).ToList().Count > 0 ? true : false
                     }

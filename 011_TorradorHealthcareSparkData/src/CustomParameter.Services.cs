@@ -114,11 +114,11 @@ namespace Torrador.Healthcare.Spark.Data
         }
 
         /// <summary>
-        /// The test types of a page, filtered by test type ids.
+        /// The test types of a page, filtered by status (TestStatus: active ones are applicable).
         /// </summary>
         public List<OrganizationTestMethodMasterModel> GetTestTypesList(int organizationId, PageViewModel pageViewModel, List<int> locationFilterId, List<int> testTypeFilterArray)
         {
-            return this.GetTestTypesList(organizationId, pageViewModel, locationFilterId, testTypeFilterArray == null ? null : testTypeFilterArray.Select(x => x.ToString()).ToList());
+            return this.GetTestTypesList(organizationId, pageViewModel, locationFilterId, testTypeFilterArray == null ? null : testTypeFilterArray.Select(x => (x == (int)Common.TestStatus.Active).ToString()).ToList());
         }
 
         private static IQueryable<OrganizationTestMethodViewModel> TestTypes(DataModelContainer context, int organizationId)

@@ -1062,6 +1062,10 @@ namespace Torrador.Healthcare.Spark.Business
                 int userId = workFlowDetail.UserId.Value;
                 int organizationId = workFlowDetail.OrganizationId.Value;
 
+                // The organization comes from the workflow, as AddTestMethod sets it; the data
+                // layer reads it from the first test type.
+                testTypes.ForEach(testType => testType.OrganizationId = organizationId);
+
                 CustomParameter customParameter = new CustomParameter();
                 // When Item1 is true the save becomes the duplicate-name fault below. Item2 is
                 // kept as duplicateTriggered, but it is returned only when no fault follows.
@@ -1299,8 +1303,9 @@ namespace Torrador.Healthcare.Spark.Business
         public List<UnitModel> GetUnitNames(MessageDetail messageDetails, string language)
         {
             // There is no workflow check, and messageDetails and language are not read. The result
-            // is built from the static list shared by every instance of this service.
+            // is built from the units the data layer reads.
             List<UnitModel> unitModel = new List<UnitModel>();
+            unitNamesList = new CustomParameter().GetUnitsForApplicableTestTypes();
 
             for (int count = 0; count < unitNamesList.Count; count++)
             {
