@@ -141,6 +141,24 @@ namespace Torrador.Healthcare.Spark.Data
         }
 
         /// <summary>
+        /// Records a log-on (UTC) of the active user with this log-on name, once its details are
+        /// read for the session (which keeps the one before), so the next one is no first log-on
+        /// (ValidateUser).
+        /// </summary>
+        public void UpdateLastLoginDateTime(string logOnId)
+        {
+            using (var context = new DataModelContainer())
+            {
+                var userMaster = context.UserMaster.FirstOrDefault(user => user.LoginName == logOnId && user.Status == 1);
+                if (userMaster != null)
+                {
+                    userMaster.LastLoginDateTime = DateTime.UtcNow;
+                    context.SaveChanges();
+                }
+            }
+        }
+
+        /// <summary>
         /// To disable User, use this method.
         /// </summary>
         public bool UpdateStatus(string logOnId, short status)

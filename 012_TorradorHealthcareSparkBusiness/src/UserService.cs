@@ -513,6 +513,7 @@ namespace Torrador.Healthcare.Spark.Business
                 string message1 = InformationMessages.UserLogged + " user name: " + loggedInUser.FirstName;
                 InformationMessages.Culture = null;
                 logUserLoggedIn.Log(Category.Information, message1);
+                new User().UpdateLastLoginDateTime(workflowMaster.RequestorIdentifier);
 
                 ////converting datetime to organization time zone
                 if (loggedInUser.LastLoginDateTime != null)

@@ -34,10 +34,10 @@ namespace Web.Tests
         {
             var folder = Path.Combine(Path.GetTempPath(), "spark-mail-" + Guid.NewGuid().ToString("N"));
             var email = "user" + DateTime.Now.Ticks + "@spark.org";
-            var sink = this.StartSink(folder);
+            var sink = StartSink(this.site.Root, folder);
             try
             {
-                using (var client = await this.LogOn())
+                using (var client = await LogOn(this.site))
                 {
                     var answer = await Post(client, "/Masters/User/Add", "FirstName=Ann&LastName=Lee&Email=" + email + "&RoleLevel=3&Status=1&IsLoginRequired=true&LanguagePreference=1");
                     Assert.Contains("\"Success\":\"User has been Added Successfully.\"", answer);
@@ -63,7 +63,7 @@ namespace Web.Tests
                 ? Directory.GetFiles(ServicesLogs, "SparkServices.log", SearchOption.AllDirectories).Sum(f => File.ReadAllText(f).Split(new[] { "ERROR DeviceService.AddLuminometerDetails" }, StringSplitOptions.None).Length - 1)
                 : 0;
             var before = logged();
-            using (var client = await this.LogOn())
+            using (var client = await LogOn(this.site))
             {
                 var answer = await Post(client, "/Masters/LuminometerDetails/AddLuminometerDetails", "Name=Lumi&DeviceSerialNumber=&MappedPlants=1");
                 Assert.Matches("\"exceptionMessage\":\"[^\"]+\",\"successMessage\":\"\"", answer);
@@ -72,9 +72,9 @@ namespace Web.Tests
             Assert.True(logged() > before);
         }
 
-        private Process StartSink(string folder)
+        internal static Process StartSink(string root, string folder)
         {
-            var sink = Process.Start(new ProcessStartInfo("python3", "scripts/smtp-sink.py " + folder) { UseShellExecute = false, WorkingDirectory = this.site.Root });
+            var sink = Process.Start(new ProcessStartInfo("python3", "scripts/smtp-sink.py " + folder) { UseShellExecute = false, WorkingDirectory = root });
             for (var tries = 0; ; tries++)
             {
                 try
@@ -89,16 +89,16 @@ namespace Web.Tests
             }
         }
 
-        private static async Task<string> Post(HttpClient client, string address, string form)
+        internal static async Task<string> Post(HttpClient client, string address, string form)
         {
             var pairs = form.Split('&').Select(p => p.Split('=')).Select(p => new KeyValuePair<string, string>(p[0], p[1]));
             var response = await client.PostAsync(address, new FormUrlEncodedContent(pairs));
             return await response.Content.ReadAsStringAsync();
         }
 
-        private async Task<HttpClient> LogOn()
+        internal static async Task<HttpClient> LogOn(WebSiteFixture site)
         {
-            var client = this.site.NewClient();
+            var client = site.NewClient();
             await Post(client, "/LogOn/LogOn", "UserName=admin@spark.local&Password=Spark@123");
             return client;
         }

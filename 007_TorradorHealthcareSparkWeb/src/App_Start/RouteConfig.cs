@@ -25,9 +25,16 @@ namespace Torrador.Healthcare.Spark.Web
             utilities.DataTokens["area"] = "Utilities";
             utilities.DataTokens["UseNamespaceFallback"] = false;
 
-            // The code redirects to "~/home/unauthorized" and "~/home/Introduction1"; these routes
-            // give such addresses the controller and action names the view files carry (view
-            // lookup is case-sensitive on Linux).
+            // The code redirects to "~/home/unauthorized" and "~/home/Introduction1", and the
+            // services' reset mail links to "password/resetpassword"; these routes give such
+            // addresses the controller and action names the view files carry (view lookup is
+            // case-sensitive on Linux).
+            routes.MapRoute(
+                "PasswordReset",
+                "password/resetpassword",
+                new { controller = "Password", action = "ResetPassword" },
+                new[] { "Torrador.Healthcare.Spark.Web.Controllers" });
+
             routes.MapRoute(
                 "HomeUnauthorized",
                 "home/unauthorized",
