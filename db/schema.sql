@@ -3,48 +3,50 @@
 -- which the code only reads, is a view over the results, at the end), and the UserOrganizationRoleMapping
 -- table behind UserMaster.OrganizationRoleMaster. Type names are the
 -- ones the SQLite EF6 provider maps: int, smallint, integer (64-bit), bit, datetime, decimal,
--- float, nvarchar, blob, uniqueidentifier. create.sh runs this file, then seed.sql.
+-- float, nvarchar, blob, uniqueidentifier. Text columns compare without regard to case (COLLATE
+-- NOCASE), as SQL Server's default collation does (=, IN, ORDER BY, and CHARINDEX, which EF's
+-- Contains and StartsWith become); give new ones the same. create.sh runs this file, then seed.sql.
 CREATE TABLE [AdhocEditMeasurement] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,
     [AdhocResultId] integer NOT NULL,
     [AdhocMeasurementId] smallint NOT NULL,
-    [ReasonForChange] nvarchar,
+    [ReasonForChange] nvarchar COLLATE NOCASE,
     [EditDate] datetime NOT NULL,
     [EditedBy] int NOT NULL,
     [OldResult] smallint,
     [NewResult] smallint,
     [OldResultValue] float,
     [NewResultValue] float,
-    [OldCapaComments] nvarchar,
-    [NewCapaComments] nvarchar,
-    [OldTester] nvarchar,
-    [NewTester] nvarchar
+    [OldCapaComments] nvarchar COLLATE NOCASE,
+    [NewCapaComments] nvarchar COLLATE NOCASE,
+    [OldTester] nvarchar COLLATE NOCASE,
+    [NewTester] nvarchar COLLATE NOCASE
 );
 CREATE TABLE [AdhocTestPlanResult] (
     [AdhocResultId] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,
     [TestPlanId] int NOT NULL,
     [TestPlanVersion] smallint NOT NULL,
-    [TestPlanName] nvarchar,
+    [TestPlanName] nvarchar COLLATE NOCASE,
     [LocationId] int,
     [LocationVersion] smallint,
     [Status] smallint NOT NULL,
     [OpenedDate] datetime,
     [OpenedBy] int,
-    [DeviceId] nvarchar
+    [DeviceId] nvarchar COLLATE NOCASE
 );
 CREATE TABLE [AdhocTestPointResult] (
     [AdhocResultId] integer NOT NULL,
     [AdhocMeasurementId] smallint NOT NULL,
     [TestPointId] int NOT NULL,
     [TestPointVersion] smallint NOT NULL,
-    [TestPointName] nvarchar,
+    [TestPointName] nvarchar COLLATE NOCASE,
     [TestPointLocationId] int NOT NULL,
-    [LocationName] nvarchar,
+    [LocationName] nvarchar COLLATE NOCASE,
     [TestMethodId] smallint NOT NULL,
     [TestMethodVersion] smallint NOT NULL,
-    [TestMethodName] nvarchar,
+    [TestMethodName] nvarchar COLLATE NOCASE,
     [TestType] smallint NOT NULL,
     [IsRetest] bit NOT NULL,
     [IsAdhoc] bit NOT NULL,
@@ -55,9 +57,9 @@ CREATE TABLE [AdhocTestPointResult] (
     [ResultDate] datetime,
     [IsEdited] bit,
     [ResultTakenBy] int,
-    [ResultTakenByName] nvarchar,
+    [ResultTakenByName] nvarchar COLLATE NOCASE,
     [OriginalAdhocMeasurementId] integer,
-    [CapaComments] nvarchar,
+    [CapaComments] nvarchar COLLATE NOCASE,
     [CreatedDate] datetime,
     [CreatedBy] int,
     [LastEditDate] datetime,
@@ -66,17 +68,17 @@ CREATE TABLE [AdhocTestPointResult] (
     [ATPFailThreshold] decimal,
     [ThresholdType] smallint,
     [UnitId] int,
-    [UnitName] nvarchar,
+    [UnitName] nvarchar COLLATE NOCASE,
     [Is3MSwab] bit NOT NULL,
-    [TimeZoneName] nvarchar,
+    [TimeZoneName] nvarchar COLLATE NOCASE,
     [UtcResultDate] datetime,
-    [TimeZoneShortCode] nvarchar,
+    [TimeZoneShortCode] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([AdhocResultId], [AdhocMeasurementId])
 );
 CREATE TABLE [ApplicationInformation] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
-    [HostName] nvarchar,
-    [PackageVersion] nvarchar,
+    [HostName] nvarchar COLLATE NOCASE,
+    [PackageVersion] nvarchar COLLATE NOCASE,
     [InstallationDate] datetime NOT NULL
 );
 CREATE TABLE [ApplicationMaster] (
@@ -89,7 +91,7 @@ CREATE TABLE [ArchivalMaster] (
     [StartDate] datetime NOT NULL,
     [EndDate] datetime NOT NULL,
     [ScheduleOn] datetime NOT NULL,
-    [SamplePlan] nvarchar,
+    [SamplePlan] nvarchar COLLATE NOCASE,
     [ArchivalStatus] smallint NOT NULL,
     [IsAlive] bit NOT NULL,
     [CreatedDate] datetime NOT NULL,
@@ -98,19 +100,19 @@ CREATE TABLE [ArchivalMaster] (
 CREATE TABLE [AuditLogDetails] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
     [AuditLogId] integer NOT NULL,
-    [TableName] nvarchar,
-    [FieldName] nvarchar,
-    [OperationType] nvarchar,
-    [OldValue] nvarchar,
-    [NewValue] nvarchar,
-    [PrimaryField] nvarchar,
+    [TableName] nvarchar COLLATE NOCASE,
+    [FieldName] nvarchar COLLATE NOCASE,
+    [OperationType] nvarchar COLLATE NOCASE,
+    [OldValue] nvarchar COLLATE NOCASE,
+    [NewValue] nvarchar COLLATE NOCASE,
+    [PrimaryField] nvarchar COLLATE NOCASE,
     [Display] bit NOT NULL
 );
 CREATE TABLE [AuditLogMaster] (
     [AuditLogId] integer NOT NULL,
     [KeyId] int NOT NULL,
-    [Description] nvarchar,
-    [RootField] nvarchar,
+    [Description] nvarchar COLLATE NOCASE,
+    [RootField] nvarchar COLLATE NOCASE,
     [ActionDate] datetime NOT NULL,
     [ActionBy] int NOT NULL,
     PRIMARY KEY ([AuditLogId])
@@ -118,7 +120,7 @@ CREATE TABLE [AuditLogMaster] (
 CREATE TABLE [CapaComments] (
     [CommentId] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,
-    [CommentText] nvarchar,
+    [CommentText] nvarchar COLLATE NOCASE,
     [IsDeleted] bit,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
@@ -127,24 +129,24 @@ CREATE TABLE [CapaComments] (
 );
 CREATE TABLE [Cities_Master] (
     [CityID] INTEGER PRIMARY KEY AUTOINCREMENT,
-    [Name] nvarchar,
-    [StateCode] nvarchar,
+    [Name] nvarchar COLLATE NOCASE,
+    [StateCode] nvarchar COLLATE NOCASE,
     [StateId] int NOT NULL,
-    [CountryCode] nvarchar,
+    [CountryCode] nvarchar COLLATE NOCASE,
     [CountryId] int NOT NULL
 );
 CREATE TABLE [CommonTasks] (
     [CommonTaskId] int NOT NULL,
     [FeatureGroupKey] smallint NOT NULL,
-    [CommonTaskKey] nvarchar,
-    [AddUrl] nvarchar,
-    [ViewUrl] nvarchar,
-    [ImageName] nvarchar,
+    [CommonTaskKey] nvarchar COLLATE NOCASE,
+    [AddUrl] nvarchar COLLATE NOCASE,
+    [ViewUrl] nvarchar COLLATE NOCASE,
+    [ImageName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([CommonTaskId], [FeatureGroupKey])
 );
 CREATE TABLE [CountryMaster] (
     [CountryId] smallint NOT NULL,
-    [CountryName] nvarchar,
+    [CountryName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([CountryId])
 );
 CREATE TABLE [CountryTimezoneMapping] (
@@ -154,7 +156,7 @@ CREATE TABLE [CountryTimezoneMapping] (
 );
 CREATE TABLE [CustomCategory] (
     [Id] int NOT NULL,
-    [Category] nvarchar,
+    [Category] nvarchar COLLATE NOCASE,
     [IsUserDefine] bit NOT NULL,
     [IsNumericType] bit NOT NULL,
     PRIMARY KEY ([Id])
@@ -173,11 +175,11 @@ CREATE TABLE [DashboardSPMapping] (
 CREATE TABLE [DeviceSyncDetails] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,
-    [DeviceSerialNumber] nvarchar,
-    [DeviceName] nvarchar,
+    [DeviceSerialNumber] nvarchar COLLATE NOCASE,
+    [DeviceName] nvarchar COLLATE NOCASE,
     [LastSyncTime] datetime NOT NULL,
     [SyncMode] smallint NOT NULL,
-    [SyncManagerIdentifier] nvarchar,
+    [SyncManagerIdentifier] nvarchar COLLATE NOCASE,
     [SyncBy] int,
     [IsAdminNotified] bit NOT NULL
 );
@@ -186,17 +188,17 @@ CREATE TABLE [EditMeasurement] (
     [OrganizationId] int NOT NULL,
     [ResultId] integer NOT NULL,
     [MeasurementId] smallint NOT NULL,
-    [ReasonForChange] nvarchar,
+    [ReasonForChange] nvarchar COLLATE NOCASE,
     [EditDate] datetime NOT NULL,
     [EditedBy] int NOT NULL,
     [OldResult] smallint,
     [NewResult] smallint,
     [OldResultValue] float,
     [NewResultValue] float,
-    [OldCapaComments] nvarchar,
-    [NewCapaComments] nvarchar,
-    [OldTester] nvarchar,
-    [NewTester] nvarchar
+    [OldCapaComments] nvarchar COLLATE NOCASE,
+    [NewCapaComments] nvarchar COLLATE NOCASE,
+    [OldTester] nvarchar COLLATE NOCASE,
+    [NewTester] nvarchar COLLATE NOCASE
 );
 CREATE TABLE [EditTestResultCustomParameterMapping] (
     [Id] int NOT NULL,
@@ -219,14 +221,14 @@ CREATE TABLE [EntityLocationMapping] (
 CREATE TABLE [FailedLoginAttempts] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,
-    [LoginName] nvarchar,
+    [LoginName] nvarchar COLLATE NOCASE,
     [AttemptType] smallint NOT NULL,
     [LoginDateTime] datetime NOT NULL
 );
 CREATE TABLE [FeatureGroup] (
     [Id] int NOT NULL,
     [FeatureGroupKey] smallint NOT NULL,
-    [FeatureKey] nvarchar,
+    [FeatureKey] nvarchar COLLATE NOCASE,
     [PermissionType] smallint NOT NULL,
     PRIMARY KEY ([Id])
 );
@@ -241,7 +243,7 @@ CREATE TABLE [LicenseTypeMaster] (
 CREATE TABLE [LocationLevelMaster] (
     [OrganizationId] int NOT NULL,
     [LevelId] smallint NOT NULL,
-    [LevelName] nvarchar,
+    [LevelName] nvarchar COLLATE NOCASE,
     [Order] smallint NOT NULL,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
@@ -253,8 +255,8 @@ CREATE TABLE [LocationMaster] (
     [OrganizationId] int NOT NULL,
     [LocationId] int NOT NULL,
     [LocationVersion] smallint NOT NULL,
-    [LocationName] nvarchar,
-    [Description] nvarchar,
+    [LocationName] nvarchar COLLATE NOCASE,
+    [Description] nvarchar COLLATE NOCASE,
     [Level] smallint NOT NULL,
     [ParentLocationId] int,
     [Status] smallint NOT NULL,
@@ -262,8 +264,8 @@ CREATE TABLE [LocationMaster] (
     [CountryId] int,
     [StateId] int,
     [CityId] int,
-    [Timezone] nvarchar,
-    [Notes] nvarchar,
+    [Timezone] nvarchar COLLATE NOCASE,
+    [Notes] nvarchar COLLATE NOCASE,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
     [LastEditDate] datetime,
@@ -273,7 +275,7 @@ CREATE TABLE [LocationMaster] (
 CREATE TABLE [LocationPreference] (
     [OrganizationId] int NOT NULL,
     [LocationId] int NOT NULL,
-    [DateFormat] nvarchar,
+    [DateFormat] nvarchar COLLATE NOCASE,
     [NumberFormat] smallint NOT NULL,
     [TemperatureUnit] smallint NOT NULL,
     [IsMilitaryTime] bit NOT NULL,
@@ -285,14 +287,14 @@ CREATE TABLE [LocationPreference] (
 CREATE TABLE [LuminometerMaster] (
     [LuminometerId] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,
-    [DeviceSerialNumber] nvarchar,
-    [Name] nvarchar,
-    [MacId] nvarchar,
-    [OSVersion] nvarchar,
-    [BuildVersion] nvarchar,
-    [FirmwareVersion] nvarchar,
-    [FirmwareVersionNew] nvarchar,
-    [HardwareVersion] nvarchar,
+    [DeviceSerialNumber] nvarchar COLLATE NOCASE,
+    [Name] nvarchar COLLATE NOCASE,
+    [MacId] nvarchar COLLATE NOCASE,
+    [OSVersion] nvarchar COLLATE NOCASE,
+    [BuildVersion] nvarchar COLLATE NOCASE,
+    [FirmwareVersion] nvarchar COLLATE NOCASE,
+    [FirmwareVersionNew] nvarchar COLLATE NOCASE,
+    [HardwareVersion] nvarchar COLLATE NOCASE,
     [CalibrationDate] datetime,
     [CreatedDate] datetime NOT NULL
 );
@@ -300,7 +302,7 @@ CREATE TABLE [LuminometerPlantMapping] (
     [OrganizationId] int NOT NULL,
     [LuminometerId] int NOT NULL,
     [LocationId] int NOT NULL,
-    [DeviceSerialNumber] nvarchar,
+    [DeviceSerialNumber] nvarchar COLLATE NOCASE,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
     [CreatedOn] datetime,
@@ -310,16 +312,16 @@ CREATE TABLE [LuminometerPlantMapping] (
 );
 CREATE TABLE [Menu] (
     [MenuId] smallint NOT NULL,
-    [MenuKey] nvarchar,
-    [Url] nvarchar,
-    [ImageName] nvarchar,
+    [MenuKey] nvarchar COLLATE NOCASE,
+    [Url] nvarchar COLLATE NOCASE,
+    [ImageName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([MenuId])
 );
 CREATE TABLE [OrganizationCategoryMaster] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,
     [OrganizationCategoryId] int NOT NULL,
-    [CategoryName] nvarchar,
+    [CategoryName] nvarchar COLLATE NOCASE,
     [IsUserDefine] bit NOT NULL,
     [IsNumericType] bit NOT NULL
 );
@@ -329,9 +331,9 @@ CREATE TABLE [OrganizationComments] (
 );
 CREATE TABLE [OrganizationConfiguration] (
     [OrganizationId] int NOT NULL,
-    [TimezoneName] nvarchar,
-    [CountryName] nvarchar,
-    [DateFormat] nvarchar,
+    [TimezoneName] nvarchar COLLATE NOCASE,
+    [CountryName] nvarchar COLLATE NOCASE,
+    [DateFormat] nvarchar COLLATE NOCASE,
     [NumberFormat] smallint,
     [IsMilitaryTime] bit NOT NULL,
     [TemperatureUnit] smallint NOT NULL,
@@ -367,7 +369,7 @@ CREATE TABLE [OrganizationCustomParameterVersions] (
     [OrganizationCategoryId] int NOT NULL,
     [ParameterId] int NOT NULL,
     [ParameterVersion] smallint NOT NULL,
-    [ParameterName] nvarchar,
+    [ParameterName] nvarchar COLLATE NOCASE,
     [ParameterNumericValue] decimal,
     [Status] smallint NOT NULL,
     [IsCurrent] bit NOT NULL,
@@ -378,23 +380,23 @@ CREATE TABLE [OrganizationCustomParameterVersions] (
 CREATE TABLE [OrganizationImageMaster] (
     [OrganizationId] int NOT NULL,
     [Logo] blob,
-    [LogoFileName] nvarchar,
+    [LogoFileName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([OrganizationId])
 );
 CREATE TABLE [OrganizationMaster] (
     [OrganizationId] int NOT NULL,
-    [OrganizationName] nvarchar,
-    [Address] nvarchar,
-    [ZipCode] nvarchar,
+    [OrganizationName] nvarchar COLLATE NOCASE,
+    [Address] nvarchar COLLATE NOCASE,
+    [ZipCode] nvarchar COLLATE NOCASE,
     [CountryId] smallint,
-    [Fax] nvarchar,
+    [Fax] nvarchar COLLATE NOCASE,
     [PrimaryContact] int,
     [CurrentStep] smallint,
     [ConfigurationComplete] bit,
     [IsHavingMultiLocationSamplePlan] bit NOT NULL,
     [Status] smallint NOT NULL,
-    [OrganizationKey] nvarchar,
-    [OrganizationLocale] nvarchar,
+    [OrganizationKey] nvarchar COLLATE NOCASE,
+    [OrganizationLocale] nvarchar COLLATE NOCASE,
     [CreatedDate] datetime NOT NULL,
     [LastEditDate] datetime,
     [LastEditedBy] int,
@@ -403,11 +405,11 @@ CREATE TABLE [OrganizationMaster] (
 CREATE TABLE [OrganizationRoleMaster] (
     [OrganizationId] int NOT NULL,
     [RoleId] smallint NOT NULL,
-    [RoleName] nvarchar,
+    [RoleName] nvarchar COLLATE NOCASE,
     [RoleLevel] smallint NOT NULL,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
-    [PermissionXML] nvarchar,
+    [PermissionXML] nvarchar COLLATE NOCASE,
     [LastEditDate] datetime,
     [LastEditedBy] int,
     [InheritedFromParent] bit,
@@ -434,9 +436,9 @@ CREATE TABLE [OrganizationTestMethodVersions] (
     [OrganizationId] int NOT NULL,
     [TestMethodId] smallint NOT NULL,
     [TestMethodVersion] smallint NOT NULL,
-    [TestMethodName] nvarchar,
+    [TestMethodName] nvarchar COLLATE NOCASE,
     [IsCurrent] bit NOT NULL,
-    [ShortName] nvarchar,
+    [ShortName] nvarchar COLLATE NOCASE,
     [PassThreshold] decimal,
     [FailThreshold] decimal,
     [ThresholdType] smallint NOT NULL,
@@ -452,7 +454,7 @@ CREATE TABLE [OrganizationTestMethodVersions] (
 CREATE TABLE [OrganizationTypeMaster] (
     [OrganizationTypeId] smallint NOT NULL,
     [ApplicationId] smallint NOT NULL,
-    [OrganizationTypeName] nvarchar,
+    [OrganizationTypeName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([OrganizationTypeId])
 );
 CREATE TABLE [PermissionMaster] (
@@ -464,28 +466,28 @@ CREATE TABLE [PermissionMaster] (
 );
 CREATE TABLE [RegionMaster] (
     [RegionId] smallint NOT NULL,
-    [RegionName] nvarchar,
+    [RegionName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([RegionId])
 );
 CREATE TABLE [ReportFilterMaster] (
     [OrganizationId] int NOT NULL,
     [ReportFilterId] int NOT NULL,
-    [FilterName] nvarchar,
+    [FilterName] nvarchar COLLATE NOCASE,
     [ReportId] smallint NOT NULL,
     [IsFavorite] bit NOT NULL,
     [TimePeriod] smallint NOT NULL,
     [StartDate] datetime,
     [EndDate] datetime,
-    [SamplePlans] nvarchar,
+    [SamplePlans] nvarchar COLLATE NOCASE,
     [ResultFilter] smallint NOT NULL,
-    [TestTypes] nvarchar,
+    [TestTypes] nvarchar COLLATE NOCASE,
     [IncludeRetest] bit NOT NULL,
-    [Locations] nvarchar,
-    [Parameters] nvarchar,
-    [AdditionalResultFilter] nvarchar,
+    [Locations] nvarchar COLLATE NOCASE,
+    [Parameters] nvarchar COLLATE NOCASE,
+    [AdditionalResultFilter] nvarchar COLLATE NOCASE,
     [ResultValueMax] float,
     [ResultValueMin] float,
-    [Testers] nvarchar,
+    [Testers] nvarchar COLLATE NOCASE,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
     [DateOptionSelected] int,
@@ -504,7 +506,7 @@ CREATE TABLE [ReportLocationMapping] (
 CREATE TABLE [ReportMaster] (
     [ReportId] smallint NOT NULL,
     [ApplicationId] smallint NOT NULL,
-    [ReportName] nvarchar,
+    [ReportName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([ReportId])
 );
 CREATE TABLE [ResultScheduleMapping] (
@@ -515,24 +517,24 @@ CREATE TABLE [ResultScheduleMapping] (
 );
 CREATE TABLE [RoleFeatureMaster] (
     [FeatureId] int NOT NULL,
-    [FeatureName] nvarchar,
+    [FeatureName] nvarchar COLLATE NOCASE,
     [FeatureGroupId] int NOT NULL,
     [Order] int NOT NULL,
     PRIMARY KEY ([FeatureId])
 );
 CREATE TABLE [RoleFeaturesGroup] (
     [FeatureGroupId] int NOT NULL,
-    [FeatureGroupName] nvarchar,
+    [FeatureGroupName] nvarchar COLLATE NOCASE,
     [Order] int NOT NULL,
     PRIMARY KEY ([FeatureGroupId])
 );
 CREATE TABLE [RoleMaster] (
     [RoleId] smallint NOT NULL,
     [ApplicationId] smallint NOT NULL,
-    [RoleName] nvarchar,
+    [RoleName] nvarchar COLLATE NOCASE,
     [RoleLevel] smallint NOT NULL,
     [Only3M] bit NOT NULL,
-    [DisplayLevelText] nvarchar,
+    [DisplayLevelText] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([RoleId])
 );
 CREATE TABLE [RolePermissions] (
@@ -618,11 +620,11 @@ CREATE TABLE [ScheduleDaysOfWeek] (
 CREATE TABLE [ScheduleDefinitionMaster] (
     [OrganizationId] int NOT NULL,
     [ScheduleId] int NOT NULL,
-    [ScheduleName] nvarchar,
+    [ScheduleName] nvarchar COLLATE NOCASE,
     [ScheduleType] smallint NOT NULL,
     [ScheduleFrequencyId] smallint NOT NULL,
     [StartDate] datetime NOT NULL,
-    [ExecutionTime] nvarchar NOT NULL,
+    [ExecutionTime] nvarchar NOT NULL COLLATE NOCASE,
     [IsEnabled] bit NOT NULL,
     [NextScheduleDateTime] datetime NOT NULL,
     [ScheduleSourceId] integer NOT NULL,
@@ -641,11 +643,11 @@ CREATE TABLE [ScheduleDefinitionMaster] (
     [OccuranceCount] smallint,
     [ScheduleMonthlyOrder] smallint,
     [ScheduleMonthlyPattern] smallint,
-    [ScheduleFormat] nvarchar,
-    [DeliveryOption] nvarchar,
-    [PdfSection] nvarchar,
-    [RecipientsId] nvarchar,
-    [ScheduleReportPath] nvarchar,
+    [ScheduleFormat] nvarchar COLLATE NOCASE,
+    [DeliveryOption] nvarchar COLLATE NOCASE,
+    [PdfSection] nvarchar COLLATE NOCASE,
+    [RecipientsId] nvarchar COLLATE NOCASE,
+    [ScheduleReportPath] nvarchar COLLATE NOCASE,
     [MonthOfYear] int,
     [RecurrenceInMonth] int,
     PRIMARY KEY ([OrganizationId], [ScheduleId])
@@ -657,7 +659,7 @@ CREATE TABLE [ScheduleMaster] (
     [PeriodType] smallint NOT NULL,
     [DaysOfWeek] blob,
     [DayOfMonth] smallint,
-    [TimeOfDay] nvarchar,
+    [TimeOfDay] nvarchar COLLATE NOCASE,
     [LastRunDate] datetime,
     [CreatedBy] int NOT NULL,
     [CreatedDate] datetime NOT NULL,
@@ -692,23 +694,23 @@ CREATE TABLE [ScheduleWeeksOfMonth] (
 );
 CREATE TABLE [ServiceRunLog] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
-    [ServiceIdentifier] nvarchar,
+    [ServiceIdentifier] nvarchar COLLATE NOCASE,
     [FirstRundate] datetime,
     [LastRunDate] datetime
 );
 CREATE TABLE [States_Master] (
     [StateId] INTEGER PRIMARY KEY AUTOINCREMENT,
-    [Name] nvarchar,
-    [StateCode] nvarchar,
-    [ShortName] nvarchar,
+    [Name] nvarchar COLLATE NOCASE,
+    [StateCode] nvarchar COLLATE NOCASE,
+    [ShortName] nvarchar COLLATE NOCASE,
     [CountryId] int NOT NULL,
-    [CountryCode] nvarchar
+    [CountryCode] nvarchar COLLATE NOCASE
 );
 CREATE TABLE [SupportedVersionMaster] (
     [VersionId] INTEGER PRIMARY KEY AUTOINCREMENT,
     [ApplicationId] smallint NOT NULL,
     [Type] smallint NOT NULL,
-    [BuildVersion] nvarchar,
+    [BuildVersion] nvarchar COLLATE NOCASE,
     [IsSupported] bit NOT NULL,
     [IsCurrent] bit NOT NULL,
     [ReleaseDate] datetime NOT NULL,
@@ -720,14 +722,14 @@ CREATE TABLE [SupportedVersionMaster] (
 CREATE TABLE [SwabTypeMaster] (
     [SwabTypeId] smallint NOT NULL,
     [ApplicationId] smallint NOT NULL,
-    [SwabTypeName] nvarchar,
+    [SwabTypeName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([SwabTypeId])
 );
 CREATE TABLE [TestMethodMaster] (
     [TestMethodId] smallint NOT NULL,
     [ApplicationId] smallint NOT NULL,
-    [TestMethodName] nvarchar,
-    [ShortName] nvarchar,
+    [TestMethodName] nvarchar COLLATE NOCASE,
+    [ShortName] nvarchar COLLATE NOCASE,
     [SwabTypeRequired] bit NOT NULL,
     [PassThreshold] int,
     [FailThreshold] int,
@@ -740,7 +742,7 @@ CREATE TABLE [TestPlanMaster] (
     [TestPlanId] int NOT NULL,
     [TestPlanVersion] smallint NOT NULL,
     [TestPlanTypeId] smallint NOT NULL,
-    [TestPlanName] nvarchar,
+    [TestPlanName] nvarchar COLLATE NOCASE,
     [LocationId] int,
     [Status] smallint NOT NULL,
     [IsCurrent] bit NOT NULL,
@@ -750,7 +752,7 @@ CREATE TABLE [TestPlanMaster] (
     [RandomPointCount] smallint NOT NULL,
     [IsNoRepeat] bit NOT NULL,
     [DBId] uniqueidentifier,
-    [Description] nvarchar,
+    [Description] nvarchar COLLATE NOCASE,
     [IsRandomizationApplicable] bit NOT NULL,
     [IsScheduleApplicable] bit NOT NULL,
     [LastResultSyncDate] datetime,
@@ -770,16 +772,16 @@ CREATE TABLE [TestPlanResult] (
     [OrganizationId] int NOT NULL,
     [TestPlanId] int NOT NULL,
     [TestPlanVersion] smallint NOT NULL,
-    [TestPlanName] nvarchar,
+    [TestPlanName] nvarchar COLLATE NOCASE,
     [LocationId] int,
     [LocationVersion] smallint NOT NULL,
     [Status] smallint NOT NULL,
     [OpenedDate] datetime NOT NULL,
     [OpenedBy] int NOT NULL,
-    [DeviceId] nvarchar,
+    [DeviceId] nvarchar COLLATE NOCASE,
     [LastEditDate] datetime,
     [LastEditedBy] int,
-    [ImportId] nvarchar
+    [ImportId] nvarchar COLLATE NOCASE
 );
 CREATE TABLE [TestPlanTestPointMapping] (
     [OrganizationId] int NOT NULL,
@@ -797,7 +799,7 @@ CREATE TABLE [TestPlanTestPointMapping] (
 CREATE TABLE [TestPlanTypeMaster] (
     [TestPlanTypeId] smallint NOT NULL,
     [ApplicationId] smallint NOT NULL,
-    [TestPlanTypeName] nvarchar,
+    [TestPlanTypeName] nvarchar COLLATE NOCASE,
     [ForReports] bit NOT NULL,
     PRIMARY KEY ([TestPlanTypeId])
 );
@@ -824,12 +826,12 @@ CREATE TABLE [TestPointMaster] (
     [TestPointId] int NOT NULL,
     [TestPointVersion] smallint NOT NULL,
     [LocationId] int NOT NULL,
-    [TestPointName] nvarchar,
+    [TestPointName] nvarchar COLLATE NOCASE,
     [Status] smallint NOT NULL,
     [IsCurrent] bit NOT NULL,
     [PassThreshold] int,
     [FailThreshold] int,
-    [Description] nvarchar,
+    [Description] nvarchar COLLATE NOCASE,
     [TestPointImage] blob,
     [IsImported] bit,
     [ImportId] int,
@@ -846,12 +848,12 @@ CREATE TABLE [TestPointResult] (
     [MeasurementId] int NOT NULL,
     [TestPointId] int NOT NULL,
     [TestPointVersion] smallint NOT NULL,
-    [TestPointName] nvarchar,
+    [TestPointName] nvarchar COLLATE NOCASE,
     [TestPointLocationId] int NOT NULL,
-    [LocationName] nvarchar,
+    [LocationName] nvarchar COLLATE NOCASE,
     [TestMethodId] smallint NOT NULL,
     [TestMethodVersion] smallint NOT NULL,
-    [TestMethodName] nvarchar,
+    [TestMethodName] nvarchar COLLATE NOCASE,
     [TestType] smallint NOT NULL,
     [IsRetest] bit NOT NULL,
     [IsAdhoc] bit NOT NULL,
@@ -861,9 +863,9 @@ CREATE TABLE [TestPointResult] (
     [ResultDate] datetime,
     [IsEdited] bit,
     [ResultTakenBy] int,
-    [ResultTakenByName] nvarchar,
+    [ResultTakenByName] nvarchar COLLATE NOCASE,
     [OriginalMeasurementId] int,
-    [CapaComments] nvarchar,
+    [CapaComments] nvarchar COLLATE NOCASE,
     [CreatedDate] datetime,
     [CreatedBy] int,
     [LastEditDate] datetime,
@@ -872,16 +874,16 @@ CREATE TABLE [TestPointResult] (
     [ATPFailThreshold] decimal,
     [ThresholdType] smallint,
     [UnitId] int,
-    [UnitName] nvarchar,
-    [ReasonToAdd] nvarchar,
+    [UnitName] nvarchar COLLATE NOCASE,
+    [ReasonToAdd] nvarchar COLLATE NOCASE,
     [Is3MSwab] bit NOT NULL,
     [IsFinal] bit,
     [TestOrder] int,
     [MinRange] int,
     [MaxRange] int,
-    [TimeZoneName] nvarchar,
+    [TimeZoneName] nvarchar COLLATE NOCASE,
     [UtcResultDate] datetime,
-    [TimeZoneShortCode] nvarchar,
+    [TimeZoneShortCode] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([ResultId], [MeasurementId])
 );
 CREATE TABLE [TestPointTestMethodMapping] (
@@ -911,17 +913,17 @@ CREATE TABLE [TestResultCustomParameterMapping] (
 );
 CREATE TABLE [TimezoneMaster] (
     [TimezoneId] smallint NOT NULL,
-    [Timezone] nvarchar,
-    [DisplayTimezone] nvarchar,
-    [TimeZoneShortName] nvarchar,
-    [CountryName] nvarchar,
+    [Timezone] nvarchar COLLATE NOCASE,
+    [DisplayTimezone] nvarchar COLLATE NOCASE,
+    [TimeZoneShortName] nvarchar COLLATE NOCASE,
+    [CountryName] nvarchar COLLATE NOCASE,
     [UtcOffset] int,
     PRIMARY KEY ([TimezoneId])
 );
 CREATE TABLE [UnitMaster] (
     [UnitId] int NOT NULL,
     [ApplicationId] smallint NOT NULL,
-    [UnitName] nvarchar,
+    [UnitName] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([UnitId])
 );
 CREATE TABLE [UserCountryMapping] (
@@ -931,14 +933,14 @@ CREATE TABLE [UserCountryMapping] (
 );
 CREATE TABLE [UserDashboardFilters] (
     [UserId] int NOT NULL,
-    [DashboardFilterXml] nvarchar,
-    [locationHierarchy] nvarchar,
+    [DashboardFilterXml] nvarchar COLLATE NOCASE,
+    [locationHierarchy] nvarchar COLLATE NOCASE,
     [IsSelectNone] bit,
     PRIMARY KEY ([UserId])
 );
 CREATE TABLE [UserDashboardPreferences] (
     [OrganizationId] int NOT NULL,
-    [UserId] nvarchar NOT NULL,
+    [UserId] nvarchar NOT NULL COLLATE NOCASE,
     [PreferenceId] int NOT NULL,
     [DateSelection] smallint NOT NULL,
     [FromDate] datetime,
@@ -948,15 +950,15 @@ CREATE TABLE [UserDashboardPreferences] (
 );
 CREATE TABLE [UserMaster] (
     [UserId] INTEGER PRIMARY KEY AUTOINCREMENT,
-    [LoginName] nvarchar,
-    [Password] nvarchar,
-    [FirstName] nvarchar,
-    [LastName] nvarchar,
-    [Email] nvarchar,
-    [PhoneNo] nvarchar,
+    [LoginName] nvarchar COLLATE NOCASE,
+    [Password] nvarchar COLLATE NOCASE,
+    [FirstName] nvarchar COLLATE NOCASE,
+    [LastName] nvarchar COLLATE NOCASE,
+    [Email] nvarchar COLLATE NOCASE,
+    [PhoneNo] nvarchar COLLATE NOCASE,
     [Pin] int,
-    [Notes] nvarchar,
-    [DomainName] nvarchar,
+    [Notes] nvarchar COLLATE NOCASE,
+    [DomainName] nvarchar COLLATE NOCASE,
     [Status] smallint NOT NULL,
     [DefaultOrganization] int NOT NULL,
     [CurrentRole] smallint NOT NULL,
@@ -968,7 +970,7 @@ CREATE TABLE [UserMaster] (
     [IsUserNotifiedForPasswordExpiry] bit NOT NULL,
     [LastChangePasswordDate] datetime,
     [LastLoginDateTime] datetime,
-    [Title] nvarchar,
+    [Title] nvarchar COLLATE NOCASE,
     [IsDashboardLoaded] bit NOT NULL,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
@@ -983,9 +985,9 @@ CREATE TABLE [UserOrganizationRoleMapping] (
 );
 CREATE TABLE [UserPreferences] (
     [UserId] int NOT NULL,
-    [PreferredLocale] nvarchar,
+    [PreferredLocale] nvarchar COLLATE NOCASE,
     [SecretQuestion] smallint,
-    [SecretAnswer] nvarchar,
+    [SecretAnswer] nvarchar COLLATE NOCASE,
     [CreatedDate] datetime NOT NULL,
     [CreatedBy] int NOT NULL,
     [LastEditDate] datetime,
@@ -996,8 +998,8 @@ CREATE TABLE [UserReportPreferences] (
     [OrganizationId] int NOT NULL,
     [ReportId] int NOT NULL,
     [UserId] int NOT NULL,
-    [ReportName] nvarchar,
-    [Title] nvarchar,
+    [ReportName] nvarchar COLLATE NOCASE,
+    [Title] nvarchar COLLATE NOCASE,
     [Type] smallint NOT NULL,
     [ChartType] smallint NOT NULL,
     [ChartDimension] smallint NOT NULL,
@@ -1017,22 +1019,22 @@ CREATE TABLE [UserReportPreferences] (
 );
 CREATE TABLE [UserTestPointFilters] (
     [UserId] int NOT NULL,
-    [DateSelectedFilter] nvarchar,
+    [DateSelectedFilter] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([UserId])
 );
 CREATE TABLE [UserSelectedColumns] (
     [UserId] int NOT NULL,
-    [SelectedColumns] nvarchar,
-    [ColumnsOrder] nvarchar,
+    [SelectedColumns] nvarchar COLLATE NOCASE,
+    [ColumnsOrder] nvarchar COLLATE NOCASE,
     PRIMARY KEY ([UserId])
 );
 CREATE TABLE [WorkFlowMaster] (
     [WorkFlowId] uniqueidentifier NOT NULL,
-    [RequestorIdentifier] nvarchar,
-    [ConsumerSource] nvarchar,
-    [DeviceModelNumber] nvarchar,
+    [RequestorIdentifier] nvarchar COLLATE NOCASE,
+    [ConsumerSource] nvarchar COLLATE NOCASE,
+    [DeviceModelNumber] nvarchar COLLATE NOCASE,
     [OrganizationId] int,
-    [OrganizationName] nvarchar,
+    [OrganizationName] nvarchar COLLATE NOCASE,
     [UserId] int,
     [IsAuthenticated] bit NOT NULL,
     [CreatedDate] datetime NOT NULL,

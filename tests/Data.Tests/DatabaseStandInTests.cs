@@ -4,6 +4,7 @@ namespace Data.Tests
     using System.Collections.Generic;
     using System.Linq;
     using Torrador.Healthcare.Spark.Data;
+    using Torrador.Healthcare.Spark.Data.Masters;
     using Torrador.Healthcare.Spark.Entities;
     using Torrador.Healthcare.Spark.Entities.CustomEntities;
     using Xunit;
@@ -68,6 +69,15 @@ namespace Data.Tests
                 Assert.Equal("Site A>Main Plant", plant.Description);
                 Assert.Equal(7, context.OrganizationTestMethodMaster.Count(t => t.LocationId == facility.LocationId));
             }
+        }
+
+        [Fact]
+        public void CountryAndItsTimeZonesAreFoundWithoutRegardToCase()
+        {
+            var timeZones = new ApplicationTimeZone();
+
+            Assert.Equal(new[] { new KeyValuePair<int, string>(7, "India") }, timeZones.GetCountryNames("Ind"));
+            Assert.Equal(new[] { "(UTC+05:30) Chennai, Kolkata, Mumbai, New Delhi" }, timeZones.GetCountryWiseTimeZones("india"));
         }
     }
 }
