@@ -2,7 +2,6 @@ namespace Web.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.IO;
     using System.Linq;
     using System.Net;
     using System.Net.Http;
@@ -31,11 +30,6 @@ namespace Web.Tests
         public NavigationTests(WebSiteFixture site)
         {
             this.site = site;
-        }
-
-        private string Database
-        {
-            get { return "Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db"); }
         }
 
         [Fact]
@@ -89,8 +83,8 @@ namespace Web.Tests
         public async Task LinkToAScreenShowsOnlyWithAccessToItsFeature()
         {
             // Role 2 without access to the activity log (feature 9), read-only on luminometers (14).
-            ViewPagesTests.Query(this.Database, "UPDATE PermissionMaster SET Permission = 0 WHERE RoleId = 2 AND FeatureId = 9");
-            ViewPagesTests.Query(this.Database, "UPDATE PermissionMaster SET Permission = 3 WHERE RoleId = 2 AND FeatureId = 14");
+            ViewPagesTests.Query(this.site.Database, "UPDATE PermissionMaster SET Permission = 0 WHERE RoleId = 2 AND FeatureId = 9");
+            ViewPagesTests.Query(this.site.Database, "UPDATE PermissionMaster SET Permission = 3 WHERE RoleId = 2 AND FeatureId = 14");
             try
             {
                 using (var client = this.site.NewClient())
@@ -105,13 +99,13 @@ namespace Web.Tests
             }
             finally
             {
-                ViewPagesTests.Query(this.Database, "UPDATE PermissionMaster SET Permission = 1 WHERE RoleId = 2");
+                ViewPagesTests.Query(this.site.Database, "UPDATE PermissionMaster SET Permission = 1 WHERE RoleId = 2");
             }
         }
 
         private async Task WithWizardDone(Func<HttpClient, Task> walk)
         {
-            var wizard = ViewPagesTests.Query(this.Database, "SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1");
+            var wizard = ViewPagesTests.Query(this.site.Database, "SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1");
             try
             {
                 using (var client = this.site.NewClient())
@@ -123,7 +117,7 @@ namespace Web.Tests
             }
             finally
             {
-                ViewPagesTests.Query(this.Database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", wizard[0], wizard[1]);
+                ViewPagesTests.Query(this.site.Database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", wizard[0], wizard[1]);
             }
         }
     }

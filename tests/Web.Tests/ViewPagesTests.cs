@@ -2,7 +2,6 @@ namespace Web.Tests
 {
     using System.Collections.Generic;
     using System.Data.SQLite;
-    using System.IO;
     using System.Linq;
     using System.Net;
     using System.Net.Http;
@@ -72,7 +71,7 @@ namespace Web.Tests
         public async Task EveryScreenOpensWithoutAnErrorPage()
         {
             var failures = new List<string>();
-            var database = "Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db");
+            var database = this.site.Database;
             var wizard = Query(database, "SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1");
             try
             {
@@ -130,7 +129,7 @@ namespace Web.Tests
             }
         }
 
-        internal static long[] Query(string database, string sql, params long[] values)
+        internal static object[] Query(string database, string sql, params object[] values)
         {
             using (var db = new SQLiteConnection(database).OpenAndReturn())
             using (var command = new SQLiteCommand(sql, db))
@@ -142,7 +141,7 @@ namespace Web.Tests
 
                 using (var row = command.ExecuteReader())
                 {
-                    return row.Read() ? new[] { row.GetInt64(0), row.GetInt64(1) } : null;
+                    return row.Read() ? Enumerable.Range(0, row.FieldCount).Select(row.GetValue).ToArray() : null;
                 }
             }
         }

@@ -69,9 +69,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Configuration.Controllers
             ITimeZoneService service = ServiceHelper.GetServiceChannel<ITimeZoneService>();
 
             // Creating List of items of TimezoneMasterModel
+            OrganizationConfigurationModel configuration = null;
             try
             {
                 List<TimezoneMasterModel> timezoneList = service.GetTimeZones(messageObj);
+                this.ViewBag.TimeZones = timezoneList;
+                configuration = this.ReadOrganizationConfiguration();
 
                 // Localization of DateTime value.
                 string systemTimeZone = TimeZoneInfo.Local.Id;
@@ -91,7 +94,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Configuration.Controllers
                 ViewBag.timezoneSelectedIndex = 0;
             }
 
-            return this.View();
+            return this.View(configuration);
         }
 
         [HttpPost]
