@@ -1,5 +1,6 @@
 namespace Web.Tests
 {
+    using System;
     using System.Collections.Generic;
     using System.Data.SQLite;
     using System.Linq;
@@ -129,7 +130,13 @@ namespace Web.Tests
             }
         }
 
-        internal static object[] Query(string database, string sql, params object[] values)
+        internal static long[] Query(string database, string sql, params long[] values)
+        {
+            var row = Row(database, sql, values.Cast<object>().ToArray());
+            return row == null ? null : new[] { Convert.ToInt64(row[0]), Convert.ToInt64(row[1]) };
+        }
+
+        internal static object[] Row(string database, string sql, params object[] values)
         {
             using (var db = new SQLiteConnection(database).OpenAndReturn())
             using (var command = new SQLiteCommand(sql, db))

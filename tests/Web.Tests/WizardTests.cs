@@ -63,7 +63,7 @@ namespace Web.Tests
                 Assert.Equal(
                     new[] { "/configuration/OrganizationConfiguration/OrganizationConfiguration", "/Masters/User/List", "/Masters/DataMigration/Index", "/Masters/Location/GetLocationDetails", "/Masters/Variable", "/Masters/Variable/DefaultValues", "/Masters/TestPoint", "/Masters/SamplePlan/List", "/Dashboard/Index" },
                     pages);
-                Assert.Equal(new object[] { (short)9, true }, ViewPagesTests.Query(this.site.Database, "SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1"));
+                Assert.Equal(new object[] { (short)9, true }, ViewPagesTests.Row(this.site.Database, "SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1"));
 
                 // The configuration reads back as it was, but for the name, the time zone and its
                 // completion.
@@ -94,7 +94,7 @@ namespace Web.Tests
                 await client.GetAsync("/LogOn/LogOff");
                 await client.PostAsync("/LogOn/LogOn", ViewPagesTests.Form(LogOn));
                 var served = await client.GetByteArrayAsync("/home/GetImage");
-                var stored = ViewPagesTests.Query(this.site.Database, "SELECT Logo, LogoFileName FROM OrganizationImageMaster WHERE OrganizationId = 1");
+                var stored = ViewPagesTests.Row(this.site.Database, "SELECT Logo, LogoFileName FROM OrganizationImageMaster WHERE OrganizationId = 1");
                 Assert.Equal(new object[] { served, "logo.png" }, stored);
             });
         }
@@ -138,11 +138,11 @@ namespace Web.Tests
         // zone, logo and the mail settings file its save writes.
         private async Task KeepingTheSeededOrganization(Func<HttpClient, Task> walk)
         {
-            var organization = ViewPagesTests.Query(this.site.Database, "SELECT CurrentStep, ConfigurationComplete, OrganizationName FROM OrganizationMaster WHERE OrganizationId = 1");
-            var timeZone = ViewPagesTests.Query(this.site.Database, "SELECT TimezoneName FROM OrganizationConfiguration WHERE OrganizationId = 1");
+            var organization = ViewPagesTests.Row(this.site.Database, "SELECT CurrentStep, ConfigurationComplete, OrganizationName FROM OrganizationMaster WHERE OrganizationId = 1");
+            var timeZone = ViewPagesTests.Row(this.site.Database, "SELECT TimezoneName FROM OrganizationConfiguration WHERE OrganizationId = 1");
             var mailSettings = Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/EmailConfig.config");
             var mail = File.ReadAllBytes(mailSettings);
-            ViewPagesTests.Query(this.site.Database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", 1, 0);
+            ViewPagesTests.Row(this.site.Database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", 1, 0);
             try
             {
                 using (var client = this.site.NewClient())
@@ -153,9 +153,9 @@ namespace Web.Tests
             }
             finally
             {
-                ViewPagesTests.Query(this.site.Database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1, OrganizationName = @p2 WHERE OrganizationId = 1", organization);
-                ViewPagesTests.Query(this.site.Database, "UPDATE OrganizationConfiguration SET TimezoneName = @p0 WHERE OrganizationId = 1", timeZone);
-                ViewPagesTests.Query(this.site.Database, "DELETE FROM OrganizationImageMaster");
+                ViewPagesTests.Row(this.site.Database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1, OrganizationName = @p2 WHERE OrganizationId = 1", organization);
+                ViewPagesTests.Row(this.site.Database, "UPDATE OrganizationConfiguration SET TimezoneName = @p0 WHERE OrganizationId = 1", timeZone);
+                ViewPagesTests.Row(this.site.Database, "DELETE FROM OrganizationImageMaster");
                 File.WriteAllBytes(mailSettings, mail);
             }
         }
