@@ -64,7 +64,8 @@ namespace Web.Tests
             }
         }
 
-        private static async Task<string> Post(HttpClient client, string address, params string[] fields)
+        // Posts the fields (name, value, name, value ...) as a form and answers the body.
+        internal static async Task<string> Post(HttpClient client, string address, params string[] fields)
         {
             var pairs = new List<KeyValuePair<string, string>>();
             for (var i = 0; i < fields.Length; i += 2)
