@@ -1,7 +1,6 @@
 namespace Web.Tests
 {
     using System;
-    using System.IO;
     using System.Text.RegularExpressions;
     using System.Threading.Tasks;
     using Xunit;
@@ -23,7 +22,7 @@ namespace Web.Tests
         [Fact]
         public async Task LuminometerIsAddedListedEditedAndDeleted()
         {
-            var database = "Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db");
+            var database = this.site.Database;
             var serial = "SN" + DateTime.Now.Ticks;
             using (var client = this.site.NewClient())
             {

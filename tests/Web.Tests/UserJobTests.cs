@@ -2,7 +2,6 @@ namespace Web.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.IO;
     using System.Net.Http;
     using System.Text.RegularExpressions;
     using System.Threading.Tasks;
@@ -25,7 +24,7 @@ namespace Web.Tests
         [Fact]
         public async Task UserIsAddedListedEditedKeepingItsPlansAndDeleted()
         {
-            var database = "Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db");
+            var database = this.site.Database;
             var wizard = ViewPagesTests.Query(database, "SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1");
             ViewPagesTests.Query(database, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled) VALUES (1, 900, 1, 1, 'User job plan', 1, 1, 0, 0, 0, 0, '2024-01-01 00:00:00', 2, 0, 0)");
             var email = "u" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@spark.com";
