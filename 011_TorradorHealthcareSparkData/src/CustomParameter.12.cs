@@ -45,14 +45,16 @@ namespace Torrador.Healthcare.Spark.Data
                         {
                             // Test points whose mapping group for (organization, point, point
                             // version) has exactly one row use this method as their only method.
-                            // Trashed points are left out.
-                            testPointListMappedSinglyTestMethodManualInActivated = (from testPointMapped in context.TestPointTestMethodMapping.Where(mapping => mapping.OrganizationId == testMethodVersioViewModel.OrganizationId && mapping.TestMethodId == testMethodVersioViewModel.TestMethodId)
+                            // Trashed points are left out. The mappings are read in SQL and each
+                            // one's group and point looked up in memory, as SQLite has no APPLY
+                            // join.
+                            testPointListMappedSinglyTestMethodManualInActivated = (from testPointMapped in context.TestPointTestMethodMapping.Where(mapping => mapping.OrganizationId == testMethodVersioViewModel.OrganizationId && mapping.TestMethodId == testMethodVersioViewModel.TestMethodId).AsEnumerable()
                                                                                     from singlyMappedtestpoints in context.TestPointTestMethodMapping.Where(testPoint => testPoint.OrganizationId == testMethodVersioViewModel.OrganizationId && testPoint.TestPointId == testPointMapped.TestPointId && testPoint.TestPointVersion == testPointMapped.TestPointVersion).GroupBy(testPoint => new { testPoint.OrganizationId, testPoint.TestPointId, testPoint.TestPointVersion }).Where(grp => grp.Count() == 1)
                                                                                     from testpoint in context.TestPointMaster.Where(tstPtMstr => tstPtMstr.OrganizationId == testMethodVersioViewModel.OrganizationId && tstPtMstr.TestPointId == testPointMapped.TestPointId && tstPtMstr.TestPointVersion == testPointMapped.TestPointVersion && tstPtMstr.Status != (int)TestPointStatus.Trashed)
                                                                                     select testpoint).ToList();
                             // Points that are mapped to more than one method are collected here
                             // and filtered in the loop below.
-                            testPointListMappedSinglyTestMethodManualActivated = (from testPointMapped in context.TestPointTestMethodMapping.Where(mapping => mapping.OrganizationId == testMethodVersioViewModel.OrganizationId && mapping.TestMethodId == testMethodVersioViewModel.TestMethodId)
+                            testPointListMappedSinglyTestMethodManualActivated = (from testPointMapped in context.TestPointTestMethodMapping.Where(mapping => mapping.OrganizationId == testMethodVersioViewModel.OrganizationId && mapping.TestMethodId == testMethodVersioViewModel.TestMethodId).AsEnumerable()
                                                                                   from singlyMappedtestpoints in context.TestPointTestMethodMapping.Where(testPoint => testPoint.OrganizationId == testMethodVersioViewModel.OrganizationId && testPoint.TestPointId == testPointMapped.TestPointId && testPoint.TestPointVersion == testPointMapped.TestPointVersion).GroupBy(testPoint => new { testPoint.OrganizationId, testPoint.TestPointId, testPoint.TestPointVersion }).Where(grp => grp.Count() > 1)
                                                                                   from testpoint in context.TestPointMaster.Where(tstPtMstr => tstPtMstr.OrganizationId == testMethodVersioViewModel.OrganizationId && tstPtMstr.TestPointId == testPointMapped.TestPointId && tstPtMstr.TestPointVersion == testPointMapped.TestPointVersion && tstPtMstr.Status != (int)TestPointStatus.Trashed)
                                                                                   select testpoint).ToList();
