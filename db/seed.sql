@@ -24,10 +24,11 @@ INSERT INTO [UserOrganizationRoleMapping] ([UserId], [OrganizationId], [RoleId])
 INSERT INTO [UserPreferences] ([UserId], [PreferredLocale], [CreatedDate], [CreatedBy])
 VALUES (2, 'en-us', '2024-01-01 00:00:00', 2);
 
--- The organization's settings (the set-up wizard's first step edits them): UTC, US number format,
--- 20 minutes of session, 30 days of device data, 013's Constants.DefaultDateFormat.
+-- The organization's settings (the set-up wizard's first step edits them): UTC+00:00 without
+-- summer time (a zone the host lists, which UTC is not), US number format, degrees Celsius (013's
+-- Unit 3), 20 minutes of session, 30 days of device data, 013's Constants.DefaultDateFormat.
 INSERT INTO [OrganizationConfiguration] ([OrganizationId], [TimezoneName], [DateFormat], [NumberFormat], [IsMilitaryTime], [TemperatureUnit], [ChangeTestPointThreshold], [DeleteObjects], [SyncType], [SessionTimeout], [MobileDataStoragePeriod], [RequirePasswordForDevice], [RequireStrongPassword], [CreatedDate], [CreatedBy])
-VALUES (1, 'UTC', 'MM/dd/yyyy', 1, 0, 1, 0, 0, 1, 20, 30, 0, 0, '2024-01-01 00:00:00', 2);
+VALUES (1, 'Atlantic/Reykjavik', 'MM/dd/yyyy', 1, 0, 3, 0, 0, 1, 20, 30, 0, 0, '2024-01-01 00:00:00', 2);
 
 -- The menu (UserModel.Menus; the web app's menu shows ids 1 to 4): resource key and address
 -- relative to the web app's root.
@@ -105,7 +106,8 @@ VALUES (1, 4, 'UXL 100 (Surface ATP)', 'UXL100', 1, 150, 300, 2, 0),
        (7, 4, 'Chemical residue', 'Chemical', 0, NULL, NULL, 1, 3);
 
 -- Countries and time zones the location and organization forms offer. Time zone ids are the
--- host's (IANA) ids, which TimeZoneInfo finds here; UTC is the organization's default.
+-- host's (IANA) ids, which TimeZoneInfo finds here; UTC is the zone of results where no plant or
+-- organization names one.
 INSERT INTO [CountryMaster] ([CountryId], [CountryName])
 VALUES (1, 'Australia'), (2, 'Brazil'), (3, 'Canada'), (4, 'China'), (5, 'France'), (6, 'Germany'),
        (7, 'India'), (8, 'Japan'), (9, 'Mexico'), (10, 'United Kingdom'), (11, 'United States');
@@ -124,7 +126,8 @@ VALUES (1, 'UTC', '(UTC) Coordinated Universal Time', 'UTC', NULL, 0),
        (11, 'Asia/Kolkata', '(UTC+05:30) Chennai, Kolkata, Mumbai, New Delhi', 'IST', 'India', 330),
        (12, 'Asia/Shanghai', '(UTC+08:00) Beijing, Chongqing, Hong Kong, Urumqi', 'CST', 'China', 480),
        (13, 'Asia/Tokyo', '(UTC+09:00) Osaka, Sapporo, Tokyo', 'JST', 'Japan', 540),
-       (14, 'Australia/Sydney', '(UTC+10:00) Canberra, Melbourne, Sydney', 'AEST', 'Australia', 600);
+       (14, 'Australia/Sydney', '(UTC+10:00) Canberra, Melbourne, Sydney', 'AEST', 'Australia', 600),
+       (15, 'Atlantic/Reykjavik', '(UTC+00:00) Monrovia, Reykjavik', 'GMT', NULL, 0);
 
 INSERT INTO [CountryTimezoneMapping] ([CountryId], [TimezoneId])
 VALUES (1, 14), (2, 7), (3, 2), (3, 3), (3, 4), (3, 5), (4, 12), (5, 10), (6, 9), (7, 11), (8, 13), (9, 6),
