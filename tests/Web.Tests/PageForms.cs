@@ -3,7 +3,6 @@ namespace Web.Tests
     using System;
     using System.Collections.Generic;
     using System.Data.SQLite;
-    using System.IO;
     using System.Linq;
     using System.Net;
     using System.Net.Http;
@@ -90,8 +89,7 @@ namespace Web.Tests
         // The first row the query finds in the services' database, as text.
         public static string[] Row(WebSiteFixture site, string sql, params object[] values)
         {
-            var database = "Data Source=" + Path.Combine(site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db");
-            using (var db = new SQLiteConnection(database).OpenAndReturn())
+            using (var db = new SQLiteConnection(site.Database).OpenAndReturn())
             using (var command = new SQLiteCommand(sql, db))
             {
                 for (var i = 0; i < values.Length; i++)
