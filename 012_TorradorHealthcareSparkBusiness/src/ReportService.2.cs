@@ -90,6 +90,8 @@ namespace Torrador.Healthcare.Spark.Business
                    
                     List<DashBoardView> dashboardViewFinalTest = new List<DashBoardView>();
                     additionalFilter.LocationId = dashboardCustomEntity.LocationHierarchy.ToArray();
+                    // Without locations of its own, the additional filter takes those of the plants.
+                    locationList = locationList ?? additionalFilter.LocationId.ToList();
                     //// Get the final tests for the results matching the additional filter conditions.
                     if (additionalFilter.IncludeOnlyFinalTest)
                     {

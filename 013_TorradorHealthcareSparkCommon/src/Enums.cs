@@ -245,10 +245,9 @@ namespace Torrador.Healthcare.Spark.Common
         Email,
 
         /// <summary>
-        /// Delivered to a SharePoint site.
+        /// The web app's name for Email (the schedule keeps its recipients for it).
         /// </summary>
-        [Description("SharePoint")]
-        SharePoint,
+        SharePoint = Email,
 
         /// <summary>
         /// The business services' name for Save.

@@ -12,9 +12,8 @@ namespace Torrador.Healthcare.Spark.Common
         [Description("Pdf")]
         Pdf = 2,
 
-        /// <summary>The sync manager's (CleanTrace) report format.</summary>
-        [Description("CleanTrace")]
-        CleanTrace = 3,
+        /// <summary>The business services' name for Csv (the scheduled mail's CSV attachment).</summary>
+        CleanTrace = Csv,
 
         CSV = Csv,
         PDF = Pdf

@@ -13,8 +13,7 @@ namespace Torrador.Healthcare.Spark.Common
         [Description("Report")]
         Report = 2,
 
-        /// <summary>A report scheduled for the sync manager (CleanTrace).</summary>
-        [Description("CleanTraceReport")]
-        CleanTraceReport = 3
+        /// <summary>The business services' name for Report (the reports ExecuteScheduler runs).</summary>
+        CleanTraceReport = Report
     }
 }

@@ -2,7 +2,6 @@ namespace Web.Tests
 {
     using System.Collections;
     using System.Collections.Generic;
-    using System.Data.SQLite;
     using System.IO;
     using System.Linq;
     using System.Net.Http;
@@ -12,8 +11,8 @@ namespace Web.Tests
     using Xunit;
 
     /// <summary>
-    /// The dashboard over results a luminometer gave (TestResultService.AddTestResult, as the sync
-    /// manager calls it), through the dashboard page's forms.
+    /// The dashboard and the reports over results a luminometer gave (TestResultService.AddTestResult,
+    /// as the sync manager calls it), through their pages' forms.
     /// </summary>
     [Collection(WebSiteCollection.Name)]
     public class DashboardJobTests
@@ -28,97 +27,152 @@ namespace Web.Tests
         }
 
         [Fact]
-        public async Task DashboardNumbersFollowTheResultsForTheDatesAndLocationsChosen()
+        public Task DashboardNumbersFollowTheResultsForTheDatesAndLocationsChosen()
         {
-            var database = "Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db");
-            var wizard = ViewPagesTests.Query(database, "SELECT CurrentStep, ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1");
-            try
+            return this.WithResults(async (client, plan, sink, zone) =>
             {
-                using (var client = this.site.NewClient())
+                await client.GetAsync("/Dashboard/Index");
+                const string Filter = "TimePeriod=5&DateOptionSelected=11&StartDate=03-02-2020&EndDate=03-03-2020&ResultFilter=1&SelectAllSamplePlans=true&SelectdAllTestTypes=true&SelectAllUser=true&ClientTimeOffset=0&isGlobalFilterChanged=true&applyGlobalFilter=false&additionalFilter.IncludeRetest=false";
+                var all = await Post(client, "/Dashboard/GetDashboardDetail", Filter + "&SelectedAllPlants=true");
+                Assert.Equal(new object[] { 5, 1, 1, 3 }, new[] { all["TotalPointsCount"], all["PassedPointsCount"], all["CautionPointsCount"], all["FailedPointsCount"] });
+                Assert.Equal(new[] { "Dash Sink 66.67", "Dash Mixer 50" }, Rows(all["AllTopFailures"]).Select(x => x["TestPointName"] + " " + x["FailedPercentage"]));
+                var grid = Rows(all["TestPlanData"]).Where(x => (int)x["TestPlanId"] == plan).Select(x => x["LocationId"] + ":" + x["TotalTests"] + "/" + x["FailCount"]);
+                Assert.Equal(new[] { "1:3/2", zone + ":2/1" }, grid);
+
+                var drillDown = await Post(client, "/Dashboard/GetSamplePlanResultDetails", "samplePlanId=" + plan + "&locationId=" + zone + "&ResultFilter=1&ClientTimeOffset=0");
+                Assert.Equal(new[] { "350", "200" }, Rows(drillDown["SamplePlanInfo"]).Select(x => x["LastResultValue"]));
+                var testType = (string)Rows(drillDown["SamplePlanInfo"]).First()["TestTypeName"];
+                var chart = await Post(client, "/Dashboard/GetTestPointChartData", "samplePlanId=" + plan + "&SamplePlanArray=" + plan + "&LocationPlantArray=1&testPointUniqueId=" + sink + "&testTypeName=" + testType + "&StartDate=03-02-2020&EndDate=03-03-2020&ResultFilter=1&ClientTimeOffset=0");
+                Assert.Equal(new object[] { 400d, 380d, 50d }, Rows(chart["LineChartData"]).Select(x => (object)System.Convert.ToDouble(x["ResultValue"])));
+
+                var atZone = await Post(client, "/Dashboard/GetDashboardDetail", Filter + "&LocationPlantArray=" + zone);
+                Assert.Equal(new object[] { 2, 1 }, new[] { atZone["TotalPointsCount"], atZone["FailedPointsCount"] });
+                var secondDay = await Post(client, "/Dashboard/GetDashboardDetail", Filter.Replace("02-2020", "03-2020") + "&SelectedAllPlants=true");
+                Assert.Equal(3, secondDay["TotalPointsCount"]);
+            });
+        }
+
+        [Fact]
+        public Task ReportIsRunSavedGivenAsPdfAndCsvMailedAndScheduled()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "spark-mail-" + System.Guid.NewGuid().ToString("N"));
+            var mailSink = ServicesFoundationTests.StartSink(this.site.Root, folder);
+            return this.WithResults(async (client, plan, sink, zone) =>
+            {
+                // The report page's run, then its save form (dates and locations), then the saved report's PDF and CSV.
+                const string Dates = "DateOptionSelected=11&TimePeriod=5&ResultFilter=1&ClientTimeOffset=0&StartDate=03-02-2020&EndDate=03-03-2020&additionalFilter.LocationId=1&additionalFilter.LocationId=";
+                var run = await Post(client, "/Masters/Report/GetDashboardDetail", Dates + zone + "&requestedData=11");
+                var firstTests = Rows(Rows(run["ResultOverview"]).First()["ResultGraph"]).Single();
+                Assert.Equal(new object[] { 1, 1, 3 }, new[] { firstTests["PassedCount"], firstTests["CautionCount"], firstTests["FailedCount"] });
+                var saved = await Post(client, "/Masters/Report/SaveDashboardFilter", Dates + zone + "&OrganizationId=1&reportId=0&reportType=1&reportName=Dash Report&markAsFavorite=false");
+                await client.PostAsync("/Masters/Report/LoadFilterToSession", ViewPagesTests.Form("reportFilterId=" + saved["ReportFilterId"]));
+                await client.PostAsync("/Masters/Report/CreatePDFSession", ViewPagesTests.Form("requestedData=1&reportOperation=0&preferSessionData=true"));
+                Assert.StartsWith("%PDF", await client.GetStringAsync("/Masters/Report/SendPDF"));
+                await client.PostAsync("/Masters/Report/LoadCSVFilterToSession", ViewPagesTests.Form("reportName=Dash Report&OrganizationId=1&UserId=2&StartDate=03-02-2020&EndDate=03-03-2020&TimePeriod=5&ClientTimeOffset=0"));
+                var csv = await client.GetStringAsync("/Masters/Report/GetCSVFile");
+                Assert.Equal(5, csv.Split('\n').Count(line => line.Contains("\"Dash Plan\"")));
+
+                // Mailed from the print page, then scheduled for the administrator and run as a scheduler tick runs it.
+                await client.GetAsync("/Masters/Report/ReportPrint?reportId=" + saved["ReportFilterId"] + "&reportName=Dash Report");
+                await client.PostAsync("/Masters/Report/EmailPdf", ViewPagesTests.Form("reportId=" + saved["ReportFilterId"]));
+                var mailed = await Post(client, "/Masters/Report/SendReportMail", "reportId=" + saved["ReportFilterId"] + "&reportName=Dash Report&reportType=1&markAsFavorite=false&isGlobalFilterChanged=false");
+                Assert.Equal("Mail sent successfully", mailed["SuccessMessage"]);
+                await client.PostAsync("/Masters/ScheduleReport/SaveReportSchedule", ViewPagesTests.Form("reportschedule=true&scheduleModel.OrganizationId=1&scheduleModel.CreatedBy=2&scheduleModel.ScheduleType=2&scheduleModel.ScheduleSourceId=" + saved["ReportFilterId"]
+                    + "&scheduleModel.ScheduleSourceName=Dash Report&scheduleModel.DeliveryOption=2&scheduleModel.ScheduleFormat=1,2&scheduleModel.PdfSection=1,2,3,4&scheduleModel.SchedulePatternType=1&scheduleModel.ScheduleStartDateTime=2020-03-01&scheduleModel.ScheduleIsEnabled=true&scheduleModel.RecipientsId=2"));
+                await Call("ReportService", "ExecuteScheduler", new object());
+                var mails = Directory.GetFiles(folder, "*.eml").Select(File.ReadAllText).ToList();
+                Assert.Contains(mails, mail => mail.Contains("Dash_Report") && mail.Contains("_Email.pdf"));
+                Assert.Contains(mails, mail => mail.Contains("_CleanTrace_ScheduleReport.csv") && mail.Contains("_CleanTrace_ScheduleReport.pdf"));
+            }, "DELETE FROM ScheduleDefinitionMaster WHERE ScheduleName LIKE 'Dash Report%'", "DELETE FROM ReportFilterMaster WHERE FilterName LIKE 'Dash Report%'").ContinueWith(job =>
+            {
+                mailSink.Kill();
+                job.GetAwaiter().GetResult();
+            });
+        }
+
+        // Gives the results (below) and runs the job as the administrator with the set-up wizard done; then removes them.
+        private Task WithResults(System.Func<HttpClient, int, int, int, Task> job, params string[] cleanUp)
+        {
+            return PageForms.WithWizardDone(this.site, async () =>
+            {
+                try
                 {
-                    await client.PostAsync("/LogOn/LogOn", ViewPagesTests.Form("UserName=admin@spark.local&Password=Spark@123"));
-                    await client.PostAsync("/Masters/SamplePlan/UpdateCurrentStep", ViewPagesTests.Form("currentStep=9"));
-                    await client.PostAsync("/LogOn/LogOn", ViewPagesTests.Form("UserName=admin@spark.local&Password=Spark@123"));
-
-                    // Two test points (the plant, and a zone below it) in one sample plan.
-                    const string Zone = "SELECT COALESCE(MAX(LocationId), 0), 0 FROM LocationMaster WHERE LocationName = 'Dash Zone'";
-                    if (ViewPagesTests.Query(database, Zone)[0] == 0)
+                    using (var client = await PageForms.LogOn(this.site))
                     {
-                        await client.GetAsync("/Masters/Location/GetLocationDetails");
-                        await client.PostAsync("/Masters/Location/AddLocationChildren", ViewPagesTests.Form("LocationId=1&LocationName=Dash Zone&countryId=0&TimeZone=UTC"));
-                    }
-
-                    var zone = (int)ViewPagesTests.Query(database, Zone)[0];
-                    foreach (var point in new[] { "Dash Sink&SelectedLocationIds=1", "Dash Mixer&SelectedLocationIds=" + zone })
-                    {
-                        await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", ViewPagesTests.Form("TestPointName=" + point + "&Status=1&IsCurrent=true&TestPointVersion=1&SelectedTestTypes=1"));
-                    }
-
-                    var sink = (int)ViewPagesTests.Query(database, "SELECT MAX(TestPointId), 0 FROM TestPointMaster WHERE TestPointName = 'Dash Sink'")[0];
-                    var mixer = (int)ViewPagesTests.Query(database, "SELECT MAX(TestPointId), 0 FROM TestPointMaster WHERE TestPointName = 'Dash Mixer'")[0];
-                    var plan = (int)ViewPagesTests.Query(database, "SELECT MAX(TestPlanId) + 1, 0 FROM TestPlanMaster")[0];
-                    ViewPagesTests.Query(database, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, LocationId, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled) VALUES (1, @p0, 1, 1, 'Dash Plan', 1, 1, 1, 0, 0, 0, 0, '2024-01-01', 2, 0, 0)", plan);
-
-                    // Sink fails twice and passes once, Mixer is a caution and a fail, on two days.
-                    var workflow = await SignInAsSyncManager(database);
-                    var results = new[] { new[] { sink, 1, 3, 400, 1 }, new[] { sink, 1, 3, 380, 2 }, new[] { mixer, zone, 2, 200, 1 }, new[] { sink, 1, 1, 50, 2 }, new[] { mixer, zone, 3, 350, 2 } };
-                    for (var i = 0; i < results.Length; i++)
-                    {
-                        var r = results[i];
-                        var date = "2020-03-0" + (r[4] + 1) + "T08:0" + i + ":00.000Z";
-                        var measurement = new Dictionary<string, object>
+                        // Two test points (the plant, and a zone below it) in one sample plan.
+                        const string Zone = "SELECT COALESCE(MAX(LocationId), 0) FROM LocationMaster WHERE LocationName = 'Dash Zone'";
+                        if (this.Id(Zone) == 0)
                         {
-                            { "TestPlanId", plan }, { "TestPlanName", "Dash Plan" }, { "SerialNo", "TKK532" }, { "PlanLocationId", 1 }, { "TestPointId", r[0] },
-                            { "TestPointName", r[0] == sink ? "Dash Sink" : "Dash Mixer" }, { "TestPointLocationId", r[1] }, { "TestPointLocationName", "x" },
-                            { "TestId", 1 }, { "Result", r[2] }, { "ResultValue", r[3] }, { "ResultDate", date }, { "CapturedLMResultDate", date }, { "OpenedDate", date },
-                            { "ResultTakenBy", 2 }, { "OpenedBy", 2 }, { "TimeZoneName", "UTC" }
-                        };
-                        await Call("TestResultService", "AddTestResult", new { messageDetails = new { Source = workflow }, language = "en-US", testResultData = measurement, commentText = "", customParameterData = new object[0] });
+                            await client.GetAsync("/Masters/Location/GetLocationDetails");
+                            await client.PostAsync("/Masters/Location/AddLocationChildren", ViewPagesTests.Form("LocationId=1&LocationName=Dash Zone&countryId=0&TimeZone=UTC"));
+                        }
+
+                        var zone = this.Id(Zone);
+                        foreach (var point in new[] { "Dash Sink&SelectedLocationIds=1", "Dash Mixer&SelectedLocationIds=" + zone })
+                        {
+                            await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", ViewPagesTests.Form("TestPointName=" + point + "&Status=1&IsCurrent=true&TestPointVersion=1&SelectedTestTypes=1"));
+                        }
+
+                        var sink = this.Id("SELECT MAX(TestPointId) FROM TestPointMaster WHERE TestPointName = 'Dash Sink'");
+                        var mixer = this.Id("SELECT MAX(TestPointId) FROM TestPointMaster WHERE TestPointName = 'Dash Mixer'");
+
+                        // The plan, made through the sample plan pages with both points and the administrator.
+                        await client.GetAsync("/Masters/SamplePlan/Create");
+                        await client.PostAsync("/Masters/SamplePlan/UpdateSelectedTestpointSession", ViewPagesTests.Form("selectedIds=" + sink + "&selectedIds=" + mixer));
+                        await client.PostAsync("/Masters/SamplePlan/SaveSamplePlanDataInMemory", ViewPagesTests.Form("TestPlanName=Dash Plan&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true&TestPlanVersion=1&testPointsInPlan[0]=" + sink + "&testPointsInPlan[1]=" + mixer));
+                        await client.GetAsync("/Masters/SamplePlan/AssignUser");
+                        await client.PostAsync("/Masters/SamplePlan/SaveAssignedUsersInSession", ViewPagesTests.Form("selectedUserId=2"));
+                        await client.GetAsync("/Masters/SamplePlan/Schedule");
+                        await client.PostAsync("/Masters/SamplePlan/SaveSamplePlanModelDetails", ViewPagesTests.Form("AssignedUserIDsList=2&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true&TestPlanVersion=1"));
+                        var plan = this.Id("SELECT MAX(TestPlanId) FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan'");
+
+                        // Sink fails twice and passes once, Mixer is a caution and a fail, on two days.
+                        var workflow = await this.SignInAsSyncManager();
+                        var databaseId = PageForms.Row(this.site, "SELECT DBId FROM TestPlanMaster WHERE TestPlanId = " + plan)[0];
+                        var results = new[] { new[] { sink, 1, 3, 400, 1 }, new[] { sink, 1, 3, 380, 2 }, new[] { mixer, zone, 2, 200, 1 }, new[] { sink, 1, 1, 50, 2 }, new[] { mixer, zone, 3, 350, 2 } };
+                        for (var i = 0; i < results.Length; i++)
+                        {
+                            var r = results[i];
+                            var date = "2020-03-0" + (r[4] + 1) + "T08:0" + i + ":00.000Z";
+                            var measurement = new Dictionary<string, object>
+                            {
+                                { "TestPlanId", plan }, { "TestPlanName", "Dash Plan" }, { "DatabaseId", databaseId }, { "SerialNo", "TKK532" }, { "PlanLocationId", 1 }, { "TestPointId", r[0] },
+                                { "TestPointName", r[0] == sink ? "Dash Sink" : "Dash Mixer" }, { "TestPointLocationId", r[1] }, { "TestPointLocationName", "x" },
+                                { "TestId", 1 }, { "Result", r[2] }, { "ResultValue", r[3] }, { "ResultDate", date }, { "CapturedLMResultDate", date }, { "OpenedDate", date },
+                                { "ResultTakenBy", 2 }, { "OpenedBy", 2 }, { "TimeZoneName", "UTC" }
+                            };
+                            await Call("TestResultService", "AddTestResult", new { messageDetails = new { Source = workflow }, language = "en-US", testResultData = measurement, commentText = "", customParameterData = new object[0] });
+                        }
+
+                        await job(client, plan, sink, zone);
                     }
-
-                    await client.GetAsync("/Dashboard/Index");
-                    const string Filter = "TimePeriod=5&DateOptionSelected=11&StartDate=03-02-2020&EndDate=03-03-2020&ResultFilter=1&SelectAllSamplePlans=true&SelectdAllTestTypes=true&SelectAllUser=true&ClientTimeOffset=0&isGlobalFilterChanged=true&applyGlobalFilter=false&additionalFilter.IncludeRetest=false";
-                    var all = await Post(client, "/Dashboard/GetDashboardDetail", Filter + "&SelectedAllPlants=true");
-                    Assert.Equal(new object[] { 5, 1, 1, 3 }, new[] { all["TotalPointsCount"], all["PassedPointsCount"], all["CautionPointsCount"], all["FailedPointsCount"] });
-                    Assert.Equal(new[] { "Dash Sink 66.67", "Dash Mixer 50" }, Rows(all["AllTopFailures"]).Select(x => x["TestPointName"] + " " + x["FailedPercentage"]));
-                    var grid = Rows(all["TestPlanData"]).Where(x => (int)x["TestPlanId"] == plan).Select(x => x["LocationId"] + ":" + x["TotalTests"] + "/" + x["FailCount"]);
-                    Assert.Equal(new[] { "1:3/2", zone + ":2/1" }, grid);
-
-                    var drillDown = await Post(client, "/Dashboard/GetSamplePlanResultDetails", "samplePlanId=" + plan + "&locationId=" + zone + "&ResultFilter=1&ClientTimeOffset=0");
-                    Assert.Equal(new[] { "350", "200" }, Rows(drillDown["SamplePlanInfo"]).Select(x => x["LastResultValue"]));
-                    var testType = (string)Rows(drillDown["SamplePlanInfo"]).First()["TestTypeName"];
-                    var chart = await Post(client, "/Dashboard/GetTestPointChartData", "samplePlanId=" + plan + "&SamplePlanArray=" + plan + "&LocationPlantArray=1&testPointUniqueId=" + sink + "&testTypeName=" + testType + "&StartDate=03-02-2020&EndDate=03-03-2020&ResultFilter=1&ClientTimeOffset=0");
-                    Assert.Equal(new object[] { 400d, 380d, 50d }, Rows(chart["LineChartData"]).Select(x => (object)System.Convert.ToDouble(x["ResultValue"])));
-
-                    var atZone = await Post(client, "/Dashboard/GetDashboardDetail", Filter + "&LocationPlantArray=" + zone);
-                    Assert.Equal(new object[] { 2, 1 }, new[] { atZone["TotalPointsCount"], atZone["FailedPointsCount"] });
-                    var secondDay = await Post(client, "/Dashboard/GetDashboardDetail", Filter.Replace("02-2020", "03-2020") + "&SelectedAllPlants=true");
-                    Assert.Equal(3, secondDay["TotalPointsCount"]);
                 }
-            }
-            finally
-            {
-                ViewPagesTests.Query(database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", wizard[0], wizard[1]);
-                ViewPagesTests.Query(database, "DELETE FROM TestPointResult WHERE ResultId IN (SELECT ResultId FROM TestPlanResult WHERE TestPlanName = 'Dash Plan')");
-                ViewPagesTests.Query(database, "DELETE FROM TestPlanResult WHERE TestPlanName = 'Dash Plan'");
-                ViewPagesTests.Query(database, "DELETE FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan'");
-            }
+                finally
+                {
+                    foreach (var sql in cleanUp.Concat(new[] { "DELETE FROM TestPointResult WHERE ResultId IN (SELECT ResultId FROM TestPlanResult WHERE TestPlanName = 'Dash Plan')", "DELETE FROM TestPlanResult WHERE TestPlanName = 'Dash Plan'",
+                        "DELETE FROM TestPlanTestPointMapping WHERE TestPlanId IN (SELECT TestPlanId FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan')", "DELETE FROM TestPlanUserMapping WHERE TestPlanId IN (SELECT TestPlanId FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan')",
+                        "DELETE FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan'" }))
+                    {
+                        PageForms.Row(this.site, sql + "; SELECT changes()");
+                    }
+                }
+            });
+        }
+
+        private int Id(string sql)
+        {
+            return int.Parse(PageForms.Row(this.site, sql)[0]);
         }
 
         // EstablishConnection and AuthenticateUser as the sync manager (SPARK_SM) sends them; the
         // password goes encrypted, as the administrator's is stored.
-        private static async Task<string> SignInAsSyncManager(string database)
+        private async Task<string> SignInAsSyncManager()
         {
             var version = new { Major = "0001", Minor = "0000", Build = "0000", Release = "0000" };
             var platform = new { RootEvent = "FSD", ConnectionTime = "2020/03/02 8:00:00", VersionInfo = version, ProductInfo = new { SerialNo = "TKK532", ModelNo = "" } };
             var connection = await Call("EstablishConnectionService", "EstablishConnection", new { messageDetails = new { Type = "EstablishConnection", Source = "SPARK_SM" }, interfaceInfo = version, platformInfo = platform });
             var workflow = (string)connection["Destination"];
-            string password;
-            using (var db = new SQLiteConnection(database).OpenAndReturn())
-            {
-                password = (string)new SQLiteCommand("SELECT Password FROM UserMaster WHERE LoginName = 'admin@spark.local'", db).ExecuteScalar();
-            }
-
+            var password = PageForms.Row(this.site, "SELECT Password FROM UserMaster WHERE LoginName = 'admin@spark.local'")[0];
             await Call("UserAuthentication", "AuthenticateUser", new { messageDetails = new { Source = workflow }, userInformation = new { UserName = "admin@spark.local", Password = password, RequestType = 1 }, language = "en-US" });
             return workflow;
         }
@@ -130,7 +184,10 @@ namespace Web.Tests
                 var response = await client.PostAsync(Services + service + ".svc/" + operation, new StringContent(Json.Serialize(body), Encoding.UTF8, "application/json"));
                 var text = await response.Content.ReadAsStringAsync();
                 Assert.True(response.IsSuccessStatusCode, operation + ": " + text);
-                return (Dictionary<string, object>)Json.Deserialize<Dictionary<string, object>>(text)[operation + "Result"];
+                // A void operation answers {}.
+                object result;
+                Json.Deserialize<Dictionary<string, object>>(text).TryGetValue(operation + "Result", out result);
+                return (Dictionary<string, object>)result;
             }
         }
 
