@@ -4,9 +4,12 @@ namespace Scheduler.Tests
     using System;
     using System.Collections.Generic;
     using System.Data.SQLite;
+    using System.Diagnostics;
     using System.IO;
     using System.Linq;
+    using System.Net.Sockets;
     using System.Reflection;
+    using System.Threading;
     using System.Xml.Linq;
     using TORRADOR.Healthcare.Spark.WindowsServices;
     using Torrador.Healthcare.Spark.Common;
@@ -52,32 +55,47 @@ namespace Scheduler.Tests
         }
 
         [Fact]
-        public void OneTickReachesEachServiceCallAndDoesItsWork()
+        public void OneTickDoesEachTasksWork()
         {
             var now = DateTime.UtcNow;
             var oldLogs = Directory.CreateDirectory(Path.Combine(this.folder, "applogs", "Old"));
             File.WriteAllText(Path.Combine(oldLogs.FullName, "old.log"), "old");
             Directory.SetLastWriteTimeUtc(oldLogs.FullName, now.AddYears(-2));
             var recentLogs = Directory.CreateDirectory(Path.Combine(this.folder, "applogs", "Recent"));
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string admin = "admin" + tag + "@spark.org", expired = "expired" + tag + "@spark.org", soon = "soon" + tag + "@spark.org";
+            string plan = "Plan " + tag, device = "SN" + tag;
 
             using (var db = this.Open())
             {
-                Execute(db, "INSERT INTO UserMaster (LoginName, FirstName, LastName, Email, Status, DefaultOrganization, CurrentRole, ResetPassword, IsLoginRequired, IsEnableLuminometerPin, PreferencesSet, IsUserNotifiedForPasswordExpiry, LastChangePasswordDate, IsDashboardLoaded, CreatedDate, CreatedBy) VALUES ('expired@spark.local', 'Expired', 'Password', 'expired@spark.local', @p0, 1, 2, 0, 1, 0, 1, 0, @p1, 0, @p1, 2)", (short)UserStatus.Active, now.AddMonths(-7));
-                long userId = Scalar(db, "SELECT last_insert_rowid()");
+                // An administrator (role 3, level 4), to whom the notices go; a user whose password
+                // is older than six months and one whose password expires in five days.
+                long adminId = AddUser(db, admin, 3, null);
+                long expiredId = AddUser(db, expired, 2, now.AddMonths(-7));
+                long soonId = AddUser(db, soon, 2, now.AddMonths(-6).AddDays(5));
 
-                // A sample plan on a schedule whose collection three days ago has no result.
+                // A daily plan whose collection three days ago has no result and which is due today.
                 long planId = Scalar(db, "SELECT IFNULL(MAX(TestPlanId), 0) + 1 FROM TestPlanMaster WHERE OrganizationId = 1");
                 long scheduleId = Scalar(db, "SELECT IFNULL(MAX(ScheduleId), 0) + 1 FROM ScheduleDefinitionMaster WHERE OrganizationId = 1");
-                long missedId = Scalar(db, "SELECT IFNULL(MAX(ReportScheduleId), 0) + 1 FROM SamplePlanSchedule WHERE OrganizationId = 1");
-                Execute(db, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled) VALUES (1, @p0, 1, 1, 'Scheduled plan', 1, 1, 0, 0, 0, 1, @p1, 2, 0, 1)", planId, now);
-                Execute(db, "INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleName, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions) VALUES (1, @p0, 'Scheduled plan', 1, 1, @p1, '08:00', 0, @p1, @p2, 0, @p1, 2, 0)", scheduleId, now.AddDays(-10), planId);
-                Execute(db, "INSERT INTO SamplePlanSchedule (OrganizationId, ReportScheduleId, ScheduleDefinitionMasterId, ScheduleDate, IsMissingNotificationSend, IsScheduledNotificationSend) VALUES (1, @p0, @p1, @p2, 0, 0)", missedId, scheduleId, now.AddDays(-3));
+                string today = Text(now.Date.AddHours(8));
+                Execute(db, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled) VALUES (1, @p0, 1, 1, @p1, 1, 1, 0, 0, 0, 1, @p2, 2, 0, 1)", planId, plan, Text(now.AddDays(-10)));
+                Execute(db, "INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleName, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions, DailyInterval, OccuranceCount) VALUES (1, @p0, @p1, 1, 1, @p2, '08:00:00', 1, @p2, @p3, 0, @p2, 2, 0, 1, 1)", scheduleId, plan, Text(now.Date.AddDays(-3).AddHours(8)), planId);
+                Execute(db, "INSERT INTO SamplePlanSchedule (OrganizationId, ReportScheduleId, ScheduleDefinitionMasterId, ScheduleDate, IsMissingNotificationSend, IsScheduledNotificationSend) SELECT 1, IFNULL(MAX(ReportScheduleId), 0) + 1, @p0, @p1, 0, 0 FROM SamplePlanSchedule WHERE OrganizationId = 1", scheduleId, Text(now.Date.AddDays(-3).AddHours(8)));
+                Execute(db, "INSERT INTO SamplePlanSchedule (OrganizationId, ReportScheduleId, ScheduleDefinitionMasterId, ScheduleDate, IsMissingNotificationSend, IsScheduledNotificationSend) SELECT 1, IFNULL(MAX(ReportScheduleId), 0) + 1, @p0, @p1, 0, 0 FROM SamplePlanSchedule WHERE OrganizationId = 1", scheduleId, today);
 
-                // A workflow (a client's session with the services) last used two days ago.
+                // A result of the plan five days ago, due for archival; a device last synced 40 days
+                // ago (the organization keeps 30); a workflow (a client's session) last used two days ago.
+                Execute(db, "INSERT INTO TestPlanResult (OrganizationId, TestPlanId, TestPlanVersion, TestPlanName, LocationId, LocationVersion, Status, OpenedDate, OpenedBy) VALUES (1, @p0, 1, @p1, 1, 1, 1, @p2, 2)", planId, plan, Text(now.AddDays(-5)));
+                long resultId = Scalar(db, "SELECT last_insert_rowid()");
+                Execute(db, "INSERT INTO ArchivalMaster (OrganizationId, StartDate, EndDate, ScheduleOn, SamplePlan, ArchivalStatus, IsAlive, CreatedDate, CreatedBy) VALUES (1, @p0, @p1, @p1, @p2, 0, 1, @p1, 2)", Text(now.AddDays(-10)), Text(now.AddHours(-1)), planId.ToString());
+                long archivalId = Scalar(db, "SELECT last_insert_rowid()");
+                Execute(db, "INSERT INTO DeviceSyncDetails (OrganizationId, DeviceSerialNumber, DeviceName, LastSyncTime, SyncMode, SyncBy, IsAdminNotified) VALUES (1, @p0, 'Kitchen', @p1, 1, 2, 0)", device, Text(now.AddDays(-40)));
                 var workflowId = Guid.NewGuid();
                 Execute(db, "INSERT INTO WorkFlowMaster (WorkFlowId, RequestorIdentifier, ConsumerSource, OrganizationId, IsAuthenticated, CreatedDate, LastUsedDate) VALUES (@p0, 'admin@spark.local', 'SPARK_WEBAPP', 1, 1, @p1, @p1)", workflowId, now.AddDays(-2));
-                long lastRun = Scalar(db, "SELECT IFNULL(MAX(Id), 0) FROM ServiceRunLog");
 
+                string mailFolder = Path.Combine(this.folder, "mail");
+                Directory.CreateDirectory(mailFolder);
+                var sink = StartSink(this.services.Root, mailFolder);
                 try
                 {
                     var requests = this.RequestsDuring(() => this.RunTick(null));
@@ -91,20 +109,36 @@ namespace Scheduler.Tests
                         Assert.Contains(requests, line => line.Contains("\"POST " + operation + " HTTP/1.1\" 200 "));
                     }
 
-                    Assert.Equal((long)UserStatus.Locked, Scalar(db, "SELECT Status FROM UserMaster WHERE UserId = @p0", userId));
-                    Assert.Equal(1, Scalar(db, "SELECT IsMissingNotificationSend FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ReportScheduleId = @p0", missedId));
+                    // Each task's rows, mails and folders.
+                    var mails = Directory.GetFiles(mailFolder, "*.eml").Select(File.ReadAllText).ToList();
+                    Func<string, string, string> mail = (to, subject) => Assert.Single(mails, text => text.Contains("To: " + to + "\r\n") && text.Contains("Subject: " + subject + "\r\n"));
+                    Assert.Equal((long)UserStatus.Locked, Scalar(db, "SELECT Status FROM UserMaster WHERE UserId = @p0", expiredId));
+                    Assert.Equal((long)UserStatus.Active, Scalar(db, "SELECT Status FROM UserMaster WHERE UserId = @p0", soonId));
+                    mail(expired, "Password Expiration");
+                    mail(soon, "Password Expiration");
+                    Assert.Equal(1, Scalar(db, "SELECT IsUserNotifiedForPasswordExpiry FROM UserMaster WHERE UserId = @p0", soonId));
+                    Assert.True(Scalar(db, "SELECT COUNT(*) FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0 AND ScheduleDate > @p1", scheduleId, today) > 0);
+                    Assert.Contains(plan, mail(admin, "Missed Schedule"));
+                    Assert.Contains(plan, mail(admin, "Today's Schedule"));
                     Assert.Equal(0, Scalar(db, "SELECT COUNT(*) FROM WorkFlowMaster WHERE WorkFlowId = @p0", workflowId));
                     Assert.False(Directory.Exists(oldLogs.FullName));
                     Assert.True(Directory.Exists(recentLogs.FullName));
-                    var runs = Strings(db, "SELECT ServiceIdentifier FROM ServiceRunLog WHERE Id > @p0", lastRun);
-                    Assert.Subset(new HashSet<string>(runs), new HashSet<string> { "GenerateSchedule", "NotifyAdminForMissedSchedule", "NotifyAdminForTodaysSchedule", "DeleteUnUsedWorkFlow", "NotifyAdminForDeviceNotSync" });
+                    Assert.Equal(new long[] { 0, 1 }, new[] { Scalar(db, "SELECT COUNT(*) FROM TestPlanResult WHERE ResultId = @p0", resultId), Scalar(db, "SELECT COUNT(*) FROM ArchiveTestPlanResult WHERE ResultId = @p0", resultId) });
+                    Assert.Equal(0, Scalar(db, "SELECT IsAlive FROM ArchivalMaster WHERE ArchivalId = @p0", archivalId));
+                    Assert.Contains(device, mail(admin, "Missed Device Synchronization"));
                 }
                 finally
                 {
-                    Execute(db, "DELETE FROM UserMaster WHERE UserId = @p0", userId);
+                    sink.Kill();
+                    Execute(db, "DELETE FROM UserOrganizationRoleMapping WHERE UserId IN (@p0, @p1, @p2)", adminId, expiredId, soonId);
+                    Execute(db, "DELETE FROM UserMaster WHERE UserId IN (@p0, @p1, @p2)", adminId, expiredId, soonId);
                     Execute(db, "DELETE FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0", scheduleId);
                     Execute(db, "DELETE FROM ScheduleDefinitionMaster WHERE OrganizationId = 1 AND ScheduleId = @p0", scheduleId);
                     Execute(db, "DELETE FROM TestPlanMaster WHERE OrganizationId = 1 AND TestPlanId = @p0", planId);
+                    Execute(db, "DELETE FROM TestPlanResult WHERE ResultId = @p0", resultId);
+                    Execute(db, "DELETE FROM ArchiveTestPlanResult WHERE ResultId = @p0", resultId);
+                    Execute(db, "DELETE FROM ArchivalMaster WHERE ArchivalId = @p0", archivalId);
+                    Execute(db, "DELETE FROM DeviceSyncDetails WHERE DeviceSerialNumber = @p0", device);
                     Execute(db, "DELETE FROM WorkFlowMaster WHERE WorkFlowId = @p0", workflowId);
                 }
             }
@@ -172,6 +206,39 @@ namespace Scheduler.Tests
             }
         }
 
+        /// <summary>
+        /// A user of the organization with the given role (each user has one, as the user pages
+        /// give it) and date of its last password change.
+        /// </summary>
+        private static long AddUser(SQLiteConnection db, string email, short role, DateTime? passwordChanged)
+        {
+            Execute(db, "INSERT INTO UserMaster (LoginName, FirstName, LastName, Email, Status, DefaultOrganization, CurrentRole, ResetPassword, IsLoginRequired, IsEnableLuminometerPin, PreferencesSet, IsUserNotifiedForPasswordExpiry, LastChangePasswordDate, IsDashboardLoaded, CreatedDate, CreatedBy) VALUES (@p0, 'Test', 'User', @p0, @p1, 1, @p2, 0, 1, 0, 1, 0, @p3, 0, @p4, 2)", email, (short)UserStatus.Active, role, passwordChanged, DateTime.UtcNow);
+            long userId = Scalar(db, "SELECT last_insert_rowid()");
+            Execute(db, "INSERT INTO UserOrganizationRoleMapping (UserId, OrganizationId, RoleId) VALUES (@p0, 1, @p1)", userId, role);
+            return userId;
+        }
+
+        /// <summary>
+        /// The SMTP sink of the README (scripts/smtp-sink.py) on the port EmailConfig.config names,
+        /// once it listens.
+        /// </summary>
+        private static Process StartSink(string root, string folder)
+        {
+            var sink = Process.Start(new ProcessStartInfo("python3", "scripts/smtp-sink.py " + folder + " 2525") { UseShellExecute = false, WorkingDirectory = root });
+            while (true)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", 2525).Close();
+                    return sink;
+                }
+                catch (SocketException) when (!sink.HasExited)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
         private List<string> Trace()
         {
             // The program joins folder and file name with a backslash: without MONO_IOMAP=all (as
@@ -224,21 +291,6 @@ namespace Scheduler.Tests
             {
                 return Convert.ToInt64(command.ExecuteScalar());
             }
-        }
-
-        private static List<string> Strings(SQLiteConnection db, string sql, params object[] values)
-        {
-            var list = new List<string>();
-            using (var command = Command(db, sql, values))
-            using (var reader = command.ExecuteReader())
-            {
-                while (reader.Read())
-                {
-                    list.Add(reader.GetString(0));
-                }
-            }
-
-            return list;
         }
     }
 }
