@@ -1,6 +1,7 @@
 namespace Torrador.Healthcare.Spark.Entities
 {
     using System;
+    using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations.Schema;
     using System.Data.Entity;
     using System.Data.Entity.Infrastructure;
@@ -267,6 +268,12 @@ namespace Torrador.Healthcare.Spark.Entities
         public DbSet<LocationPreference> LocationPreference { get; set; }
 
         /// <summary>
+        /// The changes the last SaveChanges wrote, as audit log detail rows (ChangeTrack), for the
+        /// data layer to record as an audit log entry.
+        /// </summary>
+        public List<AuditLogDetails> Changes { get; private set; } = new List<AuditLogDetails>();
+
+        /// <summary>
         /// Every call to this synchronous save runs change tracking before anything is written.
         /// </summary>
         public override int SaveChanges()
@@ -276,7 +283,7 @@ namespace Torrador.Healthcare.Spark.Entities
             // This must come before base.SaveChanges. Afterwards, added and modified entries are
             // Unchanged and deleted ones are detached, so their pending states are gone. If this
             // step throws, nothing is written.
-            track.GetChanges();
+            this.Changes = track.GetChanges();
 
             // Returns the number of state entries written to the database.
             return base.SaveChanges();

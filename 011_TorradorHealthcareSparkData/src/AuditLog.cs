@@ -122,5 +122,23 @@ namespace Torrador.Healthcare.Spark.Data
 				return true;
 			}
 		}
+
+		/// <summary>
+		/// Makes an audit log entry of the changes a save wrote (DataModelContainer.Changes): its
+		/// master row and the changes as its details. No changes make no entry.
+		/// </summary>
+		/// <param name="organizationId">Client Id</param>
+		/// <param name="userId">User Id of the person performing the operation</param>
+		/// <param name="moduleName">Module Name</param>
+		/// <param name="changes">The changes</param>
+		public void MakeAuditLogEntry(int organizationId, int userId, string moduleName, List<AuditLogDetails> changes)
+		{
+			if (changes.Count > 0)
+			{
+				long auditLogId = this.MakeAuditLogMasterEntry(organizationId, userId, moduleName);
+				changes.ForEach(change => change.AuditLogId = auditLogId);
+				this.MakeAuditLogDetailsEntries(changes);
+			}
+		}
 	}
 }

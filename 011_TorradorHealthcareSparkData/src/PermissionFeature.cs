@@ -281,6 +281,9 @@ namespace Torrador.Healthcare.Spark.Data
                 }
 
                 context.SaveChanges();
+                // A replaced snapshot is the role's audit log entry: the permissions before
+                // (deleted) and after (added).
+                new AuditLog().MakeAuditLogEntry(organizationId, userId, "User role management", context.Changes.Where(change => change.TableName == nameof(RolePermissionsForAudit)).ToList());
             }
         }
 

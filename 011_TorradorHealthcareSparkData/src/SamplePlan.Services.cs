@@ -153,6 +153,23 @@ namespace Torrador.Healthcare.Spark.Data
                 }
 
                 context.SaveChanges();
+                // A change of the plan's users is its audit log entry: the users before (deleted)
+                // and after (added), by name.
+                var users = context.Changes.Where(change => change.TableName == nameof(TestPlanUserMapping) && change.FieldName == "UserId").ToList();
+                if (new HashSet<string>(users.Select(change => change.NewValue)).SetEquals(users.Select(change => change.OldValue)))
+                {
+                    users.Clear();
+                }
+
+                foreach (var change in users)
+                {
+                    var user = context.UserMaster.Find(int.Parse(change.OldValue ?? change.NewValue));
+                    change.FieldName = "User Name";
+                    change.OldValue = change.OldValue == null ? null : user.FirstName + " " + user.LastName;
+                    change.NewValue = change.NewValue == null ? null : user.FirstName + " " + user.LastName;
+                }
+
+                new AuditLog().MakeAuditLogEntry(first.OrganizationId, first.CreatedBy, "Plan management", users);
                 return true;
             }
         }

@@ -613,6 +613,13 @@ namespace Torrador.Healthcare.Spark.Business
                 }
 
                 locations.UpdateLevelHierarchy(locationLevelEntities, organizationId);
+
+                // The level changes the page tracked are the hierarchy's audit log entry.
+                if (levelAuditTrack != null && levelAuditTrack.Count > 0)
+                {
+                    long auditLogId = locations.LogAuditForLevel(userId, organizationId);
+                    locations.LogAuditDetailsForLevel(levelAuditTrack.Select(x => new AuditLogDetails { AuditLogId = auditLogId, TableName = x.TableName, FieldName = x.FieldName, OperationType = x.OperationType, OldValue = x.OldValue, NewValue = x.NewValue, Display = true }).ToList());
+                }
                 locations.AddUpdateAssignedUserToLevelOne(locationIdTracker.Select(x => x.Value).ToList(), organizationId, userId);
 
                 result = true;

@@ -175,7 +175,7 @@ namespace Data.Tests
             }
         }
 
-        private static int AddTestPoint(string name, int locationId = 1)
+        internal static int AddTestPoint(string name, int locationId = 1)
         {
             var model = new TestPointViewModel
             {

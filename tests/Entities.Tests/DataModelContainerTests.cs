@@ -86,7 +86,7 @@ namespace Entities.Tests
                 Assert.Equal("Modified", change.OperationType);
                 Assert.Equal("Spark", change.OldValue);
                 Assert.Equal("Chief", change.NewValue);
-                Assert.Equal("UserId=2", change.PrimaryField);
+                Assert.Equal("UserId~2", change.PrimaryField);
             }
         }
 

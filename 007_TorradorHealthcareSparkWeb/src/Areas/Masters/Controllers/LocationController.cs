@@ -1064,6 +1064,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 levelToEdit.CreatedBy = user.UserId;
 
                 dataSavedSuccessfully = true;
+                MakeLevelAuditTrackEntry("LevelName", "Modified", oldValue, levelToEdit.LevelName);
                 dataSavedSuccessfully = this.SaveLocationHierarchy();
                 this.SetAllLevelsInSession(allLevels);
 
@@ -1071,7 +1072,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     operationSuccessful = Resources.Level_Update;
                 }
-                MakeLevelAuditTrackEntry("LevelName", "Modified", oldValue, levelToEdit.LevelName);
 
                 GetLocationMasterDataFromSession();
             }
@@ -1125,6 +1125,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 allLevels.Add(levelToAdd);
                 dataSavedSuccessfully = true;
+                MakeLevelAuditTrackEntry("LevelId", "Added", "", levelToAdd.LevelId.ToString());
+                MakeLevelAuditTrackEntry("LevelName", "Added", "", levelToAdd.LevelName);
                 dataSavedSuccessfully = this.SaveLocationHierarchy();
                 this.SetAllLevelsInSession(allLevels);
 
@@ -1132,8 +1134,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     operationSuccessful = Resources.Level_Add;
                 }
-                MakeLevelAuditTrackEntry("LevelId", "Added", "", levelToAdd.LevelId.ToString());
-                MakeLevelAuditTrackEntry("LevelName", "Added", "", levelToAdd.LevelName);
                 GetLocationMasterDataFromSession();
             }
             catch (Exception e)
