@@ -1,10 +1,26 @@
 namespace Torrador.Healthcare.Spark.Model
 {
+    using System.Collections.Generic;
+    using System.Linq;
+
     /// <summary>
     /// The files and column mappings of a data import (test points, sample plans, results, or one MDB file).
     /// </summary>
     public class MappingViewModel
     {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MappingViewModel"/> class: each spreadsheet's
+        /// mapping has an entry for every column the import reads from it (ExcelDataAdapter), the MDB
+        /// file none.
+        /// </summary>
+        public MappingViewModel()
+        {
+            this.TestPointMapping = Grid("TestPointName", "Location1", "Location2", "Location3", "Location4", "Location5", "TestMethod", "PassThreshold", "FailThreshold", "Parameter1", "Parameter2", "Parameter3", "Flag", "TestPlanName", "SampleOrder", "SampleId", "TestPointId", "Description");
+            this.TestPlanMapping = Grid("TestPlanName", "TestPlanId", "IsActive");
+            this.TestResultMapping = Grid("TestPointName", "TestPlanName", "PassThreshold", "FailThreshold", "TestMethod", "Parameter1", "Parameter2", "Parameter3", "Location1", "Location2", "Location3", "Location4", "Location5", "ResultValue", "ResultDate", "RetestResultValue", "RetestResultDate", "ResultComment", "RetestComment", "SampleId");
+            this.MDBFileMapping = new MappingGrid();
+        }
+
         /// <summary>
         /// Gets or sets the test point file mapping.
         /// </summary>
@@ -39,5 +55,10 @@ namespace Torrador.Healthcare.Spark.Model
         /// Gets or sets the error text of a failed read.
         /// </summary>
         public string ErrorDetails { get; set; }
+
+        private static MappingGrid Grid(params string[] columnNames)
+        {
+            return new MappingGrid { MappingEntry = columnNames.Select(name => new MappingRow { ColumnName = name, Choices = new List<string>() }).ToList() };
+        }
     }
 }

@@ -8,6 +8,21 @@ namespace Torrador.Healthcare.Spark.Model
     public class NG3SchemaModel
     {
         /// <summary>
+        /// Initializes a new instance of the <see cref="NG3SchemaModel"/> class with empty lists, which
+        /// the readers fill from the files they are given.
+        /// </summary>
+        public NG3SchemaModel()
+        {
+            this.TestPoints = new List<TestPointImport>();
+            this.SamplePlans = new List<TestPlanImport>();
+            this.TestPointResult = new List<TestResultImport>();
+            this.AdHocResult = new List<TestResultImport>();
+            this.Locations = new List<LocationImport>();
+            this.TestMethod = new List<TestMethodImport>();
+            this.CustomParameters = new List<CustomParameterImport>();
+        }
+
+        /// <summary>
         /// Gets or sets the test points.
         /// </summary>
         public List<TestPointImport> TestPoints { get; set; }

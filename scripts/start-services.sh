@@ -22,7 +22,7 @@ if [ ! -f "$SITE/bin/Torrador.Healthcare.Spark.Business.dll" ]; then
 fi
 
 TORRADOR_SERVICES_RUN="$RUN" "$ROOT/scripts/stop-services.sh" >/dev/null 2>&1 || true
-mkdir -p "$RUN/nginx" "$RUN/logs" "$RUN/reports" "$SITE/App_Data" /tmp/torrador-services/logs /tmp/torrador-services/reports
+mkdir -p "$RUN/nginx" "$RUN/logs" "$RUN/reports" "$SITE/App_Data" "$SITE/ExcelFileUpload" /tmp/torrador-services/logs /tmp/torrador-services/reports
 if [ -n "${TORRADOR_SERVICES_OWN_DATABASE:-}" ]; then
   rm -rf "$RUN/site" && mkdir -p "$RUN/site/App_Data"
   for entry in "$SITE"/*; do [ "$(basename "$entry")" = App_Data ] || ln -s "$entry" "$RUN/site/"; done

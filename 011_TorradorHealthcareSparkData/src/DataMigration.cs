@@ -349,9 +349,10 @@ namespace Torrador.Healthcare.Spark.Data
                     List<string> sampleNames = testPointList.Where(y => y.testPlan != null).Select(x => x.testPlan.TestPlanName).ToList();                    
 
                     // The name match has no organization filter. The organization is applied when
-                    // a plan is picked from testplanMap below.
+                    // a plan is picked from testplanMap below. A plan saved without a plant (the
+                    // seeded plan 1, plans from the sample plan screens) matches none.
                     List<int> locId = dbContext.LocationMaster.Where(x => PlantsNames.Contains(x.LocationName)).Select(y => y.LocationId).ToList();
-                    List<TestPlanMaster> testplanMap = systemUserTestPlan.Where(x => locId.Contains((int)x.LocationId) && sampleNames.Contains(x.TestPlanName)).ToList();
+                    List<TestPlanMaster> testplanMap = systemUserTestPlan.Where(x => locId.Contains(x.LocationId ?? 0) && sampleNames.Contains(x.TestPlanName)).ToList();
                     foreach (var item in testPointList)
                     {                        
                         if (item.testPoint != null)
@@ -418,6 +419,8 @@ namespace Torrador.Healthcare.Spark.Data
                                         DBId = currentDbId,
                                         LocationId = customParameter.GetPlantIdForLocationList(organizationId, locIds).ToList().FirstOrDefault()
                                     });
+                                // The next points of this plan join it rather than make another.
+                                testplanMap.Add(testPlanInsertList.Last());
                                 locIds.Clear();
                             }
 

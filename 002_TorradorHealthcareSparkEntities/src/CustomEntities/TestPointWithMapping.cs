@@ -7,6 +7,14 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
     public class TestPointWithMapping
     {
         /// <summary>
+        /// Starts with no custom parameter mappings; the import adds those the point's parameters name.
+        /// </summary>
+        public TestPointWithMapping()
+        {
+            this.parameterMapping = new List<TestPointCustomParameterMapping>();
+        }
+
+        /// <summary>
         /// The test point.
         /// </summary>
         public TestPointMaster testPoint { get; set; }

@@ -205,7 +205,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 bool ng3Compatible = false;
                 bool lm1Compatible = false;                
                 Logger hmsLoggerObj = new Logger(ConfigurationManager.AppSettings["logFileBasePath"], loggedInUser.DefaultOrganizationName, ConfigurationManager.AppSettings["logFileName"]);         // To write logs on the Text file.
-                if (SetCompatible.Equals("HMSLM1Excel"))
+                if (SetCompatible == "HMSLM1Excel")
                 {
                     lm1Compatible = true;
                 }
