@@ -3,7 +3,6 @@ namespace Web.Tests
     using System;
     using System.Collections.Generic;
     using System.Data.SQLite;
-    using System.IO;
     using System.Net.Http;
     using System.Text.RegularExpressions;
     using System.Threading.Tasks;
@@ -26,7 +25,7 @@ namespace Web.Tests
         [Fact]
         public async Task ResultIsAddedFoundAndEditedWithItsPassFail()
         {
-            var database = "Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db");
+            var database = this.site.Database;
             var wizard = Sql(database, "SELECT CurrentStep || ',' || ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1").Split(',');
             var point = "Tap " + DateTime.UtcNow.Ticks;
             try
@@ -40,7 +39,7 @@ namespace Web.Tests
                     var pointId = Sql(database, "SELECT TestPointId FROM TestPointMaster WHERE TestPointName = @p0", point);
                     var type = Sql(database, "SELECT TestMethodName FROM OrganizationTestMethodVersions WHERE TestMethodId = 1 AND IsCurrent = 1");
 
-                    // A plan holding the point (the sample plan screens cannot save one yet).
+                    // A plan holding the point, made in the database (the plan screens have their own test).
                     var planId = Sql(database, "SELECT MAX(TestPlanId) + 1 FROM TestPlanMaster");
                     Sql(database, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled) VALUES (1, @p0, 1, 1, @p1, 1, 1, 0, 0, 0, 0, '2024-01-01', 2, 0, 0)", planId, "Plan " + point);
                     Sql(database, "INSERT INTO TestPlanTestPointMapping (OrganizationId, TestPlanId, TestPlanVersion, TestPointId, TestPointVersion, [Order], IsRandom, CreatedBy, LocationId) VALUES (1, @p0, 1, @p1, 1, 1, 0, 2, 1)", planId, pointId);
