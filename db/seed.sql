@@ -157,3 +157,19 @@ VALUES (1, 3, 'Administrator', 4, '2024-01-01 00:00:00', 2, 0);
 
 INSERT INTO [PermissionMaster] ([OrganizationId], [RoleId], [FeatureId], [Permission])
 SELECT 1, 3, [FeatureId], 1 FROM [RoleFeatureMaster];
+
+-- Main Plant's other default test types, as DefaultData.InsertDefaultTestMethodData gives a plant
+-- (the seeded ATP type 1 is its UXL100): in the order visual inspection first, only it switched
+-- on, ranges and units as that method sets them (Temp in the organization's unit).
+INSERT INTO [OrganizationTestMethodMaster] ([OrganizationId], [TestMethodId], [ApplicationId], [TestType], [IsApplicable], [CreatedDate], [CreatedBy], [Order], [IsDeleted], [LocationId])
+VALUES (1, 2, 4, 3, 1, '2024-01-01 00:00:00', 2, 0, 0, 1), (1, 3, 4, 0, 0, '2024-01-01 00:00:00', 2, 2, 0, 1),
+       (1, 4, 4, 0, 0, '2024-01-01 00:00:00', 2, 3, 0, 1), (1, 5, 4, 3, 0, '2024-01-01 00:00:00', 2, 4, 0, 1),
+       (1, 6, 4, 3, 0, '2024-01-01 00:00:00', 2, 5, 0, 1), (1, 7, 4, 3, 0, '2024-01-01 00:00:00', 2, 6, 0, 1);
+
+INSERT INTO [OrganizationTestMethodVersions] ([OrganizationId], [TestMethodId], [TestMethodVersion], [TestMethodName], [IsCurrent], [ShortName], [PassThreshold], [FailThreshold], [ThresholdType], [UnitId], [CreatedDate], [CreatedBy], [MinRange], [MaxRange])
+SELECT 1, o.TestMethodId, 1, m.TestMethodName, 1, m.ShortName, m.PassThreshold, m.FailThreshold, m.ThresholdType,
+       CASE WHEN m.TestType = 0 AND m.ThresholdType = 2 THEN 2 WHEN m.ShortName = 'Temp' THEN 3 ELSE 1 END, '2024-01-01 00:00:00', 2,
+       CASE WHEN m.ShortName = 'VI' THEN NULL ELSE 0 END,
+       CASE WHEN m.ShortName = 'VI' THEN NULL WHEN m.ShortName = 'pH' THEN 14 ELSE 1000 END
+FROM (SELECT 2 AS TestMethodId, 'VI' AS ShortName UNION ALL SELECT 3, 'AQF' UNION ALL SELECT 4, 'AQT' UNION ALL SELECT 5, 'pH' UNION ALL SELECT 6, 'Temp' UNION ALL SELECT 7, 'Chemical') o
+JOIN [TestMethodMaster] m ON m.ShortName = o.ShortName;

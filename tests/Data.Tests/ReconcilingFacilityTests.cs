@@ -21,7 +21,7 @@ namespace Data.Tests
         [Fact]
         public void EachCatalogueTestTypeComesFromTheFirstBuildingHavingItAndDifferingCriteriaAreNamed()
         {
-            // Main Plant (1) holds only UXL100 (pass 150); a plant added now holds every catalogue
+            // Main Plant (1) holds UXL100 at pass 150; a plant added now holds every catalogue
             // type, its UXL100 at pass 100.
             int plant = new Locations().AddLocation(new LocationMaster { OrganizationId = 1, LocationName = "North", Description = "North", Level = 1, ParentLocationId = 0, Status = 1, IsCurrent = true, LocationVersion = 1 }, 2);
             using (var context = new DataModelContainer())
