@@ -13,6 +13,7 @@ namespace SyncManager.Tests
     /// DeviceCommunicator over the stream a Bluetooth connection hands it (the stand-in's loopback
     /// TCP connection), with the test playing the device.
     /// </summary>
+    [Collection(SyncManagerCollection.Name)]
     public class DeviceCommunicatorTests : IDisposable
     {
         private readonly BluetoothListener listener;

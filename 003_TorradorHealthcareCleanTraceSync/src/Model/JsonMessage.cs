@@ -683,7 +683,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                             sendRequest.MessageDetail.StatusCode = errorStatusCode;
                             sendMessage = JsonHelper.JsonSerializer<SamplePlanResultRequest>(sendRequest);
                             logManager.Log(Category.Information, "Sending upload status for sample plan id : " + item.SPId);
-                            status = communicator.SendMsgToClient(sendMessage, true);
+                            communicator.SendMsgToClient(sendMessage, true);
                             break;
                         }
 
