@@ -142,7 +142,7 @@ namespace Torrador.Healthcare.Spark.Business
                     schName = ConfigurationManager.AppSettings["DefaultOrganization"];
                 }
 
-                var fileNameComplete = schName + "_" + reportFilter.FilterName + "_" + DateTime.Now.ToString("ddmmyyyyhhmmsstt") + "_CleanTrace_ScheduleReport.pdf";
+                var fileNameComplete = schName + "_" + reportFilter.FilterName + "_" + DateTime.Now.ToString("ddMMyyyyhhmmsstt") + "_CleanTrace_ScheduleReport.pdf";
 
                 // When the folder does not exist, nothing is written and no directory is created.
                 if (Directory.Exists(schedule.ScheduleReportPath))

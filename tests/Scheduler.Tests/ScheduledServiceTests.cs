@@ -91,6 +91,13 @@ namespace Scheduler.Tests
                 long archivalId = Scalar(db, "SELECT last_insert_rowid()");
                 Execute(db, "INSERT INTO DeviceSyncDetails (OrganizationId, DeviceSerialNumber, DeviceName, LastSyncTime, SyncMode, SyncBy, IsAdminNotified) VALUES (1, @p0, 'Kitchen', @p1, 1, 2, 0)", device, Text(now.AddDays(-40)));
                 var workflowId = Guid.NewGuid();
+
+                // A report of the plan's last ten days, scheduled daily from today to be saved in a
+                // folder and mailed to the administrator, as CSV and PDF.
+                string reports = Directory.CreateDirectory(Path.Combine(this.folder, "reports")).FullName;
+                long reportId = Scalar(db, "SELECT IFNULL(MAX(ReportFilterId), 0) + 1 FROM ReportFilterMaster WHERE OrganizationId = 1");
+                Execute(db, "INSERT INTO ReportFilterMaster (OrganizationId, ReportFilterId, FilterName, ReportId, IsFavorite, TimePeriod, StartDate, EndDate, SamplePlans, ResultFilter, TestTypes, IncludeRetest, Locations, Parameters, AdditionalResultFilter, Testers, CreatedDate, CreatedBy, DateOptionSelected, ReportStatus) VALUES (1, @p0, @p1, 1, 0, 5, @p2, @p3, @p4, 1, '1', 0, '1', '', '', '', @p3, 2, 11, 1)", reportId, "Report" + tag, Text(now.Date.AddDays(-10)), Text(now.Date), planId.ToString());
+                Execute(db, "INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleName, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions, ScheduleFormat, DeliveryOption, PdfSection, RecipientsId, ScheduleReportPath) VALUES (1, @p0, @p1, 2, 1, @p2, '00:00:00', 1, @p2, @p3, 0, @p2, 2, 0, '1,2', '1,2', '1,2,3,4', @p4, @p5)", scheduleId + 1, "Report" + tag, Text(now.Date), reportId, adminId.ToString(), reports);
                 Execute(db, "INSERT INTO WorkFlowMaster (WorkFlowId, RequestorIdentifier, ConsumerSource, OrganizationId, IsAuthenticated, CreatedDate, LastUsedDate) VALUES (@p0, 'admin@spark.local', 'SPARK_WEBAPP', 1, 1, @p1, @p1)", workflowId, now.AddDays(-2));
 
                 string mailFolder = Path.Combine(this.folder, "mail");
@@ -111,7 +118,7 @@ namespace Scheduler.Tests
 
                     // Each task's rows, mails and folders.
                     var mails = Directory.GetFiles(mailFolder, "*.eml").Select(File.ReadAllText).ToList();
-                    Func<string, string, string> mail = (to, subject) => Assert.Single(mails, text => text.Contains("To: " + to + "\r\n") && text.Contains("Subject: " + subject + "\r\n"));
+                    Func<string, string, string> mail = (to, subject) => Assert.Single(mails, text => text.Contains("To: " + to + "\r\n") && text.Contains("Subject: " + subject));
                     Assert.Equal((long)UserStatus.Locked, Scalar(db, "SELECT Status FROM UserMaster WHERE UserId = @p0", expiredId));
                     Assert.Equal((long)UserStatus.Active, Scalar(db, "SELECT Status FROM UserMaster WHERE UserId = @p0", soonId));
                     mail(expired, "Password Expiration");
@@ -126,6 +133,10 @@ namespace Scheduler.Tests
                     Assert.Equal(new long[] { 0, 1 }, new[] { Scalar(db, "SELECT COUNT(*) FROM TestPlanResult WHERE ResultId = @p0", resultId), Scalar(db, "SELECT COUNT(*) FROM ArchiveTestPlanResult WHERE ResultId = @p0", resultId) });
                     Assert.Equal(0, Scalar(db, "SELECT IsAlive FROM ArchivalMaster WHERE ArchivalId = @p0", archivalId));
                     Assert.Contains(device, mail(admin, "Missed Device Synchronization"));
+                    var report = mail(admin, "Schedule Report");
+                    Assert.Contains("Report" + tag + "_CleanTrace_ScheduleReport.csv", report);
+                    Assert.Contains("Report" + tag + "_CleanTrace_ScheduleReport.pdf", report);
+                    Assert.Equal(new[] { ".csv", ".pdf" }, Directory.GetFiles(reports).Select(Path.GetExtension).OrderBy(extension => extension));
                 }
                 finally
                 {
@@ -133,7 +144,8 @@ namespace Scheduler.Tests
                     Execute(db, "DELETE FROM UserOrganizationRoleMapping WHERE UserId IN (@p0, @p1, @p2)", adminId, expiredId, soonId);
                     Execute(db, "DELETE FROM UserMaster WHERE UserId IN (@p0, @p1, @p2)", adminId, expiredId, soonId);
                     Execute(db, "DELETE FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0", scheduleId);
-                    Execute(db, "DELETE FROM ScheduleDefinitionMaster WHERE OrganizationId = 1 AND ScheduleId = @p0", scheduleId);
+                    Execute(db, "DELETE FROM ScheduleDefinitionMaster WHERE OrganizationId = 1 AND ScheduleId IN (@p0, @p1)", scheduleId, scheduleId + 1);
+                    Execute(db, "DELETE FROM ReportFilterMaster WHERE OrganizationId = 1 AND ReportFilterId = @p0", reportId);
                     Execute(db, "DELETE FROM TestPlanMaster WHERE OrganizationId = 1 AND TestPlanId = @p0", planId);
                     Execute(db, "DELETE FROM TestPlanResult WHERE ResultId = @p0", resultId);
                     Execute(db, "DELETE FROM ArchiveTestPlanResult WHERE ResultId = @p0", resultId);
