@@ -173,3 +173,19 @@ SELECT 1, o.TestMethodId, 1, m.TestMethodName, 1, m.ShortName, m.PassThreshold, 
        CASE WHEN m.ShortName = 'VI' THEN NULL WHEN m.ShortName = 'pH' THEN 14 ELSE 1000 END
 FROM (SELECT 2 AS TestMethodId, 'VI' AS ShortName UNION ALL SELECT 3, 'AQF' UNION ALL SELECT 4, 'AQT' UNION ALL SELECT 5, 'pH' UNION ALL SELECT 6, 'Temp' UNION ALL SELECT 7, 'Chemical') o
 JOIN [TestMethodMaster] m ON m.ShortName = o.ShortName;
+
+-- The application's template roles, 013's RoleLevel 4 to 8 named as their resource keys
+-- (RoleLevel_Admin, _Director, _Manager, _AsstManager, _HouseKeeper), and the organization's
+-- copies of them as OrganizationRole.AddDefaultRolesForOrganization makes them (ids after the
+-- organization's highest: level 4's copy is role 3 above), each with full access to the
+-- fourteen features as the administrator role.
+INSERT INTO [RoleMaster] ([RoleId], [ApplicationId], [RoleName], [RoleLevel], [Only3M], [DisplayLevelText])
+VALUES (1, 4, 'Administrator', 4, 0, 'RoleLevel_Admin'), (2, 4, 'Director', 5, 0, 'RoleLevel_Director'),
+       (3, 4, 'Manager', 6, 0, 'RoleLevel_Manager'), (4, 4, 'Assistant Manager', 7, 0, 'RoleLevel_AsstManager'),
+       (5, 4, 'Housekeeper', 8, 0, 'RoleLevel_HouseKeeper');
+
+INSERT INTO [OrganizationRoleMaster] ([OrganizationId], [RoleId], [RoleName], [RoleLevel], [CreatedDate], [CreatedBy])
+SELECT 1, [RoleId] + 2, [RoleName], [RoleLevel], '2024-01-01 00:00:00', 2 FROM [RoleMaster] WHERE [RoleLevel] > 4;
+
+INSERT INTO [PermissionMaster] ([OrganizationId], [RoleId], [FeatureId], [Permission])
+SELECT 1, r.[RoleId], f.[FeatureId], 1 FROM [OrganizationRoleMaster] r, [RoleFeatureMaster] f WHERE r.[RoleLevel] > 4;
