@@ -9,6 +9,9 @@
 #   TORRADOR_SERVICES_RUN           folder for the nginx config, pids and logs (default /tmp/torrador-services)
 #   TORRADOR_SERVICES_OWN_DATABASE  when set, serves the site from $TORRADOR_SERVICES_RUN/site (links to
 #                                   the real one) with a new database of its own in its App_Data
+#   TORRADOR_SERVICES_REPORT_WINDOW when set (start-end, e.g. 00:00-23:59), serves the site from
+#                                   $TORRADOR_SERVICES_RUN/site too, its Web.config sending due report
+#                                   schedules in that window (ReportScheduleStartTime, ReportScheduleEndTime)
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 SITE="$ROOT/012_TorradorHealthcareSparkBusiness/src"
@@ -23,9 +26,13 @@ fi
 
 TORRADOR_SERVICES_RUN="$RUN" "$ROOT/scripts/stop-services.sh" >/dev/null 2>&1 || true
 mkdir -p "$RUN/nginx" "$RUN/logs" "$RUN/reports" "$SITE/App_Data" "$SITE/ExcelFileUpload" /tmp/torrador-services/logs /tmp/torrador-services/reports
-if [ -n "${TORRADOR_SERVICES_OWN_DATABASE:-}" ]; then
-  rm -rf "$RUN/site" && mkdir -p "$RUN/site/App_Data"
-  for entry in "$SITE"/*; do [ "$(basename "$entry")" = App_Data ] || ln -s "$entry" "$RUN/site/"; done
+WINDOW="${TORRADOR_SERVICES_REPORT_WINDOW:-}"
+if [ -n "${TORRADOR_SERVICES_OWN_DATABASE:-}$WINDOW" ]; then
+  rm -rf "$RUN/site" && mkdir -p "$RUN/site"
+  for entry in "$SITE"/*; do ln -s "$entry" "$RUN/site/"; done
+  [ -z "${TORRADOR_SERVICES_OWN_DATABASE:-}" ] || { rm "$RUN/site/App_Data" && mkdir "$RUN/site/App_Data"; }
+  [ -z "$WINDOW" ] || { rm "$RUN/site/Web.config" && sed -e "/\"ReportScheduleStartTime\"/s/value=\"[^\"]*\"/value=\"${WINDOW%-*}\"/" \
+    -e "/\"ReportScheduleEndTime\"/s/value=\"[^\"]*\"/value=\"${WINDOW#*-}\"/" "$SITE/Web.config" > "$RUN/site/Web.config"; }
   SITE="$RUN/site"
 fi
 if [ ! -f "$SITE/App_Data/spark.db" ]; then
