@@ -116,11 +116,11 @@ namespace Torrador.Healthcare.Spark.Business
             // the current culture.
             endDate = (CommonFunctions.GetSelectedDateRange((short)reportFilter.DateOptionSelected, currentLocalTime).Item2)
                         .Date.AddHours(23).AddMinutes(59).ToString();
-            // TestTypes, SamplePlans and Locations must each be a non-empty comma-separated list
-            // of integers, because int.Parse runs on every entry. TestTypes already holds the
-            // expanded ids written above.
+            // TestTypes and Locations must each be a non-empty comma-separated list of integers,
+            // because int.Parse runs on every entry. TestTypes already holds the expanded ids
+            // written above. The plans go as the filter's list: none chosen (null) is every plan.
             var dashboardView = dashboardObj.GetDashboardView(schedule.OrganizationId, reportFilter.StartDate, DateTime.Parse(endDate), Array.ConvertAll(reportFilter.TestTypes.Split(','), s => int.Parse(s)),
-                Array.ConvertAll(reportFilter.SamplePlans.Split(','), s => int.Parse(s)), Array.ConvertAll(reportFilter.Locations.Split(','), s => int.Parse(s)),
+                dashBoardFilter.Filter.SamplePlanArray, Array.ConvertAll(reportFilter.Locations.Split(','), s => int.Parse(s)),
                 null, samplePlansIds);
 
             dashBoardView = dashboardView.DashBoardView;

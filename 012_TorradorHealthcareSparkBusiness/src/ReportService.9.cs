@@ -98,10 +98,10 @@ namespace Torrador.Healthcare.Spark.Business
                 // With no testers set, only the schedule creator's results are used.
                 int[] testerIds = string.IsNullOrEmpty(reportFilter.Testers) ? new int[1] { schedule.CreatedBy } : Array.ConvertAll<string, int>(reportFilter.Testers.Split(','), s => int.Parse(s));
                 CommonFunctions.GetSelectedDateRange((short)reportFilter.DateOptionSelected.Value, currentLocalTime);
-                // TestTypes, SamplePlans and Locations must be comma-separated integers. An empty
-                // or null value makes the parse throw, which is logged, and the method returns
-                // false.
-                DashboardCustomEntity dashboardCustomEntity = dashboard.GetDashboardView(schedule.OrganizationId, reportFilter.StartDate, reportFilter.EndDate, Array.ConvertAll<string, int>(reportFilter.TestTypes.Split(','), s => int.Parse(s)), Array.ConvertAll<string, int>(reportFilter.SamplePlans.Split(','), s => int.Parse(s)), Array.ConvertAll<string, int>(reportFilter.Locations.Split(','), s => int.Parse(s)), null, testerIds);
+                // TestTypes and Locations must be comma-separated integers. An empty or null value
+                // makes the parse throw, which is logged, and the method returns false. The plans
+                // go as the filter's list: none chosen (null) is every plan.
+                DashboardCustomEntity dashboardCustomEntity = dashboard.GetDashboardView(schedule.OrganizationId, reportFilter.StartDate, reportFilter.EndDate, Array.ConvertAll<string, int>(reportFilter.TestTypes.Split(','), s => int.Parse(s)), dashboardFilter.Filter.SamplePlanArray, Array.ConvertAll<string, int>(reportFilter.Locations.Split(','), s => int.Parse(s)), null, testerIds);
                 if (string.IsNullOrEmpty(orgName))
                 {
                     orgName = System.Configuration.ConfigurationManager.AppSettings["DefaultOrganization"];

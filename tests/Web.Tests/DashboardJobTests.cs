@@ -90,6 +90,40 @@ namespace Web.Tests
             });
         }
 
+        [Fact]
+        public Task ReportOfANewSessionRunsWithNoLocationTickedAndItsScheduleWithNoPlanIsMailed()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "spark-mail-" + System.Guid.NewGuid().ToString("N"));
+            var mailSink = ServicesFoundationTests.StartSink(this.site.Root, folder);
+            return this.WithResults(async (planClient, plan, sink, zone) =>
+            {
+                // A new session (its dashboard not run) opens the report page and runs its form as filled (no location ticked).
+                using (var client = await PageForms.LogOn(this.site))
+                {
+                    var page = await client.GetStringAsync("/Masters/Report/Index");
+                    var run = Json.Deserialize<Dictionary<string, object>>(await PageForms.Post(client, page, "GetDashboardDetail", "StartDate=03-02-2020", "EndDate=03-03-2020"));
+                    Assert.Equal(5, ((Dictionary<string, object>)run["DashboardModel"])["TotalPointsCount"]);
+
+                    // Saved for a zone no plan covers, so no plan is chosen.
+                    await planClient.GetAsync("/Masters/Location/GetLocationDetails");
+                    await planClient.PostAsync("/Masters/Location/AddLocationChildren", ViewPagesTests.Form("LocationId=1&LocationName=Bare Zone&countryId=0&TimeZone=UTC"));
+                    var bare = this.Id("SELECT MAX(LocationId) FROM LocationMaster WHERE LocationName = 'Bare Zone'");
+                    await PageForms.Post(client, page, "SaveDashboardFilter", "StartDate=03-02-2020", "EndDate=03-03-2020", "LocationPlantArray=" + bare, "reportName=No Plan Report");
+                    var saved = PageForms.Row(this.site, "SELECT ReportFilterId, SamplePlans FROM ReportFilterMaster WHERE FilterName LIKE 'No Plan Report%'");
+                    Assert.Equal(string.Empty, saved[1]);
+                    await client.PostAsync("/Masters/ScheduleReport/SaveReportSchedule", ViewPagesTests.Form("reportschedule=true&scheduleModel.OrganizationId=1&scheduleModel.CreatedBy=2&scheduleModel.ScheduleType=2&scheduleModel.ScheduleSourceId=" + saved[0]
+                        + "&scheduleModel.ScheduleSourceName=No Plan Report&scheduleModel.DeliveryOption=2&scheduleModel.ScheduleFormat=1&scheduleModel.SchedulePatternType=1&scheduleModel.ScheduleStartDateTime=2020-03-01&scheduleModel.ScheduleIsEnabled=true&scheduleModel.RecipientsId=2"));
+                }
+
+                await Call("ReportService", "ExecuteScheduler", new object());
+                Assert.Contains(Directory.GetFiles(folder, "*.eml").Select(File.ReadAllText), mail => mail.Contains("No Plan Report_") && mail.Contains("_CleanTrace_ScheduleReport.csv"));
+            }, "DELETE FROM ScheduleDefinitionMaster WHERE ScheduleName LIKE 'No Plan Report%'", "DELETE FROM ReportFilterMaster WHERE FilterName LIKE 'No Plan Report%'").ContinueWith(job =>
+            {
+                mailSink.Kill();
+                job.GetAwaiter().GetResult();
+            });
+        }
+
         // Gives the results (below) and runs the job as the administrator with the set-up wizard done; then removes them.
         private Task WithResults(System.Func<HttpClient, int, int, int, Task> job, params string[] cleanUp)
         {

@@ -297,6 +297,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // The filter may still be null here when none was posted, saved or stored in the
                 // session. The services then receive an empty filter instead.
                 additionalFilter = additionalFilter == null ? new AdditionalDashboardFilter() : additionalFilter;
+                // With no location ticked in the report's tree, the additional filter follows the
+                // plant list, as the dashboard's does (a saved report keeps the same).
+                additionalFilter.LocationId = additionalFilter.LocationId ?? dashboardFilter.LocationPlantArray;
                 PerfLogger.LogToFile(
                    new StackTrace(true).GetFrame(0),
                    DateTime.UtcNow,

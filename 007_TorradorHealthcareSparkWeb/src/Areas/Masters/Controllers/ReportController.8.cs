@@ -34,6 +34,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     Session["DashboardFilter"] = dashboardFilter;
                 }
 
+                // With no location ticked, the saved report's locations are its plants, as the
+                // run's are (a scheduled report reads them).
+                additionalFilter.LocationId = additionalFilter.LocationId ?? dashboardFilter.LocationPlantArray;
+
                 IReportService reportService = ServiceHelper.GetServiceChannel<IReportService>();
                 // User and organization always come from the session, so any posted values for
                 // them are overwritten.
