@@ -1062,6 +1062,20 @@ SELECT u.OrganizationId, u.LocationId, u.AncestorId AS PlantId, p.LocationName A
 FROM Up u
 JOIN LocationMaster p ON p.OrganizationId = u.OrganizationId AND p.LocationId = u.AncestorId
 WHERE u.ParentLocationId = 0 OR u.ParentLocationId IS NULL;
+-- Each location's names by level (1 to 5) up its hierarchy, as the data export's procedure bodies
+-- read them (its own level's name among them).
+CREATE VIEW [LocationLevels] AS
+WITH RECURSIVE Up(OrganizationId, StartId, LocationId, ParentLocationId, Level, LocationName) AS (
+    SELECT OrganizationId, LocationId, LocationId, ParentLocationId, Level, LocationName FROM LocationMaster
+    UNION ALL
+    SELECT u.OrganizationId, u.StartId, l.LocationId, l.ParentLocationId, l.Level, l.LocationName
+    FROM Up u JOIN LocationMaster l ON l.OrganizationId = u.OrganizationId AND l.LocationId = u.ParentLocationId
+)
+SELECT OrganizationId, StartId AS LocationId,
+       MAX(CASE WHEN Level = 1 THEN LocationName END) AS Level1, MAX(CASE WHEN Level = 2 THEN LocationName END) AS Level2,
+       MAX(CASE WHEN Level = 3 THEN LocationName END) AS Level3, MAX(CASE WHEN Level = 4 THEN LocationName END) AS Level4,
+       MAX(CASE WHEN Level = 5 THEN LocationName END) AS Level5
+FROM Up GROUP BY OrganizationId, StartId;
 -- Results moved out of the main tables by the data archival (db/procedures/ArchiveData.sql), with
 -- the columns of the tables they come from.
 CREATE TABLE [ArchiveTestPlanResult] AS SELECT * FROM [TestPlanResult] WHERE 0;

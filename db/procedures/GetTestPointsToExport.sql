@@ -8,19 +8,6 @@
 -- import id (custom id), the plan, the test point, its location's names by level (1 to 5), the
 -- test type with its pass and fail values, the order in the plan, the status (013
 -- TestPointStatus, written out as a word) and the cleaning variables joined by commas.
-WITH RECURSIVE Up(StartId, LocationId, ParentLocationId, Level, LocationName) AS (
-    SELECT LocationId, LocationId, ParentLocationId, Level, LocationName FROM LocationMaster WHERE OrganizationId = @OrganizationId
-    UNION ALL
-    SELECT u.StartId, l.LocationId, l.ParentLocationId, l.Level, l.LocationName
-    FROM Up u JOIN LocationMaster l ON l.OrganizationId = @OrganizationId AND l.LocationId = u.ParentLocationId
-),
-Levels AS (
-    SELECT StartId AS LocationId,
-           MAX(CASE WHEN Level = 1 THEN LocationName END) AS Level1, MAX(CASE WHEN Level = 2 THEN LocationName END) AS Level2,
-           MAX(CASE WHEN Level = 3 THEN LocationName END) AS Level3, MAX(CASE WHEN Level = 4 THEN LocationName END) AS Level4,
-           MAX(CASE WHEN Level = 5 THEN LocationName END) AS Level5
-    FROM Up GROUP BY StartId
-)
 SELECT CAST(t.TestPointGroupId AS TEXT) AS TPID, CAST(t.ImportId AS TEXT) AS CustomTestPointId, t.Description AS TestPointDescription,
        CAST(p.TestPlanId AS TEXT) AS SamplePlanId, p.TestPlanName AS SamplePlanName, CAST(t.TestPointId AS TEXT) AS TestPointId, t.TestPointName,
        CAST(t.LocationId AS TEXT) AS LocationId, lv.Level1 AS PrimaryLevel1, lv.Level2 AS FacilityLevel2, lv.Level3 AS FacilityLevel3,
@@ -33,7 +20,7 @@ SELECT CAST(t.TestPointGroupId AS TEXT) AS TPID, CAST(t.ImportId AS TEXT) AS Cus
                                                    AND cv.ParameterId = c.ParameterId AND cv.IsCurrent = 1
         WHERE c.OrganizationId = t.OrganizationId AND c.TestPointId = t.TestPointId AND c.TestPointVersion = t.TestPointVersion) AS CleaningChemicals
 FROM TestPointMaster t
-LEFT JOIN Levels lv ON lv.LocationId = t.LocationId
+LEFT JOIN LocationLevels lv ON lv.OrganizationId = t.OrganizationId AND lv.LocationId = t.LocationId
 LEFT JOIN LocationPath lp ON lp.OrganizationId = t.OrganizationId AND lp.LocationId = t.LocationId
 LEFT JOIN TestPointTestMethodMapping tm ON tm.OrganizationId = t.OrganizationId AND tm.TestPointId = t.TestPointId AND tm.TestPointVersion = t.TestPointVersion
 LEFT JOIN OrganizationTestMethodVersions v ON v.OrganizationId = tm.OrganizationId AND v.TestMethodId = tm.TestMethodId AND v.IsCurrent = 1

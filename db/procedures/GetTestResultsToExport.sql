@@ -7,19 +7,6 @@
 -- with its plan, test point, test type, location names by level (1 to 5, in the members Location,
 -- Plant, Department, Building and Line, as the file's header has them), tester, values and
 -- cleaning variables (joined by commas).
-WITH RECURSIVE Up(StartId, LocationId, ParentLocationId, Level, LocationName) AS (
-    SELECT LocationId, LocationId, ParentLocationId, Level, LocationName FROM LocationMaster WHERE OrganizationId = @OrganizationId
-    UNION ALL
-    SELECT u.StartId, l.LocationId, l.ParentLocationId, l.Level, l.LocationName
-    FROM Up u JOIN LocationMaster l ON l.OrganizationId = @OrganizationId AND l.LocationId = u.ParentLocationId
-),
-Levels AS (
-    SELECT StartId AS LocationId,
-           MAX(CASE WHEN Level = 1 THEN LocationName END) AS Level1, MAX(CASE WHEN Level = 2 THEN LocationName END) AS Level2,
-           MAX(CASE WHEN Level = 3 THEN LocationName END) AS Level3, MAX(CASE WHEN Level = 4 THEN LocationName END) AS Level4,
-           MAX(CASE WHEN Level = 5 THEN LocationName END) AS Level5
-    FROM Up GROUP BY StartId
-)
 SELECT CAST(d.OrganizationId AS TEXT) AS OrganizationId, CAST(d.ResultId AS TEXT) AS ResultId, CAST(d.MeasurementId AS TEXT) AS MeasurementId,
        CAST(d.TestPlanId AS TEXT) AS TestPlanId, d.TestPlanName AS SamplePlan, CAST(t.ImportId AS TEXT) AS ImportId, p.Description AS SamplePlanDescription,
        CAST(d.TestPointId AS TEXT) AS TestPointId, CAST(d.TestMethodId AS TEXT) AS TestMethodId, d.TestMethodName AS TestType,
@@ -36,7 +23,7 @@ SELECT CAST(d.OrganizationId AS TEXT) AS OrganizationId, CAST(d.ResultId AS TEXT
         WHERE c.ResultId = d.ResultId AND c.MeasurementId = d.MeasurementId) AS Chemicals,
        CAST(d.LastEditDate AS TEXT) AS LastEditDate, CAST(d.LastEditedBy AS TEXT) AS LastEditedBy
 FROM DashBoardView d
-LEFT JOIN Levels lv ON lv.LocationId = d.LocationId
+LEFT JOIN LocationLevels lv ON lv.OrganizationId = d.OrganizationId AND lv.LocationId = d.LocationId
 LEFT JOIN LocationPath lp ON lp.OrganizationId = d.OrganizationId AND lp.LocationId = d.LocationId
 LEFT JOIN TestPointMaster t ON t.OrganizationId = d.OrganizationId AND t.TestPointId = d.TestPointId AND t.IsCurrent = 1
 LEFT JOIN TestPlanMaster p ON p.OrganizationId = d.OrganizationId AND p.TestPlanId = d.TestPlanId AND p.IsCurrent = 1
