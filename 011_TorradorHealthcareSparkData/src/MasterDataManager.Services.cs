@@ -98,9 +98,9 @@ namespace Torrador.Healthcare.Spark.Data
                                 {
                                     TestMethodId = t.TestMethodId,
                                     TestMethodName = methodVersions.Where(v => v.TestMethodId == t.TestMethodId).Select(v => v.TestMethodName).FirstOrDefault(),
-                                    ThresholdType = t.ThresholdType,
-                                    PassThreshold = t.ATPPassThreshold,
-                                    FailThreshold = t.ATPFailThreshold,
+                                    ThresholdType = t.IsThresholdOverridden ? t.ThresholdType : methodVersions.Where(v => v.TestMethodId == t.TestMethodId).Select(v => v.ThresholdType).FirstOrDefault(),
+                                    PassThreshold = t.IsThresholdOverridden ? t.ATPPassThreshold : methodVersions.Where(v => v.TestMethodId == t.TestMethodId).Select(v => v.PassThreshold).FirstOrDefault(),
+                                    FailThreshold = t.IsThresholdOverridden ? t.ATPFailThreshold : methodVersions.Where(v => v.TestMethodId == t.TestMethodId).Select(v => v.FailThreshold).FirstOrDefault(),
                                     PassThresholdMax = t.PassThresholdMax,
                                     FailThresholdMin = t.FailThresholdMin,
                                     MinRange = t.MinRange,
