@@ -10,7 +10,7 @@ namespace Web.Tests
 
     /// <summary>
     /// Results added, found and edited through the Masters/EditResult forms, with the fields their
-    /// pages post.
+    /// pages post, and CAPA comments edited from their page.
     /// </summary>
     [Collection(WebSiteCollection.Name)]
     public class EditResultJobTests
@@ -75,6 +75,43 @@ namespace Web.Tests
             finally
             {
                 Sql(database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", wizard[0], wizard[1]);
+            }
+        }
+
+        [Fact]
+        public Task CapaCommentsEditedFromTheirPageKeepTheirPlants()
+        {
+            return PageForms.WithWizardDone(this.site, this.EditCapaComments);
+        }
+
+        private async Task EditCapaComments()
+        {
+            var text = "Wiped " + DateTime.UtcNow.Ticks;
+            const string Plants = "SELECT group_concat(LocationId) FROM (SELECT LocationId FROM EntityLocationMapping WHERE EntityType = 4 AND EntityID = (SELECT CommentId FROM CapaComments WHERE CommentText = @p0) ORDER BY LocationId)";
+            using (var client = await PageForms.LogOn(this.site))
+            {
+                await PageForms.Post(client, await client.GetStringAsync("/Masters/Location/AddNewLocationDetails"), "AddLocationChildren", "LocationId=0", "LocationName=" + text);
+                var plant = PageForms.Row(this.site, "SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", text)[0];
+
+                // The dashboard sets the plants the comment screens read.
+                await PageForms.Post(client, await client.GetStringAsync("/Dashboard/Index"), "GetDashboardData");
+                await client.PostAsync("/Masters/CapaComments/AddComment", Form("CommentText", text, "AssignedPlantIds", "1"));
+                await client.PostAsync("/Masters/CapaComments/AddComment", Form("CommentText", text + " twice", "AssignedPlantIds", "1", "AssignedPlantIds", plant));
+
+                // Each comment's edit page comes with its plants chosen, so a save of the text alone keeps them.
+                foreach (var comment in new[] { text, text + " twice" })
+                {
+                    var id = PageForms.Row(this.site, "SELECT CommentId FROM CapaComments WHERE CommentText = @p0", comment)[0];
+                    var plants = PageForms.Row(this.site, Plants, comment)[0];
+                    var edited = await PageForms.Post(client, await client.GetStringAsync("/Masters/CapaComments/EditCapaComment?commentId=" + id), "UpdateCapaComment", "CommentText=" + comment + " dried");
+                    Assert.Contains("\"success\":\"\"", edited);
+                    Assert.Equal(plants, PageForms.Row(this.site, Plants, comment + " dried")[0]);
+                }
+
+                Assert.Equal("1," + plant, PageForms.Row(this.site, Plants, text + " twice dried")[0]);
+                var first = PageForms.Row(this.site, "SELECT CommentId FROM CapaComments WHERE CommentText = @p0", text + " dried")[0];
+                await PageForms.Post(client, await client.GetStringAsync("/Masters/CapaComments/EditCapaComment?commentId=" + first), "UpdateCapaComment", "AssignedPlantIds=" + plant);
+                Assert.Equal(plant, PageForms.Row(this.site, Plants, text + " dried")[0]);
             }
         }
 

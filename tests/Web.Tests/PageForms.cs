@@ -44,8 +44,8 @@ namespace Web.Tests
         }
 
         // Posts the page's form for the action with its fields as the page fills them (text and
-        // hidden inputs, checked boxes, chosen options), the given ones set; a field the form
-        // lacks fails the test.
+        // hidden inputs, checked boxes, chosen options, text areas), the given ones set; a field
+        // the form lacks fails the test.
         public static async Task<string> Post(HttpClient client, string page, string action, params string[] set)
         {
             var form = Regex.Match(page, "<form action=\"([^\"]*/" + action + "[^\"]*)\"[^>]*>(.*?)</form>", RegexOptions.Singleline);
@@ -71,8 +71,14 @@ namespace Web.Tests
             {
                 names.Add(select.Groups[1].Value);
                 var options = Regex.Matches(select.Groups[3].Value, "<option value=\"([^\"]*)\"( selected=\"selected\")?").Cast<Match>().ToList();
-                var chosen = options.Where(o => o.Groups[2].Success).Concat(select.Groups[2].Success ? new Match[0] : options.Take(1)).Take(1);
+                var chosen = options.Where(o => o.Groups[2].Success).Concat(select.Groups[2].Success ? new Match[0] : options.Take(1)).Take(select.Groups[2].Success ? options.Count : 1);
                 fields.AddRange(chosen.Select(o => new KeyValuePair<string, string>(select.Groups[1].Value, o.Groups[1].Value)));
+            }
+
+            foreach (Match textarea in Regex.Matches(form.Groups[2].Value, "<textarea name=\"([^\"]+)\">(.*?)</textarea>", RegexOptions.Singleline))
+            {
+                names.Add(textarea.Groups[1].Value);
+                fields.Add(new KeyValuePair<string, string>(textarea.Groups[1].Value, WebUtility.HtmlDecode(textarea.Groups[2].Value)));
             }
 
             foreach (var pair in set.Select(s => s.Split(new[] { '=' }, 2)))
