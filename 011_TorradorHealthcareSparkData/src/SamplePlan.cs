@@ -95,8 +95,9 @@ namespace Torrador.Healthcare.Spark.Data
             using (DataModelContainer context = new DataModelContainer())
             {
                 // The plan's current version with its users, test points (in order, with their
-                // test types) and schedule, each part a query of its own (SQLite has no APPLY
-                // join). The result is null if the plan is not found.
+                // test types and thresholds, the point's own where overridden) and schedule, each
+                // part a query of its own (SQLite has no APPLY join). The result is null if the
+                // plan is not found.
                 TestPlanMaster samplePlan = context.TestPlanMaster.Where(expression => expression.OrganizationId == organizationId && expression.TestPlanId == samplePlanId)
                     .OrderByDescending(expression => expression.IsCurrent).ThenByDescending(expression => expression.TestPlanVersion).FirstOrDefault();
                 if (samplePlan == null)
@@ -113,7 +114,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var testMethods = (from mapping in context.TestPointTestMethodMapping
                                    join method in context.OrganizationTestMethodVersions on new { mapping.OrganizationId, mapping.TestMethodId } equals new { method.OrganizationId, method.TestMethodId }
                                    where mapping.OrganizationId == organizationId && method.IsCurrent
-                                   select new { mapping.TestPointId, mapping.TestPointVersion, method.TestMethodId, method.TestMethodName, method.PassThreshold, method.FailThreshold }).ToList();
+                                   select new { mapping.TestPointId, mapping.TestPointVersion, method.TestMethodId, method.TestMethodName, mapping.IsThresholdOverridden, PassThreshold = mapping.IsThresholdOverridden ? mapping.ATPPassThreshold : method.PassThreshold, FailThreshold = mapping.IsThresholdOverridden ? mapping.ATPFailThreshold : method.FailThreshold }).ToList();
                 ScheduleDefinitionMaster schedule = context.ScheduleDefinitionMaster.FirstOrDefault(expression => expression.OrganizationId == organizationId && expression.ScheduleSourceId == samplePlanId);
                 List<DateTime> scheduleDates = schedule == null ? new List<DateTime>() : context.SamplePlanSchedule.Where(expression => expression.OrganizationId == organizationId && expression.ScheduleDefinitionMasterId == schedule.ScheduleId).OrderBy(expression => expression.ScheduleDate).Select(expression => expression.ScheduleDate).ToList();
                 foreach (ListTestPointEntity testPoint in testPoints)
@@ -122,7 +123,7 @@ namespace Torrador.Healthcare.Spark.Data
                     testPoint.Order = mapping.Order ?? 0;
                     testPoint.IsRandom = mapping.IsRandom;
                     testPoint.TestMethods = testMethods.Where(method => method.TestPointId == testPoint.TestPointId && method.TestPointVersion == testPoint.TestPointVersion)
-                        .Select(method => new ListTestMethodEntity { TestMethodId = method.TestMethodId, TestMethodName = method.TestMethodName, PassThreshold = method.PassThreshold, FailThreshold = method.FailThreshold }).ToList();
+                        .Select(method => new ListTestMethodEntity { TestMethodId = method.TestMethodId, TestMethodName = method.TestMethodName, PassThreshold = method.PassThreshold, FailThreshold = method.FailThreshold, IsThresholdOverridden = method.IsThresholdOverridden }).ToList();
                 }
 
                 return new ListSamplePlanEntity

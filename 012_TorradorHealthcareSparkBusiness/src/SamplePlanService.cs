@@ -1687,6 +1687,7 @@ namespace Torrador.Healthcare.Spark.Business
                                               LocationStatus = x.TestPointLocationStatus,
                                               SamplePlanName = x.AssociatedSamplePlanName,
                                               AssociatedTestTypeName = this.getAllAssociatedTestType(x.TestMethods),
+                                              TestMethods = x.TestMethods.Select(m => new ListTestMethodModel { TestPointId = x.TestPointId, TestPointName = x.TestPointName, TestMethodId = m.TestMethodId, TestMethodName = m.TestMethodName, PassThreshold = Convert.ToString(m.PassThreshold), FailThreshold = Convert.ToString(m.FailThreshold), IsThresholdOverridden = m.IsThresholdOverridden }).ToList(),
                                               PlantId = x.PlantId
                                           }).ToList();
 

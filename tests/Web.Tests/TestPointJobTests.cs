@@ -5,7 +5,9 @@ namespace Web.Tests
     using System.Data.SQLite;
     using System.IO;
     using System.Linq;
+    using System.Net;
     using System.Net.Http;
+    using System.Text.RegularExpressions;
     using System.Threading.Tasks;
     using Xunit;
 
@@ -31,6 +33,9 @@ namespace Web.Tests
         {
             return this.WithWizardDone(async client =>
             {
+                // The list links to batch edit only once test points are chosen for it.
+                Assert.DoesNotContain("href=\"/Masters/TestPoint/BatchEditTestPoints\"", await client.GetStringAsync("/Masters/TestPoint/Index"));
+
                 // A nameless test point is refused and not saved; a named one is version 1.
                 var refused = await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=&Description=Nameless" + Row);
                 Assert.Contains("TestPointName is null or empty", refused);
@@ -58,7 +63,9 @@ namespace Web.Tests
             return this.WithWizardDone(async client =>
             {
                 await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=Hob&Description=Plan" + Row);
-                await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=Oven&Description=Plan" + Row);
+                // The oven is also looked at (visual inspection, a test type without thresholds).
+                await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=Oven&Description=Plan" + Row.Replace("SelectedTestTypes=1", "SelectedTestTypes=1&SelectedTestTypes=2")
+                    + "&SelectedTestTypePassValues[1].Key=2&SelectedTestTypePassValues[1].Value=&SelectedTestTypeFailValues[1].Key=2&SelectedTestTypeFailValues[1].Value=&IsThresholdOverridden[1].Key=2&IsThresholdOverridden[1].Value=false");
                 var points = this.Rows("SELECT TestPointId FROM TestPointMaster WHERE TestPointName IN ('Oven', 'Hob') ORDER BY TestPointName DESC").Select(row => row[0]).ToArray();
                 var end = DateTime.Today.AddDays(3);
 
@@ -86,7 +93,42 @@ namespace Web.Tests
                 var edit = await client.GetStringAsync("/Masters/SamplePlan/Edit");
                 Assert.Contains("value=\"Kitchen\"", edit);
                 Assert.Contains("<option value=\"" + points[1] + "\" selected=\"selected\">Hob</option>", edit);
+
+                // Its pass/fail criteria page lists the plan's test points with their test types
+                // and thresholds, and its form changes them.
+                var criteria = await client.GetStringAsync("/Masters/SamplePlan/ApplyPassFailCriteria");
+                var grid = WebUtility.HtmlDecode(Regex.Match(criteria, "href=\"(/Masters/SamplePlan/PopulateTestPointsForSamplePlan[^\"]*)\"").Groups[1].Value);
+                Assert.Contains("\"TestPointName\":\"Oven\",\"TestMethodId\":2,\"TestMethodName\":\"Visual inspection\"", await client.GetStringAsync(grid));
+                Assert.Contains("success", await PageForms.Post(client, criteria, "SavePassFailValuesofTestPointsOfSelectedSamplePlan",
+                    "passAndFailValues[0].TestMethodId=1", "passAndFailValues[0].PassThreshold=120", "passAndFailValues[0].FailThreshold=280", "isToUpdateValuesOfAllTestPoints=true"));
+                Assert.Contains("\"TestPointName\":\"Hob\",\"TestMethodId\":1,\"TestMethodName\":\"UXL 100 (Surface ATP)\",\"PassThreshold\":\"120\",\"FailThreshold\":\"280\"", await client.GetStringAsync(grid));
+
+                // Made inactive on its edit page (the status its select offers), it is kept, and
+                // the list's Inactive filter finds it.
+                await PageForms.Post(client, edit, "SaveSamplePlanDataInMemory", "TestPlanStatus=" + Option(edit, "Inactive"));
+                await PageForms.Post(client, await client.GetStringAsync("/Masters/SamplePlan/AssignUser"), "SaveAssignedUsersInSession");
+                Assert.Contains("CreateSamplePlan_Success", await PageForms.Post(client, await client.GetStringAsync("/Masters/SamplePlan/Schedule"), "SaveSamplePlanModelDetails"));
+                Assert.Equal("0", this.Rows("SELECT Status FROM TestPlanMaster WHERE IsCurrent = 1 AND TestPlanId = " + plan[0]).Single()[0]);
+                var list = await client.GetStringAsync("/Masters/SamplePlan/List");
+                Assert.Contains("\"TestPlanName\":\"Kitchen\"", await PageForms.Post(client, list, "PopulateSamplePlanList", "pageModel.Status=" + Option(list, "Inactive"), "SamplePlanFilterArray=2"));
+
+                // The batch edit link shows once plans are chosen on the list; its page sets the
+                // plan active again, then inactive.
+                Assert.DoesNotContain("href=\"/Masters/SamplePlan/BatchEditSamplePlan\"", list);
+                await PageForms.Post(client, list, "GetBatchEditSamplePlans", "SamplePlanModels[0].SamplePlanId=" + plan[0]);
+                Assert.Contains("href=\"/Masters/SamplePlan/BatchEditSamplePlan\"", await client.GetStringAsync("/Masters/SamplePlan/List"));
+                var batch = await client.GetStringAsync("/Masters/SamplePlan/BatchEditSamplePlan");
+                foreach (var status in new[] { "Active", "Inactive" })
+                {
+                    Assert.Contains("BatchEditSuccessMsg", await PageForms.Post(client, batch, "UpdateSamplePlanStatus", "updatedStatus=" + Option(batch, status)));
+                    Assert.Equal(status == "Active" ? "1" : "0", this.Rows("SELECT Status FROM TestPlanMaster WHERE IsCurrent = 1 AND TestPlanId = " + plan[0]).Single()[0]);
+                }
             });
+        }
+
+        private static string Option(string page, string text)
+        {
+            return Regex.Match(page, "<option value=\"(\\d+)\"[^>]*>" + text + "</option>").Groups[1].Value;
         }
 
         private static async Task<string> Post(HttpClient client, string address, string form)

@@ -25,5 +25,10 @@ namespace Torrador.Healthcare.Spark.Entities.CustomEntities
         /// The fail threshold.
         /// </summary>
         public Nullable<decimal> FailThreshold { get; set; }
+
+        /// <summary>
+        /// Whether the test point has thresholds of its own for the method.
+        /// </summary>
+        public bool IsThresholdOverridden { get; set; }
     }
 }
