@@ -183,7 +183,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             else if (DateDiff > 32 && DateDiff <= 92)
             {
-                timePeriodString = startDate.ToString("TORRADOR", culture) + " " + startDate.ToString("dd", culture) + "-" + endDate.ToString("dd", culture);
+                timePeriodString = startDate.ToString("MMM", culture) + " " + startDate.ToString("dd", culture) + "-" + endDate.ToString("dd", culture);
 
             }
             else if (DateDiff > 93 && DateDiff <= 365)

@@ -395,7 +395,7 @@ namespace Torrador.Healthcare.Spark.Business
                 }
                 // The subject date is the current UTC time converted into the dashboard filter's
                 // time zone and formatted with the invariant culture.
-                email.Subject = Messages.ScheduleEmailSubjectText1 + " | " + TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, dashboardFilter.TimeZone).ToString("TORRADOR dd, yyyy", CultureInfo.InvariantCulture);
+                email.Subject = Messages.ScheduleEmailSubjectText1 + " | " + TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, dashboardFilter.TimeZone).ToString("MMM dd, yyyy", CultureInfo.InvariantCulture);
                 email.MailFrom = mailSenderObj.FromEmail;
                 email.Mailto.Add(emailAddress);
                 // ScheduleFormat is a comma-separated list of format codes, and each code present

@@ -6,6 +6,7 @@ namespace Web.Tests
     using System.Linq;
     using System.Net.Http;
     using System.Text;
+    using System.Text.RegularExpressions;
     using System.Threading.Tasks;
     using System.Web.Script.Serialization;
     using Xunit;
@@ -72,17 +73,18 @@ namespace Web.Tests
                 var csv = await client.GetStringAsync("/Masters/Report/GetCSVFile");
                 Assert.Equal(5, csv.Split('\n').Count(line => line.Contains("\"Dash Plan\"")));
 
-                // Mailed from the print page, then scheduled for the administrator and run as a scheduler tick runs it.
-                await client.GetAsync("/Masters/Report/ReportPrint?reportId=" + saved["ReportFilterId"] + "&reportName=Dash Report");
-                await client.PostAsync("/Masters/Report/EmailPdf", ViewPagesTests.Form("reportId=" + saved["ReportFilterId"]));
-                var mailed = await Post(client, "/Masters/Report/SendReportMail", "reportId=" + saved["ReportFilterId"] + "&reportName=Dash Report&reportType=1&markAsFavorite=false&isGlobalFilterChanged=false");
+                // The view page's print link opens the print page, whose forms mail the PDF; its schedule link opens the saved report's schedule, saved for the administrator and run as a scheduler tick runs it.
+                var view = await client.GetStringAsync("/Masters/Report/ViewReport");
+                var print = await client.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(view, "href=\"(/Masters/Report/ReportPrint[^\"]*)\"").Groups[1].Value));
+                await PageForms.Post(client, print, "EmailPdf");
+                var mailed = Json.Deserialize<Dictionary<string, object>>(await PageForms.Post(client, print, "SendReportMail"));
                 Assert.Equal("Mail sent successfully", mailed["SuccessMessage"]);
-                await client.PostAsync("/Masters/ScheduleReport/SaveReportSchedule", ViewPagesTests.Form("reportschedule=true&scheduleModel.OrganizationId=1&scheduleModel.CreatedBy=2&scheduleModel.ScheduleType=2&scheduleModel.ScheduleSourceId=" + saved["ReportFilterId"]
-                    + "&scheduleModel.ScheduleSourceName=Dash Report&scheduleModel.DeliveryOption=2&scheduleModel.ScheduleFormat=1,2&scheduleModel.PdfSection=1,2,3,4&scheduleModel.SchedulePatternType=1&scheduleModel.ScheduleStartDateTime=2020-03-01&scheduleModel.ScheduleIsEnabled=true&scheduleModel.RecipientsId=2"));
+                var schedule = await client.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(view, "href=\"(/Masters/ScheduleReport[^\"]*)\"").Groups[1].Value));
+                await PageForms.Post(client, schedule, "SaveReportSchedule", "scheduleModel.ScheduleFormat=1,2", "scheduleModel.ScheduleStartDateTime=2020-03-01", "scheduleModel.RecipientsId=2");
                 await Call("ReportService", "ExecuteScheduler", new object());
                 var mails = Directory.GetFiles(folder, "*.eml").Select(File.ReadAllText).ToList();
                 Assert.Contains(mails, mail => mail.Contains("Dash_Report") && mail.Contains("_Email.pdf"));
-                Assert.Contains(mails, mail => mail.Contains("_CleanTrace_ScheduleReport.csv") && mail.Contains("_CleanTrace_ScheduleReport.pdf"));
+                Assert.Contains(mails, mail => mail.Contains("_CleanTrace_ScheduleReport.csv") && mail.Contains("_CleanTrace_ScheduleReport.pdf") && Regex.IsMatch(mail, "Subject: .* \\| [A-Z][a-z]{2} [0-9]{2}, [0-9]{4}"));
             }, "DELETE FROM ScheduleDefinitionMaster WHERE ScheduleName LIKE 'Dash Report%'", "DELETE FROM ReportFilterMaster WHERE FilterName LIKE 'Dash Report%'").ContinueWith(job =>
             {
                 mailSink.Kill();

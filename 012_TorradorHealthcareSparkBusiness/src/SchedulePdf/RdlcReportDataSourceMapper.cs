@@ -584,7 +584,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                 else
                 {
                     endDate = new DateTime(endDate.Year, endDate.Month, DateTime.DaysInMonth(endDate.Year, endDate.Month));
-                    months = Enumerable.Range(0, int.MaxValue).Select(e => startDate.AddMonths(e)).TakeWhile(e => e <= endDate).Select(e => e.ToString("TORRADOR")).ToList();
+                    months = Enumerable.Range(0, int.MaxValue).Select(e => startDate.AddMonths(e)).TakeWhile(e => e <= endDate).Select(e => e.ToString("MMM")).ToList();
                 }
 
                 // Labels and pass rates are paired by position, so extra items on either side get

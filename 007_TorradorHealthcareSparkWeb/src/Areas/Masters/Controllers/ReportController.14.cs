@@ -214,7 +214,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     X_axisValue = Enumerable.Range(0, Int32.MaxValue) // 0,1,2,...
                         .Select(e => start.AddMonths(e)) // Months
                         .TakeWhile(e => e <= end) // Stop condition
-                        .Select(e => e.ToString("TORRADOR")) // Selector
+                        .Select(e => e.ToString("MMM")) // Selector
                         .ToList();
                 }
 
@@ -396,7 +396,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     X_axisValue = Enumerable.Range(0, Int32.MaxValue) // 0,1,2,...
                         .Select(e => start.AddMonths(e)) // Months
                         .TakeWhile(e => e <= end) // Stop condition
-                        .Select(e => e.ToString("TORRADOR")) // Selector
+                        .Select(e => e.ToString("MMM")) // Selector
                         .ToList();
                 }
 
