@@ -1,6 +1,8 @@
 namespace Web.Tests
 {
     using System;
+    using System.Collections.Generic;
+    using System.Net.Http;
     using System.Threading.Tasks;
     using Xunit;
 
@@ -43,6 +45,16 @@ namespace Web.Tests
                 Assert.Contains("hierarchy saved successfully", renamed);
                 Assert.Equal(states, this.Query("SELECT count(*) FROM States_Master"));
                 Assert.Equal(new[] { plant + " Works>Packing", place[1] }, this.Query("SELECT Description, StateId FROM LocationMaster WHERE ParentLocationId = @p0", place[0]));
+
+                // A zone holding a test point is deleted after the page's check, with the
+                // dashboard page opened (its filter has no plants until the dashboard's run).
+                await PageForms.Post(client, page, "AddLocationChildren", "LocationId=1", "LocationName=" + plant + " Dock", "stateId=0", "cityId=0");
+                var dock = this.Query("SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", plant + " Dock")[0];
+                await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", new FormUrlEncodedContent(new Dictionary<string, string> { { "TestPointName", plant + " Ramp" }, { "Status", "1" }, { "IsCurrent", "true" }, { "TestPointVersion", "1" }, { "TestPointGroupId", "0" }, { "SelectedTestTypes", "1" }, { "SelectedLocationIds", dock }, { "SelectedTestTypePassValues[0].Key", "1" }, { "SelectedTestTypePassValues[0].Value", "100" }, { "SelectedTestTypeFailValues[0].Key", "1" }, { "SelectedTestTypeFailValues[0].Value", "250" }, { "IsThresholdOverridden[0].Key", "1" }, { "IsThresholdOverridden[0].Value", "true" } }));
+                await client.GetStringAsync("/Dashboard/Index");
+                Assert.Contains("\"HasDataAssociated\":true", await PageForms.Post(client, page, "CheckTestPointAssociation", "LocationId=" + dock));
+                Assert.Contains("\"Success\":\"BatchEditSuccessMsg\"", await PageForms.Post(client, page, "DeleteLocation", "locationId=" + dock));
+                Assert.Equal("2", this.Query("SELECT Status FROM LocationMaster WHERE LocationId = @p0", dock)[0]);
             }
         }
 

@@ -111,6 +111,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     selectedLocation = loggedInUser.DashboardFilter.LocationPlantArray.Where(val => val != 0).ToArray();
                 }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    selectedLocation = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(messageInformation, cultureInformation.Name).Select(x => x.Key).ToArray();
+                }
 
                 var result = serviceProxy.GetArchivalDetailsData(messageInformation, cultureInformation.Name, loggedInUser.OrganizationConfiguration.TimezoneName, selectedLocation).Select(archivalData => new DataArchivalModel
                 {

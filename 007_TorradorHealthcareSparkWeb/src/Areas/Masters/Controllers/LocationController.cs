@@ -912,7 +912,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             locationMasterData = GetBindableModel();
             var user1 = (UserModel)Session["LoggedInUser"];
             List<LocationModel> dashboarBoundList = new List<LocationModel>();
-            if (user1.DashboardFilter != null)
+            if (user1.DashboardFilter != null && user1.DashboardFilter.LocationPlantArray != null)
             {
                 foreach (int LocId in user1.DashboardFilter.LocationPlantArray)
                 {
@@ -1064,7 +1064,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 levelToEdit.CreatedBy = user.UserId;
 
                 dataSavedSuccessfully = true;
-                MakeLevelAuditTrackEntry("LevelName", "Modified", oldValue, levelToEdit.LevelName);
+                if (oldValue != levelToEdit.LevelName)
+                {
+                    MakeLevelAuditTrackEntry("LevelName", "Modified", oldValue, levelToEdit.LevelName);
+                }
+
                 dataSavedSuccessfully = this.SaveLocationHierarchy();
                 this.SetAllLevelsInSession(allLevels);
 
@@ -1314,7 +1318,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             locationMasterData = GetBindableModel();
             var user1 = (UserModel)Session["LoggedInUser"];
             List<LocationModel> dashboarBoundList = new List<LocationModel>();
-            if (user1.DashboardFilter != null)
+            if (user1.DashboardFilter != null && user1.DashboardFilter.LocationPlantArray != null)
             {
                 foreach (int LocId in user1.DashboardFilter.LocationPlantArray)
                 {

@@ -158,8 +158,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
         /// <summary>
         /// Returns the plants assigned to the selected user within the logged-in user's
-        /// organization, limited by the session's location filter. An empty list is passed when the
-        /// session has no filter.
+        /// organization, limited by the session's location filter, or by the logged-in user's plants
+        /// when the session has none.
         /// </summary>
         [HttpPost]
         public JsonResult GetSelectedPlantIds(int selectedUserId)
@@ -181,6 +181,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                        && userModel.DashboardFilter.LocationPlantArray.Length > 0)
                 {
                     locationFilterId = userModel.DashboardFilter.LocationPlantArray.ToList();
+                }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    locationFilterId = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(messageDetailInstance, cultureInfo.Name).Select(x => x.Key).ToList();
                 }
 
                 var plantIds = userService.GetPlantIdAssignedtoUser(messageDetailInstance, cultureInfo.Name, userModel.OrganizationConfiguration.OrganizationId, selectedUserId, locationFilterId);
