@@ -4,8 +4,9 @@
 -- table behind UserMaster.OrganizationRoleMaster. Type names are the
 -- ones the SQLite EF6 provider maps: int, smallint, integer (64-bit), bit, datetime, decimal,
 -- float, nvarchar, blob, uniqueidentifier. Text columns compare without regard to case (COLLATE
--- NOCASE), as SQL Server's default collation does (=, IN, ORDER BY, and CHARINDEX, which EF's
--- Contains and StartsWith become); give new ones the same. create.sh runs this file, then seed.sql.
+-- NOCASE; the one 005's ProcedureConnection registers also ignores trailing blanks), as SQL
+-- Server's default collation does (=, IN, ORDER BY, and CHARINDEX, which EF's Contains and
+-- StartsWith become); give new ones the same. create.sh runs this file, then seed.sql.
 CREATE TABLE [AdhocEditMeasurement] (
     [Id] INTEGER PRIMARY KEY AUTOINCREMENT,
     [OrganizationId] int NOT NULL,

@@ -26,6 +26,14 @@ namespace Torrador.Healthcare.Spark.Entities
         private readonly SQLiteConnection own;
 
         /// <summary>
+        /// Every SQLite connection opened after this compares text with SqlServerCollation.
+        /// </summary>
+        static ProcedureConnection()
+        {
+            SQLiteFunction.RegisterFunction(typeof(SqlServerCollation));
+        }
+
+        /// <summary>
         /// Wraps a new SQLite connection; the context's state changes are passed on.
         /// </summary>
         public ProcedureConnection()
@@ -166,6 +174,18 @@ namespace Torrador.Healthcare.Spark.Entities
             }
 
             base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// NOCASE, the collation db/schema.sql gives every text column, as SQL Server's default
+        /// collation compares: without regard to case or to trailing blanks ('Main Plant ' equals
+        /// 'Main Plant'), where SQLite's own NOCASE counts the blanks.
+        /// </summary>
+        [SQLiteFunction(Name = "NOCASE", FuncType = FunctionType.Collation)]
+        private class SqlServerCollation : SQLiteFunction
+        {
+            /// <inheritdoc />
+            public override int Compare(string param1, string param2) => string.Compare(param1.TrimEnd(' '), param2.TrimEnd(' '), System.StringComparison.OrdinalIgnoreCase);
         }
     }
 }

@@ -118,9 +118,9 @@ namespace Torrador.Healthcare.Spark.Business
             // Holds the last millisecond of the current day in the filter's time zone, e.g.
             // 23:59:59.999.
             DateTime yesterday = today.Date.AddDays(1).AddMilliseconds(-1);
-            // Any period valued below Month is raised to Month before the switch. This changes the
-            // caller's filter.
-            if (dashboardFilter.TimePeriod < (short)Period.Month)
+            // A period valued below Day (none chosen) is raised to Month before the switch. This
+            // changes the caller's filter.
+            if (dashboardFilter.TimePeriod < (short)Period.Day)
             {
                 dashboardFilter.TimePeriod = (short)Period.Month;
             }

@@ -42,6 +42,17 @@ namespace Web.Tests
 
                 var drillDown = await Post(client, "/Dashboard/GetSamplePlanResultDetails", "samplePlanId=" + plan + "&locationId=" + zone + "&ResultFilter=1&ClientTimeOffset=0");
                 Assert.Equal(new[] { "350", "200" }, Rows(drillDown["SamplePlanInfo"]).Select(x => x["LastResultValue"]));
+
+                // A CAPA comment of the plant is offered on the zone's row (its hierarchy names the plant as "Main Plant ") and added to its result.
+                await client.PostAsync("/Masters/CapaComments/AddComment", ViewPagesTests.Form("CommentText=Dash Comment&AssignedPlantIds=1"));
+                var row = Rows(drillDown["SamplePlanInfo"]).First();
+                var resultId = ((string)row["UniqueId"]).Split('_')[0].Substring(1);
+                var commentPage = await client.GetStringAsync("/Dashboard/AddResultComment?timeZone=UTC&fromLocation=Dashboard&samplePlanId=" + plan + "_" + row["MeasurementId"] + "&resultId=" + resultId
+                    + "&location=" + row["LocationName"] + "~" + row["HierarchicalLocationName"] + "&data=03/03/2020~8:04AM~" + row["TestPointName"] + "~" + row["TestTypeName"] + "~3~350~0");
+                Assert.Contains("<option>Dash Comment</option>", commentPage);
+                await PageForms.Post(client, commentPage, "AddResultCommentsData", "CommentText=Dash Comment");
+                Assert.Equal("Dash Comment", PageForms.Row(this.site, "SELECT CapaComments FROM TestPointResult WHERE ResultId = " + resultId)[0]);
+
                 var testType = (string)Rows(drillDown["SamplePlanInfo"]).First()["TestTypeName"];
                 var chart = await Post(client, "/Dashboard/GetTestPointChartData", "samplePlanId=" + plan + "&SamplePlanArray=" + plan + "&LocationPlantArray=1&testPointUniqueId=" + sink + "&testTypeName=" + testType + "&StartDate=03-02-2020&EndDate=03-03-2020&ResultFilter=1&ClientTimeOffset=0");
                 Assert.Equal(new object[] { 400d, 380d, 50d }, Rows(chart["LineChartData"]).Select(x => (object)System.Convert.ToDouble(x["ResultValue"])));
@@ -50,7 +61,18 @@ namespace Web.Tests
                 Assert.Equal(new object[] { 2, 1 }, new[] { atZone["TotalPointsCount"], atZone["FailedPointsCount"] });
                 var secondDay = await Post(client, "/Dashboard/GetDashboardDetail", Filter.Replace("02-2020", "03-2020") + "&SelectedAllPlants=true");
                 Assert.Equal(3, secondDay["TotalPointsCount"]);
-            });
+
+                // The filter form's periods (1 day to 5 the dates given) are chosen; the last 24 hours have none of the results, the last 7 days the one of three days ago.
+                var page = await client.GetStringAsync("/Dashboard/Index");
+                Assert.Matches("<select name=\"TimePeriod\">(\\s*<option value=\"[1-5]\"[^>]*>[^<]+</option>){5}\\s*</select>", page);
+                var totals = new List<object>();
+                foreach (var period in new[] { "1", "2" })
+                {
+                    totals.Add(Json.Deserialize<Dictionary<string, object>>(await PageForms.Post(client, page, "GetDashboardData", "TimePeriod=" + period))["TotalPointsCount"]);
+                }
+
+                Assert.Equal(new object[] { 0, 1 }, totals);
+            }, "DELETE FROM EntityLocationMapping WHERE EntityType = 4 AND EntityID IN (SELECT CommentId FROM CapaComments WHERE CommentText = 'Dash Comment')", "DELETE FROM CapaComments WHERE CommentText = 'Dash Comment'");
         }
 
         [Fact]
@@ -162,14 +184,14 @@ namespace Web.Tests
                         await client.PostAsync("/Masters/SamplePlan/SaveSamplePlanModelDetails", ViewPagesTests.Form("AssignedUserIDsList=2&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true&TestPlanVersion=1"));
                         var plan = this.Id("SELECT MAX(TestPlanId) FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan'");
 
-                        // Sink fails twice and passes once, Mixer is a caution and a fail, on two days.
+                        // Sink fails twice and passes once, Mixer is a caution and a fail, on two days; Sink fails once more three days ago (day 0).
                         var workflow = await this.SignInAsSyncManager();
                         var databaseId = PageForms.Row(this.site, "SELECT DBId FROM TestPlanMaster WHERE TestPlanId = " + plan)[0];
-                        var results = new[] { new[] { sink, 1, 3, 400, 1 }, new[] { sink, 1, 3, 380, 2 }, new[] { mixer, zone, 2, 200, 1 }, new[] { sink, 1, 1, 50, 2 }, new[] { mixer, zone, 3, 350, 2 } };
+                        var results = new[] { new[] { sink, 1, 3, 400, 1 }, new[] { sink, 1, 3, 380, 2 }, new[] { mixer, zone, 2, 200, 1 }, new[] { sink, 1, 1, 50, 2 }, new[] { mixer, zone, 3, 350, 2 }, new[] { sink, 1, 3, 420, 0 } };
                         for (var i = 0; i < results.Length; i++)
                         {
                             var r = results[i];
-                            var date = "2020-03-0" + (r[4] + 1) + "T08:0" + i + ":00.000Z";
+                            var date = r[4] == 0 ? System.DateTime.UtcNow.AddDays(-3).ToString("yyyy-MM-dd'T'HH:mm:ss.000'Z'") : "2020-03-0" + (r[4] + 1) + "T08:0" + i + ":00.000Z";
                             var measurement = new Dictionary<string, object>
                             {
                                 { "TestPlanId", plan }, { "TestPlanName", "Dash Plan" }, { "DatabaseId", databaseId }, { "SerialNo", "TKK532" }, { "PlanLocationId", 1 }, { "TestPointId", r[0] },

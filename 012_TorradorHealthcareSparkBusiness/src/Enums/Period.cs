@@ -5,7 +5,7 @@ namespace Torrador.Healthcare.Spark.Business
     /// <summary>
     /// Dashboard time periods, numbered as Common.DashboardTimePeriod: 24 hours, 7 days, 30 days,
     /// 60 days, and Month for the dates the filter gives (DateRange), which GetDateRange also
-    /// takes for every lower number.
+    /// takes for a filter with no period (0).
     /// </summary>
     public enum Period
     {
