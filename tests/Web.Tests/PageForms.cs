@@ -81,12 +81,15 @@ namespace Web.Tests
                 fields.Add(new KeyValuePair<string, string>(textarea.Groups[1].Value, WebUtility.HtmlDecode(textarea.Groups[2].Value)));
             }
 
-            foreach (var pair in set.Select(s => s.Split(new[] { '=' }, 2)))
+            // A name set more than once posts each of its values, as ticked boxes of one name do.
+            var pairs = set.Select(s => s.Split(new[] { '=' }, 2)).ToList();
+            foreach (var pair in pairs)
             {
                 Assert.True(names.Contains(pair[0]), action + " has no field " + pair[0]);
                 fields.RemoveAll(field => field.Key == pair[0]);
-                fields.Add(new KeyValuePair<string, string>(pair[0], pair[1]));
             }
+
+            fields.AddRange(pairs.Select(pair => new KeyValuePair<string, string>(pair[0], pair[1])));
 
             var response = await client.PostAsync(WebUtility.HtmlDecode(form.Groups[1].Value), new FormUrlEncodedContent(fields));
             return await response.Content.ReadAsStringAsync();

@@ -126,6 +126,51 @@ namespace Web.Tests
             });
         }
 
+        [Fact]
+        public Task BatchEditChangesTheTestTypesWithLimitsAndTheCleaningVariableOfTheChosenTestPoints()
+        {
+            return this.WithWizardDone(async client =>
+            {
+                foreach (var name in new[] { "Shelf", "Door", "Till" })
+                {
+                    await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=" + name + "&Description=Batch" + Row);
+                }
+
+                foreach (var name in new[] { "Soap", "Wipe" })
+                {
+                    await client.PostAsync("/Masters/Variable/AddTestVariable", new StringContent("{\"variableName\":\"" + name + "\",\"assignedLocation\":[1]}", System.Text.Encoding.UTF8, "application/json"));
+                }
+
+                var points = this.Rows("SELECT TestPointId FROM TestPointMaster WHERE Description = 'Batch' ORDER BY TestPointId").Select(row => row[0]).ToArray();
+                Func<string> types = () => string.Join(" ", this.Rows("SELECT m.TestPointId, m.TestMethodId, m.IsThresholdOverridden + 0, m.ATPPassThreshold, m.ATPFailThreshold FROM TestPointTestMethodMapping m JOIN TestPointMaster p ON p.TestPointId = m.TestPointId AND p.TestPointVersion = m.TestPointVersion AND p.IsCurrent = 1"
+                    + " WHERE p.Description = 'Batch' ORDER BY m.TestPointId, m.TestMethodId").Select(row => string.Join("/", row)));
+                Func<string> variables = () => string.Join(" ", this.Rows("SELECT m.TestPointId, v.ParameterName FROM TestPointCustomParameterMapping m JOIN TestPointMaster p ON p.TestPointId = m.TestPointId AND p.TestPointVersion = m.TestPointVersion AND p.IsCurrent = 1"
+                    + " JOIN OrganizationCustomParameterVersions v ON v.OrganizationCategoryId = m.CategoryId AND v.ParameterId = m.ParameterId AND v.IsCurrent = 1 WHERE p.Description = 'Batch' ORDER BY m.TestPointId").Select(row => string.Join("/", row)));
+
+                // The three are chosen from the list, and the last is taken out of the batch again.
+                await PageForms.Post(client, await client.GetStringAsync("/Masters/TestPoint/Index"), "GetBatchEditTestPoints", points.Select(id => "SelectedTps=" + id).ToArray());
+                var before = await client.GetStringAsync("/Masters/TestPoint/BatchEditTestPoints");
+                Assert.Contains("(3)", before);
+                await Post(client, "/Masters/TestPoint/RemoveTestPointFromBatchEdit", "testPointName=Till&testPointId=" + points[2]);
+                var page = await client.GetStringAsync("/Masters/TestPoint/BatchEditTestPoints");
+                Assert.Contains("(2)", page);
+
+                // UXL 100 overridden at 110/220 with visual inspection, which has no limits to post.
+                Func<string, string, string> index = (field, key) => Regex.Match(page, "name=\"" + field + "\\[(\\d+)\\]\\.Key\" value=\"" + key + "\"").Groups[1].Value;
+                Assert.Contains("BatchEditSuccessMsg", await PageForms.Post(client, page, "UpdateTPTestTypes", "SelectedTestTypes=1", "SelectedTestTypes=2",
+                    "SelectedTestTypePassValues[" + index("SelectedTestTypePassValues", "1") + "].Value=110", "SelectedTestTypeFailValues[" + index("SelectedTestTypeFailValues", "1") + "].Value=220", "IsThresholdOverridden[" + index("IsThresholdOverridden", "1") + "].Value=true"));
+                Assert.Equal(points[0] + "/1/1/110/220 " + points[0] + "/2/0// " + points[1] + "/1/1/110/220 " + points[1] + "/2/0// " + points[2] + "/1/1/100/250", types());
+                page = await client.GetStringAsync("/Masters/TestPoint/BatchEditTestPoints");
+                Assert.Contains("name=\"SelectedTestTypes\" value=\"2\" checked=\"checked\"", page);
+
+                // A variable saved from the page as it was before the removal reaches only the batch's; another then replaces it.
+                Assert.Contains("BatchEditSuccessMsg", await PageForms.Post(client, before, "UpdateTPCleaningVariables", "customParameterSelected.index=" + Option(before, "Soap")));
+                Assert.Equal(points[0] + "/Soap " + points[1] + "/Soap", variables());
+                Assert.Contains("BatchEditSuccessMsg", await PageForms.Post(client, page, "UpdateTPCleaningVariables", "customParameterSelected.index=" + Option(page, "Wipe")));
+                Assert.Equal(points[0] + "/Wipe " + points[1] + "/Wipe", variables());
+            });
+        }
+
         private static string Option(string page, string text)
         {
             return Regex.Match(page, "<option value=\"(\\d+)\"[^>]*>" + text + "</option>").Groups[1].Value;

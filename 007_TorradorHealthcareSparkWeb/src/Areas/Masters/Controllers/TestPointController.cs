@@ -140,6 +140,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 ViewBag.LocationName = testPoints[0].HierarchicalLocationName.Split('>').First();
             }
+            // The plant's test types and cleaning variables with the batch's own, for the page's forms.
+            ViewBag.TestTypes = new System.Web.Routing.RouteValueDictionary(GetTestTypesForBatchEdit((string)ViewBag.LocationName, testPointIds).Data);
+            ViewBag.CleaningVariables = new System.Web.Routing.RouteValueDictionary(GetCleaningChemicalsForBatchEdit((string)ViewBag.LocationName, testPointIds).Data);
             ViewBag.LevelOne = GetLevelOneLocation();
             return View();
         }
