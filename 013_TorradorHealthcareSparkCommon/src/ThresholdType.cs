@@ -26,16 +26,17 @@ namespace Torrador.Healthcare.Spark.Common
         OtherTestTypesNumericValues,
 
         /// <summary>
-        /// Associate threshold pair of a test point's overridden thresholds.
+        /// Associate threshold pair of a test point's overridden thresholds: the threshold type
+        /// the ATP test types hold (pass, caution and fail).
         /// </summary>
         [Description("ATP threshold")]
-        ATPThreshold,
+        ATPThreshold = (int)TestMethodThresholdType.PassFailCaution,
 
         /// <summary>
         /// Associate threshold pair under load.
         /// </summary>
         [Description("Loading ATP threshold")]
-        LoadingATPThreshold,
+        LoadingATPThreshold = (int)TestMethodThresholdType.PassRangeInvert + 1,
 
         /// <summary>
         /// Threshold of a functional test, measured in PSI.

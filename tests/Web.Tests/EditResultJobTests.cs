@@ -35,7 +35,8 @@ namespace Web.Tests
                     await client.PostAsync("/LogOn/LogOn", Form("UserName", "admin@spark.local", "Password", "Spark@123"));
                     await client.PostAsync("/Masters/SamplePlan/UpdateCurrentStep", Form("currentStep", "9"));
                     await client.PostAsync("/LogOn/LogOn", Form("UserName", "admin@spark.local", "Password", "Spark@123"));
-                    await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", Form("TestPointName", point, "Status", "1", "IsCurrent", "true", "TestPointVersion", "1", "SelectedTestTypes", "1", "SelectedLocationIds", "1"));
+                    await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", Form("TestPointName", point, "Status", "1", "IsCurrent", "true", "TestPointVersion", "1", "SelectedTestTypes", "1", "SelectedLocationIds", "1",
+                        "SelectedTestTypePassValues[0].Key", "1", "SelectedTestTypePassValues[0].Value", "50", "SelectedTestTypeFailValues[0].Key", "1", "SelectedTestTypeFailValues[0].Value", "200", "IsThresholdOverridden[0].Key", "1", "IsThresholdOverridden[0].Value", "true"));
                     var pointId = Sql(database, "SELECT TestPointId FROM TestPointMaster WHERE TestPointName = @p0", point);
                     var type = Sql(database, "SELECT TestMethodName FROM OrganizationTestMethodVersions WHERE TestMethodId = 1 AND IsCurrent = 1");
 
@@ -56,6 +57,9 @@ namespace Web.Tests
                     var added = await Answer(client.PostAsync("/Masters/EditResult/Add", Form("TestPlanId", planId, "TestPlanName", "Plan " + point, "TestPointId", pointId, "TestPointName", point, "TestMethodId", "1", "TestMethodName", type, "ResultValue", "420", "Result", "3", "ResultDate", "2024-05-02 09:15", "ReasonToAdd", "Paper record", "TimeZoneDisplayName", "UTC", "IsAdhoc", "false")));
                     Assert.Contains("\"error\":\"\"", added);
                     var resultId = Sql(database, "SELECT ResultId FROM TestPointResult WHERE TestPointName = @p0 AND TestMethodName = @p1 AND Result = 3", point, type);
+
+                    // A point with its own limits keeps them on its results.
+                    Assert.Equal("50|200", Sql(database, "SELECT ATPPassThreshold || '|' || ATPFailThreshold FROM TestPointResult WHERE ResultId = @p0", resultId));
 
                     // The search's test type list starts with the entry that stands for every type.
                     var searchPage = await client.GetStringAsync("/Masters/EditResult/Index");
