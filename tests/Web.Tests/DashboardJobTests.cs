@@ -148,6 +148,23 @@ namespace Web.Tests
             });
         }
 
+        [Fact]
+        public Task ArchivalOfAPlanChosenOnItsPageIsListedInTheHistoryOfANewSession()
+        {
+            return this.WithResults(async (planClient, plan, sink, zone) =>
+            {
+                // A new session (its dashboard not opened) saves the archival page's form as filled (due in half an hour) with the plan chosen from its list.
+                using (var client = await PageForms.LogOn(this.site))
+                {
+                    var page = await client.GetStringAsync("/Masters/DataArchival/Index");
+                    Assert.Contains("<option value=\"" + plan + "\">Dash Plan</option>", page);
+                    Assert.Contains("DataArchival_SuccessMsg", await PageForms.Post(client, page, "SaveArchivalData", "SamplePlan=" + plan));
+                    var history = Json.Deserialize<Dictionary<string, object>>(await PageForms.Post(client, page, "GetArchivalDetails"));
+                    Assert.Contains("Dash Plan", Rows(history["Data"]).Select(x => (string)x["SamplePlanName"]));
+                }
+            }, "DELETE FROM ArchivalMaster WHERE SamplePlan IN (SELECT TestPlanId FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan')");
+        }
+
         // Gives the results (below) and runs the job as the administrator with the set-up wizard done; then removes them.
         private Task WithResults(System.Func<HttpClient, int, int, int, Task> job, params string[] cleanUp)
         {

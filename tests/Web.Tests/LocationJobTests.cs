@@ -46,6 +46,14 @@ namespace Web.Tests
                 Assert.Equal(states, this.Query("SELECT count(*) FROM States_Master"));
                 Assert.Equal(new[] { plant + " Works>Packing", place[1] }, this.Query("SELECT Description, StateId FROM LocationMaster WHERE ParentLocationId = @p0", place[0]));
 
+                // A level saved unchanged leaves no audit entry; renamed, it leaves one.
+                await PageForms.Post(client, page, "AddLevel", "LevelName=" + plant + " Tier");
+                var level = this.Query("SELECT LevelId FROM LocationLevelMaster WHERE LevelName = @p0", plant + " Tier")[0];
+                await PageForms.Post(client, page, "UpdateLevel", "LevelId=" + level, "LevelName=" + plant + " Tier");
+                await PageForms.Post(client, page, "UpdateLevel", "LevelId=" + level, "LevelName=" + plant + " Rack");
+                await PageForms.Post(client, page, "DeleteLevel", "selectedLevel=" + level);
+                Assert.Equal(plant + " Tier>" + plant + " Rack", this.Query("SELECT group_concat(OldValue || '>' || NewValue) FROM AuditLogDetails WHERE FieldName = 'LevelName' AND OperationType = 'Modified' AND NewValue LIKE @p0", plant + " %")[0]);
+
                 // A zone holding a test point is deleted after the page's check, with the
                 // dashboard page opened (its filter has no plants until the dashboard's run).
                 await PageForms.Post(client, page, "AddLocationChildren", "LocationId=1", "LocationName=" + plant + " Dock", "stateId=0", "cityId=0");

@@ -67,7 +67,7 @@ namespace Web.Tests
                 }
             }
 
-            foreach (Match select in Regex.Matches(form.Groups[2].Value, "<select name=\"([^\"]+)\"( multiple=\"multiple\")?>(.*?)</select>", RegexOptions.Singleline))
+            foreach (Match select in Regex.Matches(form.Groups[2].Value, "<select name=\"([^\"]+)\"( multiple=\"multiple\")?[^>]*>(.*?)</select>", RegexOptions.Singleline))
             {
                 names.Add(select.Groups[1].Value);
                 var options = Regex.Matches(select.Groups[3].Value, "<option value=\"([^\"]*)\"( selected=\"selected\")?").Cast<Match>().ToList();
