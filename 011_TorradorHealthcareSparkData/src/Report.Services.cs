@@ -231,7 +231,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 var filter = context.ReportFilterMaster.First(x => x.ReportFilterId == reportFilterId);
                 var configuration = context.OrganizationConfiguration.FirstOrDefault(x => x.OrganizationId == filter.OrganizationId);
-                var range = filter.DateOptionSelected.HasValue
+                var range = filter.DateOptionSelected.HasValue && filter.DateOptionSelected != (int)Model.DateOptions.All
                     ? CommonFunctions.GetSelectedDateRange((short)filter.DateOptionSelected.Value, DateTime.UtcNow)
                     : new Tuple<DateTime, DateTime>(filter.StartDate ?? DateTime.UtcNow.Date, filter.EndDate ?? DateTime.UtcNow.Date);
                 return new TrendDataFilter

@@ -50,7 +50,7 @@ namespace Torrador.Healthcare.Spark.Data
         {
             using (var context = new DataModelContainer())
             {
-                var results = ReportRows(context, startDate, endDate, orgId, resultIds).Where(x => testPointName == null || testPointName.Contains(x.TestPointName)).Select(x => x.Result).ToList();
+                var results = ReportRows(context, startDate, endDate, orgId, resultIds).ToList().Where(x => testPointName == null || testPointName.Contains(x.TestPointName)).Select(x => x.Result).ToList();
                 return new Tuple<double, double>(results.Count(x => x == (short)TestResult.Pass), results.Count);
             }
         }

@@ -107,6 +107,11 @@ namespace Web.Tests
                 var mails = Directory.GetFiles(folder, "*.eml").Select(File.ReadAllText).ToList();
                 Assert.Contains(mails, mail => mail.Contains("Dash_Report") && mail.Contains("_Email.pdf"));
                 Assert.Contains(mails, mail => mail.Contains("_CleanTrace_ScheduleReport.csv") && mail.Contains("_CleanTrace_ScheduleReport.pdf") && Regex.IsMatch(mail, "Subject: .* \\| [A-Z][a-z]{2} [0-9]{2}, [0-9]{4}"));
+
+                // The scheduled PDF lists the saved report's five results, and its first-test chart a point for each of its two days.
+                var scheduledPdf = PdfText(mails.Select(mail => Regex.Match(mail, "filename=\"[^\"]*Dash Report_[0-9]+_CleanTrace_ScheduleReport\\.pdf\"\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)").Groups[1].Value).First(pdf => pdf.Length > 0));
+                Assert.Contains("dsResultList \\(5 rows\\)", scheduledPdf);
+                Assert.Contains("dsFirstTestPassPer \\(2 rows\\)", scheduledPdf);
             }, "DELETE FROM ScheduleDefinitionMaster WHERE ScheduleName LIKE 'Dash Report%'", "DELETE FROM ReportFilterMaster WHERE FilterName LIKE 'Dash Report%'").ContinueWith(job =>
             {
                 mailSink.Kill();
@@ -174,6 +179,9 @@ namespace Web.Tests
                 {
                     using (var client = await PageForms.LogOn(this.site))
                     {
+                        // The dashboard the log-on leads to, run as its form comes: it keeps the user's filter (its plants) the report page starts from.
+                        await PageForms.Post(client, await client.GetStringAsync("/Dashboard/Index"), "GetDashboardDetail");
+
                         // Two test points (the plant, and a zone below it) in one sample plan.
                         const string Zone = "SELECT COALESCE(MAX(LocationId), 0) FROM LocationMaster WHERE LocationName = 'Dash Zone'";
                         if (this.Id(Zone) == 0)
@@ -270,6 +278,21 @@ namespace Web.Tests
         {
             var text = await (await client.PostAsync(address, ViewPagesTests.Form(form))).Content.ReadAsStringAsync();
             return Json.Deserialize<Dictionary<string, object>>(text);
+        }
+
+        // The text of a base64 PDF: its content streams, inflated.
+        private static string PdfText(string base64)
+        {
+            var latin1 = Encoding.GetEncoding(28591);
+            var pdf = latin1.GetString(System.Convert.FromBase64String(base64));
+            return string.Concat(Regex.Matches(pdf, "FlateDecode>>stream\r?\n(.*?)endstream", RegexOptions.Singleline).Cast<Match>().Select(stream =>
+            {
+                var bytes = latin1.GetBytes(stream.Groups[1].Value);
+                using (var inflated = new System.IO.Compression.DeflateStream(new MemoryStream(bytes, 2, bytes.Length - 2), System.IO.Compression.CompressionMode.Decompress))
+                {
+                    return new StreamReader(inflated, latin1).ReadToEnd();
+                }
+            }));
         }
 
         private static IEnumerable<Dictionary<string, object>> Rows(object list)

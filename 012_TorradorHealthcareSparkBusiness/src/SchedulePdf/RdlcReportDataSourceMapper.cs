@@ -589,12 +589,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
 
                 // Labels and pass rates are paired by position, so extra items on either side get
                 // no row. Example: labels [a, b, c] and rates [x, y] give (a, x) and (b, y).
-                // IndexOf finds the first match, so equal rate values all pair with the label at
-                // the first one's position.
-                var result = months.Join(monthPassrate,
-                               s => months.IndexOf(s),
-                               i => monthPassrate.IndexOf(i),
-                               (s, i) => new ar<string, string>(s, i)).ToList();
+                var result = months.Zip(monthPassrate, (s, i) => new ar<string, string>(s, i)).ToList();
 
                 cDatatable = ToDataTable(result);
                 if (cDatatable.Rows.Count == 0)
