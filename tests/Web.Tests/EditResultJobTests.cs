@@ -97,8 +97,8 @@ namespace Web.Tests
                 await PageForms.Post(client, await client.GetStringAsync("/Masters/Location/AddNewLocationDetails"), "AddLocationChildren", "LocationId=0", "LocationName=" + text);
                 var plant = PageForms.Row(this.site, "SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", text)[0];
 
-                // The dashboard sets the plants the comment screens read.
-                await PageForms.Post(client, await client.GetStringAsync("/Dashboard/Index"), "GetDashboardData");
+                // The log-on lands on the dashboard, whose filter the comment screens read.
+                await client.GetStringAsync("/Dashboard/Index");
                 await client.PostAsync("/Masters/CapaComments/AddComment", Form("CommentText", text, "AssignedPlantIds", "1"));
                 await client.PostAsync("/Masters/CapaComments/AddComment", Form("CommentText", text + " twice", "AssignedPlantIds", "1", "AssignedPlantIds", plant));
 

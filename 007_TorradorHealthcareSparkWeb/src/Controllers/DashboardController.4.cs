@@ -138,6 +138,13 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
                 Session["ListOfAllLocations"] = lstLocationModel;
                 // Roots are the locations whose ParentLocationId is 0.
                 List<LocationModel> rootLocations = lstLocationModel.FindAll(current => current.ParentLocationId == 0);
+                // Until the dashboard's filter has run, the session's filter takes the user's
+                // top-level locations, as that run does with no location ticked.
+                if (userModelSession.DashboardFilter.LocationPlantArray == null)
+                {
+                    userModelSession.DashboardFilter.LocationPlantArray = rootLocations.Select(x => x.LocationId).ToArray();
+                }
+
                 ViewBag.LocationList = new List<LocationModel>();
 
                 // HasChildren field is not available in Complete LocationModel struture retrieved by stored procedure.
