@@ -190,3 +190,9 @@ SELECT 1, [RoleId] + 2, [RoleName], [RoleLevel], '2024-01-01 00:00:00', 2 FROM [
 
 INSERT INTO [PermissionMaster] ([OrganizationId], [RoleId], [FeatureId], [Permission])
 SELECT 1, r.[RoleId], f.[FeatureId], 1 FROM [OrganizationRoleMaster] r, [RoleFeatureMaster] f WHERE r.[RoleLevel] > 4;
+
+-- Each role's last saved permissions, which 011 PermissionFeature.UpdateRolePermission compares a
+-- role's save with for the audit log (the feature in FeatureGroupKey): the permissions above, so
+-- a role's first change shows its old values and an unchanged save logs nothing.
+INSERT INTO [RolePermissionsForAudit] ([OrganizationId], [RoleId], [FeatureGroupKey], [Permission], [CreatedBy], [SrNo])
+SELECT [OrganizationId], [RoleId], [FeatureId], [Permission], 2, 0 FROM [PermissionMaster];

@@ -45,8 +45,10 @@ namespace Web.Tests
                     var userId = Regex.Match(list, "\"UserId\":(\\d+)").Groups[1].Value;
                     Assert.Contains("\"RoleLevel\":3", list);
 
-                    // The edit page shows the user's plan chosen, and its form posts it back.
-                    Assert.Contains("<option value=\"900\" selected=\"selected\">", await client.GetStringAsync("/Masters/User/Edit?userId=" + userId + "&fromLocation=List"));
+                    // The edit page shows the user's plan and plant chosen, and its form posts the plan back.
+                    var edit = await client.GetStringAsync("/Masters/User/Edit?userId=" + userId + "&fromLocation=List");
+                    Assert.Contains("<option value=\"900\" selected=\"selected\">", edit);
+                    Assert.Contains("<option value=\"1\" selected=\"selected\">Main Plant</option>", edit);
                     Assert.Contains("\"Warning\":\"\"", await Post(client, "/Masters/User/EditUserDetails", "UserId", userId, "FirstName", "Anne", "LastName", "Lee", "Email", email, "LoginName", email, "RoleLevel", "3", "Status", "2", "IsLoginRequired", "true", "LanguagePreference", "1", "PrimaryLocation", "1", "SamplePlanIds", "900"));
                     Assert.Equal(1, ViewPagesTests.Query(database, "SELECT COUNT(*), 0 FROM TestPlanUserMapping WHERE UserId = @p0 AND TestPlanId = 900", long.Parse(userId))[0]);
 
