@@ -42,6 +42,11 @@ namespace Web.Tests
                     Assert.Contains("<option value=\"Result date and time\" selected=\"selected\">", mapping);
                     Assert.Contains("./result", await PageForms.Post(client, mapping, "UploadMapping"));
                     Assert.Contains("Data Migration Successfully Completed", await client.GetStringAsync("/Masters/DataMigration/Result"));
+
+                    // The export, in this session that has not opened the dashboard, writes the plant's points.
+                    var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "export-" + DateTime.UtcNow.Ticks)).FullName;
+                    Assert.Contains("\"IsSuccess\":true", await PageForms.Post(client, await client.GetStringAsync("/Masters/DataExport/Index"), "ExportDataBaseFiles", "isTestPointSelected=true", "downloadPath=" + folder));
+                    Assert.Contains("," + plant + ",Kitchen,", File.ReadAllText(Directory.GetFiles(folder, "*TestPoints*").Single()));
                 }
 
                 // The plant, its zone, the two test points and their results, graded by the thresholds.

@@ -35,22 +35,25 @@ namespace Web.Tests
                     await Post(client, "/LogOn/LogOn", "UserName", "admin@spark.local", "Password", "Spark@123");
                     await Post(client, "/Masters/SamplePlan/UpdateCurrentStep?currentStep=9");
                     await Post(client, "/LogOn/LogOn", "UserName", "admin@spark.local", "Password", "Spark@123");
+                    await PageForms.Post(client, await client.GetStringAsync("/Masters/Location/AddNewLocationDetails"), "AddLocationChildren", "LocationId=0", "LocationName=" + email);
+                    var plant = PageForms.Row(this.site, "SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", email)[0];
 
                     // The role select of the add page posts the role's level, which the service maps to the role.
                     Assert.Contains("<select name=\"RoleLevel\">", await client.GetStringAsync("/Masters/User/Add"));
-                    Assert.Contains("\"Exception\":\"\"", await Post(client, "/Masters/User/Add", "FirstName", "Ann", "LastName", "Lee", "Email", email, "RoleLevel", "3", "Status", "1", "IsLoginRequired", "true", "LanguagePreference", "1", "PlantIds", "1", "PrimaryLocation", "1", "SamplePlanIds", "900"));
+                    Assert.Contains("\"Exception\":\"\"", await Post(client, "/Masters/User/Add", "FirstName", "Ann", "LastName", "Lee", "Email", email, "RoleLevel", "3", "Status", "1", "IsLoginRequired", "true", "LanguagePreference", "1", "PlantIds", "1", "PlantIds", plant, "PrimaryLocation", "1", "SamplePlanIds", "900"));
                     Assert.Contains("Login name already exists", await Post(client, "/Masters/User/Add", "FirstName", "Bo", "LastName", "Lee", "Email", email, "RoleLevel", "3", "Status", "1", "IsLoginRequired", "true", "LanguagePreference", "1"));
 
                     var list = await Post(client, "/Masters/User/GetUserList", "pageModel.PageNumber", "1", "pageModel.PageSize", "20", "isPageLoadingFirstime", "true", "pageModel.SearchText", email);
                     var userId = Regex.Match(list, "\"UserId\":(\\d+)").Groups[1].Value;
                     Assert.Contains("\"RoleLevel\":3", list);
 
-                    // The edit page shows the user's plan and plant chosen, and its form posts the plan back.
+                    // The edit page shows the user's plan and plant chosen, and its form posts the plan back; a plant taken away before the dashboard has run is gone.
                     var edit = await client.GetStringAsync("/Masters/User/Edit?userId=" + userId + "&fromLocation=List");
                     Assert.Contains("<option value=\"900\" selected=\"selected\">", edit);
                     Assert.Contains("<option value=\"1\" selected=\"selected\">Main Plant</option>", edit);
-                    Assert.Contains("\"Warning\":\"\"", await Post(client, "/Masters/User/EditUserDetails", "UserId", userId, "FirstName", "Anne", "LastName", "Lee", "Email", email, "LoginName", email, "RoleLevel", "3", "Status", "2", "IsLoginRequired", "true", "LanguagePreference", "1", "PrimaryLocation", "1", "SamplePlanIds", "900"));
+                    Assert.Contains("\"Warning\":\"\"", await Post(client, "/Masters/User/EditUserDetails", "UserId", userId, "FirstName", "Anne", "LastName", "Lee", "Email", email, "LoginName", email, "RoleLevel", "3", "Status", "2", "IsLoginRequired", "true", "LanguagePreference", "1", "PlantIds", "1", "PrimaryLocation", "1", "SamplePlanIds", "900"));
                     Assert.Equal(1, ViewPagesTests.Query(database, "SELECT COUNT(*), 0 FROM TestPlanUserMapping WHERE UserId = @p0 AND TestPlanId = 900", long.Parse(userId))[0]);
+                    Assert.Equal("1", PageForms.Row(this.site, "SELECT group_concat(LocationId) FROM EntityLocationMapping WHERE EntityType = 1 AND EntityID = @p0", userId)[0]);
 
                     // The location filter is saved before the dashboard has made the session's filter.
                     Assert.Contains("\"result\":true", await Post(client, "/Masters/User/SaveLocationFilter", "SelectedLocations", "1", "selectAllLocations", "false", "isSelectNone", "false"));

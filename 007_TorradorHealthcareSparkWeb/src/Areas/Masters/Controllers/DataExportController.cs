@@ -55,7 +55,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 UserModel loggedInUser = (UserModel)Session["LoggedInUser"];
                 int testOrganizationId = loggedInUser.OrganizationConfiguration.OrganizationId;
-                string[] location = loggedInUser.DashboardFilter.LocationPlantArray.Select(x => x.ToString()).ToArray();
+                // Until the dashboard has run, the session's filter has no plants: the user's
+                // top-level locations are taken, as the dashboard's run would.
+                int[] plantIds = loggedInUser.DashboardFilter != null && loggedInUser.DashboardFilter.LocationPlantArray != null ? loggedInUser.DashboardFilter.LocationPlantArray : ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(CommonFunctions.GetMessageDetailInstance(false), System.Globalization.CultureInfo.CurrentCulture.Name).Select(x => x.Key).ToArray();
+                string[] location = plantIds.Select(x => x.ToString()).ToArray();
                 string locationAndReservedStringsFormat = string.Join(",", location.ToArray());
 
                 var downloadDocumentsServiceProxy = ServiceHelper.GetServiceChannel<IDownloadFileService>();

@@ -184,6 +184,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     selPlantIds = loggedinUser.DashboardFilter.LocationPlantArray.ToList();
                 }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    selPlantIds = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(retMessage, cultureInfo.Name).Select(x => x.Key).ToList();
+                }
 
                 status = retUserService.Update(retMessage, user, loggedInUser.UserId, cultureInfo.Name, selPlantIds);
                 if (loggedInUser.Preferences != null && user.LanguagePreference != null && loggedInUser.UserId == user.UserId)
