@@ -38,6 +38,15 @@ namespace Web.Tests
                 Assert.Equal("Ohio", this.Query("SELECT Name FROM States_Master WHERE StateId = @p0", place[1])[0]);
                 Assert.Equal("20", this.Query("SELECT SessionTimeout FROM LocationPreference WHERE LocationId = @p0", place[0])[0]);
 
+                // The form's zone is the organization's; another one chosen is kept when the
+                // plant's edit, opened with its id, is saved as it comes.
+                Assert.Equal(this.Query("SELECT TimezoneName FROM OrganizationConfiguration WHERE OrganizationId = 1"), this.Query("SELECT Timezone FROM LocationMaster WHERE LocationId = @p0", place[0]));
+                await PageForms.Post(client, page, "AddLocationChildren", "LocationId=0", "LocationName=" + plant + " East", "timeZone=(UTC+09:00) Osaka, Sapporo, Tokyo", "stateName=Ohio", "cityName=Columbus");
+                var east = this.Query("SELECT LocationId, StateId, CityId FROM LocationMaster WHERE LocationName = @p0", plant + " East");
+                var edit = await client.GetStringAsync("/Masters/Location/AddNewLocationDetails?locationId=" + east[0]);
+                await PageForms.Post(client, edit, "UpdateLocationData", "locationId=" + east[0], "locationName=" + plant + " Far East", "stateId=" + east[1], "cityId=" + east[2]);
+                Assert.Equal("Asia/Tokyo", this.Query("SELECT Timezone FROM LocationMaster WHERE LocationName = @p0", plant + " Far East")[0]);
+
                 await PageForms.Post(client, page, "AddLocationChildren", "LocationId=" + place[0], "LocationName=Packing", "stateId=" + place[1], "cityId=" + place[2]);
                 var states = this.Query("SELECT count(*) FROM States_Master");
                 var renamed = await PageForms.Post(client, page, "UpdateLocationData", "locationId=" + place[0], "locationName=" + plant + " Works", "stateId=" + place[1], "cityId=" + place[2]);
