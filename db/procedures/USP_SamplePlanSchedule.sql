@@ -7,7 +7,8 @@
 -- 1 Saturday, 2 Sunday, 3 Monday .. 7 Friday, 8 weekday) and @TimeDiff (the plant's UTC offset in
 -- minutes). A row with ErrorMessage would report a failure; none is returned.
 -- The plan's schedule (ScheduleDefinitionMaster, ScheduleType 1 = 013 ScheduleSourceType
--- SamplePlan, source the plan) is made or replaced, with its weekdays (ScheduleDaysOfWeek), and
+-- SamplePlan, source the plan, sub-source its current version, which 011 ResultManager maps a
+-- result's TestPlanVersion by) is made or replaced, with its weekdays (ScheduleDaysOfWeek), and
 -- its dates to come are generated (SamplePlanSchedule) from the start up to the end date or the
 -- end of the current month, whichever is first; the scheduler (009, GenerateSchedule) adds the
 -- later ones, every day (once), week or month as the call takes no interval (DailyInterval 1,
@@ -20,6 +21,7 @@ WHERE NOT EXISTS (SELECT 1 FROM ScheduleDefinitionMaster WHERE OrganizationId = 
 
 UPDATE ScheduleDefinitionMaster
 SET ScheduleName = (SELECT TestPlanName FROM TestPlanMaster WHERE OrganizationId = @OrganizationId AND TestPlanId = @TestPlanId AND IsCurrent = 1),
+    ScheduleSourceSubId = (SELECT TestPlanVersion FROM TestPlanMaster WHERE OrganizationId = @OrganizationId AND TestPlanId = @TestPlanId AND IsCurrent = 1),
     ScheduleFrequencyId = @Type, StartDate = datetime(@Startdate), EndDate = datetime(@EndDate),
     ExecutionTime = strftime('%H:%M:%S', @Startdate, @TimeDiff || ' minutes'), IsEnabled = 1,
     NextScheduleDateTime = datetime(@Startdate), IsOneTimeOnly = (@Type = 4),

@@ -7,8 +7,10 @@ namespace Scheduler.Tests
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
+    using System.Net;
     using System.Net.Sockets;
     using System.Reflection;
+    using System.Text.RegularExpressions;
     using System.Threading;
     using System.Xml.Linq;
     using TORRADOR.Healthcare.Spark.WindowsServices;
@@ -100,6 +102,38 @@ namespace Scheduler.Tests
                 Execute(db, "INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleName, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions, ScheduleFormat, DeliveryOption, PdfSection, RecipientsId, ScheduleReportPath) VALUES (1, @p0, @p1, 2, 1, @p2, '00:00:00', 1, @p2, @p3, 0, @p2, 2, 0, '1,2', '1,2', '1,2,3,4', @p4, @p5)", scheduleId + 1, "Report" + tag, Text(now.Date), reportId, adminId.ToString(), reports);
                 Execute(db, "INSERT INTO WorkFlowMaster (WorkFlowId, RequestorIdentifier, ConsumerSource, OrganizationId, IsAuthenticated, CreatedDate, LastUsedDate) VALUES (@p0, 'admin@spark.local', 'SPARK_WEBAPP', 1, 1, @p1, @p1)", workflowId, now.AddDays(-2));
 
+                // A daily plan whose schedule, two days from three days ago at 06:00, is made as the
+                // services make it when the plan's pages finish (the body of USP_SamplePlanSchedule),
+                // and whose second day a luminometer collected (TestResultService.AddTestResult, as
+                // the sync manager sends it, with the plan's DBId).
+                string devicePlan = "Device plan " + tag, databaseId = Guid.NewGuid().ToString();
+                long devicePlanId = planId + 1;
+                Execute(db, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled, DBId) VALUES (1, @p0, 1, 1, @p1, 1, 1, 0, 0, 0, 1, @p2, 2, 0, 1, @p3)", devicePlanId, devicePlan, Text(now.AddDays(-10)), databaseId);
+                using (var procedure = new SQLiteCommand(File.ReadAllText(Path.Combine(this.services.Root, "db/procedures/USP_SamplePlanSchedule.sql")), db))
+                {
+                    var values = new Dictionary<string, object> { { "@OrganizationId", 1 }, { "@TestPlanId", devicePlanId }, { "@CreatedBy", 2 }, { "@Type", (short)1 }, { "@Startdate", now.Date.AddDays(-3).AddHours(6) }, { "@EndDate", now.Date.AddDays(-2).AddHours(12) }, { "@DayOfWeek", string.Empty }, { "@ScheduleOrder", 0 }, { "@ScheduleDay", 0 }, { "@TimeDiff", 0 } };
+                    foreach (var value in values)
+                    {
+                        procedure.Parameters.AddWithValue(value.Key, value.Value);
+                    }
+
+                    procedure.ExecuteNonQuery();
+                }
+
+                long deviceScheduleId = Scalar(db, "SELECT ScheduleId FROM ScheduleDefinitionMaster WHERE OrganizationId = 1 AND ScheduleType = 1 AND ScheduleSourceId = @p0", devicePlanId);
+                // The sync manager signs in only to an organization whose set-up is complete.
+                string workflow;
+                long configured = Scalar(db, "SELECT ConfigurationComplete FROM OrganizationMaster WHERE OrganizationId = 1");
+                Execute(db, "UPDATE OrganizationMaster SET ConfigurationComplete = 1 WHERE OrganizationId = 1");
+                try
+                {
+                    workflow = AddDeviceResult(db, devicePlanId, devicePlan, databaseId, Text(now.Date.AddDays(-2).AddHours(7)).Replace(' ', 'T') + ".000Z");
+                }
+                finally
+                {
+                    Execute(db, "UPDATE OrganizationMaster SET ConfigurationComplete = @p0 WHERE OrganizationId = 1", configured);
+                }
+
                 string mailFolder = Path.Combine(this.folder, "mail");
                 Directory.CreateDirectory(mailFolder);
                 var sink = StartSink(this.services.Root, mailFolder);
@@ -125,7 +159,11 @@ namespace Scheduler.Tests
                     mail(soon, "Password Expiration");
                     Assert.Equal(1, Scalar(db, "SELECT IsUserNotifiedForPasswordExpiry FROM UserMaster WHERE UserId = @p0", soonId));
                     Assert.True(Scalar(db, "SELECT COUNT(*) FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0 AND ScheduleDate > @p1", scheduleId, today) > 0);
-                    Assert.Contains(plan, mail(admin, "Missed Schedule"));
+                    var missed = mail(admin, "Missed Schedule");
+                    Assert.Contains(plan, missed);
+                    // Of the device plan's two days only the one not collected is mailed as missed.
+                    Assert.Single(Regex.Matches(missed, devicePlan).Cast<Match>());
+                    Assert.Equal(1, Scalar(db, "SELECT COUNT(*) FROM ResultScheduleMapping m JOIN SamplePlanSchedule s ON s.OrganizationId = m.OrganizationId AND s.ReportScheduleId = m.ReportScheduleId WHERE s.ScheduleDefinitionMasterId = @p0 AND s.ScheduleDate = @p1", deviceScheduleId, Text(now.Date.AddDays(-2).AddHours(6))));
                     Assert.Contains(plan, mail(admin, "Today's Schedule"));
                     Assert.Equal(0, Scalar(db, "SELECT COUNT(*) FROM WorkFlowMaster WHERE WorkFlowId = @p0", workflowId));
                     Assert.False(Directory.Exists(oldLogs.FullName));
@@ -152,6 +190,13 @@ namespace Scheduler.Tests
                     Execute(db, "DELETE FROM ArchivalMaster WHERE ArchivalId = @p0", archivalId);
                     Execute(db, "DELETE FROM DeviceSyncDetails WHERE DeviceSerialNumber = @p0", device);
                     Execute(db, "DELETE FROM WorkFlowMaster WHERE WorkFlowId = @p0", workflowId);
+                    Execute(db, "DELETE FROM WorkFlowMaster WHERE WorkFlowId = @p0", workflow);
+                    Execute(db, "DELETE FROM ResultScheduleMapping WHERE OrganizationId = 1 AND ReportScheduleId IN (SELECT ReportScheduleId FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0)", deviceScheduleId);
+                    Execute(db, "DELETE FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0", deviceScheduleId);
+                    Execute(db, "DELETE FROM ScheduleDefinitionMaster WHERE OrganizationId = 1 AND ScheduleId = @p0", deviceScheduleId);
+                    Execute(db, "DELETE FROM TestPointResult WHERE ResultId IN (SELECT ResultId FROM TestPlanResult WHERE TestPlanId = @p0)", devicePlanId);
+                    Execute(db, "DELETE FROM TestPlanResult WHERE TestPlanId = @p0", devicePlanId);
+                    Execute(db, "DELETE FROM TestPlanMaster WHERE OrganizationId = 1 AND TestPlanId = @p0", devicePlanId);
                 }
             }
         }
@@ -228,6 +273,36 @@ namespace Scheduler.Tests
             long userId = Scalar(db, "SELECT last_insert_rowid()");
             Execute(db, "INSERT INTO UserOrganizationRoleMapping (UserId, OrganizationId, RoleId) VALUES (@p0, 1, @p1)", userId, role);
             return userId;
+        }
+
+        /// <summary>
+        /// A result of the plan (version 1, as its master data gives it to a device), opened at the
+        /// given time, sent as the sync manager sends a luminometer's (EstablishConnection and
+        /// AuthenticateUser as SPARK_SM, then AddTestResult); the sync manager's workflow.
+        /// </summary>
+        private static string AddDeviceResult(SQLiteConnection db, long planId, string planName, string databaseId, string opened)
+        {
+            using (var client = new WebClient())
+            {
+                Func<string, string, string> call = (operation, body) =>
+                {
+                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                    return client.UploadString(ServicesFixture.BaseAddress + "/" + operation, body);
+                };
+                const string Version = "{\"Major\":\"0001\",\"Minor\":\"0000\",\"Build\":\"0000\",\"Release\":\"0000\"}";
+                string workflow = Regex.Match(call("EstablishConnectionService.svc/EstablishConnection", "{\"messageDetails\":{\"Type\":\"EstablishConnection\",\"Source\":\"SPARK_SM\"},\"interfaceInfo\":" + Version + ",\"platformInfo\":{\"RootEvent\":\"FSD\",\"ConnectionTime\":\"2020/03/02 8:00:00\",\"VersionInfo\":" + Version + ",\"ProductInfo\":{\"SerialNo\":\"TKK532\",\"ModelNo\":\"\"}}}"), "\"Destination\":\"([^\"]+)\"").Groups[1].Value;
+                string password;
+                using (var command = Command(db, "SELECT Password FROM UserMaster WHERE LoginName = 'admin@spark.local'", new object[0]))
+                {
+                    password = (string)command.ExecuteScalar();
+                }
+
+                call("UserAuthentication.svc/AuthenticateUser", "{\"messageDetails\":{\"Source\":\"" + workflow + "\"},\"userInformation\":{\"UserName\":\"admin@spark.local\",\"Password\":\"" + password + "\",\"RequestType\":1},\"language\":\"en-US\"}");
+                string measurement = "{\"TestPlanId\":" + planId + ",\"TestPlanName\":\"" + planName + "\",\"TestPlanVersion\":1,\"DatabaseId\":\"" + databaseId + "\",\"SerialNo\":\"TKK532\",\"PlanLocationId\":1,\"TestPointId\":1,\"TestPointName\":\"Sink\",\"TestPointLocationId\":1,\"TestPointLocationName\":\"Main Plant\","
+                    + "\"TestId\":1,\"Result\":1,\"ResultValue\":10,\"ResultDate\":\"" + opened + "\",\"CapturedLMResultDate\":\"" + opened + "\",\"OpenedDate\":\"" + opened + "\",\"ResultTakenBy\":2,\"OpenedBy\":2,\"TimeZoneName\":\"UTC\"}";
+                Assert.Contains("\"StatusCode\":200", call("TestResultService.svc/AddTestResult", "{\"messageDetails\":{\"Source\":\"" + workflow + "\"},\"language\":\"en-US\",\"testResultData\":" + measurement + ",\"commentText\":\"\",\"customParameterData\":[]}"));
+                return workflow;
+            }
         }
 
         /// <summary>
