@@ -53,7 +53,12 @@ namespace Web.Tests
                 await Post(client, "/Masters/TestPoint/EditTestPointDetailsExceptLocations", "isToApplyChangesToAll=false&isLocationToBeUpdated=false&TestPointId=" + saved[0]
                     + "&TestPointName=Tap B&Description=Cold tap" + Row.Replace("TestPointGroupId=0", "TestPointGroupId=" + saved[2]));
                 Assert.Equal(new[] { "Tap B", "Cold tap" }, this.Rows("SELECT TestPointName, Description FROM TestPointMaster WHERE TestPointId = " + saved[0]).Single());
-                Assert.Contains("Cold tap", await client.GetStringAsync("/Masters/TestPoint/ViewTestPoint?testPointVersion=1&testPointId=" + saved[0]));
+                var view = await client.GetStringAsync("/Masters/TestPoint/ViewTestPoint?testPointVersion=1&testPointId=" + saved[0]);
+                Assert.Contains("Cold tap", view);
+
+                // Without a photo of its own, the page shows the placeholder picture.
+                var picture = await client.GetByteArrayAsync(WebUtility.HtmlDecode(Regex.Match(view, "<img src=\"([^\"]*ViewSelectedTestPointImage[^\"]*)\"").Groups[1].Value));
+                Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, picture.Take(4));
             });
         }
 
@@ -69,18 +74,26 @@ namespace Web.Tests
                 var points = this.Rows("SELECT TestPointId FROM TestPointMaster WHERE TestPointName IN ('Oven', 'Hob') ORDER BY TestPointName DESC").Select(row => row[0]).ToArray();
                 var end = DateTime.Today.AddDays(3);
 
-                // The pages in their order: test points picked and placed, users, schedule, finish.
-                Assert.Contains("name=\"selectedIds\" value=\"" + points[0] + "\"", await client.GetStringAsync("/Masters/SamplePlan/Create"));
-                await Post(client, "/Masters/SamplePlan/UpdateSelectedTestpointSession", "selectedIds=" + points[0] + "&selectedIds=" + points[1]);
-                Assert.Contains("CreateSamplePlan_Success", await Post(client, "/Masters/SamplePlan/SaveSamplePlanDataInMemory",
-                    "TestPlanName=Kitchen&TestPlanDescription=Hot spots&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true&TestPlanVersion=1&testPointsInPlan[0]=" + points[0] + "&testPointsInPlan[1]=" + points[1]));
-                Assert.Contains("name=\"selectedUserId\" value=\"2\"", await client.GetStringAsync("/Masters/SamplePlan/AssignUser"));
-                await Post(client, "/Masters/SamplePlan/SaveAssignedUsersInSession", "selectedUserId=2");
-                var schedule = await client.GetStringAsync("/Masters/SamplePlan/Schedule");
-                Assert.Contains("name=\"AssignedUserIDsList\" value=\"2\"", schedule);
-                await Post(client, "/Masters/SamplePlan/SaveScheduleRandomizationData", "ScheduleName=Kitchen&ScheduleIsEnabled=true&SchedulePatternType=1&ScheduleStartDateTime=" + DateTime.Today.ToString("yyyy-MM-dd") + " 23:00"
-                    + "&ScheduleRecurrenceRangeType=3&ScheduleEndDateTime=" + end.ToString("yyyy-MM-dd") + "&IsRandomizationApplicable=false&IsNoRepeat=false&TotalRandomPoints=0&IsScheduleApplicable=true&SaveOnScheduleBtn=true");
-                Assert.Contains("CreateSamplePlan_Success", await Post(client, "/Masters/SamplePlan/SaveSamplePlanModelDetails", "AssignedUserIDsList=2&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true&TestPlanVersion=1"));
+                // The pages in their order: test points picked and placed, users, schedule, finish;
+                // a second plan is made of the same. A new plan's page links to its users once
+                // saved, and to no pass/fail criteria.
+                foreach (var name in new[] { "Kitchen", "Larder" })
+                {
+                    var create = await client.GetStringAsync("/Masters/SamplePlan/Create");
+                    Assert.Contains("name=\"selectedIds\" value=\"" + points[0] + "\"", create);
+                    Assert.DoesNotContain("href=\"/Masters/SamplePlan/AssignUser\"", create);
+                    Assert.DoesNotContain("href=\"/Masters/SamplePlan/ApplyPassFailCriteria\"", create);
+                    await Post(client, "/Masters/SamplePlan/UpdateSelectedTestpointSession", "selectedIds=" + points[0] + "&selectedIds=" + points[1]);
+                    Assert.Contains("CreateSamplePlan_Success", await Post(client, "/Masters/SamplePlan/SaveSamplePlanDataInMemory",
+                        "TestPlanName=" + name + "&TestPlanDescription=Hot spots&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true&TestPlanVersion=1&testPointsInPlan[0]=" + points[0] + "&testPointsInPlan[1]=" + points[1]));
+                    Assert.Contains("name=\"selectedUserId\" value=\"2\"", await client.GetStringAsync("/Masters/SamplePlan/AssignUser"));
+                    await Post(client, "/Masters/SamplePlan/SaveAssignedUsersInSession", "selectedUserId=2");
+                    var schedule = await client.GetStringAsync("/Masters/SamplePlan/Schedule");
+                    Assert.Contains("name=\"AssignedUserIDsList\" value=\"2\"", schedule);
+                    await Post(client, "/Masters/SamplePlan/SaveScheduleRandomizationData", "ScheduleName=" + name + "&ScheduleIsEnabled=true&SchedulePatternType=1&ScheduleStartDateTime=" + DateTime.Today.ToString("yyyy-MM-dd") + " 23:00"
+                        + "&ScheduleRecurrenceRangeType=3&ScheduleEndDateTime=" + end.ToString("yyyy-MM-dd") + "&IsRandomizationApplicable=false&IsNoRepeat=false&TotalRandomPoints=0&IsScheduleApplicable=true&SaveOnScheduleBtn=true");
+                    Assert.Contains("CreateSamplePlan_Success", await Post(client, "/Masters/SamplePlan/SaveSamplePlanModelDetails", "AssignedUserIDsList=2&TestPlanStatus=1&TestPlanTypeId=1&IsCurrent=true&TestPlanVersion=1"));
+                }
 
                 var plan = this.Rows("SELECT TestPlanId, TestPlanVersion FROM TestPlanMaster WHERE TestPlanName = 'Kitchen'").Single();
                 Assert.Equal("1", plan[1]);
@@ -96,6 +109,7 @@ namespace Web.Tests
 
                 // Its pass/fail criteria page lists the plan's test points with their test types
                 // and thresholds, and its form changes them.
+                Assert.Contains("href=\"/Masters/SamplePlan/ApplyPassFailCriteria\"", edit);
                 var criteria = await client.GetStringAsync("/Masters/SamplePlan/ApplyPassFailCriteria");
                 var grid = WebUtility.HtmlDecode(Regex.Match(criteria, "href=\"(/Masters/SamplePlan/PopulateTestPointsForSamplePlan[^\"]*)\"").Groups[1].Value);
                 Assert.Contains("\"TestPointName\":\"Oven\",\"TestMethodId\":2,\"TestMethodName\":\"Visual inspection\"", await client.GetStringAsync(grid));
@@ -103,25 +117,31 @@ namespace Web.Tests
                     "passAndFailValues[0].TestMethodId=1", "passAndFailValues[0].PassThreshold=120", "passAndFailValues[0].FailThreshold=280", "isToUpdateValuesOfAllTestPoints=true"));
                 Assert.Contains("\"TestPointName\":\"Hob\",\"TestMethodId\":1,\"TestMethodName\":\"UXL 100 (Surface ATP)\",\"PassThreshold\":\"120\",\"FailThreshold\":\"280\"", await client.GetStringAsync(grid));
 
-                // Made inactive on its edit page (the status its select offers), it is kept, and
-                // the list's Inactive filter finds it.
+                // Made inactive on its edit page (the status its select offers) and its schedule
+                // started a day later, it is kept, and the list's Inactive filter finds it. The
+                // page links to the users once saved, as the plan is saved from what the pages hold.
+                Assert.DoesNotContain("href=\"/Masters/SamplePlan/AssignUser\"", edit);
                 await PageForms.Post(client, edit, "SaveSamplePlanDataInMemory", "TestPlanStatus=" + Option(edit, "Inactive"));
+                Assert.Contains("href=\"/Masters/SamplePlan/AssignUser\"", await client.GetStringAsync("/Masters/SamplePlan/Edit"));
                 await PageForms.Post(client, await client.GetStringAsync("/Masters/SamplePlan/AssignUser"), "SaveAssignedUsersInSession");
+                await PageForms.Post(client, await client.GetStringAsync("/Masters/SamplePlan/Schedule"), "SaveScheduleRandomizationData", "ScheduleStartDateTime=" + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + " 12:00");
                 Assert.Contains("CreateSamplePlan_Success", await PageForms.Post(client, await client.GetStringAsync("/Masters/SamplePlan/Schedule"), "SaveSamplePlanModelDetails"));
-                Assert.Equal("0", this.Rows("SELECT Status FROM TestPlanMaster WHERE IsCurrent = 1 AND TestPlanId = " + plan[0]).Single()[0]);
+                Assert.Equal(new[] { "0", "1" }, this.Rows("SELECT Status, TestPlanTypeId FROM TestPlanMaster WHERE IsCurrent = 1 AND TestPlanId = " + plan[0]).Single());
+                Assert.Equal(DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), this.Rows("SELECT date(StartDate) FROM ScheduleDefinitionMaster WHERE ScheduleSourceId = " + plan[0]).Single()[0]);
                 var list = await client.GetStringAsync("/Masters/SamplePlan/List");
                 Assert.Contains("\"TestPlanName\":\"Kitchen\"", await PageForms.Post(client, list, "PopulateSamplePlanList", "pageModel.Status=" + Option(list, "Inactive"), "SamplePlanFilterArray=2"));
 
                 // The batch edit link shows once plans are chosen on the list; its page sets the
-                // plan active again, then inactive.
+                // two plans active, then inactive.
+                var other = this.Rows("SELECT TestPlanId FROM TestPlanMaster WHERE TestPlanName = 'Larder'").Single()[0];
                 Assert.DoesNotContain("href=\"/Masters/SamplePlan/BatchEditSamplePlan\"", list);
-                await PageForms.Post(client, list, "GetBatchEditSamplePlans", "SamplePlanModels[0].SamplePlanId=" + plan[0]);
+                await PageForms.Post(client, list, "GetBatchEditSamplePlans", "SamplePlanModels[0].SamplePlanId=" + plan[0], "SamplePlanModels[1].SamplePlanId=" + other);
                 Assert.Contains("href=\"/Masters/SamplePlan/BatchEditSamplePlan\"", await client.GetStringAsync("/Masters/SamplePlan/List"));
                 var batch = await client.GetStringAsync("/Masters/SamplePlan/BatchEditSamplePlan");
                 foreach (var status in new[] { "Active", "Inactive" })
                 {
                     Assert.Contains("BatchEditSuccessMsg", await PageForms.Post(client, batch, "UpdateSamplePlanStatus", "updatedStatus=" + Option(batch, status)));
-                    Assert.Equal(status == "Active" ? "1" : "0", this.Rows("SELECT Status FROM TestPlanMaster WHERE IsCurrent = 1 AND TestPlanId = " + plan[0]).Single()[0]);
+                    Assert.Equal(new[] { status == "Active" ? "1" : "0", status == "Active" ? "1" : "0" }, this.Rows("SELECT Status FROM TestPlanMaster WHERE IsCurrent = 1 AND TestPlanId IN (" + plan[0] + ", " + other + ")").Select(row => row[0]));
                 }
             });
         }
