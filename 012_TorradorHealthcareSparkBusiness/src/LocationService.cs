@@ -1367,7 +1367,7 @@ namespace Torrador.Healthcare.Spark.Business
                         CountryName = x.CountryId.ToString(),
                         StateId = (int)x.StateId.GetValueOrDefault(),
                         CityId = (int)x.CityId.GetValueOrDefault(),
-                        TimeZone = x.Timezone
+                        TimeZone = new Locations().GetDisplayTimeZoneName(x.Timezone)
                     }).ToList();
         }
 

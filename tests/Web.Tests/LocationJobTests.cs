@@ -40,7 +40,8 @@ namespace Web.Tests
 
                 // The form's zone is the organization's; another one chosen is kept when the
                 // plant's edit, opened with its id, is saved as it comes.
-                Assert.Equal(this.Query("SELECT TimezoneName FROM OrganizationConfiguration WHERE OrganizationId = 1"), this.Query("SELECT Timezone FROM LocationMaster WHERE LocationId = @p0", place[0]));
+                var zone = this.Query("SELECT TimezoneName FROM OrganizationConfiguration WHERE OrganizationId = 1");
+                Assert.Equal(zone, this.Query("SELECT Timezone FROM LocationMaster WHERE LocationId = @p0", place[0]));
                 await PageForms.Post(client, page, "AddLocationChildren", "LocationId=0", "LocationName=" + plant + " East", "timeZone=(UTC+09:00) Osaka, Sapporo, Tokyo", "stateName=Ohio", "cityName=Columbus");
                 var east = this.Query("SELECT LocationId, StateId, CityId FROM LocationMaster WHERE LocationName = @p0", plant + " East");
                 var edit = await client.GetStringAsync("/Masters/Location/AddNewLocationDetails?locationId=" + east[0]);
@@ -53,7 +54,7 @@ namespace Web.Tests
 
                 Assert.Contains("hierarchy saved successfully", renamed);
                 Assert.Equal(states, this.Query("SELECT count(*) FROM States_Master"));
-                Assert.Equal(new[] { plant + " Works>Packing", place[1] }, this.Query("SELECT Description, StateId FROM LocationMaster WHERE ParentLocationId = @p0", place[0]));
+                Assert.Equal(new[] { plant + " Works>Packing", place[1], zone[0] }, this.Query("SELECT Description, StateId, Timezone FROM LocationMaster WHERE ParentLocationId = @p0", place[0]));
 
                 // A level saved unchanged leaves no audit entry; renamed, it leaves one.
                 await PageForms.Post(client, page, "AddLevel", "LevelName=" + plant + " Tier");
