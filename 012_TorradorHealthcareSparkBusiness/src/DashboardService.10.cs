@@ -385,7 +385,13 @@ namespace Torrador.Healthcare.Spark.Business
                                 ResultInNormalRange = data.ResultInNormalRange,
                                 StatusCode = data.StatusCode,
                                 LotNumber = data.LotNumber,
-                                TestMethodId = data.TestMethodId
+                                TestMethodId = data.TestMethodId,
+                                // The result, its test point and whether it is a retest, which
+                                // the web's result list, first tests and failures read.
+                                ResultId = values.ResultId,
+                                TestPointName = values.TestPointName,
+                                Result = values.Result.GetValueOrDefault(),
+                                Retest = values.Retest
                             };
 
                         // Precedence: a non-empty manual result wins. Otherwise ResultValue is

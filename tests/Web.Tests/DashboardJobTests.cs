@@ -91,16 +91,33 @@ namespace Web.Tests
                 await client.PostAsync("/Masters/Report/LoadFilterToSession", ViewPagesTests.Form("reportFilterId=" + saved["ReportFilterId"]));
                 await client.PostAsync("/Masters/Report/CreatePDFSession", ViewPagesTests.Form("requestedData=1&reportOperation=0&preferSessionData=true"));
                 Assert.StartsWith("%PDF", await client.GetStringAsync("/Masters/Report/SendPDF"));
-                await client.PostAsync("/Masters/Report/LoadCSVFilterToSession", ViewPagesTests.Form("reportName=Dash Report&OrganizationId=1&UserId=2&StartDate=03-02-2020&EndDate=03-03-2020&TimePeriod=5&ClientTimeOffset=0"));
-                var csv = await client.GetStringAsync("/Masters/Report/GetCSVFile");
+
+                // The view page's CSV form, as filled, gives the file the report's name.
+                var view = await client.GetStringAsync("/Masters/Report/ViewReport");
+                await PageForms.Post(client, view, "LoadCSVFilterToSession");
+                var csvFile = await client.GetAsync("/Masters/Report/GetCSVFile");
+                Assert.StartsWith("Dash_Report_", csvFile.Content.Headers.ContentDisposition.FileName);
+                var csv = await csvFile.Content.ReadAsStringAsync();
                 Assert.Equal(5, csv.Split('\n').Count(line => line.Contains("\"Dash Plan\"")));
 
-                // The view page's print link opens the print page, whose forms mail the PDF; its schedule link opens the saved report's schedule, saved for the administrator and run as a scheduler tick runs it.
-                var view = await client.GetStringAsync("/Masters/Report/ViewReport");
-                var print = await client.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(view, "href=\"(/Masters/Report/ReportPrint[^\"]*)\"").Groups[1].Value));
-                await PageForms.Post(client, print, "EmailPdf");
-                var mailed = Json.Deserialize<Dictionary<string, object>>(await PageForms.Post(client, print, "SendReportMail"));
-                Assert.Equal("Mail sent successfully", mailed["SuccessMessage"]);
+                // A new session opens the report from the saved list; the view page's print link opens the print page, whose forms reach the report's parts (as the dashboard page reaches its own) and mail the PDF.
+                using (var opened = await PageForms.LogOn(this.site))
+                {
+                    var index = await opened.GetStringAsync("/Masters/Report/Index");
+                    var savedList = await PageForms.Post(opened, index, "GetSavedReportResults");
+                    await PageForms.Post(opened, index, "LoadFilterToSession", "reportFilterId=" + Regex.Match(savedList, "Dash Report_([0-9]+)").Groups[1].Value);
+                    var openedView = await opened.GetStringAsync("/Masters/Report/ViewReport");
+                    var print = await opened.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(openedView, "href=\"(/Masters/Report/ReportPrint[^\"]*)\"").Groups[1].Value));
+                    foreach (var part in new[] { "GetDashboardDetail", "GetResultDetailsData", "GetTrendDetailChart", "GetAllFirstTestsData", "EmailPdf" })
+                    {
+                        await PageForms.Post(opened, print, part);
+                    }
+
+                    var mailed = Json.Deserialize<Dictionary<string, object>>(await PageForms.Post(opened, print, "SendReportMail"));
+                    Assert.Equal("Mail sent successfully", mailed["SuccessMessage"]);
+                }
+
+                // Its schedule link opens the saved report's schedule, saved for the administrator and run as a scheduler tick runs it.
                 var schedule = await client.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(view, "href=\"(/Masters/ScheduleReport[^\"]*)\"").Groups[1].Value));
                 await PageForms.Post(client, schedule, "SaveReportSchedule", "scheduleModel.ScheduleFormat=1,2", "scheduleModel.ScheduleStartDateTime=2020-03-01", "scheduleModel.RecipientsId=2");
                 await Call("ReportService", "ExecuteScheduler", new object());
@@ -112,6 +129,11 @@ namespace Web.Tests
                 var scheduledPdf = PdfText(mails.Select(mail => Regex.Match(mail, "filename=\"[^\"]*Dash Report_[0-9]+_CleanTrace_ScheduleReport\\.pdf\"\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)").Groups[1].Value).First(pdf => pdf.Length > 0));
                 Assert.Contains("dsResultList \\(5 rows\\)", scheduledPdf);
                 Assert.Contains("dsFirstTestPassPer \\(2 rows\\)", scheduledPdf);
+
+                // The PDF mailed from the web lists the opened report's five results, and its failures grid the two points.
+                var webPdf = PdfText(mails.Select(mail => Regex.Match(mail, "filename=Dash_Report_[0-9]+_Email\\.pdf\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)").Groups[1].Value).First(pdf => pdf.Length > 0));
+                Assert.Contains("dsResultList \\(5 rows\\)", webPdf);
+                Assert.Contains("dsAllFailureGrid \\(2 rows\\)", webPdf);
             }, "DELETE FROM ScheduleDefinitionMaster WHERE ScheduleName LIKE 'Dash Report%'", "DELETE FROM ReportFilterMaster WHERE FilterName LIKE 'Dash Report%'").ContinueWith(job =>
             {
                 mailSink.Kill();
@@ -126,12 +148,13 @@ namespace Web.Tests
             var mailSink = ServicesFoundationTests.StartSink(this.site.Root, folder);
             return this.WithResults(async (planClient, plan, sink, zone) =>
             {
-                // A new session (its dashboard not run) opens the report page and runs its form as filled (no location ticked).
+                // A new session (its dashboard not run) opens the report page and runs its form as filled (no location ticked): its summary counts the zone's results too.
                 using (var client = await PageForms.LogOn(this.site))
                 {
                     var page = await client.GetStringAsync("/Masters/Report/Index");
                     var run = Json.Deserialize<Dictionary<string, object>>(await PageForms.Post(client, page, "GetDashboardDetail", "StartDate=03-02-2020", "EndDate=03-03-2020"));
                     Assert.Equal(5, ((Dictionary<string, object>)run["DashboardModel"])["TotalPointsCount"]);
+                    Assert.Equal(5, ((Dictionary<string, object>)run["TestSummary"])["TestedCount"]);
 
                     // Saved for a zone no plan covers, so no plan is chosen.
                     await planClient.GetAsync("/Masters/Location/GetLocationDetails");

@@ -297,9 +297,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // The filter may still be null here when none was posted, saved or stored in the
                 // session. The services then receive an empty filter instead.
                 additionalFilter = additionalFilter == null ? new AdditionalDashboardFilter() : additionalFilter;
-                // With no location ticked in the report's tree, the additional filter follows the
-                // plant list, as the dashboard's does (a saved report keeps the same).
-                additionalFilter.LocationId = additionalFilter.LocationId ?? dashboardFilter.LocationPlantArray;
+                // With no location ticked in the report's tree, the additional filter takes the
+                // plants and every location under them, as the dashboard's run counts them (a saved
+                // report keeps the plants).
+                additionalFilter.LocationId = additionalFilter.LocationId ?? serviceLocation.GetLocationHierarchy(string.Join(",", dashboardFilter.LocationPlantArray.Where(x => x != 0)), messageDetail).ToArray();
                 PerfLogger.LogToFile(
                    new StackTrace(true).GetFrame(0),
                    DateTime.UtcNow,
