@@ -43,10 +43,18 @@ namespace Web.Tests
                     Assert.Contains("./result", await PageForms.Post(client, mapping, "UploadMapping"));
                     Assert.Contains("Data Migration Successfully Completed", await client.GetStringAsync("/Masters/DataMigration/Result"));
 
-                    // The export, in this session that has not opened the dashboard, writes the plant's points.
-                    var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "export-" + DateTime.UtcNow.Ticks)).FullName;
-                    Assert.Contains("\"IsSuccess\":true", await PageForms.Post(client, await client.GetStringAsync("/Masters/DataExport/Index"), "ExportDataBaseFiles", "isTestPointSelected=true", "downloadPath=" + folder));
-                    Assert.Contains("," + plant + ",Kitchen,", File.ReadAllText(Directory.GetFiles(folder, "*TestPoints*").Single()));
+                    // A new user of the plant exports its test points in a session that has not opened the dashboard.
+                    var email = "export." + DateTime.UtcNow.Ticks + "@spark.org";
+                    var plantId = PageForms.Row(this.site, "SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", plant)[0];
+                    await PageForms.Post(client, await client.GetStringAsync("/Masters/User/Add"), "Add", "FirstName=Ex", "LastName=Port", "Email=" + email, "RoleLevel=4", "IsLoginRequired=true", "PlantIds=" + plantId, "PrimaryLocation=" + plantId, "Password=Export@2024");
+                    using (var user = this.site.NewClient())
+                    {
+                        await UserJobTests.Post(user, "/LogOn/LogOnUserNameOrEmail", "UserName", email);
+                        await UserJobTests.Post(user, "/LogOn/LogOn", "UserName", email, "Password", "Export@2024");
+                        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "export-" + DateTime.UtcNow.Ticks)).FullName;
+                        Assert.Contains("\"IsSuccess\":true", await PageForms.Post(user, await user.GetStringAsync("/Masters/DataExport/Index"), "ExportDataBaseFiles", "isTestPointSelected=true", "downloadPath=" + folder));
+                        Assert.Contains("," + plant + ",Kitchen,", File.ReadAllText(Directory.GetFiles(folder, "*TestPoints*").Single()));
+                    }
                 }
 
                 // The plant, its zone, the two test points and their results, graded by the thresholds.

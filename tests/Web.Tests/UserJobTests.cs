@@ -46,6 +46,7 @@ namespace Web.Tests
                     var list = await Post(client, "/Masters/User/GetUserList", "pageModel.PageNumber", "1", "pageModel.PageSize", "20", "isPageLoadingFirstime", "true", "pageModel.SearchText", email);
                     var userId = Regex.Match(list, "\"UserId\":(\\d+)").Groups[1].Value;
                     Assert.Contains("\"RoleLevel\":3", list);
+                    Assert.Contains("\"PrimaryLocationName\":\"Main Plant\"", list);
 
                     // The edit page shows the user's plan and plant chosen, and its form posts the plan back; a plant taken away before the dashboard has run is gone.
                     var edit = await client.GetStringAsync("/Masters/User/Edit?userId=" + userId + "&fromLocation=List");

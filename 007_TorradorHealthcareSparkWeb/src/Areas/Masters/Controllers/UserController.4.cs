@@ -120,10 +120,14 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     //get the plant ids from session,apply filter to show the user list wrt plant filter
                     if (loggedInUser.DashboardFilter != null && loggedInUser.DashboardFilter.LocationPlantArray != null && loggedInUser.DashboardFilter.LocationPlantArray.Length > 0)
                     {
-                        // Zero entries are dropped from the filter. When the dashboard filter is
-                        // missing or empty, assignedPlantIds stays null, which means the service
-                        // applies no plant filter and the primary-location lookup is skipped.
+                        // Zero entries are dropped from the filter.
                         assignedPlantIds = loggedInUser.DashboardFilter.LocationPlantArray.Where(val => val != 0).ToArray();
+                    }
+                    else
+                    {
+                        // Until the dashboard has run, the session's filter has no plants: the user's
+                        // top-level locations are taken, as the dashboard's run would.
+                        assignedPlantIds = locationService.GetLevelOneLocationsAssignedToUser(messageDetail, cultureInfo.Name).Select(x => x.Key).ToArray();
                     }
 
                     // The sort direction is kept in session between calls. The first load stores
