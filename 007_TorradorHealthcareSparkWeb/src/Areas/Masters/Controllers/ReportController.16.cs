@@ -227,15 +227,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             // MonthValue and PassRate columns with no rows.
             if (months != null && months.Count > 0 && monthlyPassrate != null && monthlyPassrate.Count > 0)
             {
-                // Months and pass rates are paired by position, using each value's first index in
-                // its own list as the join key. A repeated value takes its first index: months
-                // Jan, Feb with pass rates 90, 90 give both rates key 0, so Jan appears twice and
-                // Feb is left out. Entries past the end of the shorter list find no partner and
-                // are dropped.
-                var mergerData = months.Join(monthlyPassrate,
-                               s => months.IndexOf(s),
-                               i => monthlyPassrate.IndexOf(i),
-                               (s, i) => new { month = s, passrate = i }).ToList();
+                // Months and pass rates are paired by position. Entries past the end of the
+                // shorter list find no partner and are dropped.
+                var mergerData = months.Zip(monthlyPassrate, (s, i) => new { month = s, passrate = i }).ToList();
 
                 // The columns take the anonymous type's property names, month and passrate.
                 firstTestPassTrendDataTable = ToDataTable(mergerData);
