@@ -116,6 +116,20 @@ namespace Web.Tests
                 var first = PageForms.Row(this.site, "SELECT CommentId FROM CapaComments WHERE CommentText = @p0", text + " dried")[0];
                 await PageForms.Post(client, await client.GetStringAsync("/Masters/CapaComments/EditCapaComment?commentId=" + first), "UpdateCapaComment", "AssignedPlantIds=" + plant);
                 Assert.Equal(plant, PageForms.Row(this.site, Plants, text + " dried")[0]);
+
+                // A new user of both plants, whose log-on has not landed on the dashboard, lists the comments, takes a plant away from one and is offered as a tester.
+                var email = "capa." + DateTime.UtcNow.Ticks + "@spark.org";
+                await PageForms.Post(client, await client.GetStringAsync("/Masters/User/Add"), "Add", "FirstName=Ca", "LastName=Pa", "Email=" + email, "RoleLevel=4", "IsLoginRequired=true", "PlantIds=1", "PlantIds=" + plant, "PrimaryLocation=1", "Password=Capa@2024");
+                using (var user = this.site.NewClient())
+                {
+                    await UserJobTests.Post(user, "/LogOn/LogOnUserNameOrEmail", "UserName", email);
+                    await UserJobTests.Post(user, "/LogOn/LogOn", "UserName", email, "Password", "Capa@2024");
+                    Assert.Contains(text + " twice dried", await PageForms.Post(user, await user.GetStringAsync("/Masters/CapaComments/Index"), "GetCapaCommentsList"));
+                    var twice = PageForms.Row(this.site, "SELECT CommentId FROM CapaComments WHERE CommentText = @p0", text + " twice dried")[0];
+                    await PageForms.Post(user, await user.GetStringAsync("/Masters/CapaComments/EditCapaComment?commentId=" + twice), "UpdateCapaComment", "AssignedPlantIds=1");
+                    Assert.Equal("1", PageForms.Row(this.site, Plants, text + " twice dried")[0]);
+                    Assert.Contains("\"Value\":\"Ca Pa\"", await user.GetStringAsync("/Masters/EditResult/GetTesters"));
+                }
             }
         }
 

@@ -90,6 +90,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     listLocationPlantId = user.DashboardFilter.LocationPlantArray.ToList();
                 }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    listLocationPlantId = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(messageDetail, cultureInfo.Name).Select(x => x.Key).ToList();
+                }
 
                 pageModel.PageNumber = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
                 if (isPageLoadingFirstime)
@@ -194,6 +200,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     listLocationPlantId = user.DashboardFilter.LocationPlantArray.ToList();
                 }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    listLocationPlantId = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(messageDetail, cultureInfo.Name).Select(x => x.Key).ToList();
+                }
                 capaCommentData = organizationService.GetCapaCommentById(messageDetail, cultureInfo.Name, commentId, listLocationPlantId);
                 
                 return this.View(capaCommentData);
@@ -230,6 +242,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
                     listLocationPlantId = user.DashboardFilter.LocationPlantArray.ToList();
+                }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    listLocationPlantId = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(messageDetail, cultureInfo.Name).Select(x => x.Key).ToList();
                 }
                 var storedComment = organizationService.GetCapaCommentById(messageDetail, cultureInfo.Name, (short)comment.CommentId, listLocationPlantId);
                 if (storedComment != null)
@@ -336,6 +354,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
                     listLocationPlantId = user.DashboardFilter.LocationPlantArray.ToList();
+                }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    listLocationPlantId = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(CommonFunctions.GetMessageDetailInstance(false), System.Globalization.CultureInfo.CurrentCulture.Name).Select(x => x.Key).ToList();
                 }
                 var messageDetail = CommonFunctions.GetMessageDetailInstance(false);
                 var cultureInfo = System.Globalization.CultureInfo.CurrentCulture;

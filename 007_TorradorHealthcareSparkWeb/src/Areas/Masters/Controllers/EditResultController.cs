@@ -131,6 +131,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     plantIds = userInfo.DashboardFilter.LocationPlantArray.Where(val => val != 0).ToArray();
                 }
+                else
+                {
+                    // Until the dashboard has run, the session's filter has no plants: the user's
+                    // top-level locations are taken, as the dashboard's run would.
+                    plantIds = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(detail, cult.Name).Select(x => x.Key).ToArray();
+                }
 
                 List<KeyValuePair<int, string>> testers = client.GetTesterUsers(detail, cult.Name, plantIds).Select(x => new KeyValuePair<int, string>(x.Key, x.Value)).ToList();
                 JsonResult jsonData = Json(testers, JsonRequestBehavior.AllowGet);
