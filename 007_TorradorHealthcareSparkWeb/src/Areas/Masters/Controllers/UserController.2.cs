@@ -98,6 +98,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     ILocationService objLocationServiceClient1 = ServiceHelper.GetServiceChannel<ILocationService>();
                     levelOnePlantList_UserList = objLocationServiceClient1.GetLevelOneLocationsAssignedToUser(objMsgDetail, currLang.Name);
                     levelOnePlantList_Session = objLocationServiceClient1.GetLevelOneLocationsAssignedByUserId(objMsgDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId);
+                    // The edit page comes with these, the user's plants, chosen.
+                    userlistmodel.PlantIds = levelOnePlantList_Session.Select(x => x.Key).ToArray();
                     List<KeyValuePair<int, string>> primarylocation = levelOnePlantList_UserList.Where(kvp => kvp.Key == userlistmodel.PrimaryLocation).ToList();
                     // hasAccess is 0 only when the editor's own level-one locations lack the
                     // primary plant and the edited user has at least one level-one location. When
