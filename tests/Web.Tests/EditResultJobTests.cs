@@ -117,7 +117,14 @@ namespace Web.Tests
                 await PageForms.Post(client, await client.GetStringAsync("/Masters/CapaComments/EditCapaComment?commentId=" + first), "UpdateCapaComment", "AssignedPlantIds=" + plant);
                 Assert.Equal(plant, PageForms.Row(this.site, Plants, text + " dried")[0]);
 
-                // A new user of both plants, whose log-on has not landed on the dashboard, lists the comments, takes a plant away from one and is offered as a tester.
+                // A result at plant 1, its point in a plan made in the database.
+                await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", Form("TestPointName", text, "Status", "1", "IsCurrent", "true", "TestPointVersion", "1", "SelectedTestTypes", "1", "SelectedLocationIds", "1"));
+                var point = PageForms.Row(this.site, "SELECT TestPointId, (SELECT MAX(TestPlanId) + 1 FROM TestPlanMaster), (SELECT TestMethodName FROM OrganizationTestMethodVersions WHERE TestMethodId = 1 AND IsCurrent = 1) FROM TestPointMaster WHERE TestPointName = @p0", text);
+                PageForms.Row(this.site, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled) VALUES (1, @p0, 1, 1, @p1, 1, 1, 0, 0, 0, 0, '2024-01-01', 2, 0, 0); "
+                    + "INSERT INTO TestPlanTestPointMapping (OrganizationId, TestPlanId, TestPlanVersion, TestPointId, TestPointVersion, [Order], IsRandom, CreatedBy, LocationId) VALUES (1, @p0, 1, @p2, 1, 1, 0, 2, 1); SELECT changes()", point[1], text, point[0]);
+                Assert.Contains("\"error\":\"\"", await Answer(client.PostAsync("/Masters/EditResult/Add", Form("TestPlanId", point[1], "TestPlanName", text, "TestPointId", point[0], "TestPointName", text, "TestMethodId", "1", "TestMethodName", point[2], "ResultValue", "420", "Result", "3", "ResultDate", "2023-02-14 09:15", "ReasonToAdd", "Paper record", "TimeZoneDisplayName", "UTC", "IsAdhoc", "false"))));
+
+                // A new user of both plants, whose log-on has not landed on the dashboard, lists the comments, takes a plant away from one, is offered as a tester and finds the result with the search form as the page fills it.
                 var email = "capa." + DateTime.UtcNow.Ticks + "@spark.org";
                 await PageForms.Post(client, await client.GetStringAsync("/Masters/User/Add"), "Add", "FirstName=Ca", "LastName=Pa", "Email=" + email, "RoleLevel=4", "IsLoginRequired=true", "PlantIds=1", "PlantIds=" + plant, "PrimaryLocation=1", "Password=Capa@2024");
                 using (var user = this.site.NewClient())
@@ -129,6 +136,9 @@ namespace Web.Tests
                     await PageForms.Post(user, await user.GetStringAsync("/Masters/CapaComments/EditCapaComment?commentId=" + twice), "UpdateCapaComment", "AssignedPlantIds=1");
                     Assert.Equal("1", PageForms.Row(this.site, Plants, text + " twice dried")[0]);
                     Assert.Contains("\"Value\":\"Ca Pa\"", await user.GetStringAsync("/Masters/EditResult/GetTesters"));
+                    var search = await user.GetStringAsync("/Masters/EditResult/Index");
+                    var anyType = Regex.Match(search, "name=\"TestMethodName\"><option>([^<]*)<").Groups[1].Value;
+                    Assert.Contains("\"TestPointName\":\"" + text + "\"", await PageForms.Post(user, search, "Search", "TestMethodName=" + anyType, "StartDate=2023-02-13", "EndDate=2023-02-15"));
                 }
             }
         }

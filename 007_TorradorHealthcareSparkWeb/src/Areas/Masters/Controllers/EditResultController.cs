@@ -589,6 +589,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         {
                             plantIds = userInfo.DashboardFilter.LocationPlantArray.Where(val => val != 0).ToArray();
                         }
+                        else
+                        {
+                            // Until the dashboard has run, the session's filter has no plants: the user's
+                            // top-level locations are taken, as the dashboard's run would.
+                            plantIds = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(detail, cult.Name).Select(x => x.Key).ToArray();
+                        }
 
                         // The browser's TimeOffset, which defaults to 0, is mapped to a time zone
                         // id before searching.
