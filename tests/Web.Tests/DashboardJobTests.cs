@@ -100,7 +100,7 @@ namespace Web.Tests
                 var csv = await csvFile.Content.ReadAsStringAsync();
                 Assert.Equal(5, csv.Split('\n').Count(line => line.Contains("\"Dash Plan\"")));
 
-                // A new session opens the report from the saved list; the view page's print link opens the print page, whose forms reach the report's parts (as the dashboard page reaches its own) and mail the PDF.
+                // A new session opens the report from the saved list; the view page's print link opens the print page, whose script posts the forms it names as the page opens (as a browser runs it), then its e-mail buttons mail the PDF.
                 using (var opened = await PageForms.LogOn(this.site))
                 {
                     var index = await opened.GetStringAsync("/Masters/Report/Index");
@@ -108,7 +108,7 @@ namespace Web.Tests
                     await PageForms.Post(opened, index, "LoadFilterToSession", "reportFilterId=" + Regex.Match(savedList, "Dash Report_([0-9]+)").Groups[1].Value);
                     var openedView = await opened.GetStringAsync("/Masters/Report/ViewReport");
                     var print = await opened.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(openedView, "href=\"(/Masters/Report/ReportPrint[^\"]*)\"").Groups[1].Value));
-                    foreach (var part in new[] { "GetDashboardDetail", "GetResultDetailsData", "GetTrendDetailChart", "GetAllFirstTestsData", "EmailPdf" })
+                    foreach (var part in Regex.Matches(Regex.Match(print, "var parts = \\[(.*)\\];").Groups[1].Value, "\\w+").Cast<Match>().Select(name => name.Value).Concat(new[] { "EmailPdf" }))
                     {
                         await PageForms.Post(opened, print, part);
                     }
@@ -130,10 +130,11 @@ namespace Web.Tests
                 Assert.Contains("dsResultList \\(5 rows\\)", scheduledPdf);
                 Assert.Contains("dsFirstTestPassPer \\(2 rows\\)", scheduledPdf);
 
-                // The PDF mailed from the web lists the opened report's five results, and its failures grid the two points.
+                // The PDF mailed from the web lists the opened report's five results, its failures grid the two points, and its first-test chart its two days.
                 var webPdf = PdfText(mails.Select(mail => Regex.Match(mail, "filename=Dash_Report_[0-9]+_Email\\.pdf\\r?\\n\\r?\\n([A-Za-z0-9+/=\\r\\n]+)").Groups[1].Value).First(pdf => pdf.Length > 0));
                 Assert.Contains("dsResultList \\(5 rows\\)", webPdf);
                 Assert.Contains("dsAllFailureGrid \\(2 rows\\)", webPdf);
+                Assert.Contains("dsFirstTestPassPer \\(2 rows\\)", webPdf);
             }, "DELETE FROM ScheduleDefinitionMaster WHERE ScheduleName LIKE 'Dash Report%'", "DELETE FROM ReportFilterMaster WHERE FilterName LIKE 'Dash Report%'").ContinueWith(job =>
             {
                 mailSink.Kill();
