@@ -9,9 +9,11 @@
 -- The plan's schedule (ScheduleDefinitionMaster, ScheduleType 1 = 013 ScheduleSourceType
 -- SamplePlan, source the plan, sub-source its current version, which 011 ResultManager maps a
 -- result's TestPlanVersion by) is made or replaced, with its weekdays (ScheduleDaysOfWeek), and
--- its dates to come are generated (SamplePlanSchedule) from the start up to the end date or the
--- end of the current month, whichever is first; the scheduler (009, GenerateSchedule) adds the
--- later ones, every day (once), week or month as the call takes no interval (DailyInterval 1,
+-- its dates are generated (SamplePlanSchedule) from the start up to the end date or the end of
+-- the current month, whichever is first, on the days it holds no row: its rows to come are
+-- replaced, while a past day, and today's once mailed as today's, keep theirs with their result
+-- mapping and flags; the scheduler (009, GenerateSchedule) adds the later ones, every day (once),
+-- week or month as the call takes no interval (DailyInterval 1,
 -- OccuranceCount 1 for daily, as 012's Scheduler reads them). The pattern is applied to the
 -- plant's local dates, at the start's time of day.
 INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions)
@@ -42,7 +44,7 @@ FROM ScheduleDefinitionMaster
 WHERE OrganizationId = @OrganizationId AND ScheduleSourceId = @TestPlanId AND ScheduleType = 1 AND @Type = 2;
 
 DELETE FROM SamplePlanSchedule
-WHERE OrganizationId = @OrganizationId AND ScheduleDate > datetime('now')
+WHERE OrganizationId = @OrganizationId AND ScheduleDate > datetime('now') AND NOT IsScheduledNotificationSend
   AND ScheduleDefinitionMasterId = (SELECT ScheduleId FROM ScheduleDefinitionMaster WHERE OrganizationId = @OrganizationId AND ScheduleSourceId = @TestPlanId AND ScheduleType = 1);
 
 WITH RECURSIVE Bounds(FirstLocal, LastLocal) AS (
@@ -66,6 +68,8 @@ Ranked(Local, WeekDay, MonthDay, MonthDays, SameWeekDayRank, SameWeekDayCount, W
 Dates(Local) AS (
     SELECT Local FROM Ranked, Bounds
     WHERE Local >= FirstLocal AND date(Local) <= date(LastLocal)
+      AND date(Local) NOT IN (SELECT date(ScheduleDate, @TimeDiff || ' minutes') FROM SamplePlanSchedule WHERE OrganizationId = @OrganizationId
+                              AND ScheduleDefinitionMasterId = (SELECT ScheduleId FROM ScheduleDefinitionMaster WHERE OrganizationId = @OrganizationId AND ScheduleSourceId = @TestPlanId AND ScheduleType = 1))
       AND (@Type = 1
            OR (@Type = 2 AND substr(@DayOfWeek, 2 * WeekDay + 1, 1) = '1')
            OR (@Type = 3 AND @ScheduleDay = 0 AND ((@ScheduleOrder < 4 AND MonthDay = @ScheduleOrder + 1) OR (@ScheduleOrder = 4 AND MonthDay = MonthDays)))

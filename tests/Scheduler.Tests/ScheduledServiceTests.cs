@@ -104,21 +104,26 @@ namespace Scheduler.Tests
 
                 // A daily plan whose schedule, two days from three days ago at 06:00, is made as the
                 // services make it when the plan's pages finish (the body of USP_SamplePlanSchedule),
-                // and whose second day a luminometer collected (TestResultService.AddTestResult, as
-                // the sync manager sends it, with the plan's DBId).
+                // whose second day a luminometer collected (TestResultService.AddTestResult, as
+                // the sync manager sends it, with the plan's DBId), and whose start its pages then
+                // move a day earlier.
                 string devicePlan = "Device plan " + tag, databaseId = Guid.NewGuid().ToString();
                 long devicePlanId = planId + 1;
                 Execute(db, "INSERT INTO TestPlanMaster (OrganizationId, TestPlanId, TestPlanVersion, TestPlanTypeId, TestPlanName, Status, IsCurrent, RandomPointCount, IsNoRepeat, IsRandomizationApplicable, IsScheduleApplicable, CreatedDate, CreatedBy, IsDeleted, IsScheduled, DBId) VALUES (1, @p0, 1, 1, @p1, 1, 1, 0, 0, 0, 1, @p2, 2, 0, 1, @p3)", devicePlanId, devicePlan, Text(now.AddDays(-10)), databaseId);
-                using (var procedure = new SQLiteCommand(File.ReadAllText(Path.Combine(this.services.Root, "db/procedures/USP_SamplePlanSchedule.sql")), db))
+                Action<int> schedule = daysAgo =>
                 {
-                    var values = new Dictionary<string, object> { { "@OrganizationId", 1 }, { "@TestPlanId", devicePlanId }, { "@CreatedBy", 2 }, { "@Type", (short)1 }, { "@Startdate", now.Date.AddDays(-3).AddHours(6) }, { "@EndDate", now.Date.AddDays(-2).AddHours(12) }, { "@DayOfWeek", string.Empty }, { "@ScheduleOrder", 0 }, { "@ScheduleDay", 0 }, { "@TimeDiff", 0 } };
-                    foreach (var value in values)
+                    using (var procedure = new SQLiteCommand(File.ReadAllText(Path.Combine(this.services.Root, "db/procedures/USP_SamplePlanSchedule.sql")), db))
                     {
-                        procedure.Parameters.AddWithValue(value.Key, value.Value);
-                    }
+                        var values = new Dictionary<string, object> { { "@OrganizationId", 1 }, { "@TestPlanId", devicePlanId }, { "@CreatedBy", 2 }, { "@Type", (short)1 }, { "@Startdate", now.Date.AddDays(-daysAgo).AddHours(6) }, { "@EndDate", now.Date.AddDays(-2).AddHours(12) }, { "@DayOfWeek", string.Empty }, { "@ScheduleOrder", 0 }, { "@ScheduleDay", 0 }, { "@TimeDiff", 0 } };
+                        foreach (var value in values)
+                        {
+                            procedure.Parameters.AddWithValue(value.Key, value.Value);
+                        }
 
-                    procedure.ExecuteNonQuery();
-                }
+                        procedure.ExecuteNonQuery();
+                    }
+                };
+                schedule(3);
 
                 long deviceScheduleId = Scalar(db, "SELECT ScheduleId FROM ScheduleDefinitionMaster WHERE OrganizationId = 1 AND ScheduleType = 1 AND ScheduleSourceId = @p0", devicePlanId);
                 // The sync manager signs in only to an organization whose set-up is complete.
@@ -133,6 +138,8 @@ namespace Scheduler.Tests
                 {
                     Execute(db, "UPDATE OrganizationMaster SET ConfigurationComplete = @p0 WHERE OrganizationId = 1", configured);
                 }
+
+                schedule(4);
 
                 string mailFolder = Path.Combine(this.folder, "mail");
                 Directory.CreateDirectory(mailFolder);
@@ -161,8 +168,11 @@ namespace Scheduler.Tests
                     Assert.True(Scalar(db, "SELECT COUNT(*) FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0 AND ScheduleDate > @p1", scheduleId, today) > 0);
                     var missed = mail(admin, "Missed Schedule");
                     Assert.Contains(plan, missed);
-                    // Of the device plan's two days only the one not collected is mailed as missed.
-                    Assert.Single(Regex.Matches(missed, devicePlan).Cast<Match>());
+                    // Of the device plan's three days (one row each) only the two not collected are
+                    // mailed as missed, and an edit after the tick keeps each day's row and flag.
+                    Assert.Equal(2, Regex.Matches(missed, devicePlan).Count);
+                    schedule(4);
+                    Assert.Equal(new long[] { 3, 2 }, new[] { Scalar(db, "SELECT COUNT(*) FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0", deviceScheduleId), Scalar(db, "SELECT SUM(IsMissingNotificationSend) FROM SamplePlanSchedule WHERE OrganizationId = 1 AND ScheduleDefinitionMasterId = @p0", deviceScheduleId) });
                     Assert.Equal(1, Scalar(db, "SELECT COUNT(*) FROM ResultScheduleMapping m JOIN SamplePlanSchedule s ON s.OrganizationId = m.OrganizationId AND s.ReportScheduleId = m.ReportScheduleId WHERE s.ScheduleDefinitionMasterId = @p0 AND s.ScheduleDate = @p1", deviceScheduleId, Text(now.Date.AddDays(-2).AddHours(6))));
                     Assert.Contains(plan, mail(admin, "Today's Schedule"));
                     Assert.Equal(0, Scalar(db, "SELECT COUNT(*) FROM WorkFlowMaster WHERE WorkFlowId = @p0", workflowId));
