@@ -1364,7 +1364,7 @@ namespace Torrador.Healthcare.Spark.Business
                         CreatedDate = x.CreatedDate,
                         CreatedBy = x.CreatedBy,
                         CountryId = (int)x.CountryId.GetValueOrDefault(),
-                        CountryName = x.CountryId.ToString(),
+                        CountryName = new Locations().GetCountryName((int)x.CountryId.GetValueOrDefault()),
                         StateId = (int)x.StateId.GetValueOrDefault(),
                         CityId = (int)x.CityId.GetValueOrDefault(),
                         TimeZone = new Locations().GetDisplayTimeZoneName(x.Timezone)
