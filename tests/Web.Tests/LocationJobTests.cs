@@ -46,9 +46,9 @@ namespace Web.Tests
 
                 // A plant in Tokyo, Japan, with an area of India under it, renamed from its edit
                 // (the page opened with its id) saved as the page fills it: the plant keeps its
-                // country, state, city and zone, the area its country, state and zone.
-                await PageForms.Post(client, page, "AddLocationChildren", "LocationId=0", "LocationName=" + plant + " East", "countryName=Japan", "timeZone=(UTC+09:00) Osaka, Sapporo, Tokyo", "stateName=Tokyo", "cityName=Minato");
-                var east = this.Query("SELECT LocationId, CountryId, StateId, CityId, Timezone FROM LocationMaster WHERE LocationName = @p0", plant + " East");
+                // country, state, city, zone and preferences, the area its country, state and zone.
+                await PageForms.Post(client, page, "AddLocationChildren", "LocationId=0", "LocationName=" + plant + " East", "countryName=Japan", "timeZone=(UTC+09:00) Osaka, Sapporo, Tokyo", "stateName=Tokyo", "cityName=Minato", "locationPreference.SessionTimeout=15");
+                var east = this.Query("SELECT l.LocationId, CountryId, StateId, CityId, Timezone, SessionTimeout FROM LocationMaster l JOIN LocationPreference p ON p.LocationId = l.LocationId WHERE LocationName = @p0", plant + " East");
                 await PageForms.Post(client, page, "AddLocationChildren", "LocationId=" + east[0], "LocationName=Packing", "countryName=India", "stateId=" + place[1], "cityId=" + place[2]);
                 var packing = this.Query("SELECT CountryId, StateId, Timezone FROM LocationMaster WHERE ParentLocationId = @p0", east[0]);
                 Assert.Equal(new[] { "Japan", "India" }, this.Query("SELECT (SELECT CountryName FROM CountryMaster WHERE CountryId = @p0), (SELECT CountryName FROM CountryMaster WHERE CountryId = @p1)", east[1], packing[0]));
@@ -58,7 +58,7 @@ namespace Web.Tests
 
                 Assert.Contains("hierarchy saved successfully", renamed);
                 Assert.Equal(states, this.Query("SELECT count(*) FROM States_Master"));
-                Assert.Equal(east.Skip(1), this.Query("SELECT CountryId, StateId, CityId, Timezone FROM LocationMaster WHERE LocationName = @p0", plant + " Far East"));
+                Assert.Equal(east.Skip(1), this.Query("SELECT CountryId, StateId, CityId, Timezone, SessionTimeout FROM LocationMaster l JOIN LocationPreference p ON p.LocationId = l.LocationId WHERE LocationName = @p0", plant + " Far East"));
                 Assert.Equal(new[] { plant + " Far East>Packing" }.Concat(packing), this.Query("SELECT Description, CountryId, StateId, Timezone FROM LocationMaster WHERE ParentLocationId = @p0", east[0]));
 
                 // A level saved unchanged leaves no audit entry; renamed, it leaves one.
