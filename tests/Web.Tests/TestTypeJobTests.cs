@@ -49,34 +49,39 @@ namespace Web.Tests
         }
 
         [Fact]
-        public async Task CleaningVariableRenamedFromItsPageKeepsItsStatusAndPlants()
+        public Task CleaningVariableRenamedFromItsPageKeepsItsStatusAndPlants()
         {
-            var name = "Wipe " + DateTime.Now.Ticks;
-            using (var client = await PageForms.LogOn(this.site))
+            // With the wizard past the location step: before it, the page's add also runs the redirect
+            // to the wizard's step, whose thread abort Mono's host now and then mishandles (README).
+            return PageForms.WithWizardDone(this.site, async () =>
             {
-                // A plant added on the location page, in a session that has not opened the
-                // dashboard, is offered in the variable's plant list.
-                await PageForms.Post(client, await client.GetStringAsync("/Masters/Location/AddNewLocationDetails"), "AddLocationChildren", "LocationId=0", "LocationName=" + name, "stateName=Ohio", "cityName=Columbus");
-                var plant = PageForms.Row(this.site, "SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", name)[0];
-                Assert.Contains("<option value=\"" + plant + "\"", await client.GetStringAsync("/Masters/Variable/AddTestVariable"));
-
-                // The variable renamed is not the organization's first (the screen walk opens
-                // version 1 of variable 1).
-                foreach (var added in new[] { name + " dry", name })
+                var name = "Wipe " + DateTime.Now.Ticks;
+                using (var client = await PageForms.LogOn(this.site))
                 {
-                    await client.PostAsync("/Masters/Variable/AddTestVariable", new StringContent("{\"variableName\":\"" + added + "\",\"assignedLocation\":[" + plant + "]}", Encoding.UTF8, "application/json"));
+                    // A plant added on the location page, in a session that has not opened the
+                    // dashboard, is offered in the variable's plant list.
+                    await PageForms.Post(client, await client.GetStringAsync("/Masters/Location/AddNewLocationDetails"), "AddLocationChildren", "LocationId=0", "LocationName=" + name, "stateName=Ohio", "cityName=Columbus");
+                    var plant = PageForms.Row(this.site, "SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", name)[0];
+                    Assert.Contains("<option value=\"" + plant + "\"", await client.GetStringAsync("/Masters/Variable/AddTestVariable"));
+
+                    // The variable renamed is not the organization's first (the screen walk opens
+                    // version 1 of variable 1).
+                    foreach (var added in new[] { name + " dry", name })
+                    {
+                        await client.PostAsync("/Masters/Variable/AddTestVariable", new StringContent("{\"variableName\":\"" + added + "\",\"assignedLocation\":[" + plant + "]}", Encoding.UTF8, "application/json"));
+                    }
+
+                    var variable = PageForms.Row(this.site, "SELECT OrganizationCategoryId, ParameterId FROM OrganizationCustomParameterVersions WHERE ParameterName = @p0", name);
+
+                    // Its page posts the plant chosen in its list.
+                    var page = await client.GetStringAsync("/Masters/Variable/EditTestVariable?categoryId=" + variable[0] + "&parameterId=" + variable[1] + "&parameterVersion=1");
+                    Assert.Contains("<option value=\"" + plant + "\" selected=\"selected\">", page);
+                    Assert.Contains("\"Message\":\"\"", await PageForms.Post(client, page, "UpdateCustomParameter", "parameterDetails.ParameterName=" + name + " damp"));
+
+                    Assert.Equal("1", PageForms.Row(this.site, "SELECT Status FROM OrganizationCustomParameterVersions WHERE ParameterName = @p0 AND IsCurrent = 1", name + " damp")[0]);
+                    Assert.Equal(new[] { "1", plant }, PageForms.Row(this.site, "SELECT count(*), min(LocationId) FROM CustomParameterLocationMapping WHERE CategoryId = @p0 AND ParameterId = @p1", variable[0], variable[1]));
                 }
-
-                var variable = PageForms.Row(this.site, "SELECT OrganizationCategoryId, ParameterId FROM OrganizationCustomParameterVersions WHERE ParameterName = @p0", name);
-
-                // Its page posts the plant chosen in its list.
-                var page = await client.GetStringAsync("/Masters/Variable/EditTestVariable?categoryId=" + variable[0] + "&parameterId=" + variable[1] + "&parameterVersion=1");
-                Assert.Contains("<option value=\"" + plant + "\" selected=\"selected\">", page);
-                Assert.Contains("\"Message\":\"\"", await PageForms.Post(client, page, "UpdateCustomParameter", "parameterDetails.ParameterName=" + name + " damp"));
-
-                Assert.Equal("1", PageForms.Row(this.site, "SELECT Status FROM OrganizationCustomParameterVersions WHERE ParameterName = @p0 AND IsCurrent = 1", name + " damp")[0]);
-                Assert.Equal(new[] { "1", plant }, PageForms.Row(this.site, "SELECT count(*), min(LocationId) FROM CustomParameterLocationMapping WHERE CategoryId = @p0 AND ParameterId = @p1", variable[0], variable[1]));
-            }
+            });
         }
     }
 }
