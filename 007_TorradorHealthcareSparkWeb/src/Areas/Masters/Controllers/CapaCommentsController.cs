@@ -350,6 +350,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 IOrganizationService organizationService = ServiceHelper.GetServiceChannel<IOrganizationService>();
                 var user = (UserModel)this.Session["LoggedInUser"];
 
+                var messageDetail = CommonFunctions.GetMessageDetailInstance(false);
+                var cultureInfo = System.Globalization.CultureInfo.CurrentCulture;
                 var listLocationPlantId = new List<int>();
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
@@ -359,10 +361,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     // Until the dashboard has run, the session's filter has no plants: the user's
                     // top-level locations are taken, as the dashboard's run would.
-                    listLocationPlantId = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(CommonFunctions.GetMessageDetailInstance(false), System.Globalization.CultureInfo.CurrentCulture.Name).Select(x => x.Key).ToList();
+                    listLocationPlantId = ServiceHelper.GetServiceChannel<ILocationService>().GetLevelOneLocationsAssignedToUser(messageDetail, cultureInfo.Name).Select(x => x.Key).ToList();
                 }
-                var messageDetail = CommonFunctions.GetMessageDetailInstance(false);
-                var cultureInfo = System.Globalization.CultureInfo.CurrentCulture;
 
                 capaCommentsSearchResults = organizationService.GetCommentsSearchResults(
                     messageDetail,
