@@ -40,6 +40,12 @@ namespace Web.Tests
                 Assert.Equal("Ohio", this.Query("SELECT Name FROM States_Master WHERE StateId = @p0", place[1])[0]);
                 Assert.Equal("20", this.Query("SELECT SessionTimeout FROM LocationPreference WHERE LocationId = @p0", place[0])[0]);
 
+                // The page checks a plant's name before its add or edit posts it: another active
+                // plant's name is refused, a plant's own name is not.
+                var check = System.Text.RegularExpressions.Regex.Match(page, "request.open\\(\"POST\", \"([^\"]*/ValidatePlantName)\"\\)").Groups[1].Value;
+                Assert.Contains("\"isValidPlantName\":false", await (await client.PostAsync(check, ViewPagesTests.Form("plantId=0&plantName=" + plant))).Content.ReadAsStringAsync());
+                Assert.Contains("\"isValidPlantName\":true", await (await client.PostAsync(check, ViewPagesTests.Form("plantId=" + place[0] + "&plantName=" + plant))).Content.ReadAsStringAsync());
+
                 // The form's zone is the organization's.
                 var zone = this.Query("SELECT TimezoneName FROM OrganizationConfiguration WHERE OrganizationId = 1");
                 Assert.Equal(zone, this.Query("SELECT Timezone FROM LocationMaster WHERE LocationId = @p0", place[0]));
