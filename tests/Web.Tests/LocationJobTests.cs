@@ -5,6 +5,7 @@ namespace Web.Tests
     using System.Data.SQLite;
     using System.Linq;
     using System.Net.Http;
+    using System.Text.RegularExpressions;
     using System.Threading.Tasks;
     using Xunit;
 
@@ -42,7 +43,7 @@ namespace Web.Tests
 
                 // The page checks a plant's name before its add or edit posts it: another active
                 // plant's name is refused, a plant's own name is not.
-                var check = System.Text.RegularExpressions.Regex.Match(page, "request.open\\(\"POST\", \"([^\"]*/ValidatePlantName)\"\\)").Groups[1].Value;
+                var check = Regex.Match(page, "request.open\\(\"POST\", \"([^\"]*/ValidatePlantName)\"\\)").Groups[1].Value;
                 Assert.Contains("\"isValidPlantName\":false", await (await client.PostAsync(check, ViewPagesTests.Form("plantId=0&plantName=" + plant))).Content.ReadAsStringAsync());
                 Assert.Contains("\"isValidPlantName\":true", await (await client.PostAsync(check, ViewPagesTests.Form("plantId=" + place[0] + "&plantName=" + plant))).Content.ReadAsStringAsync());
 
