@@ -35,7 +35,7 @@ namespace Web.Tests
             {
                 var page = await client.GetStringAsync("/Masters/Location/AddNewLocationDetails");
 
-                var added = await PageForms.Post(client, page, "AddLocationChildren", "LocationId=0", "LocationName=" + plant, "stateName=Ohio", "cityName=Columbus");
+                var added = await PageForms.Post(client, page, "AddLocationChildren", "LocationName=" + plant, "stateName=Ohio", "cityName=Columbus");
                 Assert.Contains("\"Success\":\"" + plant + " Add\"", added);
                 var place = this.Query("SELECT LocationId, StateId, CityId FROM LocationMaster WHERE LocationName = @p0", plant);
                 Assert.Equal("Ohio", this.Query("SELECT Name FROM States_Master WHERE StateId = @p0", place[1])[0]);
@@ -67,6 +67,10 @@ namespace Web.Tests
                 Assert.Equal(states, this.Query("SELECT count(*) FROM States_Master"));
                 Assert.Equal(east.Skip(1), this.Query("SELECT CountryId, StateId, CityId, Timezone, SessionTimeout FROM LocationMaster l JOIN LocationPreference p ON p.LocationId = l.LocationId WHERE LocationName = @p0", plant + " Far East"));
                 Assert.Equal(new[] { plant + " Far East>Packing" }.Concat(packing), this.Query("SELECT Description, CountryId, StateId, Timezone FROM LocationMaster WHERE ParentLocationId = @p0", east[0]));
+
+                // Its edit saved with only its timeout changed keeps its name and the area's path.
+                await PageForms.Post(client, await client.GetStringAsync("/Masters/Location/AddNewLocationDetails?locationId=" + east[0]), "UpdateLocationData", "locationPreference.SessionTimeout=25");
+                Assert.Equal(new[] { plant + " Far East", plant + " Far East>Packing" }, this.Query("SELECT l.LocationName, a.Description FROM LocationMaster l JOIN LocationMaster a ON a.ParentLocationId = l.LocationId WHERE l.LocationId = @p0", east[0]));
 
                 // A level saved unchanged leaves no audit entry; renamed, it leaves one.
                 await PageForms.Post(client, page, "AddLevel", "LevelName=" + plant + " Tier");
