@@ -88,7 +88,7 @@ namespace Web.Tests
                 var firstTests = Rows(Rows(run["ResultOverview"]).First()["ResultGraph"]).Single();
                 Assert.Equal(new object[] { 1, 1, 3 }, new[] { firstTests["PassedCount"], firstTests["CautionCount"], firstTests["FailedCount"] });
                 var saved = await Post(client, "/Masters/Report/SaveDashboardFilter", Dates + zone + "&OrganizationId=1&reportId=0&reportType=1&reportName=Dash Report&markAsFavorite=false");
-                var secondDay = await Post(client, "/Masters/Report/SaveDashboardFilter", Dates.Replace("StartDate=03-02-2020&EndDate=03-03-2020", "StartDate=03-03-2020&EndDate=03-04-2020") + zone + "&OrganizationId=1&reportId=0&reportType=1&reportName=Dash Report Second Day&markAsFavorite=false");
+                var secondDay = await Post(client, "/Masters/Report/SaveDashboardFilter", Dates.Replace("StartDate=03-02-2020&EndDate=03-03-2020", "StartDate=03-03-2020&EndDate=03-04-2020").Replace("additionalFilter.LocationId=1&", string.Empty) + zone + "&OrganizationId=1&reportId=0&reportType=1&reportName=Dash Report Second Day&markAsFavorite=false");
                 await client.PostAsync("/Masters/Report/LoadFilterToSession", ViewPagesTests.Form("reportFilterId=" + saved["ReportFilterId"]));
                 await client.PostAsync("/Masters/Report/CreatePDFSession", ViewPagesTests.Form("requestedData=1&reportOperation=0&preferSessionData=true"));
                 Assert.StartsWith("%PDF", await client.GetStringAsync("/Masters/Report/SendPDF"));
@@ -101,13 +101,21 @@ namespace Web.Tests
                 var csv = await csvFile.Content.ReadAsStringAsync();
                 Assert.Equal(5, csv.Split('\n').Count(line => line.Contains("\"Dash Plan\"")));
 
-                // A new session makes the PDF of a report of the second day from the view page, then opens the report from the saved list; the view page's print link opens the print page, whose script posts the forms it names as the page opens (as a browser runs it), its Save as PDF gives the report's five results, then its e-mail buttons mail the PDF.
+                // A new session makes the PDF of a report of the second day at the zone alone from the view page, and from its download page, whose script posts the forms it names as the page opens (as a browser runs it): each gives the zone's one result. It then opens the report from the saved list; the view page's print link opens the print page, its Save as PDF gives the report's five results, then its e-mail buttons mail the PDF.
                 using (var opened = await PageForms.LogOn(this.site))
                 {
                     var index = await opened.GetStringAsync("/Masters/Report/Index");
                     await PageForms.Post(opened, index, "LoadFilterToSession", "reportFilterId=" + secondDay["ReportFilterId"]);
-                    await PageForms.Post(opened, await opened.GetStringAsync("/Masters/Report/ViewReport"), "CreatePDFSession");
-                    Assert.Contains("dsSparkReport \\(3 rows\\)", PdfText(System.Convert.ToBase64String(await opened.GetByteArrayAsync("/Masters/Report/SendPDF"))));
+                    var zoneView = await opened.GetStringAsync("/Masters/Report/ViewReport");
+                    await PageForms.Post(opened, zoneView, "CreatePDFSession");
+                    Assert.Contains("dsSparkReport \\(1 rows\\)", PdfText(System.Convert.ToBase64String(await opened.GetByteArrayAsync("/Masters/Report/SendPDF"))));
+                    var download = await opened.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(zoneView, "href=\"(/Masters/Report/ReportDownload[^\"]*)\"").Groups[1].Value));
+                    foreach (var part in Regex.Matches(Regex.Match(download, "var parts = \\[(.*)\\];").Groups[1].Value, "\\w+").Cast<Match>())
+                    {
+                        await PageForms.Post(opened, download, part.Value);
+                    }
+
+                    Assert.Contains("dsSparkReport \\(1 rows\\)", PdfText(System.Convert.ToBase64String(await opened.GetByteArrayAsync("/Masters/Report/SendPDF"))));
                     var savedList = await PageForms.Post(opened, index, "GetSavedReportResults");
                     await PageForms.Post(opened, index, "LoadFilterToSession", "reportFilterId=" + Regex.Match(savedList, "Dash Report_([0-9]+)").Groups[1].Value);
                     var openedView = await opened.GetStringAsync("/Masters/Report/ViewReport");
