@@ -110,9 +110,9 @@ namespace Web.Tests
                     await PageForms.Post(opened, zoneView, "CreatePDFSession");
                     Assert.Contains("dsSparkReport \\(1 rows\\)", PdfText(System.Convert.ToBase64String(await opened.GetByteArrayAsync("/Masters/Report/SendPDF"))));
                     var download = await opened.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(zoneView, "href=\"(/Masters/Report/ReportDownload[^\"]*)\"").Groups[1].Value));
-                    foreach (var part in Regex.Matches(Regex.Match(download, "var parts = \\[(.*)\\];").Groups[1].Value, "\\w+").Cast<Match>())
+                    foreach (var part in Parts(download))
                     {
-                        await PageForms.Post(opened, download, part.Value);
+                        await PageForms.Post(opened, download, part);
                     }
 
                     Assert.Contains("dsSparkReport \\(1 rows\\)", PdfText(System.Convert.ToBase64String(await opened.GetByteArrayAsync("/Masters/Report/SendPDF"))));
@@ -120,7 +120,7 @@ namespace Web.Tests
                     await PageForms.Post(opened, index, "LoadFilterToSession", "reportFilterId=" + Regex.Match(savedList, "Dash Report_([0-9]+)").Groups[1].Value);
                     var openedView = await opened.GetStringAsync("/Masters/Report/ViewReport");
                     var print = await opened.GetStringAsync(System.Net.WebUtility.HtmlDecode(Regex.Match(openedView, "href=\"(/Masters/Report/ReportPrint[^\"]*)\"").Groups[1].Value));
-                    foreach (var part in Regex.Matches(Regex.Match(print, "var parts = \\[(.*)\\];").Groups[1].Value, "\\w+").Cast<Match>().Select(name => name.Value).Concat(new[] { "EmailPdf" }))
+                    foreach (var part in Parts(print).Concat(new[] { "EmailPdf" }))
                     {
                         await PageForms.Post(opened, print, part);
                     }
@@ -331,6 +331,12 @@ namespace Web.Tests
                     return new StreamReader(inflated, latin1).ReadToEnd();
                 }
             }));
+        }
+
+        // The forms a print or download page's script posts as the page opens, in its order.
+        private static IEnumerable<string> Parts(string page)
+        {
+            return Regex.Matches(Regex.Match(page, "var parts = \\[(.*)\\];").Groups[1].Value, "\\w+").Cast<Match>().Select(name => name.Value);
         }
 
         private static IEnumerable<Dictionary<string, object>> Rows(object list)
