@@ -49,9 +49,10 @@ VALUES (1, 4, 'None'), (2, 4, 'RLU'), (3, 4, '°C'), (4, 4, '°F'), (5, 4, 'PSI'
 INSERT INTO [LocationLevelMaster] ([OrganizationId], [LevelId], [LevelName], [Order], [CreatedDate], [CreatedBy])
 VALUES (1, 1, 'Plant', 1, '2024-01-01 00:00:00', 2), (1, 2, 'Area', 2, '2024-01-01 00:00:00', 2);
 
--- The plant is in the organization's time zone (a sample plan's save reads its plant's).
-INSERT INTO [LocationMaster] ([OrganizationId], [LocationId], [LocationVersion], [LocationName], [Description], [Level], [ParentLocationId], [Status], [IsCurrent], [Timezone], [CreatedDate], [CreatedBy])
-VALUES (1, 1, 1, 'Main Plant', 'Main Plant', 1, 0, 1, 1, 'Atlantic/Reykjavik', '2024-01-01 00:00:00', 2);
+-- The plant is in the organization's time zone (a sample plan's save reads its plant's); it has
+-- country, state and city ids, as a plant added from the pages has (0: none named).
+INSERT INTO [LocationMaster] ([OrganizationId], [LocationId], [LocationVersion], [LocationName], [Description], [Level], [ParentLocationId], [Status], [IsCurrent], [CountryId], [StateId], [CityId], [Timezone], [CreatedDate], [CreatedBy])
+VALUES (1, 1, 1, 'Main Plant', 'Main Plant', 1, 0, 1, 1, 0, 0, 0, 'Atlantic/Reykjavik', '2024-01-01 00:00:00', 2);
 
 INSERT INTO [OrganizationTestMethodMaster] ([OrganizationId], [TestMethodId], [ApplicationId], [TestType], [IsApplicable], [CreatedDate], [CreatedBy], [Order], [IsDeleted], [LocationId])
 VALUES (1, 1, 4, 0, 1, '2024-01-01 00:00:00', 2, 1, 0, 1);

@@ -84,6 +84,15 @@ namespace Web.Tests
                 // dashboard page opened (its filter has no plants until the dashboard's run).
                 await PageForms.Post(client, page, "AddLocationChildren", "LocationId=1", "LocationName=" + plant + " Dock", "stateId=0", "cityId=0");
                 var dock = this.Query("SELECT LocationId FROM LocationMaster WHERE LocationName = @p0", plant + " Dock")[0];
+
+                // The seeded plant's edit opens as an added plant's does: saved with only its timeout
+                // changed it keeps its name; renamed, the zone's path follows (then named back).
+                var main = await client.GetStringAsync("/Masters/Location/AddNewLocationDetails?locationId=1");
+                await PageForms.Post(client, main, "UpdateLocationData", "locationPreference.SessionTimeout=25");
+                Assert.Equal("Main Plant", this.Query("SELECT LocationName FROM LocationMaster WHERE LocationId = 1")[0]);
+                await PageForms.Post(client, main, "UpdateLocationData", "locationName=" + plant + " Works");
+                Assert.Equal(plant + " Works>" + plant + " Dock", this.Query("SELECT Description FROM LocationMaster WHERE LocationId = @p0", dock)[0]);
+                await PageForms.Post(client, main, "UpdateLocationData");
                 await client.PostAsync("/Masters/TestPoint/SaveTestPointDetails", new FormUrlEncodedContent(new Dictionary<string, string> { { "TestPointName", plant + " Ramp" }, { "Status", "1" }, { "IsCurrent", "true" }, { "TestPointVersion", "1" }, { "TestPointGroupId", "0" }, { "SelectedTestTypes", "1" }, { "SelectedLocationIds", dock }, { "SelectedTestTypePassValues[0].Key", "1" }, { "SelectedTestTypePassValues[0].Value", "100" }, { "SelectedTestTypeFailValues[0].Key", "1" }, { "SelectedTestTypeFailValues[0].Value", "250" }, { "IsThresholdOverridden[0].Key", "1" }, { "IsThresholdOverridden[0].Value", "true" } }));
                 await client.GetStringAsync("/Dashboard/Index");
                 Assert.Contains("\"HasDataAssociated\":true", await PageForms.Post(client, page, "CheckTestPointAssociation", "LocationId=" + dock));
