@@ -31,6 +31,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
         private NetworkStream commStream;
 
         /// <summary>
+        /// Text read after the end marker of the last message, kept for the next read.
+        /// </summary>
+        private string pendingText = string.Empty;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="DeviceCommunicator" /> class
         /// </summary>
         /// <param name="CommStream">network object.</param>
@@ -165,8 +170,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
         /// <returns>message return from client</returns>
         public string ReceiveResponseFromClient(bool logMessageRequired)
         {
-            // Stays empty only if the stream is not readable or nothing was read. If a timeout or
-            // exception ends the loop, the text accumulated so far is returned without a marker.
+            // Stays empty only if the stream is not readable or nothing was read. If a closed
+            // connection or an exception ends the loop, the text accumulated so far is returned
+            // without a marker.
             string strText = string.Empty;
             Logger log = new Logger(this.logFileBasePath, "SyncManager", this.logFileName);
 
@@ -180,8 +186,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     int recv = 0;
                     timer = new Stopwatch();
                     timer.Start();
+                    strText = this.pendingText;
+                    this.pendingText = string.Empty;
+                    indexOfEndMessageStr = strText.IndexOf("#END#");
                     //// loop until stream has remainig data
-                    do
+                    while (indexOfEndMessageStr == -1)
                     {
                         byte[] readbuff = new byte[1024 * 8];
                         // Read blocks until bytes arrive and returns 0 once the device has closed
@@ -193,26 +202,25 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         //// check whether received data contains the end marker
                         indexOfEndMessageStr = strText.IndexOf("#END#");
 
-                        // The loop gives up only when more than 60 000 ms have passed and the
-                        // latest read returned no bytes. While bytes keep arriving, it runs past
-                        // the minute.
-                        if ((timer.ElapsedMilliseconds > 60 * 1000) && (recv <= 0))
+                        // The loop gives up when the latest read returned no bytes, as the
+                        // device has closed the connection.
+                        if (recv <= 0)
                         {
-                            // after one minute timeout
+                            // connection closed
                             break;
                         }
                     }
-                    while (indexOfEndMessageStr == -1);
 
                     timer.Stop();
-                    // Only text before the first marker is kept; anything read after it in the
-                    // same chunk is discarded.
+                    // Only text before the first marker is returned; anything read after it is
+                    // kept for the next call.
                     if (indexOfEndMessageStr != -1)
                     {
                         //// log the recevied data
                         log.Log(Category.Information, "Data Received: " + strText);
 
                         //// Remove the end marker from recevied data
+                        this.pendingText = strText.Substring(indexOfEndMessageStr + "#END#".Length);
                         strText = strText.Substring(0, indexOfEndMessageStr);
 
                         // for handle android device accidentally other response will receive
@@ -220,8 +228,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         {
                             strText = string.Empty;
                             // A keep-alive is replaced by the next message. Each consecutive
-                            // keep-alive adds one recursive call with its own fresh one-minute
-                            // timer.
+                            // keep-alive adds one recursive call.
                             strText = this.ReceiveResponseFromClient(logMessageRequired);
                         }
                     }
