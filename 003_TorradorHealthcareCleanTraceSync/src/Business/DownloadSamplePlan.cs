@@ -89,6 +89,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     if (spmap[sampleplanCount].TestPlanId != 1 && spmap[sampleplanCount].TestPlanStatus != 0 && testpointCount != 0)
                     {
                         // Assigning user name of the first assigned user to local variable
+                        defaultUserName = string.Empty;
                         if (spmap[sampleplanCount].AssignedUsers.Count > 0)
                         {
                             var currentUser = spusermap.Find(expression => expression.UserId == spmap[sampleplanCount].AssignedUsers[0]);
@@ -153,6 +154,12 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                                 }
 
                                 testPointName = this.StringClip26(testpoints[testpointsNumber].TestPointName);
+                            }
+                            else
+                            {
+                                testpointCount--;
+                                testpointsNumber++;
+                                continue;
                             }
 
                             // Location Name in TestPoint...
