@@ -132,7 +132,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                                     if (locationId != null && locationName != null)
                                     {
                                         string id = locationId.Value.ToString(Newtonsoft.Json.Formatting.None);
-                                        string name = locationName.Value.ToString(Newtonsoft.Json.Formatting.None);
+                                        string name = locationName.Value.ToString();
                                         if (!string.IsNullOrEmpty(id) && !string.IsNullOrEmpty(name) && !locationIdAndLocationNameDictionary.ContainsKey(id))
                                         {
                                             locationIdAndLocationNameDictionary.Add(id, name);
@@ -157,7 +157,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     }
                     else
                     {
-                        JArray lmPlantMappings = (JArray)application["LMPlantMapping"];
+                        JArray lmPlantMappings = application["LMPlantMapping"] as JArray;
                         if (lmPlantMappings != null)
                         {
                             for (int i = 0; i < lmPlantMappings.Count; i++)
