@@ -69,6 +69,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
         /// </summary>
         public bool StepUp(string strCommand)
         {
+            bool bResult = false;
             if (strCommand == "SETDATE")
             {
                 this.ss = InitialiseCommSettings();
@@ -79,6 +80,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                 }
                 if (CommandNGL("SETDATE", 0, this.ss))
                 {
+                    bResult = true;
                     MessageBox.Show("Serial Communications is established with the instrument");
                 }
                 this.ss.Close();
@@ -94,10 +96,10 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                 }
                 // SETBAUDRATE ignores the rate argument when it builds the command, so the 4
                 // passed here has no effect on what is sent.
-                this.CommandNGL(strCommand, 4, this.ss);
+                bResult = this.CommandNGL(strCommand, 4, this.ss);
                 this.ss.Close();
             }
-            return false;
+            return bResult;
         }
 
         /// <summary>
@@ -186,7 +188,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         // gives 41 00 42 00 (hex).
                         str1 = StringToByteArray(chrSplit[ii]);
 
-                        if (containsunicode(str1))
+                        if (str1.Length > 0 && containsunicode(str1))
                         {
                             char[] cStart = { Convert.ToChar("0"), Convert.ToChar("1") };
                             char[] cEnd = { Convert.ToChar("0"), Convert.ToChar("1") };
@@ -251,6 +253,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     strNGLIn = "";
                     strNGLOut = "";
                     iin = '\0';
+                    int ackTimeout = ss.ReadTimeout;
+                    Stopwatch ackTimer = Stopwatch.StartNew();
                     // *Were * trying to look out for a complete response from the NGL...so 
                     // *some sort of time factor needed
                     //                            
@@ -288,13 +292,13 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                             ExceptionManager.LogException(ex, "SyncManager", "Port is Closed");
                             message = "Failed while reading data as port is closed.";
                         }
-                    } while (iin != '\n');
+                    } while (iin != '\n' && ackTimer.ElapsedMilliseconds < ackTimeout);
 
-                    if (strNGLIn == "CD")
+                    if (strNGLIn.Trim() == "CD")
                     {
                         break;
                     }
-                    else if (strNGLIn == "RS")
+                    else if (strNGLIn.Trim() == "RS")
                     {
 
 
@@ -700,9 +704,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                 case "SETDATE":
                     Array.Resize(ref strNGLCommand, 3);
                     strNGLCommand[0] = strCommand;
-                    // Two-digit year and a 24-hour hour without a leading zero. "/" and ":" in a
-                    // custom format take the current culture's separators.
-                    strNGLCommand[1] = "<Date>," + DateTime.Now.ToString("yy/MM/dd H:mm:ss");
+                    // Two-digit year and a 24-hour hour without a leading zero. The invariant
+                    // culture keeps "/" and ":" as the separators.
+                    strNGLCommand[1] = "<Date>," + DateTime.Now.ToString("yy/MM/dd H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     strNGLCommand[2] = strCommand;
                     break;
 
@@ -717,6 +721,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     break;
             }
             string StrReturn = DispatchMessage(strNGLCommand, strCommand, ss);
+            status = (StrReturn == "OK");
             if (StrReturn == "RS")
             {
                 this.CommandNGL(strCommand, intRate, ss);
@@ -905,7 +910,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                 {
                     if (i == intIndex)
                     {
-                        System.Array.Resize(ref bout, x);
+                        System.Array.Resize(ref bout, x + 1);
                         bout[x - 1] = bAsc[j];
                         bout[x] = bAsc[j + 1];
                         x = x + 2;
