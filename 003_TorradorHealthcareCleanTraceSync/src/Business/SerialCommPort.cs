@@ -186,9 +186,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 											int l = 0;
 											/* read byte by byte to search finished */
 											// Read/clear uart RX buffer
-											this.SerialPortHandler.Read(bytesReceived, 0, 100);
+											int bytesRead = this.SerialPortHandler.Read(bytesReceived, 0, Math.Min(BytesToRead, bytesReceived.Length));
 
-											for (l = 0; l < BytesToRead; l++)
+											for (l = 0; l + 15 < bytesRead; l++)
 											{
 												/* Received respond "Fastboot entered" */
 												if (bytesReceived[l] == 0x46 && bytesReceived[l + 1] == 0x61 && bytesReceived[l + 2] == 0x73 && bytesReceived[l + 3] == 0x74 && bytesReceived[l + 4] == 0x62 && bytesReceived[l + 5] == 0x6F && bytesReceived[l + 6] == 0x6F && bytesReceived[l + 7] == 0x74 && bytesReceived[l + 8] == 0x20 && bytesReceived[l + 9] == 0x65 && bytesReceived[l + 10] == 0x6e && bytesReceived[l + 11] == 0x74 && bytesReceived[l + 12] == 0x65 && bytesReceived[l + 13] == 0x72 && bytesReceived[l + 14] == 0x65 && bytesReceived[l + 15] == 0x64)
@@ -241,6 +241,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
             catch
             {
                 // found an exception
+                this.Close();
                 return false;
             }
         }
