@@ -577,11 +577,12 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     WebException webEx = pEx.InnerException as WebException;
                     if (pEx != null && webEx != null)
                     {
-                        // statusCode is still 0 at this point. Any protocol failure with a web
-                        // response therefore reaches the caller as ALREADY_REGISTERED. The server
-                        // detail deserialized on the next line only chooses the log message.
-                        messageDetailOut.StatusCode = statusCode == 0 ? (Int16)StatusCode.ALREADY_REGISTERED : statusCode;
+                        // The server's status code from the deserialized detail is passed to the
+                        // caller. When that status is 0, the caller receives ALREADY_REGISTERED.
+                        // The same detail also chooses the log message.
                         messageDetail = JsonHelper.JsonDeserialize<MessageDetail>(new StreamReader(webEx.Response.GetResponseStream()).ReadToEnd());
+                        statusCode = messageDetail.StatusCode;
+                        messageDetailOut.StatusCode = statusCode == 0 ? (Int16)StatusCode.ALREADY_REGISTERED : statusCode;
                     }
 
                     if (messageDetail.StatusCode == (Int16)StatusCode.INTERNAL_SERVER_ERROR)
@@ -603,9 +604,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                             
             }
 
-            // This is reached only on failure. The result is ALREADY_REGISTERED or
-            // INTERNAL_SERVER_ERROR as set above, or a default detail when a ProtocolException
-            // carries no WebException.
+            // This is reached only on failure. The result is the server's status (or
+            // ALREADY_REGISTERED when it is 0) or INTERNAL_SERVER_ERROR as set above, or a
+            // default detail when a ProtocolException carries no WebException.
             return messageDetailOut;
         }
 
