@@ -124,6 +124,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             }
             catch (Exception ex)
             {
+                WasStarted = false;
                 string e = ex.Message;
             }
         }
@@ -136,7 +137,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             WasStarted = false;
             // Cancellation is checked only after an accept returns, so the loop keeps waiting
             // until a client connects or the listener is stopped.
-            _cancelSource.Cancel();
+            if (_cancelSource != null)
+                _cancelSource.Cancel();
         }
         //Stop the client connection
         public bool StopClient()
@@ -187,7 +189,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                             // USB may have connected during the blocking accept, so the flag is
                             // checked again before a Bluetooth session starts.
                             if (IsUSBConnected)
-                                client.Close();
+                                cli.Close();
                             else
                             {                    
                                 // A new state machine is made for each connection, so a manual
