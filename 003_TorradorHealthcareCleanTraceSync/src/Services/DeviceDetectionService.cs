@@ -77,7 +77,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
         {
             // Runs on the thread pool so the caller is never blocked by the Bluetooth start or the
             // USB scan. Exceptions thrown here end up in the returned task, and that task is not
-            // observed.
+            // observed. DetectConnectedUSBDevice is async void, so it catches the NG3 connect's
+            // exceptions itself.
             Task.Run(() =>
             {
                 // The Bluetooth listener is started before the USB scan. A USB device found by the
@@ -206,7 +207,16 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                     NG3CommunicationService locObject = NG3CommunicationService.GetInstance();
                     // For NG3 the connected state comes from the full version read and web
                     // authentication, not from detection alone.
-                    var count = await locObject.ConnectToDevice();
+                    short count;
+                    try
+                    {
+                        count = await locObject.ConnectToDevice();
+                    }
+                    catch (Exception e)
+                    {
+                        logManager.Log(Category.Exception, e);
+                        return;
+                    }
 
                     // ShowRegisterDevice is offered to admin users only.
                     this._locator.CleanTraceView.ShowRegisterDevice = this._locator.CleanTraceView.IsAdminUser;
