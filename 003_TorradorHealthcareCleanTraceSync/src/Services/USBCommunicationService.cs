@@ -216,7 +216,13 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                         // the other endpoint.
                         if (listener != null)
                         {
-                            listener.Shutdown(SocketShutdown.Both);
+                            try
+                            {
+                                listener.Shutdown(SocketShutdown.Both);
+                            }
+                            catch (SocketException)
+                            {
+                            }
                             listener.Close();
                             listener.Dispose();
                         }
