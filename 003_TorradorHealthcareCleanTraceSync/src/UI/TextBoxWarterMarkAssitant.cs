@@ -28,12 +28,13 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.UI
             // Attach Watermark only to a TextBox; on any other element pwd is null.
             TextBox pwd = obj as TextBox;
             CheckShowWatermark(pwd);
-            if (!isInistialised)
-            {
-                pwd.TextChanged += new TextChangedEventHandler(pwd_PasswordChanged);
-                pwd.Unloaded += new RoutedEventHandler(pwd_Unloaded);
-                isInistialised = true;
-            }
+            pwd.TextChanged -= new TextChangedEventHandler(pwd_PasswordChanged);
+            pwd.TextChanged += new TextChangedEventHandler(pwd_PasswordChanged);
+            pwd.Unloaded -= new RoutedEventHandler(pwd_Unloaded);
+            pwd.Unloaded += new RoutedEventHandler(pwd_Unloaded);
+            pwd.Loaded -= new RoutedEventHandler(pwd_Loaded);
+            pwd.Loaded += new RoutedEventHandler(pwd_Loaded);
+            isInistialised = true;
         }
         #endregion
 
@@ -70,6 +71,14 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.UI
         {
             (sender as TextBox).TextChanged -= new TextChangedEventHandler(pwd_PasswordChanged);
         }   
+
+        private static void pwd_Loaded(object sender, RoutedEventArgs e)
+        {
+            TextBox pwd = sender as TextBox;
+            pwd.TextChanged -= new TextChangedEventHandler(pwd_PasswordChanged);
+            pwd.TextChanged += new TextChangedEventHandler(pwd_PasswordChanged);
+            CheckShowWatermark(pwd);
+        }
 
     }
 }
