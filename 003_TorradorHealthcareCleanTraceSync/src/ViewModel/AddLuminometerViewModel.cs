@@ -165,14 +165,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
         #endregion
 
         /// <summary>
-        /// Items and SelectedItems raise this event. Properties set through RaisePropertyChanged or
-        /// Set raise the ViewModelBase one instead.
+        /// Items and SelectedItems raise this event and the ViewModelBase one. Properties set through
+        /// RaisePropertyChanged or Set raise only the ViewModelBase one.
         /// </summary>
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void NotifyPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            RaisePropertyChanged(propertyName);
         }
         #region Properties
 
