@@ -434,7 +434,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             // two keys share that text, the first entry found is used.
             var key = new ResourceManager("Torrador.Healthcare.CleanTrace.SyncManager.Resources.Resources", GetType().Assembly).GetResourceSet(Thread.CurrentThread.CurrentCulture, true, true).OfType<DictionaryEntry>().FirstOrDefault(e => e.Value.ToString() == selectedLanguage).Key;
             LanguageList myStatus;
-            if (!string.IsNullOrEmpty(key.ToString()))
+            if (key != null && !string.IsNullOrEmpty(key.ToString()))
             {
                 // Only keys that are also LanguageList member names go on. Any other resource key
                 // with the same text is ignored here.
