@@ -85,6 +85,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             set { Set(() => SelectSamplePlan, ref _selectSamplePlan, value); }
         }
         private bool _isBusy;
+        private bool _samplePlanUploaded;
 
         /// <summary>
         /// Raises a change only when the value really flips. The setter is private, so only this
@@ -176,7 +177,10 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             await RetrieveSamplePlan();
             // Goes to the singleton directly, not through deviceConnectionService. SamplePlans
             // still holds the summary from before the wipe.
-            NG3CommunicationService.GetInstance().DeleteSP("DELALL", 0,null);
+            if (_samplePlanUploaded)
+            {
+                NG3CommunicationService.GetInstance().DeleteSP("DELALL", 0,null);
+            }
             await DownloadSP();
            
            await RetrieveSamplePlanSummary();           
@@ -198,6 +202,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
         {
             // Progress, SelectSamplePlan and status are all set before the busy check. A call that
             // is turned away still resets the selection and shows "Uploading".
+            _samplePlanUploaded = false;
             new ViewModelLocator().CleanTraceView.ProgressBarPercentage = 50;
             SelectSamplePlan = new List<SamplePlan>();
             DisplayStatus = Resources.Resources.Uploading;
@@ -206,6 +211,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             { return; }
             IsBusy = true;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = true;
+            try
+            {
             // Blocks the calling thread for one second before the plans are copied.
             System.Threading.Thread.Sleep(1000);
 
@@ -221,6 +228,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                 // The outcome is read afterwards from DeviceSession's ResultDataList, which the
                 // service is expected to have filled.
                 await deviceConnectionService.CollectSamplePlanResult(SelectSamplePlan);
+                // A plan with results that did not upload keeps the reader from being wiped.
+                _samplePlanUploaded = SelectSamplePlan.TrueForAll(plan => plan.IsUploaded || plan.ActualResultNum == "0");
                 DisplayStatus = DeviceSession.GetInstance().ResultDataList.SPUploadStatus;
                 new ViewModelLocator().CleanTraceView.DisplayStatus = DeviceSession.GetInstance().ResultDataList.SPUploadStatus;
             }
@@ -230,8 +239,12 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                 new ViewModelLocator().CleanTraceView.DisplayStatus = "No sample plan is selected to Upload ";
             }
             new ViewModelLocator().CleanTraceView.ProgressBarPercentage = 60;
+            }
+            finally
+            {
             IsBusy = false;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = false;
+            }
         }
         /// <summary>
         /// Delete all NG3 Result Reports when single sync done.
@@ -244,9 +257,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             new ViewModelLocator().CleanTraceView.DisplayStatus = Resources.Resources.DeletingSP;
             IsBusy = true;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = true;
+            try
+            {
             await deviceConnectionService.DeleteResultService("DELALL", 0,null);
+            }
+            finally
+            {
             IsBusy = false;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = false;            
+            }
             DisplayStatus = Resources.Resources.DeleteSuccess + " " + DeviceSession.GetInstance().VersionInformation.strInstSerialNumber;
             new ViewModelLocator().CleanTraceView.DisplayStatus = Resources.Resources.DeleteSuccess + " " + DeviceSession.GetInstance().VersionInformation.strInstSerialNumber;
         }
@@ -263,12 +282,18 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             Logger logManager = new Logger(logFileBasePath, "SyncManager", logFileName);
             DisplayStatus = Resources.Resources.DownloadingSP;
             logManager.Log(Category.Information, "SENDING_SAMPLE_PLAN_STARTED");
+            try
+            {
             await deviceConnectionService.SendSamplePlan();
            
             DisplayStatus = string.Empty;
             new ViewModelLocator().CleanTraceView.ProgressBarPercentage = 80;
+            }
+            finally
+            {
             IsBusy = false;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = false; ;
+            }
         }
 
         /// <summary>
@@ -281,6 +306,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             IsBusy = true;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = true;
             Logger logManager = new Logger(logFileBasePath, "SyncManager", logFileName);            
+            try
+            {
             logManager.Log(Category.Information, "RETRIEVING_SAMPLEPLAN_RESULT_SUMMARY_STARTED");
              
             DisplayStatus = Resources.Resources.RetrievingSPSummary;
@@ -306,9 +333,12 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             else {
                 logManager.Log(Category.Information, "RETRIEVING_SAMPLEPLAN_RESULT_SUMMARY_END");
             }
-
+            }
+            finally
+            {
             IsBusy = false;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = false;
+            }
         }
 
         /// <summary>
