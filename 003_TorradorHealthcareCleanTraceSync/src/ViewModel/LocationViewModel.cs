@@ -67,18 +67,23 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
         }
 
         /// <summary>
-        /// Raises this class's own PropertyChanged event. It does nothing when no handler is
+        /// Raises the PropertyChanged event. It does nothing when no handler is
         /// attached.
         /// </summary>
         protected void NotifyPropertyChanged(String propertyName)
         {
-            if (PropertyChanged != null)
+            var handler = PropertyChangedHandler;
+            if (handler != null)
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
+        public new event PropertyChangedEventHandler PropertyChanged
+        {
+            add { base.PropertyChanged += value; }
+            remove { base.PropertyChanged -= value; }
+        }
 
         private void Submit()
         {
