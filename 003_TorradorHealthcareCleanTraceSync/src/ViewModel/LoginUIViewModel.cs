@@ -191,7 +191,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                                         // model check below can still turn registration off.
                                         _locator.CleanTraceView.ShowRegisterDevice = _locator.CleanTraceView.IsAdminUser && _locator.CleanTraceView.ShowRegisterDevice;
                                         _locator.CleanTraceView.ShowDeleteSamplePlan = _locator.CleanTraceView.IsAdminUser && _locator.CleanTraceView.ShowDeleteSamplePlan;
-                                        if (DeviceSession.GetInstance().VersionInformation.PlatformModelNo != "NG3")
+                                        if (DeviceSession.GetInstance().VersionInformation == null || DeviceSession.GetInstance().VersionInformation.PlatformModelNo != "NG3")
                                         {
                                             _locator.CleanTraceView.ShowRegisterDevice = false;
                                         }
@@ -277,6 +277,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             catch (Exception exception)
             {
                 ExceptionManager.LogException(exception, "SyncManager", "LoginUIViewModel.Authentication");
+                IsWindowEnabled = true;
             }
         }
     }
