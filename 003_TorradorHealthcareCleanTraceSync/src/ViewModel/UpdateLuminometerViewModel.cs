@@ -152,6 +152,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             {
                 Messenger.Default.Send<NotificationMessage>(new NotificationMessage("ShowBusy"));
             }
+            StatusText = string.Empty;
             ShowProgressBar = true;
             // A new worker per run. ProgressChanged and RunWorkerCompleted are raised on the
             // thread that called RunWorkerAsync, which is the UI thread when started by the
@@ -176,9 +177,14 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
         void bg_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             Messenger.Default.Send<NotificationMessage>(new NotificationMessage("HideBusy"));
-            // Clearing the status on completion also removes any failure message the firmware
-            // check reported.
-            StatusText = string.Empty;
+            // The status is cleared when a run starts, so any failure message the firmware
+            // check reported stays visible after completion.
+            if (e.Error != null)
+            {
+                Logger logger = new Logger(logFileBasePath, "SyncManager", logFileName);
+                logger.Log(Category.Exception, e.Error);
+                StatusText = "Operation failed: " + e.Error.Message;
+            }
             ShowProgressBar = false;
         }
 
