@@ -87,12 +87,12 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 // NTAccount values are domain-qualified, such as "BUILTIN\IIS_IUSRS", so the check
-                // matches by Contains. More than one matching allow rule makes SingleOrDefault
-                // throw, and the catch then returns false.
+                // matches by Contains. The first matching allow rule that grants the requested
+                // rights is taken.
                 FileSystemAccessRule accessRule = Directory.GetAccessControl(directoryPath)
                     .GetAccessRules(true, true, typeof(NTAccount))
                     .Cast<FileSystemAccessRule>()
-                    .SingleOrDefault(x => x.IdentityReference.Value.Contains("IIS_IUSRS") && x.AccessControlType == AccessControlType.Allow);
+                    .FirstOrDefault(x => x.IdentityReference.Value.Contains("IIS_IUSRS") && x.AccessControlType == AccessControlType.Allow && x.FileSystemRights == accessRight);
                 // The rights must equal FullControl exactly. A rule granting Modify or
                 // ReadAndExecute returns false.
                 return (accessRule != null && accessRule.FileSystemRights == accessRight);
@@ -418,9 +418,9 @@ namespace Torrador.Healthcare.Spark.Business
                     if (mo != null)
                     {
                         var cpuName = mo["Name"] as string;
-                        // MaxClockSpeed is divided by 1024 before the comparison. For example,
-                        // 2400 becomes about 2.34, which is then compared with SpeedRequired.
-                        double processorSpeed = Convert.ToDouble(mo["MaxClockSpeed"]) / 1024;
+                        // MaxClockSpeed is divided by 1000 before the comparison. For example,
+                        // 2400 becomes 2.4, which is then compared with SpeedRequired.
+                        double processorSpeed = Convert.ToDouble(mo["MaxClockSpeed"]) / 1000;
                         double requiredSpeed = double.Parse(processor.SpeedRequired, GetDefaultCulture());
                         if (processorSpeed >= requiredSpeed)
                         {
@@ -1647,6 +1647,12 @@ namespace Torrador.Healthcare.Spark.Business
                     while (string.Format("{0}", service.ServiceState) != "Running")
                     {
                         service.Refresh();
+                        if (string.Format("{0}", service.ServiceState) == "Stopped")
+                        {
+                            status.IsSuccess = false;
+                            status.ErrorMessage = Messages.ErrorMessages_SQLService_Not_Available;
+                            return status;
+                        }
                     }
 
                     status.IsSuccess = true;
@@ -1821,10 +1827,9 @@ namespace Torrador.Healthcare.Spark.Business
                 try
                 {
                     // Binding is tried on a single local address taken from the host entry, not on
-                    // all interfaces. A host entry with fewer than two addresses throws
-                    // IndexOutOfRangeException, which neither catch handles, so it leaves this
-                    // method.
-                    IPAddress IP = Dns.GetHostAddresses(Dns.GetHostEntry(Dns.GetHostName()).AddressList[1].ToString())[0];
+                    // all interfaces: the second address, or the only one when there is just one.
+                    IPAddress[] hostAddressList = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
+                    IPAddress IP = Dns.GetHostAddresses(hostAddressList[hostAddressList.Length > 1 ? 1 : 0].ToString())[0];
                     // Each listener is started and stopped at once. A SocketException means
                     // something already holds port 1433 or 1434 on that address.
                     TcpListener server = new TcpListener(IP, 1433);
@@ -1843,7 +1848,7 @@ namespace Torrador.Healthcare.Spark.Business
                     Logger.Error(ex.Message, "Exception in ValidateSQLPorts() Method ");
                 }
             }
-            catch (SocketException ex)
+            catch (Exception ex)
             {
                 status.IsSuccess = false;
                 status.ErrorMessage = ex.Message;
