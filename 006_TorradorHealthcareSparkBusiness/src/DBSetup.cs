@@ -955,7 +955,7 @@ namespace Torrador.Healthcare.Spark.Business
                     // pipes. SQL and Windows logins are both enabled, and local administrators and
                     // the current user become sysadmins.
                     string installOption = @"/Q /SkipRules=RebootRequiredCheck /ACTION=install /UpdateEnabled=False /FEATURES=SQL /INSTANCENAME=" + instanceNametoInstall + " /SQLSVCSTARTUPTYPE=Automatic /SQLSVCACCOUNT=\"NT AUTHORITY\\NETWORK SERVICE\" /SQLSYSADMINACCOUNTS=\"BUILTIN\\ADMINISTRATORS\" " + @"/ADDCURRENTUSERASSQLADMIN=true /NPENABLED=""1"" /TCPENABLED=""1"" /SECURITYMODE=SQL /SAPWD=""<sa-password>"" /IACCEPTSQLSERVERLICENSETERMS /RSINSTALLMODE=""DefaultNativeMode""";
-                    Utility.SaveLogData(filePath + " " + installOption);
+                    Utility.SaveLogData(filePath + " " + System.Text.RegularExpressions.Regex.Replace(installOption, "/SAPWD=\"[^\"]*\"", "/SAPWD=\"****\""));
                     Process myProcess = new Process();
                     myProcess.StartInfo = new ProcessStartInfo(filePath, installOption);
                     myProcess.StartInfo.UseShellExecute = false;
@@ -2060,8 +2060,8 @@ namespace Torrador.Healthcare.Spark.Business
                 }
 
                 // For a named instance the Windows service is called MSSQL$ plus the instance
-                // name, so SPARK gives "MSSQL$SPARK".
-                string sqlService = "MSSQL$" + InstanceName;
+                // name, so SPARK gives "MSSQL$SPARK". The default instance's service is MSSQLSERVER.
+                string sqlService = string.Equals(InstanceName, "MSSQLSERVER", StringComparison.OrdinalIgnoreCase) ? "MSSQLSERVER" : "MSSQL$" + InstanceName;
 
                 System.ServiceProcess.ServiceController service = new System.ServiceProcess.ServiceController(sqlService, MachineName);
                 // Stop on a service that is not running throws InvalidOperationException, and the
