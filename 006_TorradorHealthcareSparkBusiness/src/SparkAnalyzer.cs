@@ -1064,9 +1064,11 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 try
                 {
-                    // The second address in the local host's list is resolved again, and its first
-                    // result is the address every port is tested on.
-                    IPAddress myHostAddress = Dns.GetHostAddresses(Dns.GetHostEntry(Dns.GetHostName()).AddressList[1].ToString())[0];
+                    // The second address in the local host's list (or the only one, when there is
+                    // just one) is resolved again, and its first result is the address every port
+                    // is tested on.
+                    IPAddress[] hostAddressList = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
+                    IPAddress myHostAddress = Dns.GetHostAddresses(hostAddressList[hostAddressList.Length > 1 ? 1 : 0].ToString())[0];
 
 
                     List<int> unAvailablePortList = new List<int>();
