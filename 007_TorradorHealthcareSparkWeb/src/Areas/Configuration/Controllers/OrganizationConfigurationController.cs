@@ -212,7 +212,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Configuration.Controllers
             MessageDetail messageObj = CommonFunctions.GetMessageDetailInstance();
             string languageCode = CommonFunctions.GetLanguageInformation(user);
 
-            if (!string.IsNullOrEmpty(userInput.EmailSettings.Password))
+            if (userInput.EmailSettings != null && !string.IsNullOrEmpty(userInput.EmailSettings.Password))
             {
                 userInput.EmailSettings.Password = EncryptionHelper.Encrypt(userInput.EmailSettings.Password);
             }
