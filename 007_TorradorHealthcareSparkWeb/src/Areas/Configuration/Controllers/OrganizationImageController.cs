@@ -149,7 +149,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Configuration.Controllers
                 }
             }
 
-            return new JsonResult { Data = Convert.ToBase64String(imagedata), JsonRequestBehavior = JsonRequestBehavior.AllowGet };
+            return new JsonResult { Data = Convert.ToBase64String(imagedata ?? new byte[0]), JsonRequestBehavior = JsonRequestBehavior.AllowGet };
         }
     }
 }
