@@ -217,12 +217,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         {
                             if (!string.IsNullOrEmpty(item.NewValue))
                             {
-                                item.NewValue = TimeZoneInfo.ConvertTimeFromUtc(Convert.ToDateTime(item.NewValue, CultureInfo.InvariantCulture), TimeZoneInfo.FindSystemTimeZoneById(user.OrganizationConfiguration.TimezoneName)).Date.ToString(user.OrganizationConfiguration.DateFormat + format);
+                                item.NewValue = TimeZoneInfo.ConvertTimeFromUtc(Convert.ToDateTime(item.NewValue, CultureInfo.InvariantCulture), TimeZoneInfo.FindSystemTimeZoneById(user.OrganizationConfiguration.TimezoneName)).ToString(user.OrganizationConfiguration.DateFormat + format);
                             }
 
                             if (!string.IsNullOrEmpty(item.OldValue))
                             {
-                                item.OldValue = TimeZoneInfo.ConvertTimeFromUtc(Convert.ToDateTime(item.OldValue, CultureInfo.InvariantCulture), TimeZoneInfo.FindSystemTimeZoneById(user.OrganizationConfiguration.TimezoneName)).Date.ToString(user.OrganizationConfiguration.DateFormat + format);
+                                item.OldValue = TimeZoneInfo.ConvertTimeFromUtc(Convert.ToDateTime(item.OldValue, CultureInfo.InvariantCulture), TimeZoneInfo.FindSystemTimeZoneById(user.OrganizationConfiguration.TimezoneName)).ToString(user.OrganizationConfiguration.DateFormat + format);
                             }
                         }
                     }
@@ -499,7 +499,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     if (result[counter].DisplayDate != null)
                     {
-                        DateTime auditLogDisplayDate = Convert.ToDateTime(result[counter].DisplayDate);
+                        DateTime auditLogDisplayDate = result[counter].ActionDate;
                         result[counter].DisplayDate = auditLogDisplayDate.ToString(loginUserData.OrganizationConfiguration.DateFormat + format);
                     }
                 }
