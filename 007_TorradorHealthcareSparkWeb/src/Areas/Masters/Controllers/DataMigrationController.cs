@@ -117,7 +117,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             catch (Exception ex)
             {
                     CommonFunctions.LogException(ex, "DataMigrationController.Mapping");
-                    RedirectToAction("~/Home/ErrorPage");
+                    return Redirect("~/Home/ErrorPage");
             }
             return View(new MappingViewModel());
         }
@@ -321,7 +321,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             catch (Exception ex)
             {
                 CommonFunctions.LogException(ex, "DataMigrationController.UploadExcelFile");
-                RedirectToAction("~/Home/ErrorPage");
+                return Redirect("~/Home/ErrorPage");
             }
             return RedirectToAction("Mapping");
         }
@@ -1023,6 +1023,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 Directory.CreateDirectory(docfiles);
             }
             
+            if (dataTrendingFileConvert == null)
+            {
+                ViewBag.FileError = true;
+                return View("AddNG3ConversionTool");
+            }
             string fileName = Path.GetFileNameWithoutExtension(dataTrendingFileConvert.FileName);
             string convertedName;
             UserModel userModelName = (UserModel)Session["LoggedInUser"];
