@@ -244,6 +244,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         /// </summary>
         /// <param name="LumiID">List of integer</param>
         /// <returns>Luminometer  to be  delete</returns>
+        [HttpPost]
         public JsonResult DeleteLuminometer(List<int> LumiID)
         {
             try
