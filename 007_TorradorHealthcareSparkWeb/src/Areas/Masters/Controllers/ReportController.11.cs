@@ -448,7 +448,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
             // Example: 45 records with a page size of 20 gives 3 pages. A request for page 5 is
             // cut back to page 3, which skips 40 rows and returns the last 5.
-            double pageCount = Math.Ceiling(recordCount / (double) pageSize);
+            double pageCount = pageSize == 0 ? 0 : Math.Ceiling(recordCount / (double) pageSize);
 
             if (pageCount < pageNumber)
             {
