@@ -360,6 +360,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             //This Condition TO Confirm that the Page size is Greater than Actual Data Count
             int pszdResult = (index - 1) * size;
             topFailures = topFailures.Skip(pszdResult).Take(size).ToList();
+            firsttestGraph = firsttestGraph.Skip(pszdResult).Take(size).ToList();
 
             PerfLogger.LogToFile(new StackTrace(true).GetFrame(0), DateTime.UtcNow, "GetAllTopFailures - END");
 
