@@ -390,6 +390,14 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         start = start.AddDays(1);
                     }
                 }
+                else if (dateSelected.StartsWith("11") && daysCount > 366)//Years
+                {
+                    end = new DateTime(end.Year, end.Month, System.DateTime.DaysInMonth(end.Year, end.Month));
+                    X_axisValue = Enumerable.Range(0, Int32.MaxValue) // 0,1,2,...
+                        .Select(e => start.AddYears(e)) // Years
+                        .TakeWhile(e => e <= end) // Stop condition
+                        .Select(e => e.ToString("yyyy")).ToList(); // Selector
+                }
                 else//Default Month
                 {
                     end = new DateTime(end.Year, end.Month, System.DateTime.DaysInMonth(end.Year, end.Month));
@@ -497,7 +505,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                             // A Monday start queries Monday to Sunday, and the next pass starts on
                             // the following Monday. The last week is cut at endDate.
-                            int d = 7 - (int)startDate.DayOfWeek;
+                            int d = (7 - (int)startDate.DayOfWeek) % 7;
                             totalCountForDay = 0;
                             if (startDate.AddDays(d) > endDate)
                                 dashboardPassRate = dashboardSearchService.GetPassRateForReport(startDate, endDate, testPointNames, loggedInUser.OrganizationConfiguration.OrganizationId, loggedInUser.UserId, resultIds);
@@ -570,7 +578,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     }
                 case 3:
                     {
-                        startDate = DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek + 1);
+                        startDate = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
                         endDate = DateTime.Today;
                         break;
                     }
@@ -579,7 +587,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         // This is the last Monday-to-Sunday week. On a Wednesday (3) it goes back
                         // 9 days to the previous week's Monday and ends 6 days later on the
                         // Sunday.
-                        System.DateTime lastWeekStart = DateTime.Today.AddDays(-(int)DateTime.Now.DayOfWeek - 6);
+                        System.DateTime lastWeekStart = DateTime.Today.AddDays(-(((int)DateTime.Now.DayOfWeek + 6) % 7) - 7);
                         startDate = lastWeekStart;
                         endDate = lastWeekStart.AddDays(6);
                         break;
