@@ -337,15 +337,18 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 Warning[] warnings;
                 var bytes = viewer.LocalReport.Render("pdf", deviceInfo, out mimeType, out encoding, out extension, out streams, out warnings);
                 // The PDF bytes are kept in the session for later mailing. If any step above
-                // throws, this key keeps its earlier value or stays unset.
+                // throws, this key is cleared, so no earlier PDF is mailed.
                 Session["Bytes_PDF_Report"] = bytes;
             }
-            catch (Exception)
+            catch (Exception exp)
             {
+                Session["Bytes_PDF_Report"] = null;
+                string errorMsg = CommonFunctions.LogException(exp, "ReportController.EmailPdf");
+                return Json(new { exceptionInfo = errorMsg }, JsonRequestBehavior.AllowGet);
             }
 
-            // The caller gets an empty string whether rendering succeeded or not, so success can
-            // only be seen from the session contents.
+            // The caller gets an empty string when rendering succeeded; a failure returns
+            // exceptionInfo instead.
             return Json(string.Empty, JsonRequestBehavior.AllowGet);
         }
 
