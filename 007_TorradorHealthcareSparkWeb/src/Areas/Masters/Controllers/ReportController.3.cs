@@ -34,7 +34,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         [HttpPost]
         public JsonResult GetDashboardDetail(
             [Bind(Include =
-              "EndDate,OrganizationId,SamplePlanArray,StartDate,FinalStartDate,FinalEndDate,TestTypeArray,TimePeriod,UserId,TimeZoneName,ResultFilter,SelectAllSamplePlans,SelectdAllTestTypes,SelectedAllPlants,LocationPlantArray,ClientTimeOffset,UsersArray,SelectAllUser,DateOptionSelected,isSamplePlanSelectNonebool")]
+              "EndDate,OrganizationId,SamplePlanArray,StartDate,FinalStartDate,FinalEndDate,TestTypeArray,TimePeriod,UserId,TimeZoneName,ResultFilter,SelectAllSamplePlans,SelectdAllTestTypes,SelectedAllPlants,LocationPlantArray,ClientTimeOffset,UsersArray,SelectAllUser,DateOptionSelected,isSamplePlanSelectNone")]
             DashboardFilter dashboardFilter,
             [Bind(Include =
               "TesterId,LocationId,ParameterDetail,ResultFilter,IncludeRetest,ResultMin,ResultMax,IncludeOnlyRTestFilter,IncludeFirstTest,IncludeOnlyFinalTest")] AdditionalDashboardFilter additionalFilter,
@@ -683,8 +683,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // For Filterlist
                 ViewBag.LocationList = new List<LocationModel>();
                 // The filter list shows only level-one locations that are in the saved plant
-                // array.
-                var locationList = levelOneLocation.Where(x => user.DashboardFilter.LocationPlantArray.Contains(x.LocationId)).ToList();
+                // array; with none saved, all of them, as on the report page.
+                var locationList = levelOneLocation.Where(x => user.DashboardFilter.LocationPlantArray == null || user.DashboardFilter.LocationPlantArray.Contains(x.LocationId)).ToList();
                 var addHasChild = GetHasChildrenValueOfLocationModel(locationList, locations);
                 var Locationresult = reportService.GetAllResultLocations(user.OrganizationConfiguration.OrganizationId);
                 var notDisplayedAtResult = locations.Select(x => x.LocationId.ToString()).ToList().Except(Locationresult).ToList();
