@@ -42,8 +42,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                                                                              == 0);
 
                 ViewBag.LocationList = new List<LocationModel>(); // Intentionally empty list for KENDO drop down
-                // Until the dashboard has run, the saved filter has no plants: it takes the user's
-                // top-level locations, as the dashboard's run would.
+                // Until the dashboard has run, the saved filter has no plants (a user with none
+                // saved gets a new one, as the dashboard does): it takes the user's top-level
+                // locations, as the dashboard's run would.
+                user.DashboardFilter = user.DashboardFilter ?? new DashboardFilter();
                 user.DashboardFilter.LocationPlantArray = user.DashboardFilter.LocationPlantArray ?? results.Select(x => x.LocationId).ToArray();
                 // Only top-level locations that are also in the user's saved plant array are kept,
                 // and the full list is passed on so children can be found under them.
