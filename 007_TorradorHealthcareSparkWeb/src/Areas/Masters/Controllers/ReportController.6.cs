@@ -297,7 +297,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                             var resources = new Resources();
                             // The LocID is used as the name of a property on Resources, so it must
                             // match a resource key exactly.
-                            var val = resources.GetType().GetProperty(locId).GetValue(resources, null).ToString();
+                            var property = resources.GetType().GetProperty(locId);
+                            var val = property != null ? Convert.ToString(property.GetValue(resources, null)) : null;
                             if (!string.IsNullOrEmpty(val))
                             {
                                 // Labels that end with a colon keep a trailing " :" after the
@@ -313,8 +314,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                                     // translation is padded with a space on each side.
                                     var regex = new Regex("\"[a-zA-Z0-9 ]+\"");
                                     var match = regex.Match(nodes[j].InnerText);
-                                    nodes[j].InnerText = nodes[j].InnerText.Remove(match.Index, match.Length)
-                                        .Insert(match.Index, "\" " + val + " \"");
+                                    if (match.Success)
+                                    {
+                                        nodes[j].InnerText = nodes[j].InnerText.Remove(match.Index, match.Length)
+                                            .Insert(match.Index, "\" " + val + " \"");
+                                    }
                                 }
                                 else
                                 {
