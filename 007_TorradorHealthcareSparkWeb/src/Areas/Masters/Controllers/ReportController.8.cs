@@ -93,7 +93,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     dashboardFilter.FinalStartDate = dashboardFilter.StartDate.ToString();
                     dashboardFilter.FinalEndDate = dashboardFilter.EndDate.ToString();
                 }
-                else if (dashboardFilter.DateOptionSelected == null && lstLoggedUser.DashboardFilter.DateOptionSelected == null)
+                else if (dashboardFilter.DateOptionSelected == null && (lstLoggedUser.DashboardFilter == null || lstLoggedUser.DashboardFilter.DateOptionSelected == null))
                 {
                     dashboardFilter.DateOptionSelected = "1";
                     var dates = GetSelectedDateRangeForDateChange((short)Convert.ToInt32(dashboardFilter.DateOptionSelected));
