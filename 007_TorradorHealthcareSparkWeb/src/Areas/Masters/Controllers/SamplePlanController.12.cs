@@ -204,7 +204,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 var totalRecords = samplePlans.Count();
                 // A page size of 0 puts every record on one page.
                 var pageSize = pageModel.PageSize == 0 ? totalRecords : pageModel.PageSize;
-                var totalPageCount = Math.Ceiling((double)totalRecords / pageSize);
+                var totalPageCount = pageSize == 0 ? 0 : Math.Ceiling((double)totalRecords / pageSize);
                 // A page past the end is pulled back to the last page. For example, 45 records at
                 // size 20 give 3 pages, so a request for page 5 becomes page 3 with 40 rows
                 // skipped.
@@ -216,7 +216,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 // The full list is already ordered, so these sorts only reorder rows inside the
                 // selected page.
-                if (pageModel.Sorting == "Asc")
+                var sortColumns = new[] { "TestPlan", "PlanSize", "Status", "Location" };
+                if (pageModel.Sorting == "Asc" && sortColumns.Contains(pageModel.SortingColumn))
                 {
                     if (pageModel.SortingColumn == "TestPlan")
                     {
@@ -235,7 +236,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         samplePlans = samplePlans.Skip(skipRows).Take(pageSize).OrderBy(x => x.LevelOneLocations.Values.FirstOrDefault()).ToList();
                     }
                 }
-                else if (pageModel.Sorting == "Desc")
+                else if (pageModel.Sorting == "Desc" && sortColumns.Contains(pageModel.SortingColumn))
                 {
                     if (pageModel.SortingColumn == "TestPlan")
                     {
@@ -253,6 +254,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     {
                         samplePlans = samplePlans.Skip(skipRows).Take(pageSize).OrderByDescending(x => x.LevelOneLocations.Values.FirstOrDefault()).ToList();
                     }
+                }
+                else if (pageModel.Sorting == "Asc" || pageModel.Sorting == "Desc")
+                {
+                    samplePlans = samplePlans.Skip(skipRows).Take(pageSize).ToList();
                 }
                 else
                 {
