@@ -35,7 +35,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         public JsonResult UpdateSelectedTestpointSessionForSchedule(List<int> selectedIds, PageModel pageModel, bool moveAllTestPoint = false)
         {
             List<TestPointTestPlanModel> testpointDetails = new List<TestPointTestPlanModel>();
-            testpointDetails = (List<TestPointTestPlanModel>)Session["SP_TestPointBeforeRandomization"];
+            if (Session["SP_TestPointBeforeRandomization"] != null)
+            {
+                testpointDetails = (List<TestPointTestPlanModel>)Session["SP_TestPointBeforeRandomization"];
+            }
             List<TestPointTestPlanModel> selectedTestpointDetails = new List<TestPointTestPlanModel>();
             List<TestPointTestPlanModel> testpointDetailsForSearching = new List<TestPointTestPlanModel>();
             bool allTestPointSelected = false;
