@@ -128,7 +128,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         /// <returns>JsonResult (Refreshed Testpoint list)</returns>
         public JsonResult RefreshDataSourceOfTreeAsPerRandomizedTPGrid(List<TestPointModel> testPointsBeforeRandomization)
         {
-            testPointsBeforeRandomization = (List<TestPointModel>)Session["SP_TestPointBeforeRandomization"];
+            List<TestPointTestPlanModel> testPointDetailsBeforeRandomization = (List<TestPointTestPlanModel>)Session["SP_TestPointBeforeRandomization"];
             string result = string.Empty;
             string message = string.Empty;
             var treeData = new List<LocationModel>();
@@ -140,10 +140,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 treeData = ((StaticSessionDataDetails)Session["SamplePlanDetails"]).SamplePlanModel.Locations.FindAll(current => current.ParentLocationId == 0);
                 // When any test points remain before randomization, the tree is limited to them.
                 // Otherwise it is built from all plan locations.
-                if (testPointsBeforeRandomization != null && testPointsBeforeRandomization.Count > 0)
+                if (testPointDetailsBeforeRandomization != null && testPointDetailsBeforeRandomization.Count > 0)
                 {
                     //Keep the testpoints in hirarchy for which random is unchecked or newly created testpoints
-                    combinedTreeDataSource = GetHasChildrenValueOfLocationModel(treeData, ((StaticSessionDataDetails)Session["SamplePlanDetails"]).SamplePlanModel.Locations, testPointsBeforeRandomization);
+                    combinedTreeDataSource = GetHasChildrenValueOfLocationModel(treeData, ((StaticSessionDataDetails)Session["SamplePlanDetails"]).SamplePlanModel.Locations, testPointDetailsBeforeRandomization);
                 }
                 else
                 {
