@@ -125,7 +125,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         /// <returns></returns>
         public JsonResult RefreshDataSourceOfTreeAsPerAllTPGrid(List<TestPointModel> testPointsOfAllTPGrid)
         {
-            testPointsOfAllTPGrid = (List<TestPointModel>)Session["SP_TestPointResult"];
+            testPointsOfAllTPGrid = Session["SP_TestPointResult"] as List<TestPointModel>;
             string message = string.Empty;
             string error = string.Empty;
 
@@ -310,15 +310,24 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         // duplicate check and for the recursion below.
                         childrenToNode = parent.Children.ToList();
                     }
+                    else
+                    {
+                        childrenToNode = new List<LocationModel>();
+                    }
 
                     // A node is inserted only under its own parent and only if that parent does
                     // not already hold a node with the same id, so repeated calls add no
                     // duplicates.
                     if (parent.LocationId == location.ParentLocationId && !childrenToNode.Any(cl => cl.LocationId == location.LocationId))
                     {
+                        if (parent.Children == null)
+                        {
+                            parent.Children = new List<LocationModel>();
+                        }
+
                         parent.Children.Insert(0, location);
                         childrenCount++;
-                        break;
+                        continue;
                     }
                     else if (childrenToNode != null && childrenToNode.Count > 0)
                     {
