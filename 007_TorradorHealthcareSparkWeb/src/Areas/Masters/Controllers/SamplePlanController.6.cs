@@ -123,7 +123,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 if (!string.IsNullOrEmpty(pageModel.SearchText))
                 {                    
-                    testPointItems = (List<TestPointTestPlanModel>)Session["SP_SelectedTestPointResult"];
+                    if (Session["SP_SelectedTestPointResult"] != null)
+                    {
+                        testPointItems = (List<TestPointTestPlanModel>)Session["SP_SelectedTestPointResult"];
+                    }
 
                     // With no location ids, every selected test point is searched.
                     if (testPointItems.Count() > 0 && pageModel.LocationID != null && pageModel.LocationID.Count() > 0)
