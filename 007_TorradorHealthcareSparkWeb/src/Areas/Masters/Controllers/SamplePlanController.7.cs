@@ -67,11 +67,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 {
                     scheduleDatesForSamplePlan = scheduleService.GetScheduleDatesForSamplePlan(messageDetail, loggedInUser.OrganizationConfiguration.TimezoneName, samplePlanId);
                     // Min throws InvalidOperationException when no date qualifies; the general
-                    // catch then logs it and returns it as errorMessage. Only month numbers are
-                    // compared, so the year plays no part.
-                    nearestDate = scheduleDatesForSamplePlan.Where(x => x.Month >= TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById(loggedInUser.OrganizationConfiguration.TimezoneName)).Month).Select(x => x).Min();
-                    // The match is by month number only.
-                    scheduleDatesForCurrentMonth = scheduleDatesForSamplePlan.Where(expression2 => expression2.Month == nearestDate.Month).Select(expression2 => expression2).ToList();
+                    // catch then logs it and returns it as errorMessage. Year and month are
+                    // compared together.
+                    DateTime currentLocalDate = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById(loggedInUser.OrganizationConfiguration.TimezoneName));
+                    nearestDate = scheduleDatesForSamplePlan.Where(x => x.Year > currentLocalDate.Year || (x.Year == currentLocalDate.Year && x.Month >= currentLocalDate.Month)).Select(x => x).Min();
+                    // The match is by year and month.
+                    scheduleDatesForCurrentMonth = scheduleDatesForSamplePlan.Where(expression2 => expression2.Year == nearestDate.Year && expression2.Month == nearestDate.Month).Select(expression2 => expression2).ToList();
                     // A null NextScheduledDate falls back to the current UTC time.
                     nextScheduledDate = ((StaticSessionDataDetails)Session["SamplePlanDetails"]).SamplePlanModel.NextScheduledDate == null ? DateTime.UtcNow : ((StaticSessionDataDetails)Session["SamplePlanDetails"]).SamplePlanModel.NextScheduledDate;
                     if (scheduleDatesForCurrentMonth.Count != 0)
