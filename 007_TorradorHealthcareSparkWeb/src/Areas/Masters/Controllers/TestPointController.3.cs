@@ -89,10 +89,13 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 UserModel userData = (UserModel)this.Session["LoggedInUser"];
                 Dictionary<string, string> dataLocale = CommonFunctions.GetLocaleInformation(userData);
                 ITestPointService service = ServiceHelper.GetServiceChannel<ITestPointService>();
-                // The next assignment expects the StaticTestPointDetails entry to exist already,
-                // so an action that creates it must have run earlier in the session; otherwise the
-                // request returns only an ErrorId.
+                // The StaticTestPointDetails entry is created here if no earlier action in the
+                // session has made it.
                 customParameters = service.GetCustomParameters(userData.DefaultOrganization, dataLocale).ToList();
+                if (this.Session["StaticTestPointDetails"] == null)
+                {
+                    this.Session["StaticTestPointDetails"] = new StaticSessionDataDetails();
+                }
                 ((StaticSessionDataDetails)this.Session["StaticTestPointDetails"]).customParameters = customParameters;
 
                 foreach (CustomParameterModel item in customParameters)
@@ -208,6 +211,14 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     }
                 });
                 ((StaticSessionDataDetails)this.Session["StaticTestPointDetails"]).customParameters = tests.ApplicableCustomParameters;
+
+                foreach (CustomParameterModel item in customParameters)
+                {
+                    if (selListItems_categories.Where(category => category.Value == item.CategoryId.ToString()).ToList().Count == 0)
+                    {
+                        selListItems_categories.Add(new SelectListItem { Text = item.CategoryName, Value = item.CategoryId.ToString() });
+                    }
+                }
 
                 if (this.Session["StaticTestPointDetails"] == null)
                 {
