@@ -66,7 +66,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 // On failure the caller gets JSON with the logged message instead of the view.
                 errorMessage = CommonFunctions.LogException(ex, "TestPointController.CreateTestPoint");
-                return Json(new { errorMessage });
+                return Json(new { errorMessage }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -259,7 +259,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 errorMessage = CommonFunctions.LogException(ex, "TestPointController.ViewTestPoint");
                 // On failure the caller gets JSON with the logged message instead of the view.
-                return Json(new { errorMessage });
+                return Json(new { errorMessage }, JsonRequestBehavior.AllowGet);
             }
         }
     }
