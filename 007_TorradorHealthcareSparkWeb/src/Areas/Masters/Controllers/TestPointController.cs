@@ -50,7 +50,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     {
                         tpLocationId = pageModel.LocationID.ToArray();
                     }
-                    else if (pageModel.LocationID != null && pageModel.LocationID.Count() > 0 && !loggedInUser.DashboardFilter.isSelectedNone && loggedInUser.DashboardFilter.LocationPlantArray.Any())
+                    else if (pageModel.LocationID != null && pageModel.LocationID.Count() > 0 && !loggedInUser.DashboardFilter.isSelectedNone && loggedInUser.DashboardFilter.LocationPlantArray != null && loggedInUser.DashboardFilter.LocationPlantArray.Any())
                     {
                         var commonIds = pageModel.LocationID.ToArray().Intersect(loggedInUser.DashboardFilter.LocationPlantArray).ToArray();
                         if (commonIds.Any())
@@ -102,9 +102,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 ViewBag.fromLocation = fromLocation;
             }
-            // Requires a non-empty list from GetBatchEditTestPoints, because testPoints[0] below
-            // has no guard and this action has no try block.
-            List<TestPointModel> testPoints = (List<TestPointModel>)Session["TestPointsToEdit"];
+            // The list comes from GetBatchEditTestPoints. An absent batch is treated as empty,
+            // and testPoints[0] below is read only when the list is non-empty.
+            List<TestPointModel> testPoints = (List<TestPointModel>)Session["TestPointsToEdit"] ?? new List<TestPointModel>();
             ViewBag.TestPoints = testPoints;
             ViewBag.TestPointsCount = testPoints.Count();
             List<int> testPointIds = new List<int>();
@@ -126,8 +126,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 ViewBag.hasDuplicateTpName = true;
             }
-            bool flag = true;
-            string loc = testPoints[0].HierarchicalLocationName.Split('>').First();
+            bool flag = testPoints.Count > 0;
+            string loc = flag ? testPoints[0].HierarchicalLocationName.Split('>').First() : null;
             for (int i = 1; i < testPoints.Count; i++)
             {
                 if (loc != testPoints[i].HierarchicalLocationName.Split('>').First())
