@@ -69,7 +69,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             CommonFunctions.GetEnumStatusForUser();
             ViewBag.UserStatus = UserStatus((short)Torrador.Healthcare.Spark.Common.UserStatus.Active);
             CreateDDlModel organizationUserRoles = GetCreateUserRoles();
-            ViewBag.Roles = organizationUserRoles.OrganizationRoles;
+            ViewBag.Roles = organizationUserRoles != null ? organizationUserRoles.OrganizationRoles : null;
             MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance(false);
             string languageInfo = CommonFunctions.GetLanguageInformation((UserModel)(Session["LoggedInUser"]));
             ILocationService serviceChannel = ServiceHelper.GetServiceChannel<ILocationService>();
@@ -297,7 +297,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         // users with a size of 20 gives Ceiling(2.25) = 3 pages.
                         var updatedPageSize = pageModel.PageSize == 0 ? userCount : pageModel.PageSize;
                         //-------Calculate Page count-----//                        
-                        pageCount = Math.Ceiling(Convert.ToDouble(userCount) / updatedPageSize);
+                        pageCount = updatedPageSize == 0 ? 0 : Math.Ceiling(Convert.ToDouble(userCount) / updatedPageSize);
                         // A requested page past the last one is reported back as page 1.
                         if (pageModel.PageNumber > pageCount)
                         {
