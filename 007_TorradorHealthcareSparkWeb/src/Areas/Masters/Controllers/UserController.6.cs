@@ -271,15 +271,21 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     locationFilterId = levelOneLocationsAssignedToUser.Select(x => x.Key).ToList();
                     // isSelectedNone is left unchanged here. A "none" choice therefore comes back
                     // flagged as none while the filter ids hold every location.
-                    userModel.DashboardFilter.SelectedAllPlants = true;
+                    if (userModel.DashboardFilter != null)
+                    {
+                        userModel.DashboardFilter.SelectedAllPlants = true;
+                    }
                 }
 
                 // This writes the resolved ids back to the session user's filter, so later
                 // requests read the same selection.
-                userModel.DashboardFilter.LocationPlantArray = locationFilterId.ToArray();
+                if (userModel.DashboardFilter != null)
+                {
+                    userModel.DashboardFilter.LocationPlantArray = locationFilterId.ToArray();
+                }
 
                 // locationCount carries the list of ids, not a number.
-                return this.Json(new { levelOneLocationsAssignedToUser, locationCount = locationFilterId, userModel.DashboardFilter.isSelectedNone });
+                return this.Json(new { levelOneLocationsAssignedToUser, locationCount = locationFilterId, isSelectedNone = userModel.DashboardFilter != null && userModel.DashboardFilter.isSelectedNone });
             }
             catch (Exception exc)
             {
