@@ -149,10 +149,20 @@ namespace Torrador.Healthcare.Spark.Web
                     // is not a WebException, the message stays an empty string.
                     responseMessage = new StreamReader(webException.Response.GetResponseStream()).ReadToEnd();
                     var serializer = new JavaScriptSerializer();
-                    MessageDetail messageDetail;
+                    MessageDetail messageDetail = null;
 
-                    messageDetail = serializer.Deserialize<MessageDetail>(responseMessage);
-                    responseMessage = messageDetail.ErrorMessage;
+                    try
+                    {
+                        messageDetail = serializer.Deserialize<MessageDetail>(responseMessage);
+                    }
+                    catch (ArgumentException)
+                    {
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+
+                    responseMessage = messageDetail != null ? messageDetail.ErrorMessage : exception.Message;
                 }
             }
             else if (exception is CommunicationException)
