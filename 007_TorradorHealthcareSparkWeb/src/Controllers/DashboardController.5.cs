@@ -129,9 +129,9 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             // recSkip is negative. Skip treats a negative count as zero, and the page comes back
             // empty.
             var recSkip = (pageNo - 1) * pageSize;
-            // The page is cut before sorting, so each ordering below rearranges only the rows of
-            // this page. An unmatched SortingColumn leaves the page in name order.
-            searchResult = searchResult.Skip(recSkip).Take(pageSize).OrderBy(x => x.TestPlanName).ToList();
+            // The whole list is sorted first and the page is cut afterwards, so each page follows
+            // the global order. An unmatched SortingColumn leaves the list in name order.
+            searchResult = searchResult.OrderBy(x => x.TestPlanName).ToList();
 
             if (!string.IsNullOrEmpty(pageModel.SortingColumn))
             {
@@ -217,6 +217,8 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             {
                 searchResult = searchResult.OrderBy(x => x.TestPlanName).ToList();
             }
+
+            searchResult = searchResult.Skip(recSkip).Take(pageSize).ToList();
 
             var testResult = Json(new { TestData = searchResult, TotalPages = totalPages, Page = pageNo, RecordsCount = totalRecordsCount, TotalRecords = totalRecordsCount, PageSize = pageSize, Sorting = pageModel.Sorting, SortingColumn = pageModel.SortingColumn, Is3MSwabAvailable = containsNon3MSwab }, JsonRequestBehavior.AllowGet);
             testResult.MaxJsonLength = 2147483644;
