@@ -140,8 +140,8 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             int sessionTimeOutSeconds = 60;
             if (user != null)
             {
-                // For example, a SessionTimeout of 20 gives 1200.
-                sessionTimeOutSeconds = user.SessionTimeout * 60; // minutes to seconds conversion
+                // For example, a SessionTimeout of 20 gives 20.
+                sessionTimeOutSeconds = user.SessionTimeout; // Session.Timeout is in minutes
             }
 
             if (this.HttpContext.Session != null)
@@ -165,7 +165,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             int sessionTimeOutSeconds = 60;
             if (user != null)
             {
-                sessionTimeOutSeconds = user.SessionTimeout * 60; // minutes to seconds conversion
+                sessionTimeOutSeconds = user.SessionTimeout; // Session.Timeout is in minutes
             }
 
             if (this.HttpContext.Session != null)
