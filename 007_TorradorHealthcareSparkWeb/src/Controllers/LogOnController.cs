@@ -307,7 +307,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
                 // First time login of PELDERIO user to force change the password
                 if (Session["IsFirstTimeLogin"] != null && Session["IsFirstTimeLogin"].ToString() == "True")
                 {
-                    string enforceStrongPassword = Session["enforceStrongPassword"].ToString();
+                    string enforceStrongPassword = Convert.ToString(Session["enforceStrongPassword"]);
                     if (ViewBag.AuthenticationMode == "1" && enforceStrongPassword == "True" && !this.ValidatePassword(userObj.Password))
                     {
                         throw new FaultException(Resources.ChgPass_CriteriaErr);
