@@ -752,7 +752,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             {
                 return this.Json(new { Url = this.Url.Action("LogOn", "LogOn") }, JsonRequestBehavior.AllowGet);
             }
-            if (this.Session["enforceStrongPassword"].ToString() == "True" && !this.ValidatePassword(input.NewPassword))
+            if (!this.ValidatePassword(input.NewPassword))
             {
                 return this.Json(new { ErrorMessage = Resources.ChgPass_CriteriaErr + "(" + Resources.Code_Text + Constants.ErrorUserValidationFailed + ")" }, JsonRequestBehavior.AllowGet);
             }
@@ -845,9 +845,10 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
                 {
                     loggedInUser.Is3MUser = is3MUser;
                     loggedInUser.ShowPasswordGenerationByDate = showGeneratedPassword;
-                    loggedInUser.OrganizationConfiguration.DeleteObjects = originalDelete;
                     if (organizationConfiguration != null)
                     {
+                        loggedInUser.OrganizationConfiguration = organizationConfiguration;
+                        loggedInUser.OrganizationConfiguration.DeleteObjects = originalDelete;
                         loggedInUser.SessionTimeout = loggedInUser.OrganizationConfiguration.SessionTimeout > 0 ? loggedInUser.OrganizationConfiguration.SessionTimeout : Convert.ToInt32(1);
                     }
                     else
