@@ -50,7 +50,7 @@ namespace Torrador.Healthcare.Spark.Web.ReportsViewer.RDLC
                 {
                     try
                     {
-                        ReportDetailsModel repDetails = (ReportDetailsModel)Session["PDF_ReportDetails"];
+                        ReportDetailsModel repDetails;
                         
                         if (Session["LoggedInUser"] != null)
                         {
@@ -67,6 +67,7 @@ namespace Torrador.Healthcare.Spark.Web.ReportsViewer.RDLC
                             GetResultDetailsData();
                         }
                         Session["ResultDetailsData"] = Session["ResultListData"];                     
+                        repDetails = (ReportDetailsModel)Session["PDF_ReportDetails"];
                         if (string.IsNullOrEmpty(Request.QueryString["reportId"]))
                         {
                             Response.Redirect("/LogOn/LogOn");
@@ -190,6 +191,7 @@ namespace Torrador.Healthcare.Spark.Web.ReportsViewer.RDLC
             }
             catch (Exception ex)
             {
+                throw;
             }
             }
             }
@@ -835,6 +837,7 @@ namespace Torrador.Healthcare.Spark.Web.ReportsViewer.RDLC
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         #endregion
