@@ -336,8 +336,7 @@ namespace CleanTraceInstallerUI.Views
             isValid = false;
             isAdminEdited = true;
             isCompanyEdited = true;
-            // ValidateAllControls uses the isValid field rather than return values, so it must be
-            // reset to false just before this call.
+            // ValidateAllControls sets the isValid field from the results of all its boxes.
             ValidateAllControls();
             if (!isValid)
             {
@@ -622,20 +621,22 @@ namespace CleanTraceInstallerUI.Views
         {
             if ((bool)rbcompanysignin1.IsChecked)
             {
-                validateControls(tblastname, CleanTraceInstallerUI.Resources.Resource.LastName_Text, errorLastName, true, false, string.Empty);
-                validateControls(tbusername, CleanTraceInstallerUI.Resources.Resource.AdminScreen_UserName, errorUserName, true, false, string.Empty);
-                validateControls(tbfirstname, CleanTraceInstallerUI.Resources.Resource.FirstName_Text, errorFirstName, true, false, string.Empty);
+                bool hasError = validateControls(tblastname, CleanTraceInstallerUI.Resources.Resource.LastName_Text, errorLastName, true, false, string.Empty);
+                hasError |= validateControls(tbusername, CleanTraceInstallerUI.Resources.Resource.AdminScreen_UserName, errorUserName, true, false, string.Empty);
+                hasError |= validateControls(tbfirstname, CleanTraceInstallerUI.Resources.Resource.FirstName_Text, errorFirstName, true, false, string.Empty);
+                isValid = hasError;
             }
             else if ((bool)rbapplicationsignin.IsChecked)
             {
                 // Pattern used when section two is saved. The key-up handler uses its own,
                 // stricter pattern.
                 string patternEmail = "^[a-zA-Z0-9_.+-]+@[a-zA-Z0-9-]+\\.[a-zA-Z0-9-.]+$";
-                validateControls(tbUserEmail, CleanTraceInstallerUI.Resources.Resource.EmailId_Text, errorEmail, true, true, patternEmail);
+                bool hasError = validateControls(tbUserEmail, CleanTraceInstallerUI.Resources.Resource.EmailId_Text, errorEmail, true, true, patternEmail);
 
-                validateControls(tbUserFirstName, CleanTraceInstallerUI.Resources.Resource.FirstName_Text, errorUserFirstName, true, false, string.Empty);
+                hasError |= validateControls(tbUserFirstName, CleanTraceInstallerUI.Resources.Resource.FirstName_Text, errorUserFirstName, true, false, string.Empty);
 
-                validateControls(tbUserLastName, CleanTraceInstallerUI.Resources.Resource.LastName_Text, errorUserLastName, true, false, string.Empty);
+                hasError |= validateControls(tbUserLastName, CleanTraceInstallerUI.Resources.Resource.LastName_Text, errorUserLastName, true, false, string.Empty);
+                isValid = hasError;
             }
         }
 
@@ -1014,8 +1015,9 @@ namespace CleanTraceInstallerUI.Views
             }
             else
             {
-                validateControls(tbCompanyName, CleanTraceInstallerUI.Resources.Resource.CompanyName_Text, errorCompanyName, true, false, string.Empty);
-                validateControls(tbCompanyDomainName, CleanTraceInstallerUI.Resources.Resource.CompanyDomain_Text, errorCompanyDomainName, true, false, string.Empty);
+                bool hasError = validateControls(tbCompanyName, CleanTraceInstallerUI.Resources.Resource.CompanyName_Text, errorCompanyName, true, false, string.Empty);
+                hasError |= validateControls(tbCompanyDomainName, CleanTraceInstallerUI.Resources.Resource.CompanyDomain_Text, errorCompanyDomainName, true, false, string.Empty);
+                isValid = hasError;
             }
         }
 
