@@ -38,7 +38,12 @@ namespace CleanTraceInstallerUI.Views
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            using(StreamReader sr = new StreamReader(@"C:\Users\appuser.CORP\Desktop\PELDERIO Clean-Trace Readiness Tool\Report\Report-01-29-2018-113917.html"))
+            string reportPath = @"C:\Users\appuser.CORP\Desktop\PELDERIO Clean-Trace Readiness Tool\Report\Report-01-29-2018-113917.html";
+            if (!File.Exists(reportPath))
+            {
+                return;
+            }
+            using(StreamReader sr = new StreamReader(reportPath))
             {
 
             }
