@@ -421,6 +421,8 @@ namespace CleanTraceInstallerUI.Views
             catch (Exception ex)
             {
                 Utility.SaveLogData(ex);
+                CommonHelper.ErrorMessageBox(Resource.ExtractingScreen_ErrorMessage, this);
+                CommonHelper.CloseApplication();
             }
         }
         #endregion
