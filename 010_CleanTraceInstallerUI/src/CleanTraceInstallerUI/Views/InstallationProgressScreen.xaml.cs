@@ -239,8 +239,8 @@ namespace CleanTraceInstallerUI.Views
 
                 string destinationFolder = Installer.Instance.DestinationPath;
                 AddDirectorySecurity(destinationFolder, "IIS_IUSRS", FileSystemRights.FullControl, AccessControlType.Allow);
-                AddDirectorySecurity(destinationFolder, GetLocalUserGroupName("S-1-5-11"), FileSystemRights.FullControl, AccessControlType.Allow); //authenticated users
-                AddDirectorySecurity(destinationFolder, GetLocalUserGroupName("S-1-5-32-545"), FileSystemRights.FullControl, AccessControlType.Allow); //Users
+                AddDirectorySecurity(destinationFolder, GetLocalUserGroupName("S-1-5-11"), FileSystemRights.ReadAndExecute, AccessControlType.Allow); //authenticated users
+                AddDirectorySecurity(destinationFolder, GetLocalUserGroupName("S-1-5-32-545"), FileSystemRights.ReadAndExecute, AccessControlType.Allow); //Users
                 Utility.SaveLogData("Provided acces permission to user account IIS_IUSRS to Clean-Trace folder");
                 Utility.CopyLicenseFile();
                 installerStatus = Resource.Installing_CompletedInstallingMessage;
@@ -299,7 +299,7 @@ namespace CleanTraceInstallerUI.Views
 
                 string destinationFolder = Installer.Instance.DestinationPath;
                 AddDirectorySecurity(destinationFolder, "IIS_IUSRS", FileSystemRights.FullControl, AccessControlType.Allow);
-                AddDirectorySecurity(destinationFolder, GetLocalUserGroupName("S-1-5-11"), FileSystemRights.FullControl, AccessControlType.Allow);
+                AddDirectorySecurity(destinationFolder, GetLocalUserGroupName("S-1-5-11"), FileSystemRights.ReadAndExecute, AccessControlType.Allow);
                 Utility.SaveLogData("Provided acces permission to user account IIS_IUSRS to Clean-Trace folder");
                 installerStatus = Resource.Installing_CompletedInstallingMessage;
             }
