@@ -128,8 +128,8 @@ namespace CleanTraceInstallerUI.Views
 
                     string destFolder = Installer.Instance.DestinationPath;
                     AddDirectorySecurity(destFolder, "IIS_IUSRS", System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
-                    AddDirectorySecurity(destFolder, "Authenticated Users", System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
-                    AddDirectorySecurity(destFolder, "Users", System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
+                    AddDirectorySecurity(destFolder, "Authenticated Users", System.Security.AccessControl.FileSystemRights.ReadAndExecute, System.Security.AccessControl.AccessControlType.Allow);
+                    AddDirectorySecurity(destFolder, "Users", System.Security.AccessControl.FileSystemRights.ReadAndExecute, System.Security.AccessControl.AccessControlType.Allow);
                     Utility.SaveLogData("Provided acces permission to user account IIS_IUSRS to Clean-Trace folder");
                     Utility.CopyLicenseFile();
 
@@ -222,8 +222,8 @@ namespace CleanTraceInstallerUI.Views
                     }
                     string destFolder = Installer.Instance.DestinationPath;
                     AddDirectorySecurity(destFolder, "IIS_IUSRS", System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
-                    AddDirectorySecurity(destFolder, "Authenticated Users", System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
-                    AddDirectorySecurity(destFolder, "Users", System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
+                    AddDirectorySecurity(destFolder, "Authenticated Users", System.Security.AccessControl.FileSystemRights.ReadAndExecute, System.Security.AccessControl.AccessControlType.Allow);
+                    AddDirectorySecurity(destFolder, "Users", System.Security.AccessControl.FileSystemRights.ReadAndExecute, System.Security.AccessControl.AccessControlType.Allow);
                     Utility.SaveLogData("Provided acces permission to user account IIS_IUSRS to Clean-Trace folder");
                     Utility.CopyLicenseFile();
                 }
