@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Torrador.Healthcare.Spark.Entities;
 using Torrador.Healthcare.Spark.Entities.CustomEntities;
@@ -90,6 +91,7 @@ namespace Torrador.Healthcare.Spark.Data
 		public long MakeAuditLogMasterEntry(int organizationId, int userId, string moduleName)
 		{
 			using (var context = new DataModelContainer())
+			using (var transaction = context.Database.BeginTransaction(IsolationLevel.Serializable))
 			{
 				var master = new AuditLogMaster();
 				// The next id is the current maximum plus one, or 1 when the table is empty; with
@@ -102,6 +104,7 @@ namespace Torrador.Healthcare.Spark.Data
 				master.KeyId = organizationId;
 				context.AuditLogMaster.Add(master);
 				context.SaveChanges();
+				transaction.Commit();
 				return master.AuditLogId;
 			}
 		}
