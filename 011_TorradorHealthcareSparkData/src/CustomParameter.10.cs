@@ -48,7 +48,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                                                            where location.OrganizationId == organizationId && testType.LocationId == location.LocationId
                                                                                            select location.LocationName).FirstOrDefault(),
                                                                            IsAssociatedToTestPoint = context.TestPointTestMethodMapping
-                                                                                           .Where(expression => expression.OrganizationId == organizationId)
+                                                                                           .Where(expression => expression.OrganizationId == organizationId && expression.TestMethodId == testType.TestMethodId)
                                                                                            .Join(
                                                                                            context.TestPointMaster
                                                                                            .Where(expression => expression.OrganizationId == organizationId),
