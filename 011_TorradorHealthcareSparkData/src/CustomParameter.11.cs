@@ -85,9 +85,9 @@ namespace Torrador.Healthcare.Spark.Data
                 //this query gets list of custom Parameters's Master,Version(Nested grid data) for applying changes from organization level
                 List<OrganizationCustomParameterMaster> custmParamsMaster = objContainer.OrganizationCustomParameterMaster
                                                                            .Where(expression => expression.OrganizationId == organizationId).ToList();
-                // Each master keeps only its current versions, so the lookups below see at most
+                // Each master's current versions are kept aside, so the lookups below see at most
                 // the current one.
-                custmParamsMaster.ForEach(parameter => parameter.OrganizationCustomParameterVersions = parameter.OrganizationCustomParameterVersions
+                Dictionary<OrganizationCustomParameterMaster, List<OrganizationCustomParameterVersions>> currentVersions = custmParamsMaster.ToDictionary(parameter => parameter, parameter => parameter.OrganizationCustomParameterVersions
                                                                        .Where(version => version.IsCurrent).ToList());
 
                 var userDefinedFieldsIdsList = updatedUserDefinedFields.Keys.ToArray();
@@ -113,7 +113,7 @@ namespace Torrador.Healthcare.Spark.Data
                     CustomParameterViewModel custmParameterModel = customParametersViewModel.Where(parameterModel =>
                                                                         parameterModel.CustomParameterMasterId == custmParamsMaster[eachCustomParamMasterIndx].Id).FirstOrDefault();
 
-                    OrganizationCustomParameterVersions existingCustmParamsVersion = custmParamsMaster[eachCustomParamMasterIndx].OrganizationCustomParameterVersions
+                    OrganizationCustomParameterVersions existingCustmParamsVersion = currentVersions[custmParamsMaster[eachCustomParamMasterIndx]]
                                                                                     .Where(parameter => parameter.IsCurrent == true).FirstOrDefault();
 
 
