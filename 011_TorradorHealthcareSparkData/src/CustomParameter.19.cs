@@ -42,7 +42,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         LocationName = context.LocationMaster.Where(location => location.OrganizationId == organizationId && testType.LocationId == location.LocationId).Select(location => location.LocationName).FirstOrDefault(),
                                         IsAssociatedToTestPoint =
                         (
-                            from tPTMMapping in context.TestPointTestMethodMapping.Where(tPTMMapping => tPTMMapping.OrganizationId == organizationId)
+                            from tPTMMapping in context.TestPointTestMethodMapping.Where(tPTMMapping => tPTMMapping.OrganizationId == organizationId && tPTMMapping.TestMethodId == testType.TestMethodId)
                             join testPoint in context.TestPointMaster.Where(testPoint => testPoint.OrganizationId == organizationId && testPoint.Status != 3) on tPTMMapping.TestPointId equals testPoint.TestPointId
                             select (short)tPTMMapping.TestMethodId
                         ).ToList().Count > 0 ? true : false
