@@ -39,6 +39,11 @@ namespace Torrador.Healthcare.Spark.Data
                                                             (parameter, category) => new { parameter.parameter, parameter.version })
                                                    .FirstOrDefault();
 
+                if (customParameter == null)
+                {
+                    return false;
+                }
+
                 // Only a rename or a status change stamps the master row; location syncing below
                 // runs in every case.
                 if (customParameter.version.ParameterName != customVariableDetails.ParameterName || customParameter.version.Status != customVariableDetails.Status)
