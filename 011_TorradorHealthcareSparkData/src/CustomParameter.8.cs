@@ -52,7 +52,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 // Only the first element is read and compared with "True" or "False" from the
                 // bool; later elements are ignored.
-                if (testTypeFilterArray != null)
+                if (testTypeFilterArray != null && testTypeFilterArray.Count > 0)
                 {
                     data = data.Where(x => x.TestMethodSelected.ToString() == testTypeFilterArray[0]).ToList();
                 }
