@@ -191,9 +191,9 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         // The preceding check guarantees a matching row exists, so FirstOrDefault
                         // returns an entity here.
-                        DateTime? date = dataModel.SamplePlanSchedule.FirstOrDefault(expression => expression.OrganizationId == organizationId
+                        DateTime? date = dataModel.SamplePlanSchedule.Where(expression => expression.OrganizationId == organizationId
                                                                        && expression.ScheduleDate > DateTime.UtcNow
-                                                                       && expression.ScheduleDefinitionMasterId == scheduleDefinitionMasterId).ScheduleDate;
+                                                                       && expression.ScheduleDefinitionMasterId == scheduleDefinitionMasterId).OrderBy(expression => expression.ScheduleDate).FirstOrDefault().ScheduleDate;
 
                         // A missing date returns the same DateTime.MaxValue as having no schedule,
                         // so callers cannot tell the two apart.
