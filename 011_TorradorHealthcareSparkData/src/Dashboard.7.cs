@@ -118,10 +118,10 @@ namespace Torrador.Healthcare.Spark.Data
                     }
                     catch (Exception ex)
                     {
-                        // Callers receive a new exception that carries only the inner exception's
-                        // message.
-                        PerfLogger.LogToFile(new StackTrace(true).GetFrame(0), DateTime.UtcNow, ex.InnerException.Message);
-                        throw new Exception(ex.InnerException.Message);
+                        // Callers receive a new exception that carries the inner exception's
+                        // message, or the caught exception's own message when there is no inner one.
+                        PerfLogger.LogToFile(new StackTrace(true).GetFrame(0), DateTime.UtcNow, (ex.InnerException ?? ex).Message);
+                        throw new Exception((ex.InnerException ?? ex).Message, ex);
                     }
                     finally
                     {
