@@ -123,7 +123,6 @@ namespace Torrador.Healthcare.Spark.Data
             for (int i = 0; i < samplePlanList.Count; i++)
             {
                 samplePlanList1.Add(samplePlanList[i].TestPlanId.ToString());
-                samplePlanList1.Add("1");
             }
 
             try
@@ -223,13 +222,16 @@ namespace Torrador.Healthcare.Spark.Data
                                                  plan.TestPlanId == planId &&
                                                  plan.IsCurrent == true
                                                  select plan).FirstOrDefault();
-                        samplePlanNames = samplePlanNames + "," + samplePlanDetails.TestPlanName;
+                        if (samplePlanDetails != null)
+                        {
+                            samplePlanNames = samplePlanNames + "," + samplePlanDetails.TestPlanName;
+                        }
                     });
             }
 
             // This drops the leading comma added before the first name. For example, plans 3 and 5
             // named A and B build ",A,B", which becomes "A,B".
-            return samplePlanNames.Substring(1, (samplePlanNames.Length - 1));
+            return samplePlanNames.Length > 0 ? samplePlanNames.Substring(1, (samplePlanNames.Length - 1)) : string.Empty;
         }
 
         /// <summary>
