@@ -99,7 +99,7 @@ namespace Torrador.Healthcare.Spark.Data
                                            where (exp.OrganizationId == organizationId && exp.LevelId == 1)
                                            orderby exp.LevelId descending
                                            select exp.LevelName).FirstOrDefault();
-                    return LevelOneName.ToString();
+                    return LevelOneName;
                 }
             }
             catch
@@ -285,10 +285,10 @@ namespace Torrador.Healthcare.Spark.Data
                             {
                                 // Every row for the user, of any entity type, is considered, in no
                                 // fixed order.
-                                int? primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select (int)x.PrimaryLocationId).FirstOrDefault();
+                                int? primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select (int?)x.PrimaryLocationId).FirstOrDefault();
                                 if (primaryLocationId == null)
                                 {
-                                    primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select (int)x.LocationId).Min();
+                                    primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select (int?)x.LocationId).Min() ?? 0;
                                 }
 
                                 foreach (var model in addedLocationsModels)
