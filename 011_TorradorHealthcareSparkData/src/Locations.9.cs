@@ -80,6 +80,9 @@ namespace Torrador.Healthcare.Spark.Data
                         // The new id is the highest LocationId across every organization plus one,
                         // or 1 when the table is empty. For example, a highest id of 41 gives 42.
                         // It is worked out and saved inside this transaction.
+                        // An exclusive application lock held until the transaction ends lets only
+                        // one caller at a time work out and save a new id.
+                        entityDb.Database.ExecuteSqlCommand("EXEC sp_getapplock @Resource = 'LocationMaster_NewLocationId', @LockMode = 'Exclusive', @LockOwner = 'Transaction'");
                         int locationId = entityDb.LocationMaster.Count() > 0 ? entityDb.LocationMaster.Max(maxId => maxId.LocationId) + 1 : 1;
 
                         // Get parent location from database to get level of parent location
