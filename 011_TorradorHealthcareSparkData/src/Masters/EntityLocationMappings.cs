@@ -29,8 +29,8 @@ namespace Torrador.Healthcare.Spark.Data.Masters
             using (DataModelContainer dataContainer = new DataModelContainer())
             {
 
-                // This removes the user's mappings in every organization, not only OrganizationId.
-                foreach (EntityLocationMapping entityLocation in dataContainer.EntityLocationMapping.Where(x => x.EntityType == 1 && x.EntityID == userId))
+                // This removes the user's mappings in OrganizationId only.
+                foreach (EntityLocationMapping entityLocation in dataContainer.EntityLocationMapping.Where(x => x.EntityType == 1 && x.EntityID == userId && x.OrganizationId == OrganizationId))
                 {
                     dataContainer.EntityLocationMapping.Remove(entityLocation);
                 }
