@@ -41,49 +41,48 @@ namespace Torrador.Healthcare.Spark.Data.Masters
                     {
                         // Adds every current UXL100 method id of the organization, not only the
                         // ids passed in. The join yields one id per matching master and version
-                        // pair, and nothing removes repeats. Short names match exactly and
-                        // case-sensitively.
-                        newTestType.AddRange(context.OrganizationTestMethodMaster.AsParallel()
+                        // pair, and nothing removes repeats. Short names are compared as the
+                        // database collation compares them.
+                        newTestType.AddRange(context.OrganizationTestMethodMaster
                         .Where(ex => ex.OrganizationId == organizationId)
-                        .Join(context.OrganizationTestMethodVersions.AsParallel().Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "UXL100"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
+                        .Join(context.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "UXL100"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
                     }
 
                     //// AQF test type Total Count Mapping
                     if (testShortName.Contains("AQF"))
                     {
-                        // Same pattern for AQF. Without AsOrdered, PLINQ fixes no order of ids
-                        // within a block, only between blocks.
-                        newTestType.AddRange(context.OrganizationTestMethodMaster.AsParallel().Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.AsParallel().Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "AQF"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
+                        // Same pattern for AQF.
+                        newTestType.AddRange(context.OrganizationTestMethodMaster.Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "AQF"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
                     }
 
                     //// AQT test type Total Count Mapping
                     if (testShortName.Contains("AQT"))
                     {
-                        newTestType.AddRange(context.OrganizationTestMethodMaster.AsParallel().Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.AsParallel().Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "AQT"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
+                        newTestType.AddRange(context.OrganizationTestMethodMaster.Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "AQT"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
                     }
 
                     //// VI test type Total Count Mapping
                     if (testShortName.Contains("VI"))
                     {
-                        newTestType.AddRange(context.OrganizationTestMethodMaster.AsParallel().Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.AsParallel().Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "VI"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
+                        newTestType.AddRange(context.OrganizationTestMethodMaster.Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "VI"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
                     }
 
                     //// pH test type Total Count Mapping
                     if (testShortName.Contains("pH"))
                     {
-                        newTestType.AddRange(context.OrganizationTestMethodMaster.AsParallel().Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.AsParallel().Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "pH"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
+                        newTestType.AddRange(context.OrganizationTestMethodMaster.Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "pH"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
                     }
 
                     //// Temp test type Total Count Mapping
                     if (testShortName.Contains("Temp"))
                     {
-                        newTestType.AddRange(context.OrganizationTestMethodMaster.AsParallel().Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.AsParallel().Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "Temp"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
+                        newTestType.AddRange(context.OrganizationTestMethodMaster.Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "Temp"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
                     }
 
                     //// Chemical test type Total Count Mapping
                     if (testShortName.Contains("Chemical"))
                     {
-                        newTestType.AddRange(context.OrganizationTestMethodMaster.AsParallel().Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.AsParallel().Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "Chemical"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
+                        newTestType.AddRange(context.OrganizationTestMethodMaster.Where(ex => ex.OrganizationId == organizationId).Join(context.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && ex.ShortName == "Chemical"), OTMM => OTMM.TestMethodId, OTMV => OTMV.TestMethodId, (OTMM, OTMV) => (int)OTMM.TestMethodId));
                     }
 
                     //// OT test type Total Count Mapping
