@@ -163,7 +163,9 @@ namespace Torrador.Healthcare.Spark.Data
                 // Commit changes
                 context.SaveChanges();
                 isUpdated = true;
-                var reports = context.ReportLocationMapping.Where(expression => expression.ReportId == reportToUpdate.ReportId);
+                var reports = context.ReportLocationMapping.Where(expression => expression.ReportId == reportToUpdate.ReportId &&
+                                                                                context.LocationMaster.Any(location => location.OrganizationId == reportToUpdate.OrganizationId &&
+                                                                                                                       location.LocationId == expression.LocationId));
 
                 if (reports != null) //During Edit scenario
                 {
