@@ -147,6 +147,7 @@ namespace Torrador.Healthcare.Spark.Data
                         // A failure in either the save or the procedure undoes both, so the point
                         // row and its flag change never land apart.
                         trans.Rollback();
+                        throw;
                     }
                     finally
                     {
@@ -262,6 +263,7 @@ namespace Torrador.Healthcare.Spark.Data
                     catch (Exception)
                     {
                         trans.Rollback();
+                        throw;
                     }
                     finally
                     {
