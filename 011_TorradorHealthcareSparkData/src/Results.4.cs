@@ -167,8 +167,9 @@ namespace Torrador.Healthcare.Spark.Data
                     catch (Exception)
                     {
                         // On any failure both the insert and the procedure's changes are undone,
-                        // and the exception is not rethrown to the caller.
+                        // and the exception is rethrown to the caller.
                         transaction.Rollback();
+                        throw;
                     }
                     finally
                     {
@@ -247,8 +248,9 @@ namespace Torrador.Healthcare.Spark.Data
                     catch (Exception)
                     {
                         // On any failure the insert and the procedure's changes are rolled back
-                        // together, and the exception is not rethrown.
+                        // together, and the exception is rethrown.
                         transaction.Rollback();
+                        throw;
                     }
                     finally
                     {
@@ -306,7 +308,7 @@ namespace Torrador.Healthcare.Spark.Data
                         measurement.ATPFailThreshold = Convert.ToDecimal(failThreshold);
 
                         //Updating the result according to threshold if result value of the measurement is changed
-                        if (adhocTestPointResult.TestMethodId != (int)TestType.GoNoGo)
+                        if (thresholdInfo.TestType != (int)TestType.GoNoGo)
                         {
                             // Grading bands: a value at or below the pass threshold is Pass, a
                             // value strictly between the two is NeedsCorrection, and a value at or
