@@ -54,14 +54,17 @@ namespace Torrador.Healthcare.Spark.Data
                                        testPointResult,
                                        testpointmaster
                                    });
-                    // Both date bounds are inclusive. The test point is matched by name, not id,
-                    // so results from every test point with that name are kept. Each Contains
+                    // Both date bounds are inclusive. The test point is matched by organization, name
+                    // and location, not id, so results from every test point with that name at that
+                    // location are kept. Each Contains
                     // check is independent, so a row passes if its ResultId, MeasurementId and
                     // ThresholdType each appear somewhere in the view rows, even in different
                     // ones.
                     var resultAfterfilter = results.Where(m => m.testPointResult.ResultDate >= startDate &&
                                                m.testPointResult.ResultDate <= endDate &&
+                                               m.testpointmaster.OrganizationId == orgId &&
                                                m.testpointmaster.TestPointName.Equals(tpName) &&
+                                               m.testpointmaster.LocationId == tpLocId &&
                                                ResultId.Contains(m.testPointResult.ResultId) &&
                                                measurementId.Contains(m.testPointResult.MeasurementId) &&
                                                thresholdType.Contains(m.testPointResult.ThresholdType));
