@@ -113,9 +113,9 @@ namespace Torrador.Healthcare.Spark.Data
            
             // A row whose TestMethodName is the ImproperlySelected value marks a measurement; each
             // pass drops one marker row and flags one real row of the same measurement.
-            // SingleOrDefault throws if more than one marker row matches at once, so this loop
-            // relies on there being at most one at any time.
-            DashBoardView soleNegative = result.SingleOrDefault(x => x.TestMethodName == NegativeResults.ImproperlySelected.ToString());
+            // FirstOrDefault takes one marker row per pass, so several marker rows are handled one
+            // at a time.
+            DashBoardView soleNegative = result.FirstOrDefault(x => x.TestMethodName == NegativeResults.ImproperlySelected.ToString());
             while (soleNegative != null)
             {
                 // Only rows with a positive ResultId can be picked. The row flagged on an earlier
@@ -136,7 +136,7 @@ namespace Torrador.Healthcare.Spark.Data
                     result.Remove(soleNegative);
                 }
                 soleNegative = 
-                result.SingleOrDefault(x => x.TestMethodName == NegativeResults.ImproperlySelected.ToString());
+                result.FirstOrDefault(x => x.TestMethodName == NegativeResults.ImproperlySelected.ToString());
             }
             results = result.ToList();
             // Every non-positive ResultId is flipped back, which restores the rows negated above;
