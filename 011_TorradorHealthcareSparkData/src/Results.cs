@@ -123,10 +123,10 @@ namespace Torrador.Healthcare.Spark.Data
                         IsAdhoc = x.Adhoc,
                         IsRetest = x.Retest,
                         IsMapped = x.Mapped,
-                        ThresholdType = testMethodVersions != null ? testMethodVersions.Where(exp => exp.TestMethodId == x.TestMethodId).FirstOrDefault().ThresholdType : (short)Torrador.Healthcare.Spark.Common.TestMethodThresholdType.Undefined,
+                        ThresholdType = testMethodVersions != null ? testMethodVersions.Where(exp => exp.TestMethodId == x.TestMethodId).Select(exp => exp.ThresholdType).DefaultIfEmpty((short)Torrador.Healthcare.Spark.Common.TestMethodThresholdType.Undefined).First() : (short)Torrador.Healthcare.Spark.Common.TestMethodThresholdType.Undefined,
                         IsArchived = x.Archived == "1" ? true : false,
-                        MinRange = testMethodVersions.Where(exp => exp.TestMethodId == x.TestMethodId).FirstOrDefault().MinRange,
-                        MaxRange = testMethodVersions.Where(exp => exp.TestMethodId == x.TestMethodId).FirstOrDefault().MaxRange,
+                        MinRange = testMethodVersions.Where(exp => exp.TestMethodId == x.TestMethodId).Select(exp => exp.MinRange).FirstOrDefault(),
+                        MaxRange = testMethodVersions.Where(exp => exp.TestMethodId == x.TestMethodId).Select(exp => exp.MaxRange).FirstOrDefault(),
                         TimeZoneShortName=x.TimeZoneShortName
                     }).OrderBy(rs => rs.ResultDate).ToList();
                 
