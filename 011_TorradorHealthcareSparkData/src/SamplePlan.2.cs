@@ -75,7 +75,7 @@ namespace Torrador.Healthcare.Spark.Data
                      TestPlanSchedulePattern = x.testPlan.IsScheduleApplicable == true && x.schedule != null ? x.schedule.ScheduleFrequencyId : (short)0,
                      NextScheduledDate = x.testPlan.IsScheduleApplicable == false || x.schedule == null ? null
                         : context.SamplePlanSchedule.Any(expression => expression.OrganizationId == organizationId && expression.ScheduleDate > DateTime.UtcNow && expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId)
-                            ? (DateTime?)context.SamplePlanSchedule.FirstOrDefault(expression => expression.OrganizationId == organizationId && expression.ScheduleDate > DateTime.UtcNow && expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId).ScheduleDate
+                            ? (DateTime?)context.SamplePlanSchedule.Where(expression => expression.OrganizationId == organizationId && expression.ScheduleDate > DateTime.UtcNow && expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId).OrderBy(expression => expression.ScheduleDate).FirstOrDefault().ScheduleDate
                             : null,
                      CreatedDate = x.testPlan.CreatedDate,
                      UserName = x.users,
