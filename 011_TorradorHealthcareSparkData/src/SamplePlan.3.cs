@@ -91,7 +91,7 @@ namespace Torrador.Healthcare.Spark.Data
                                             ? (DateTime?)context.SamplePlanSchedule.Where(expression => expression.OrganizationId == organizationId &&
                                             expression.ScheduleDate > DateTime.UtcNow &&
                                             expression.ScheduleDefinitionMasterId == x.schedule.ScheduleId
-                                            ).FirstOrDefault().ScheduleDate
+                                            ).OrderBy(expression => expression.ScheduleDate).FirstOrDefault().ScheduleDate
                                             : null,
                     CreatedDate = x.testPlan.CreatedDate,
                     UserName = x.users,
