@@ -42,7 +42,7 @@ namespace Torrador.Healthcare.Spark.Data
                     var expandedTestPointFilteredList = testPlanTestPointIdList.Select(tp => tp.tpToDelete).AsEnumerable()
                         .GroupBy(x => new { tpName = x.TestPointName, tpLocation = x.LocationId }).Select(x => x.FirstOrDefault()).ToList();
 
-                    var testPointList = testPlanTestPointIdList.Select(tp => tp.tpToDelete).ToList();
+                    var testPointList = testPlanTestPointIdList.Select(tp => tp.tpToDelete).Distinct().ToList();
                     foreach (var tpm in expandedTestPointFilteredList)
                     {
                         var testPointsWithSameName_Location =
@@ -69,6 +69,7 @@ namespace Torrador.Healthcare.Spark.Data
                             testPointList.Remove(testPointsWithSameName_Location.Where(x => x.TestPointId == testPointsWithSameName_Location.OrderBy(tp => tp.TestPointId).FirstOrDefault().TestPointId).FirstOrDefault());
                         }
                     }
+                    context.TestPlanTestPointMapping.RemoveRange(testPlanTestPointIdList.Select(tp => tp.sptpMapppingToRemove).ToList());
                     testPointList.ForEach(tp => context.TestPointMaster.Remove(tp));
                     context.TestPlanUserMapping.RemoveRange(context.TestPlanUserMapping.Where(tpu => testPlanIds.Contains(tpu.TestPlanId) && tpu.OrganizationId == organizationId));
                     expandedPlansList.ForEach(tp => context.TestPlanMaster.Remove(tp));
