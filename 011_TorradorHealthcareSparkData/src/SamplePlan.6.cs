@@ -68,6 +68,7 @@ namespace Torrador.Healthcare.Spark.Data
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     finally
                     {
