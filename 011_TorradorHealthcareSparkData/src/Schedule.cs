@@ -323,11 +323,16 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Only the first definition whose ScheduleSourceId equals the plan id is used, and
                 // the dates of that one definition are returned.
-                int scheduleId =
+                var definition =
                     context.ScheduleDefinitionMaster.FirstOrDefault(
                         expression =>
-                            expression.ScheduleSourceId == samplePlanId && expression.OrganizationId == organizationId)
-                        .ScheduleId;
+                            expression.ScheduleSourceId == samplePlanId && expression.OrganizationId == organizationId);
+                if (definition == null)
+                {
+                    return new List<System.DateTime>();
+                }
+
+                int scheduleId = definition.ScheduleId;
                 var scheduleDates =
                     context.SamplePlanSchedule.Where(
                         expression =>
@@ -349,10 +354,15 @@ namespace Torrador.Healthcare.Spark.Data
                 foreach (MissedScheduleDetailEntity schedule in missedSchedules)
                 {
                     // The row is found by ReportScheduleId, which the entity's ScheduleId holds,
-                    // and the first match is flagged.
+                    // together with its date and sample plan, and the first match is flagged.
                     var obj = context.SamplePlanSchedule.Where(
                        expression =>
-                       expression.ReportScheduleId == schedule.ScheduleId).FirstOrDefault();
+                       expression.ReportScheduleId == schedule.ScheduleId &&
+                       expression.ScheduleDate == schedule.ScheduleDate &&
+                       context.ScheduleDefinitionMaster.Any(definition =>
+                           definition.OrganizationId == expression.OrganizationId &&
+                           definition.ScheduleId == expression.ScheduleDefinitionMasterId &&
+                           definition.ScheduleSourceId == (long)schedule.SamplePlanId)).FirstOrDefault();
                     obj.IsMissingNotificationSend = true;
                     context.Entry(obj).State = System.Data.Entity.EntityState.Modified;
                     // Saving inside the loop commits each flag on its own, so rows flagged before
@@ -376,7 +386,12 @@ namespace Torrador.Healthcare.Spark.Data
                     // match is used.
                     var obj = context.SamplePlanSchedule.Where(
                        expression =>
-                       expression.ReportScheduleId == schedule.ScheduleId).FirstOrDefault();
+                       expression.ReportScheduleId == schedule.ScheduleId &&
+                       expression.ScheduleDate == schedule.ScheduleDate &&
+                       context.ScheduleDefinitionMaster.Any(definition =>
+                           definition.OrganizationId == expression.OrganizationId &&
+                           definition.ScheduleId == expression.ScheduleDefinitionMasterId &&
+                           definition.ScheduleSourceId == (long)schedule.SamplePlanId)).FirstOrDefault();
                     obj.IsScheduledNotificationSend = true;
                     context.Entry(obj).State = System.Data.Entity.EntityState.Modified;
                     // Each flag is committed separately, so a failure part way through keeps the
@@ -424,7 +439,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 DbParameter endDate = cmd.CreateParameter();
                 endDate.ParameterName = "@EndDate";
-                endDate.Value = EndDate;
+                endDate.Value = (object)EndDate ?? System.DBNull.Value;
 
                 DbParameter type = cmd.CreateParameter();
                 type.ParameterName = "@Type";
