@@ -16,7 +16,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 return containerContext.TestPlanMaster.Where(
                         expression => expression.OrganizationId == organizationId &&
-                            expression.TestPlanId == samplePlanId).FirstOrDefault().TestPlanName;
+                            expression.TestPlanId == samplePlanId).Select(plan => plan.TestPlanName).FirstOrDefault();
             }
         }
 
