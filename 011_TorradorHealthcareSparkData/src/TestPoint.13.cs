@@ -352,11 +352,12 @@ namespace Torrador.Healthcare.Spark.Data
                     }
                 }
 
-                // Sites with a non-status-3 row for this point id. Removable sites are those not
+                // Sites with a non-status-3 row for this point id, or for its group in all-sites
+                // mode. Removable sites are those not
                 // in SelectedLocationIds. For example, existing {10, 11, 12} and selected {11, 12,
                 // 13} give {10}, and 13 is handled by the add loop below. A null
                 // SelectedLocationIds makes Except throw, and the call returns -1.
-                var existingLocations = (from tstPt in context.TestPointMaster where tstPt.TestPointId == currentTestTestPointMaster.TestPointId && tstPt.Status != 3 select tstPt.LocationId).ToList();
+                var existingLocations = (from tstPt in context.TestPointMaster where ((isToApplyChangesToAll && tstPt.TestPointGroupId == updatedTestPointGroupId) || (!isToApplyChangesToAll && tstPt.TestPointId == currentTestTestPointMaster.TestPointId)) && tstPt.Status != 3 select tstPt.LocationId).ToList();
                 List<int> removableLocationIds = existingLocations.Except(testPointViewModel.SelectedLocationIds).ToList();
                 List<Tuple<int, int>> removedTestPointGroupIds = new List<Tuple<int, int>>();
                 if (removableLocationIds.Count() > 0)
@@ -380,9 +381,9 @@ namespace Torrador.Healthcare.Spark.Data
                                     removableTestPoint.Status = 3;
                                     // The new group id is one above the highest id across all
                                     // organizations, or 0 when this organization has no grouped
-                                    // rows. Max reads stored rows, so several points split off in
-                                    // one call share the same new id.
-                                    removableTestPoint.TestPointGroupId = context.TestPointMaster.Where(ex => ex.TestPointGroupId != null && ex.OrganizationId == removableTestPoint.OrganizationId).Any() ? context.TestPointMaster.Max(ex => ex.TestPointGroupId) + 1 : 0;
+                                    // rows. Max reads stored rows, so the new id is also kept above
+                                    // the updated group id and any id already given in this call.
+                                    removableTestPoint.TestPointGroupId = context.TestPointMaster.Where(ex => ex.TestPointGroupId != null && ex.OrganizationId == removableTestPoint.OrganizationId).Any() ? Math.Max(Math.Max(context.TestPointMaster.Max(ex => ex.TestPointGroupId), updatedTestPointGroupId), removedTestPointGroupIds.Select(t => t.Item2).DefaultIfEmpty(0).Max()) + 1 : 0;
                                     removedTestPointGroupIds.Add(new Tuple<int, int>(removableTestPoint.TestPointId, removableTestPoint.TestPointGroupId));
                                 }
                                 else
@@ -410,7 +411,7 @@ namespace Torrador.Healthcare.Spark.Data
                                     // In all-sites mode a split-off point becomes Inactive rather
                                     // than status 3.
                                     removableTestPoint.Status = (int)TestPointStatus.Inactive;
-                                    removableTestPoint.TestPointGroupId = context.TestPointMaster.Where(ex => ex.TestPointGroupId != null && ex.OrganizationId == removableTestPoint.OrganizationId).Any() ? context.TestPointMaster.Max(ex => ex.TestPointGroupId) + 1 : 0;
+                                    removableTestPoint.TestPointGroupId = context.TestPointMaster.Where(ex => ex.TestPointGroupId != null && ex.OrganizationId == removableTestPoint.OrganizationId).Any() ? Math.Max(Math.Max(context.TestPointMaster.Max(ex => ex.TestPointGroupId), updatedTestPointGroupId), removedTestPointGroupIds.Select(t => t.Item2).DefaultIfEmpty(0).Max()) + 1 : 0;
                                     removedTestPointGroupIds.Add(new Tuple<int, int>(removableTestPoint.TestPointId, removableTestPoint.TestPointGroupId));
                                 }
                                 else
@@ -449,10 +450,11 @@ namespace Torrador.Healthcare.Spark.Data
                     associatedTestPoint.TestPointImage = testPointViewModel.TestPointImage;
                     associatedTestPoint.ImageLastEditedDate = testPointViewModel.ImageLastEditedDate;
                     associatedTestPoint.CreatedDate = testPointViewModel.CreatedDate;
-                    // A site that already has a row in the updated group (other than status 3) is
+                    // A site that already has a row in the updated group, or in single-point mode
+                    // a row of the edited point (other than status 3), is
                     // left alone, so only new sites get rows. The lookup reads stored rows, so a
                     // location listed twice in SelectedLocationIds gets two new rows.
-                    var checkTestPoint = (from tstPt in context.TestPointMaster where tstPt.TestPointGroupId == updatedTestPointGroupId && tstPt.LocationId == associatedTestPoint.LocationId && tstPt.Status != 3 select tstPt).Select(testpoints => testpoints).FirstOrDefault();
+                    var checkTestPoint = (from tstPt in context.TestPointMaster where (tstPt.TestPointGroupId == updatedTestPointGroupId || (!isToApplyChangesToAll && tstPt.TestPointId == currentTestTestPointMaster.TestPointId)) && tstPt.LocationId == associatedTestPoint.LocationId && tstPt.Status != 3 select tstPt).Select(testpoints => testpoints).FirstOrDefault();
                     if (checkTestPoint == null)
                     {
                         checkTestPoint = new TestPointMaster();
