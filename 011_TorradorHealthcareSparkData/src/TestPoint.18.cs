@@ -36,6 +36,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // custom parameters.
                 testPointViewModel.CustomParameterList = (from tpcpm in context.TestPointCustomParameterMapping
                                                           where tpcpm.OrganizationId == organizationId && testPointViewModel.TestPointId == tpcpm.TestPointId
+                                                          && tpcpm.TestPointVersion == testPointViewModel.TestPointVersion
                                                           select tpcpm).ToList();
 
                 // allcopy of TestPoint
@@ -94,7 +95,7 @@ namespace Torrador.Healthcare.Spark.Data
                 #endregion
                 // Reads stored rows only, so the group and status changes made above are not seen
                 // here. Copies with status 3 are not counted as current locations.
-                List<int> previousLocations = context.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == updatedTestPointGroupId
+                List<int> previousLocations = context.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == master.TestPointGroupId
                && (int)tstPt.Status != 3).Select(x => x.LocationId).ToList();
 
                 // Previously active locations the user deselected. For example, {4, 7, 9} minus
@@ -104,7 +105,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     foreach (int locationId in RemovedPrevLocations)
                     {
-                        List<TestPointMaster> removableTestPoints = context.TestPointMaster.Where(tstPt => tstPt.LocationId == locationId && tstPt.TestPointGroupId == updatedTestPointGroupId).Select(testpoint => testpoint).ToList();
+                        List<TestPointMaster> removableTestPoints = context.TestPointMaster.Where(tstPt => tstPt.LocationId == locationId && tstPt.TestPointGroupId == master.TestPointGroupId).Select(testpoint => testpoint).ToList();
 
                         foreach (TestPointMaster removableTestPoint in removableTestPoints)
                         {
