@@ -223,7 +223,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 // Versions are picked by the dictionary's keys, whether each flag is true or
                 // false. Ids are matched by their text.
-                var testMethodVersions = context.OrganizationTestMethodVersions.Where(x => isThresholdOverridden.Keys.Contains(x.TestMethodId.ToString()) && x.IsCurrent == true);
+                var testMethodVersions = context.OrganizationTestMethodVersions.Where(x => isThresholdOverridden.Keys.Contains(x.TestMethodId.ToString()) && x.IsCurrent == true && organizationTestMethodMasterbelongToFacility.Any(m => m.OrganizationId == x.OrganizationId && m.TestMethodId == x.TestMethodId));
 
                 // Starts false and is set true when a version passes every range check. A break
                 // stops the loop at the first version that fails a check. If no current version
@@ -234,8 +234,9 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     if (testMethodVersion.ThresholdType != 1)
                     {
-                        decimal passValue = Convert.ToDecimal(selectedTestTypePassValues[testMethodVersion.TestMethodId.ToString()], System.Globalization.CultureInfo.InvariantCulture);
-                        decimal failValue = Convert.ToDecimal(selectedTestTypeFailValues[testMethodVersion.TestMethodId.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                        thresholdoverridden = false;
+                        decimal passValue = Convert.ToDecimal(selectedTestTypePassValues[testMethodVersion.TestMethodId.ToString()].Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                        decimal failValue = Convert.ToDecimal(selectedTestTypeFailValues[testMethodVersion.TestMethodId.ToString()].Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                         // The fail value may not be below the pass value. For pH, the pass value
                         // must be at least 0 and the fail value at most 14, so pass 6 with fail 8
                         // is accepted.
