@@ -83,12 +83,19 @@ namespace Torrador.Healthcare.Spark.Data
                 // never ends.
                 if (locationMaster.ToList().Count > 0)
                 {
-                    // The parent id must hold a value here.
+                    // A root location has no parent id, so its own name starts the path.
                     int? myLocId = locationMaster.FirstOrDefault().ParentLocationId;
-                    int myLocId2 = (int)myLocId.Value;
-                    // The parent id goes up together with this row's own name, so each level's
-                    // name is the name of a child of the id at that level.
-                    parentName = GetLocationNameInHierarchicalOrder(organizationId, (int)locationMaster.FirstOrDefault().ParentLocationId, locationMaster.FirstOrDefault().LocationName);
+                    if (myLocId.HasValue)
+                    {
+                        int myLocId2 = (int)myLocId.Value;
+                        // The parent id goes up together with this row's own name, so each level's
+                        // name is the name of a child of the id at that level.
+                        parentName = GetLocationNameInHierarchicalOrder(organizationId, (int)locationMaster.FirstOrDefault().ParentLocationId, locationMaster.FirstOrDefault().LocationName);
+                    }
+                    else
+                    {
+                        parentName = locationMaster.FirstOrDefault().LocationName;
+                    }
                 }
             }
 
