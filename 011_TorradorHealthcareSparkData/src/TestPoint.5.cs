@@ -331,12 +331,11 @@ namespace Torrador.Healthcare.Spark.Data
             var customTestTypes = new List<KeyValuePair<string, string>>();
             using (var context = new DataModelContainer())
             {
-                // The flag comes from the first OrganizationMaster row, whichever organization
-                // that is, and at least one row must exist or this line throws. When the flag is
-                // false, the caller's locations are replaced with the organization's active
-                // top-level locations (parent 0, status 1). When it is null or true, the caller's
-                // list is used as given.
-                var configureOrg = context.OrganizationMaster.FirstOrDefault().ConfigurationComplete;
+                // The flag comes from the requested organization's OrganizationMaster row. When
+                // the flag is false, the caller's locations are replaced with the organization's
+                // active top-level locations (parent 0, status 1). When it is null or true, or no
+                // row exists, the caller's list is used as given.
+                var configureOrg = context.OrganizationMaster.Where(org => org.OrganizationId == organizationId).Select(org => org.ConfigurationComplete).FirstOrDefault();
                 if (configureOrg != null && !(bool)configureOrg)
                 {
                     locationPlantList = context.LocationMaster
