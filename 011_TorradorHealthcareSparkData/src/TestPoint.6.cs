@@ -31,18 +31,17 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     //Get the parent Location (plant) details
                     var parentLocation = fetchLocationList.Where(expression => expression.OrganizationId == organizationId && (expression.LocationId == item)).FirstOrDefault();
-                    // A plant id that is not in this organization is skipped, although the
-                    // children of locations already gathered are still added.
+                    // A plant id that is not in this organization is skipped.
                     if (parentLocation != null)
                     {
                         resultLocationList.Add(parentLocation);
                     }
 
-                    // The loop runs over everything gathered so far, so a location found for an
-                    // earlier plant is expanded again for each later plant.
-                    foreach (var parentLoc in resultLocationList)
+                    // Only the plant of this iteration is expanded into its child locations.
+                    ChildLocationList.Clear();
+                    if (parentLocation != null)
                     {
-                        ChildLocationList.AddRange(GetChildLocations(organizationId, parentLoc.LocationId, fetchLocationList));
+                        ChildLocationList.AddRange(GetChildLocations(organizationId, parentLocation.LocationId, fetchLocationList));
                     }
 
                     resultLocationList.AddRange(ChildLocationList);
