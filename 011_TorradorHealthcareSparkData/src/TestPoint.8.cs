@@ -28,6 +28,8 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 try
                 {
+                    var idLockTransaction = contextForTrnsction.Database.BeginTransaction();
+                    contextForTrnsction.Database.ExecuteSqlCommand("EXEC sp_getapplock @Resource = N'TestPointMaster_NewId', @LockMode = N'Exclusive'");
                     randomizedTestPointMaster = contextForTrnsction.TestPointMaster.Where(tstPt => tstPt.TestPointId == testPointMaster.TestPointId).Select(testpoints => testpoints).ToList<TestPointMaster>().FirstOrDefault();
                     // Rows with Status 3 are not counted as an existing copy, so a new row is
                     // created alongside them.
@@ -227,6 +229,7 @@ namespace Torrador.Healthcare.Spark.Data
                     // One SaveChanges writes the master row and all of its mappings together. An
                     // exception anywhere earlier means nothing is persisted.
                     contextForTrnsction.SaveChanges();
+                    idLockTransaction.Commit();
                     // Turns the stored max into the new id; see the example above.
                     result = result + 1;
                 }
