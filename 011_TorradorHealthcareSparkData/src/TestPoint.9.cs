@@ -36,6 +36,10 @@ namespace Torrador.Healthcare.Spark.Data
                         var testPointRecord = mydb.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.LocationId == locationId && tstPt.Status != 3).FirstOrDefault();
                         // Each removed location takes the next unused added location in order. The
                         // Remove below makes sure it is not handed out twice.
+                        if (!locationIdsToBeAdded.Any())
+                        {
+                            break;
+                        }
                         var newLocation = locationIdsToBeAdded.FirstOrDefault();
                         testPointRecord.LocationId = newLocation;
                         testPointRecord.LastEditedBy = userId;
@@ -93,7 +97,7 @@ namespace Torrador.Healthcare.Spark.Data
                         }
                         if (planeNames.Any())
                         {
-                            var planeNamesData = string.Join(",", samplePlanMasterList.Select(x => x.TestPlanName).ToArray());
+                            var planeNamesData = string.Join(",", planeNames.ToArray());
                             return planeNamesData;
                         }
                     }
