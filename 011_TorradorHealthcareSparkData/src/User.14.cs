@@ -74,7 +74,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Matching is a case-insensitive substring test, and an empty search text matches
                 // every name.
-                string searchkey = pageViewModel.SearchText.ToLower();
+                string searchkey = (pageViewModel.SearchText ?? string.Empty).ToLower();
                 finalResults = users
                                 .Where(x => x.Name.ToLower().IndexOf(searchkey.ToLower()) != -1)
                                 .Select(x => x.Name)
