@@ -81,7 +81,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // Empty search text matches every name at position 0, so the alphabetical
                     // order stays.
-                    var searchkey = pageViewModel.SearchText.ToLower();
+                    var searchkey = (pageViewModel.SearchText ?? string.Empty).ToLower();
                     names = users.Where(x => x.Name.ToLower().Contains(searchkey.ToLower())).Select(x => x.Name).ToList();
                     // Alphabetical order first, so names with the same match position stay
                     // alphabetical.
