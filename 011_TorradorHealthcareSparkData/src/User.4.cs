@@ -18,7 +18,7 @@ namespace Torrador.Healthcare.Spark.Data
                 if (dataContext.UserMaster.Count(expression => expression.DefaultOrganization == organizationId && expression.Status == 1 && expression.CurrentRole == 2) > 0)
                 {
                     var userDetails = dataContext.UserMaster.Where(expression => expression.DefaultOrganization == organizationId && expression.Status == 1 && expression.CurrentRole == 2).OrderBy(expression => expression.UserId);
-                    var user = userDetails.Where(x => x.UserId == 3).FirstOrDefault();
+                    var user = userDetails.FirstOrDefault();
                     if (user != null)
                     {
                         userViewModel.FirstName = user.FirstName;
