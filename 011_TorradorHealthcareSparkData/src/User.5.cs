@@ -24,9 +24,8 @@ namespace Torrador.Healthcare.Spark.Data
                         x.OrganizationId == organizationId);
                     var configuration = orgConfiguration.Select(x => new { x.DateFormat, x.TimezoneName });
                     // Key is the date format and value the time zone name. No configuration rows
-                    // yields a pair with both null; duplicate or null date formats make
-                    // ToDictionary throw.
-                    dictConfiguration = configuration.ToDictionary(item => item.DateFormat, item => item.TimezoneName).FirstOrDefault();
+                    // yields a pair with both null; otherwise the first configuration row is used.
+                    dictConfiguration = configuration.AsEnumerable().Select(item => new KeyValuePair<string, string>(item.DateFormat, item.TimezoneName)).FirstOrDefault();
                 }
                 else
                 {
