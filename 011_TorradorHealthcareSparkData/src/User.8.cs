@@ -72,9 +72,8 @@ namespace Torrador.Healthcare.Spark.Data
                     }
                     currentRoleList.Add(selectedRole);
                     user.OrganizationRoleMaster = currentRoleList;
-                    // The selected role is appended last, so CurrentRole is the selected role only
-                    // when no role from another organization remains in the list.
-                    user.CurrentRole = currentRoleList[0].RoleId;
+                    // CurrentRole is the role selected for the default organization.
+                    user.CurrentRole = (short)roleId;
 
                     user.IsLoginRequired = userVM.IsLoginRequired;
                     user.IsEnableLuminometerPin = userVM.IsEnableLuminometerPin;
