@@ -73,7 +73,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                                             // The unit is written only when it differs, so an
                                             // unchanged version row is not marked modified.
-                                            if (testModeWithTemp.UnitId != location.LocationPreference.TemperatureUnit)
+                                            if (testModeWithTemp != null && testModeWithTemp.UnitId != location.LocationPreference.TemperatureUnit)
                                             {
                                                 testModeWithTemp.UnitId = (int)location.LocationPreference.TemperatureUnit;
                                             }
