@@ -162,7 +162,7 @@ namespace Torrador.Healthcare.Spark.Business
                 foreach (CultureInfo ci in installedCultures)
                 {
                     var trs = new List<string> { ci.Name };
-                    if (trs.FirstOrDefault(stringToCheck => stringToCheck.Contains(lang)) != null)
+                    if (trs.FirstOrDefault(stringToCheck => stringToCheck.Equals(lang, StringComparison.OrdinalIgnoreCase) || (lang.Length > 0 && ci.Parent.Name.Equals(lang, StringComparison.OrdinalIgnoreCase))) != null)
                     {
                         isValid = true;
                         break;
