@@ -1354,8 +1354,7 @@ namespace Torrador.Healthcare.Spark.Business
             // even when the lookup never ran.
             Entities.WorkFlowMaster workFlowDetail = new Entities.WorkFlowMaster();
             CustomParameter customParameter = new CustomParameter();
-            // Starts empty, so after any failure, fault or not, the caller gets an empty list
-            // rather than a fault.
+            // Starts empty; any failure is raised to the caller as a fault.
             List<int> result = new List<int>();
             try
             {
@@ -1373,6 +1372,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (FaultException faultException)
             {
                 string text = faultException.Message;
+                throw;
             }
             catch (Exception exception)
             {
@@ -1385,6 +1385,8 @@ namespace Torrador.Healthcare.Spark.Business
                     ResourceManager resourceManager = new ResourceManager();
                     string exceptionMessageText = resourceManager.GetResourceKeyValue(string.Empty);
                 }
+
+                throw new FaultException(string.IsNullOrEmpty(exceptionMessage) ? Business.Resources.Messages.GetUserId : exceptionMessage);
             }
 
             return result;
@@ -1416,6 +1418,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (FaultException faultException)
             {
                 string text = faultException.Message;
+                throw;
             }
             catch (Exception exception)
             {
@@ -1426,6 +1429,8 @@ namespace Torrador.Healthcare.Spark.Business
                     ResourceManager resourceManager = new ResourceManager();
                     string exceptionMessageText = resourceManager.GetResourceKeyValue(string.Empty);
                 }
+
+                throw new FaultException(string.IsNullOrEmpty(exceptionMessage) ? Business.Resources.Messages.GetUserId : exceptionMessage);
             }
 
             return result;
@@ -1550,6 +1555,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (FaultException faultException)
             {
                 string text = faultException.Message;
+                throw;
             }
             catch (Exception exception)
             {
@@ -1560,6 +1566,8 @@ namespace Torrador.Healthcare.Spark.Business
                     ResourceManager resourceManager = new ResourceManager();
                     string exceptionMessageText = resourceManager.GetResourceKeyValue(string.Empty);
                 }
+
+                throw new FaultException(string.IsNullOrEmpty(exceptionMessage) ? Business.Resources.Messages.GetUserId : exceptionMessage);
             }
 
             return result;
@@ -1594,6 +1602,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (FaultException faultException)
             {
                 string text = faultException.Message;
+                throw;
             }
             catch (Exception exception)
             {
@@ -1604,6 +1613,8 @@ namespace Torrador.Healthcare.Spark.Business
                     ResourceManager resourceManager = new ResourceManager();
                     string exceptionMessageText = resourceManager.GetResourceKeyValue(string.Empty);
                 }
+
+                throw new FaultException(string.IsNullOrEmpty(exceptionMessage) ? Business.Resources.Messages.GetUserId : exceptionMessage);
             }
 
             return result;
