@@ -346,7 +346,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 values.AnalyzerId,
                                 values.OrganizationAdd3,
                                 values.Time,
-                                TimeOfDay = values.Time.Value.TimeOfDay,
+                                TimeOfDay = values.Time.HasValue ? values.Time.Value.TimeOfDay : (TimeSpan?)null,
                                 values.SampleNumber,
                                 ResultValue = Convert.ToString(values.ResultValue),
                                 values.ParameterNameEn,
@@ -446,7 +446,7 @@ namespace Torrador.Healthcare.Spark.Business
             // Groups are ordered newest first by the Time of their earliest row. They are then
             // flattened so the rows of one group stay next to each other.
             resultDetailsWidget.ToList().OrderByDescending(x => x.FirstOrDefault().Time)
-                .ThenByDescending(x => x.FirstOrDefault().Time.Value.TimeOfDay)
+                .ThenByDescending(x => x.FirstOrDefault().Time.HasValue ? x.FirstOrDefault().Time.Value.TimeOfDay : (TimeSpan?)null)
                 .ToList().ForEach(x => result.AddRange(x.ToList()));
             return result;
         }
