@@ -129,9 +129,9 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 case (short)Period.Month:
                     if (!dashboardFilter.StartDate.HasValue
-                        && !dashboardFilter.EndDate.HasValue)
+                        || !dashboardFilter.EndDate.HasValue)
                     {
-                        // With no dates given, the range is the last 24 hours on the local clock,
+                        // Unless both dates are given, the range is the last 24 hours on the local clock,
                         // not the filter time zone.
                         dateRange.Add("startDate", DateTime.Now.AddHours(-24));
                         dateRange.Add("endDate", DateTime.Now);
