@@ -390,7 +390,7 @@ namespace Torrador.Healthcare.Spark.Business
                         TestMethodId = r?.TestTypeId,
                         TestMethodName = (r == null) ? string.Empty : r?.TestType,
                         UnitName = (r == null) ? string.Empty : r?.UnitName
-                    }).OrderBy(x => x.ResultDate)
+                    }).OrderBy(x => x.ReportDate).ThenBy(x => x.ResultDate)
                     .ToList();
         }
 
