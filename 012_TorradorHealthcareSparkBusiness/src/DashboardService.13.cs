@@ -70,7 +70,7 @@ namespace Torrador.Healthcare.Spark.Business
                     dashboardFilter.TestTypeArray = new Dashboard().GetTestTypeIds(dashboardFilter.OrganizationId, dashboardFilter.TestTypeArray, dashboardFilter.UserId, dateRange["startDate"], dateRange["endDate"]);
                     short resultFilter = MapResultFilter(dashboardFilter.ResultFilter);
 
-                    List<KeyValuePair<int, int>> parameterFilter = additionalFilter.ParameterDetail != null
+                    List<KeyValuePair<int, int>> parameterFilter = additionalFilter != null && additionalFilter.ParameterDetail != null
                         ? additionalFilter.ParameterDetail.Select(x => new KeyValuePair<int, int>(x.CategoryId, x.ParameterId)).ToList()
                         : null;
 
@@ -140,9 +140,9 @@ namespace Torrador.Healthcare.Spark.Business
                                 locationHierarchy.Insert(0, 0);
                             }
 
-                            // Only ids in both the selected locations and the hierarchy remain,
-                            // each once.
-                            locationList = locationList.Intersect(locationHierarchy).ToList();
+                            // When a hierarchy is found, only ids in both the selected locations
+                            // and the hierarchy remain, each once.
+                            locationList = locationHierarchy != null ? locationList.Intersect(locationHierarchy).ToList() : locationList;
                         }
 
                         List<ReportDashBoardView> finalTestCollection = new List<ReportDashBoardView>();
@@ -249,14 +249,14 @@ namespace Torrador.Healthcare.Spark.Business
                     });
                 }
 
-                foreach (Task runningTask in tasks)
+                foreach (Task runningTask in tasks.Where(t => t != null))
                 {
                     runningTask.Start();
                 }
 
                 // Waiting keeps exceptions from the task inside this try block, so they reach the
                 // error handling below.
-                Task.WaitAll(tasks);
+                Task.WaitAll(tasks.Where(t => t != null).ToArray());
 
                 PerfLogger.LogToFile(new StackTrace(true).GetFrame(0), DateTime.UtcNow, "Business-GetReportDetailsData - End");
 
