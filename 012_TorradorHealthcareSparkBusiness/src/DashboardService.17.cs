@@ -276,8 +276,11 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (FaultException faultEx)
             {
-                exceptionMessage = faultEx.Message;
                 exceptionMessage = ExceptionManager.LogException(faultEx, workFlow?.OrganizationName, "ReportService.GetReportDetails");
+                if (string.IsNullOrEmpty(exceptionMessage))
+                {
+                    exceptionMessage = faultEx.Message;
+                }
             }
             catch (Exception ex)
             {
