@@ -261,7 +261,7 @@ namespace Torrador.Healthcare.Spark.Business
                     passIntCol = Convert.ToInt16((!d.Retest && d.Result == (int)TestResult.Pass) ? 1 : 0),
                     PassThreshold = d.PassThreshold,
                     Result = d.Result,
-                    ResultDate = (reportType != Common.ReportType.ExpiredMeasurements) ? d.ResultDate.Value : (!d.Retest) ? d.ResultDate.Value : (reportDataSet.Where(r => r.ResultId == d.ResultId && r.MeasurementId == d.OriginalMeasurementId && r.TestPointUniqueId == d.TestPointUniqueId && r.OrganizationId == d.OrganizationId && r.ReTestOrder == 1).FirstOrDefault() != null) ? reportDataSet.Where(r => r.ResultId == d.ResultId && r.MeasurementId == d.OriginalMeasurementId && r.TestPointUniqueId == d.TestPointUniqueId && r.OrganizationId == d.OrganizationId && r.ReTestOrder == 1).FirstOrDefault().ResultDate.Value : d.ResultDate.Value,
+                    ResultDate = (reportType != Common.ReportType.ExpiredMeasurements) ? d.ResultDate : (!d.Retest) ? d.ResultDate : (reportDataSet.Where(r => r.ResultId == d.ResultId && r.MeasurementId == d.OriginalMeasurementId && r.TestPointUniqueId == d.TestPointUniqueId && r.OrganizationId == d.OrganizationId && r.ReTestOrder == 1).FirstOrDefault() != null) ? reportDataSet.Where(r => r.ResultId == d.ResultId && r.MeasurementId == d.OriginalMeasurementId && r.TestPointUniqueId == d.TestPointUniqueId && r.OrganizationId == d.OrganizationId && r.ReTestOrder == 1).FirstOrDefault().ResultDate : d.ResultDate,
                     ResultDateString = CommonFunctions.getDateString(d.ResultDate, dateTimeFormat, d.TimeZoneShortName, d.TimeZoneName == null, orgTimeZoneShortName),
                     ResultId = (long)d.ResultId,
                     ResultValue = d.ResultValue,
@@ -354,7 +354,7 @@ namespace Torrador.Healthcare.Spark.Business
                     resultSet.TestPlanTrend.Add(new TestPlanTrendModel()
                     {
                         TestPlanId = r.Id,
-                        TrendByTestPlan = testPlanIds.Max()
+                        TrendByTestPlan = r.Max
                     });
                 }
             }
@@ -363,9 +363,12 @@ namespace Torrador.Healthcare.Spark.Business
             //// Get the overview details starts
             var orderByDescending = from rd in Ids group rd by new { rd.TestOrder } into grp orderby grp.Key.TestOrder descending select grp;
 
-            // Ids holds only last-round rows of points tested more than once. Max on an empty
-            // grouping throws, so this step needs at least one such row.
-            MaxTestOrder = orderByDescending.Max(t => t.Key.TestOrder);
+            // Ids holds only last-round rows of points tested more than once. When there is no
+            // such row, the round count computed earlier is kept.
+            if (orderByDescending.Any())
+            {
+                MaxTestOrder = orderByDescending.Max(t => t.Key.TestOrder);
+            }
 
             // Ids is replaced here. The overview below counts all faulty results, not only
             // last-round rows.
