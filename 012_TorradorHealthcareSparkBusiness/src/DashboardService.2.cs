@@ -153,7 +153,7 @@ namespace Torrador.Healthcare.Spark.Business
                        FailedCount = x.Count(y => y.Result == failValue),
                        PassedCount = x.Count(y => y.Result == passValue),
                        UndefinedCount = x.Count(y => (y.Result == null || y.Result == 0)),
-                       Id = x.FirstOrDefault().TesterId.Value
+                       Id = x.FirstOrDefault().TesterId.GetValueOrDefault()
                    })
                   .OrderByDescending(x => x.FailedPercentage)
                   .ThenByDescending(x => x.CautionPercentage)
