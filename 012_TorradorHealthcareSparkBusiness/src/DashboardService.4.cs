@@ -181,12 +181,12 @@ namespace Torrador.Healthcare.Spark.Business
                     timePeriodString = timePeriodString.Replace("/", "-");
                 }
             }
-            else if (DateDiff > 32 && DateDiff <= 92)
+            else if (DateDiff >= 32 && DateDiff <= 92)
             {
                 timePeriodString = startDate.ToString("MMM", culture) + " " + startDate.ToString("dd", culture) + "-" + endDate.ToString("dd", culture);
 
             }
-            else if (DateDiff > 93 && DateDiff <= 365)
+            else if (DateDiff >= 93 && DateDiff <= 365)
             {
                 timePeriodString = startDate.ToString("MMMM", culture);
             }
