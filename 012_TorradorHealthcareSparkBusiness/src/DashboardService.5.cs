@@ -187,6 +187,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 // Union drops duplicates, so a row object picked by both lists
                                 // appears once.
                                 filteredDataforFinalTest = filteredDataforFinalTest.Union(rnewfilteredData).ToList();
+                                filteredDataforFinalTest.Remove(null);
                             }
                         }
 
@@ -321,7 +322,7 @@ namespace Torrador.Healthcare.Spark.Business
                     {
                         // Retest selection works like this. First test only keeps Retest false,
                         // retest only keeps true, and both keep either. None of the three keeps
-                        // false here, while firstTestList above keeps either. FailedCount and
+                        // either here, as firstTestList above does. FailedCount and
                         // TotalTest repeat the same choice inside each group. Example: a group
                         // holding a failed first test, a passed first test and a failed retest
                         // gives 1 of 2 with first test only, and 2 of 3 with no checkbox.
@@ -332,7 +333,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 ((additionalFilter.IncludeFirstTest && additionalFilter.IncludeOnlyRTestFilter == false && x.Retest == false) ||
                                                     (additionalFilter.IncludeFirstTest == false && additionalFilter.IncludeOnlyRTestFilter && x.Retest == true) ||
                                                     (additionalFilter.IncludeOnlyRTestFilter && additionalFilter.IncludeFirstTest && (x.Retest == true || x.Retest == false)) ||
-                                                    (additionalFilter.IncludeOnlyRTestFilter == false && additionalFilter.IncludeFirstTest == false && additionalFilter.IncludeOnlyFinalTest == false && x.Retest == false))
+                                                    (additionalFilter.IncludeOnlyRTestFilter == false && additionalFilter.IncludeFirstTest == false && additionalFilter.IncludeOnlyFinalTest == false && (x.Retest == true || x.Retest == false)))
                                 &&
                                 (additionalFilter.LocationId != null && x.LocationId.HasValue && locationList.Contains(x.LocationId.Value) || additionalFilter.LocationId == null)
                                 &&
