@@ -109,7 +109,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 // DayOfWeek counts Sunday as 0, so this steps back to the Monday of the end date's
                 // week. For example, end Wed 10th (value 3) gives Mon 8th.
-                DateTime currentStartDate = endDate.AddDays(-(int)(endDate.DayOfWeek) + 1);
+                DateTime currentStartDate = endDate.AddDays(-(((int)(endDate.DayOfWeek) + 6) % 7));
                 DateTime currentEndDate = endDate.AddHours(24).AddSeconds(-1);
 
                 DateTime prevStartDate = startDate;
@@ -420,9 +420,10 @@ namespace Torrador.Healthcare.Spark.Business
                 var filters = reportService.GetFavoriteReportData(messageDetails, language, timezoneName, reportId);
 
                 var result = new Torrador.Healthcare.Spark.Data.Dashboard().GetDashboardView(filters.OrganizationId, filters.FromDate, filters.ToDate, filters.TestMethodId, filters.SamplePlanId,
-                        null, null, filters.TestersId).DashBoardView.Where(x => x.Result != 0).ToList().Where(x => (filters.ResultCategory == 2 && !x.Retest)
-                                                            || (filters.ResultCategory == 3 && !x.Retest && x.Result.Value == 1)
-                                                            || (filters.MappedLocations == null || filters.MappedLocations.Any(y => y.LocationId == x.LocationId))).ToList();
+                        null, null, filters.TestersId).DashBoardView.Where(x => x.Result != 0).ToList().Where(x => ((filters.ResultCategory != 2 && filters.ResultCategory != 3)
+                                                            || (filters.ResultCategory == 2 && !x.Retest)
+                                                            || (filters.ResultCategory == 3 && !x.Retest && x.Result == 1))
+                                                            && (filters.MappedLocations == null || filters.MappedLocations.Any(y => y.LocationId == x.LocationId))).ToList();
 
                 DownloadDataModel downloadData = null;
                 foreach (var obj in result)
