@@ -150,7 +150,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                             // ZeroValue is removed before the hierarchy lookup and put back at the
                             // head, so the intersection below keeps ZeroValue rows.
-                            List<int> globalFilterLocationList = new Locations().GetLocationHierarchy(dashboardFilter.OrganizationId, dashboardFilter.LocationPlantArray.Where(x => x != Constants.ZeroValue).ToArray());
+                            List<int> globalFilterLocationList = new Locations().GetLocationHierarchy(dashboardFilter.OrganizationId, dashboardFilter.LocationPlantArray.Where(x => x != Constants.ZeroValue).ToArray()) ?? new List<int>();
                             if (globalFilterLocationList != null)
                             {
                                 globalFilterLocationList.Insert(0, Constants.ZeroValue);
