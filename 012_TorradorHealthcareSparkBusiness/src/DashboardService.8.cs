@@ -88,7 +88,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 y.Count(z => z.Result == Convert.ToInt32(R12Status.Pass)) / (double)y.Count() * 100,
                             TrendByTestPlan = slicedResultCollection == null
                                 ? (short)0
-                                : Convert.ToInt16(this.CalculateTrendForReport(slicedResultCollection.Where(x => x.Value.TestPlanId == y.Key).ToList()))
+                                : Convert.ToInt16(this.CalculateTrendForReport(slicedResultCollection.Where(x => x.Value.TestPlanId == 1 && x.Value.LocationId == y.Key).ToList()))
                         }).ToList();
 
                     // Collating two resultsets so that single resultset contains data for TestPlan and TestPlan By Location 
@@ -112,7 +112,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 y.Count(z => z.Result == Convert.ToInt32(R12Status.Pass)) / (double)y.Count() * 100,
                             TrendByTestPlan = slicedResultCollection == null
                                 ? (short)0
-                                : Convert.ToInt16(this.CalculateTrendForReport(slicedResultCollection.Where(x => x.Value.TestPlanId == y.Key).ToList()))
+                                : Convert.ToInt16(this.CalculateTrendForReport(slicedResultCollection.Where(x => x.Value.TestPlanId == 1 && x.Value.LocationId == y.Key).ToList()))
                         }).ToList();
 
                     // Collating two resultsets so that single resultset contains data for TestPlan and TestPlan By Location 
