@@ -159,9 +159,9 @@ namespace Torrador.Healthcare.Spark.Business
 
             testGridDetails.GridData = new List<SamplePlanDetailsGridItem>();
             // Order the groups by their earliest result date, newest group first.
-            // LastResultDate.Value throws if a group's earliest row has no date.
+            // Groups whose earliest row has no date sort last.
             groupedData.OrderByDescending(x => x.FirstOrDefault().LastResultDate).ThenByDescending(
-                    x => x.FirstOrDefault().LastResultDate.Value.TimeOfDay).ToList()
+                    x => x.FirstOrDefault().LastResultDate?.TimeOfDay).ToList()
                 .ForEach(x =>
                 {
                     // Each group is sorted oldest first, so List.Reverse in place puts the latest
