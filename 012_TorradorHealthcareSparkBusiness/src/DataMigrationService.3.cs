@@ -60,7 +60,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 importData.ForEach(x =>
                 {
-                    testResults = new List<KeyValuePair<AdhocTestPointResult, AdhocTestPointResult>>();
+                    testResults = testResults ?? new List<KeyValuePair<AdhocTestPointResult, AdhocTestPointResult>>();
                     // Cleared per row so a row without a retest never carries the previous row's
                     // retest.
                     retest = null;
@@ -268,7 +268,7 @@ namespace Torrador.Healthcare.Spark.Business
                         LocationVersion = 1,
                         DeviceId = "",
                         OpenedBy = UserId,
-                        OpenedDate = TimeZoneInfo.ConvertTimeToUtc(importData.Min(x => x.ResultDate.Value), UserTimeZone),
+                        OpenedDate = importData.Any(x => x.ResultDate.HasValue) ? TimeZoneInfo.ConvertTimeToUtc(importData.Where(x => x.ResultDate.HasValue).Min(x => x.ResultDate.Value), UserTimeZone) : DateTime.UtcNow,
                         OrganizationId = OrganizationId,
                         Status = (short)AdhocTestPlanResultStatus.Completed,
                         TestPlanId = (int) ClientTestPlanType.AdhocFakeTestPlanId,
