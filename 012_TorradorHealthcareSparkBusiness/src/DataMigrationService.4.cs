@@ -76,6 +76,10 @@ namespace Torrador.Healthcare.Spark.Business
                     //Resetting location
                     locDesc = GetChildLocationDesc(x.Location1, x.Location2, x.Location3, x.Location4, x.Location5);
                     resultLocation = OrgLocations.Where(d => d.Description == locDesc).FirstOrDefault();
+                    if (resultLocation == null)
+                    {
+                        return;
+                    }
 
                     retest = null;
 
@@ -150,7 +154,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                     // Returning from the lambda skips only this row, like continue. Skipped rows
                     // add no log entry and are not counted.
-                    if (sampleTestPointList == null || sampleTestPointList.Count == 0)
+                    if (sampleTestPointList == null || sampleTestPointList.Count == 0 || testPlan == null || !x.ResultDate.HasValue)
                     {
                         return;
                     }
