@@ -148,15 +148,14 @@ namespace Torrador.Healthcare.Spark.Business
                     Dictionary<string, List<string>> locationDictionaryToCheckWith = new Dictionary<string, List<string>>();
                     foreach (var li in newChildLocation1)
                     {
-                        // The level-1 parent is matched by exact, case-sensitive name here, so a
-                        // row whose parent differs from the stored name only in case finds no
-                        // parent and adds nothing.
-                        foreach (var item in this.OrgLocations.Where(x => x.Level == 1 && x.LocationName == li.ParentLocation).ToList())
+                        // The level-1 parent is matched by name ignoring case here, as in the
+                        // level-1 step above.
+                        foreach (var item in this.OrgLocations.Where(x => x.Level == 1 && string.Equals(x.LocationName, li.ParentLocation, StringComparison.OrdinalIgnoreCase)).ToList())
                         {
                             var partentLocationName = this.OrgLocations.Where(x => x.LocationId == item.LocationId)
                                  .FirstOrDefault().LocationName;
 
-                            if (li.ParentLocation == partentLocationName)
+                            if (string.Equals(li.ParentLocation, partentLocationName, StringComparison.OrdinalIgnoreCase))
                             {
                                 var locTo = new LocationMaster
                                 {
@@ -253,7 +252,7 @@ namespace Torrador.Healthcare.Spark.Business
                             {
                                 var partentLocationName = this.OrgLocations.Where(x => x.LocationId == item.ParentLocationId)
                                     .FirstOrDefault().LocationName;
-                                if (li.ParentLocation == partentLocationName)
+                                if (string.Equals(li.ParentLocation, partentLocationName, StringComparison.OrdinalIgnoreCase))
                                 {
                                     var locTo = new Torrador.Healthcare.Spark.Entities.LocationMaster
                                     {
@@ -339,7 +338,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 {
                                     var partentLocationName = this.OrgLocations.Where(x => x.LocationId == child2Loc.ParentLocationId)
                                     .FirstOrDefault().LocationName;
-                                    if (li.ParentLocation == partentLocationName)
+                                    if (string.Equals(li.ParentLocation, partentLocationName, StringComparison.OrdinalIgnoreCase))
                                     {
                                         var locTo = new Torrador.Healthcare.Spark.Entities.LocationMaster
                                         {
@@ -426,7 +425,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 // parent id.
                                 parentLocs.Add(item.ParentLocationId.Value);
 
-                                if (li.ChildLocation2 == parentLoc.LocationName)
+                                if (li.ChildLocation2 == parentLoc.LocationName && li.ChildLocation == this.OrgLocations.Where(x => x.LocationId == parentLoc.ParentLocationId).FirstOrDefault().LocationName)
                                 {
 
                                     // The level-1 name for a level-5 row is read from the first
@@ -438,7 +437,7 @@ namespace Torrador.Healthcare.Spark.Business
                                     var partentLocationName = this.OrgLocations.Where(x => finalPlantID.Contains(x.LocationId))
                                        .FirstOrDefault().LocationName;
                                     parentLocs.Clear();
-                                    if (li.ParentLocation == partentLocationName)
+                                    if (string.Equals(li.ParentLocation, partentLocationName, StringComparison.OrdinalIgnoreCase))
                                     {
                                         var locTo = new Torrador.Healthcare.Spark.Entities.LocationMaster
                                         {
