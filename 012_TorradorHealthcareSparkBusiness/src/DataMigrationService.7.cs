@@ -181,7 +181,7 @@ namespace Torrador.Healthcare.Spark.Business
                 locationList.Where(x => x.LocationName.ToLower() == importDataItem.Location1.ToLower() && x.Level == 1).ToList()
                     .ForEach(x =>
                     {
-                        if (importDataItem.Location1.ToLower() == locationList.FirstOrDefault(y => y.LocationId == x.ParentLocationId).LocationName.ToLower())
+                        if (importDataItem.Location1.ToLower() == x.LocationName.ToLower())
                         {
                             locationId = x.LocationId;
                         }
