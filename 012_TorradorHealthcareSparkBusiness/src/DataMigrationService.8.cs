@@ -121,8 +121,8 @@ namespace Torrador.Healthcare.Spark.Business
                 {
                     locationList.Where(x => x.LocationName.ToLower() == importDataItem.Location1.ToLower() && x.Level == 1).ToList().ForEach(x =>
                     {
-                        // Check parent
-                        if (importDataItem.Location1.ToLower() == locationList.FirstOrDefault(y => y.LocationId == x.ParentLocationId).LocationName.ToLower())
+                        // A root location has no parent
+                        if (locationList.FirstOrDefault(y => y.LocationId == x.ParentLocationId) == null)
                         {
                             locationId = x.LocationId;
                         }
@@ -347,7 +347,7 @@ namespace Torrador.Healthcare.Spark.Business
             List<string> excelColumns = new List<string>();
 
             // File stream that holds our excel data
-            FileStream s = new FileStream(filePath, FileMode.OpenOrCreate);
+            FileStream s = new FileStream(filePath, FileMode.Create);
             s.Write(fileData, 0, fileData.Length);
             s.Close();
             // s.Name is still readable after Close and gives the full path. HDR=YES makes the
