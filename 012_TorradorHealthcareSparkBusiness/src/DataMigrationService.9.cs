@@ -204,7 +204,10 @@ namespace Torrador.Healthcare.Spark.Business
                 }
             }
 
-            NG3Data.SamplePlans.RemoveAll(x => logContainer.Any(y => y.FileType == Messages.DataMigration_TestResult && y.RowNo.HasValue ? y.RowNo.Value == x.Row : false));
+            if (NG3Data.TestPointResult != null)
+            {
+                NG3Data.TestPointResult.RemoveAll(x => logContainer.Any(y => y.FileType == Messages.DataMigration_TestResult && y.RowNo.HasValue ? y.RowNo.Value == x.Row : false));
+            }
 
             return logContainer;
         }
