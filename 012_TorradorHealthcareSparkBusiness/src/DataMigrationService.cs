@@ -350,6 +350,9 @@ namespace Torrador.Healthcare.Spark.Business
                 }
                 else
                 {
+                    uxlTestMethodId = 0;
+                    aqtTestMethodId = 0;
+                    aqfTestMethodId = 0;
                     testMethods = dalTestMethod.GetTestMethodByParentLocationName(this.OrganizationId, location);
 
                     if (testMethods != null && testMethods.Count > 0)
@@ -357,7 +360,7 @@ namespace Torrador.Healthcare.Spark.Business
                         testMethods.ForEach(tm =>
                         {
                             // ShortName is compared case-sensitively and exactly. A method named
-                            // differently leaves its id at the value it already had.
+                            // differently leaves its id at 0.
                             if (tm.ShortName == "UXL100")
                             {
                                 uxlTestMethodId = (short)tm.TestMethodId;
