@@ -1099,17 +1099,17 @@ namespace Torrador.Healthcare.Spark.Business
 
                             foreach (string location1 in firstLevelLocations)
                             {
-                                if (!StringContainSpecialCharacter(location1))
+                                if (StringContainSpecialCharacter(location1))
+                                {
+                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.StringContainSpecialCharacter_String + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
+                                }
+                                else if (location1.Length <= 50)
                                 {
                                     logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.NewPlantImport_DataAlreadyPresent + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
                                 }
-                                else if (location1.Length > 50)
-                                {
-                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.Facility_namesLength_Text + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
-                                }
                                 else
                                 {
-                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.StringContainSpecialCharacter_String + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
+                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.Facility_namesLength_Text + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
                                 }
 
 
@@ -1274,7 +1274,7 @@ namespace Torrador.Healthcare.Spark.Business
                             {
                                 if (StringContainSpecialCharacter(location1))
                                 {
-                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.NewPlantImport_DataAlreadyPresent + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
+                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.StringContainSpecialCharacter_String + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
                                 }
                                 else if (!firstLevelMappedLocations.Contains(location1))
                                 {
@@ -1282,7 +1282,7 @@ namespace Torrador.Healthcare.Spark.Business
                                 }
                                 else if (location1.Length <= 50)
                                 {
-                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.StringContainSpecialCharacter_String + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
+                                    logMessageOut_.Add(new ImportLogContainer() { Description = "'" + location1 + " " + Messages.NewPlantImport_DataAlreadyPresent + " " + Messages.NewPlantImport_TestResultFile, IsFatal = false });
                                 }
                                 else
                                 {
