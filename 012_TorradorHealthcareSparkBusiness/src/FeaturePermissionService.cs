@@ -149,7 +149,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // the reply message. That includes "Role detail not found" and an OrganizationId
                 // without a value, whose Value throws. An empty result falls back to the resource
                 // message.
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.GetFeaturePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.GetFeaturePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -288,7 +288,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.GetFeaturePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.GetFeaturePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -380,7 +380,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.UpdatePermissionForRole");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.UpdatePermissionForRole");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -496,7 +496,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.GetFeaturePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.GetFeaturePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -628,7 +628,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.GetFeaturePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.GetFeaturePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -728,7 +728,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.UpdatePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.UpdatePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -850,7 +850,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.UpdatePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.UpdatePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -916,7 +916,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.GetFeaturePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.GetFeaturePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -999,7 +999,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.GetFeaturePermissions");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.GetFeaturePermissions");
                 if (string.IsNullOrEmpty(exception))
                 {
                     exception = Messages.FeaturePermission_GetFeaturePermission;
@@ -1053,7 +1053,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exception = ExceptionManager.LogException(ex, workFlow.OrganizationName, "FeaturePermissionService.GetApplicationInstallationDate");
+                exception = ExceptionManager.LogException(ex, workFlow != null ? workFlow.OrganizationName : null, "FeaturePermissionService.GetApplicationInstallationDate");
                 if (string.IsNullOrEmpty(exception))
                 {
                     // Falls back to the generic message rather than the feature permission one
