@@ -39,7 +39,8 @@ namespace Torrador.Healthcare.Spark.Business
             password = EncryptionHelper.Decrypt(password);
             
             // The context binds with the caller's own credentials, not a separate account.
-            PrincipalContext principalContext = new PrincipalContext(ContextType.Domain, domain, userName, password);
+            using (PrincipalContext principalContext = new PrincipalContext(ContextType.Domain, domain, userName, password))
+            {
             bool authenticated = false;
             // Valid credentials are not enough on their own. The account must also be found as a
             // user by SamAccountName.
@@ -58,6 +59,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
 
             return authenticated;
+            }
         }
     }
 }
