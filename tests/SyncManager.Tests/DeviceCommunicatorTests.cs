@@ -55,6 +55,17 @@ namespace SyncManager.Tests
         }
 
         [Fact]
+        public async Task MessagesSharingAReadAreEachReturnedAndAClosedConnectionEndsTheRead()
+        {
+            // Two replies arrive in one write, then the device closes in the middle of a third.
+            this.WriteFromDevice("{\"StatusCode\":200}#END#{\"StatusCode\":627}#END#{\"Sta");
+            this.device.Close();
+            var replies = Task.Run(() => new[] { this.communicator.ReceiveResponseFromClient(true), this.communicator.ReceiveResponseFromClient(true), this.communicator.ReceiveResponseFromClient(true) });
+            Assert.Same(replies, await Task.WhenAny(replies, Task.Delay(10000)));
+            Assert.Equal(new[] { "{\"StatusCode\":200}", "{\"StatusCode\":627}", "{\"Sta" }, await replies);
+        }
+
+        [Fact]
         public void BinaryDataGoesOutAfterItsLengthAndWithoutEndMarker()
         {
             byte[] firmware = new byte[1000];

@@ -95,6 +95,7 @@ namespace SyncManager.Tests
             try
             {
                 await planned.ConnectTo(38399);
+                Assert.Equal("Main Plant", (string)planned.All("ApplicationDataRequest").Single()["ApplicationData"]["LMPlantMapping"].Single()["LocationName"]);
                 var plan = planned.All("MasterDataRequest").Single()["MasterData"]["SamplePlans"].Single(p => (string)p["TestPlanName"] == "Kitchen");
                 var limits = plan["TestPoints"].ToDictionary(p => (string)p["TestPointName"], p => p["TestInfo"].Single());
                 Assert.Equal(new[] { "Drain 150 300", "Door 50 200" }, limits.Select(p => p.Key + " " + (decimal)p.Value["PassThreshold"] + " " + (decimal)p.Value["FailThreshold"]));
