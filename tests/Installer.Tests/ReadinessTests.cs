@@ -34,5 +34,18 @@ namespace Installer.Tests
             Assert.Equal("A restart of the computer is pending.", restart.ErrorMessage);
             Assert.Equal(new List<string> { "PendingFileRenameOperations" }, restart.Data);
         }
+
+        [Fact]
+        public void SparkAnalyzerChecksThePortsOnAHostWithOneAddress()
+        {
+            // The test machine's host name resolves to the one address 127.0.0.1.
+            Torrador.Healthcare.Spark.Model.Installer.Instance.PreferedLocale = "en-US";
+            IAnalyzer analyzer = new AnalyzerFactory().CreateAnalyzer(AnalyzerType.Spark);
+
+            ResultStatus iis = analyzer.ValidateIISPortAvailability();
+            Assert.True(iis.IsSuccess, iis.ErrorMessage);
+            ResultStatus sql = analyzer.ValidateSQLPorts();
+            Assert.True(sql.IsSuccess, sql.ErrorMessage);
+        }
     }
 }
