@@ -478,9 +478,9 @@ namespace Torrador.Healthcare.Spark.Business
                                         }
                                     }
 
-                                    // Unlike the gate above, with neither flag and no final test,
-                                    // only non-retest rows are kept here.
-                                    if ((additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyRTestFilter && !x.Retest) || (!additionalFilter.IncludeFirstTest && additionalFilter.IncludeOnlyRTestFilter && x.Retest) || (additionalFilter.IncludeOnlyRTestFilter && additionalFilter.IncludeFirstTest) || (!additionalFilter.IncludeOnlyRTestFilter && !additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyFinalTest && !x.Retest))
+                                    // As in the gate above, with neither flag and no final test,
+                                    // every row is kept here.
+                                    if ((additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyRTestFilter && !x.Retest) || (!additionalFilter.IncludeFirstTest && additionalFilter.IncludeOnlyRTestFilter && x.Retest) || (additionalFilter.IncludeOnlyRTestFilter && additionalFilter.IncludeFirstTest) || (!additionalFilter.IncludeOnlyRTestFilter && !additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyFinalTest))
                                     {
                                         if (additionalFilter.LocationId != null)
                                         {
