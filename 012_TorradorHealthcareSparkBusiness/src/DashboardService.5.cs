@@ -256,7 +256,7 @@ namespace Torrador.Healthcare.Spark.Business
                                                                     TotalTest = filteredDataforFinalTest.Count(y => y.TestPointName == x.TestPointName && y.TestMethodName == x.TestMethodName && y.LevelOneLocationName == x.LevelOneLocationName),
                                                                     TestPointId = x.TestPointUniqueId,
                                                                     TestPointName = x.TestPointName,
-                                                                    Id = x.TesterId.Value,
+                                                                    Id = x.TesterId.GetValueOrDefault(),
                                                                     TestTypeName = x.TestMethodName,
                                                                     HierarchicalLocationName = x.HierarchicalLocationName,
                                                                     SpNames = x.TestPlanName.Split('#').ToList(),
@@ -272,8 +272,8 @@ namespace Torrador.Healthcare.Spark.Business
                         {
                             // Grouping here is by test point name and method only, so results from
                             // all locations of one point merge. ResultId, tester, location and
-                            // names come from the group's first row, and that row must have a
-                            // TesterId, since .Value throws on null.
+                            // names come from the group's first row; a row without a TesterId
+                            // gives 0.
                             finalTopFailuresModelListWithTopFilterCondition = filteredDataforFinalTest
                                 .GroupBy(y => new { y.TestPointName, y.TestMethodName })
                                 .AsParallel()
@@ -285,7 +285,7 @@ namespace Torrador.Healthcare.Spark.Business
                                                                     TotalTest = x.Count(),
                                                                     TestPointId = x.FirstOrDefault().TestPointUniqueId,
                                                                     TestPointName = x.FirstOrDefault().TestPointName,
-                                                                    Id = x.FirstOrDefault().TesterId.Value,
+                                                                    Id = x.FirstOrDefault().TesterId.GetValueOrDefault(),
                                                                     TestTypeName = x.FirstOrDefault().TestMethodName,
                                                                     HierarchicalLocationName = x.FirstOrDefault().HierarchicalLocationName,
                                                                     SpNames = x.Select(y => y.TestPlanName).Distinct().OrderBy(y => y).ToList(),
@@ -351,7 +351,7 @@ namespace Torrador.Healthcare.Spark.Business
                                             ((additionalFilter.IncludeOnlyRTestFilter && !additionalFilter.IncludeFirstTest) ? y.Retest == true : (y.Retest == true || y.Retest == false)) : y.Retest == false)),
                                         TestPointId = x.FirstOrDefault().TestPointUniqueId,
                                         TestPointName = x.FirstOrDefault().TestPointName,
-                                        Id = x.FirstOrDefault().TesterId.Value,
+                                        Id = x.FirstOrDefault().TesterId.GetValueOrDefault(),
                                         TestTypeName = x.FirstOrDefault().TestMethodName,
                                         HierarchicalLocationName = x.FirstOrDefault().HierarchicalLocationName,
                                         SpNames = x.Select(y => y.TestPlanName).Distinct().OrderBy(y => y).ToList(),
@@ -412,7 +412,7 @@ namespace Torrador.Healthcare.Spark.Business
                                     TotalTest = x.Count(),
                                     TestPointId = x.FirstOrDefault().TestPointUniqueId,
                                     TestPointName = x.FirstOrDefault().TestPointName,
-                                    Id = x.FirstOrDefault().TesterId.Value,
+                                    Id = x.FirstOrDefault().TesterId.GetValueOrDefault(),
                                     TestTypeName = x.FirstOrDefault().TestMethodName,
                                     HierarchicalLocationName = x.FirstOrDefault().HierarchicalLocationName,
                                     SpNames = x.Select(y => y.TestPlanName).Distinct().OrderBy(y => y).ToList(),
