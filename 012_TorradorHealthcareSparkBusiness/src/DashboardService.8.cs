@@ -283,7 +283,7 @@ namespace Torrador.Healthcare.Spark.Business
             List<SparkReportModel> orderedReportModel = new List<SparkReportModel>();
             // Groups are ordered newest first by their earliest row. Each group is then reversed,
             // so within a group the latest retest comes first.
-            reportingResult.OrderByDescending(x => x.FirstOrDefault().ResultDate).ThenByDescending(x => x.FirstOrDefault().ResultDate.Value.TimeOfDay).ToList().ForEach(x =>
+            reportingResult.OrderByDescending(x => x.FirstOrDefault().ResultDate).ThenByDescending(x => x.FirstOrDefault().ResultDate?.TimeOfDay).ToList().ForEach(x =>
             {
                 x.Reverse();
                 orderedReportModel.AddRange(x);
