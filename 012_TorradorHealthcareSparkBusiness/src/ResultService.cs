@@ -638,7 +638,7 @@ namespace Torrador.Healthcare.Spark.Business
                         ThresholdType = x.ThresholdType,
                         MinRange = x.MinRange,
                         MaxRange = x.MaxRange
-                    }).GroupBy(x => x.UniqueId).Select(x => x.ToList().OrderBy(y => y.ResultDate).ToList()).OrderByDescending(x => x.FirstOrDefault().ResultDate).ThenByDescending(x => x.FirstOrDefault().ResultDate.Value.TimeOfDay).ToList();
+                    }).GroupBy(x => x.UniqueId).Select(x => x.ToList().OrderBy(y => y.ResultDate).ToList()).OrderByDescending(x => x.FirstOrDefault().ResultDate).ThenByDescending(x => x.FirstOrDefault().ResultDate?.TimeOfDay).ToList();
 
                 List<AModel.SearchResultModel> resultModel = new List<AModel.SearchResultModel>();
                 searchResult.ForEach(x => { x.Reverse(); resultModel.AddRange(x); });
