@@ -171,7 +171,7 @@ namespace Torrador.Healthcare.Spark.Business
                     mappingModel.MDBFileMapping.FileName = fileName;
                     // The whole uploaded byte array is written to the .mdb file; only its name is
                     // returned, and no columns are read from it.
-                    System.IO.FileStream fs = new System.IO.FileStream(fileLocation, System.IO.FileMode.OpenOrCreate);
+                    System.IO.FileStream fs = new System.IO.FileStream(fileLocation, System.IO.FileMode.Create);
                     fs.Write(fileData.mdbFileData, 0, fileData.mdbFileData.Length);
                     fs.Close();
                 }
