@@ -69,9 +69,12 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (FaultException ex)
             {
-                validatingMessage = ex.Message;
                 #region Insert in LogTable
                 validatingMessage = ExceptionManager.LogException(ex, organizationName, "DashboardService.GetSamplePlantNameList");
+                if (string.IsNullOrEmpty(validatingMessage))
+                {
+                    validatingMessage = ex.Message;
+                }
                 #endregion
             }
             catch (Exception ex)
@@ -127,9 +130,12 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (FaultException ex)
             {
-                validatingMessage = ex.Message;
                 #region Insert in LogTable
                 validatingMessage = ExceptionManager.LogException(ex, organizationName, "DashboardService.GetSamplePlantNameList");
+                if (string.IsNullOrEmpty(validatingMessage))
+                {
+                    validatingMessage = ex.Message;
+                }
                 #endregion
             }
             catch (Exception ex)
