@@ -264,9 +264,13 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (FaultException ex)
             {
-                errorMessage = ex.Message;
-                // The logged message replaces the fault text returned to the caller.
+                // The logged message replaces the fault text returned to the caller, unless it is
+                // empty.
                 errorMessage = ExceptionManager.LogException(ex, workFlowDetail?.OrganizationName, "DashboardService.GetReportDetailsData");
+                if (string.IsNullOrEmpty(errorMessage))
+                {
+                    errorMessage = ex.Message;
+                }
             }
             catch (Exception ex)
             {
