@@ -381,9 +381,12 @@ namespace Torrador.Healthcare.Spark.Business
             #region catch
             catch (FaultException exep)
             {
-                message = exep.Message;
-                // The logged message replaces the exception text.
+                // The logged message replaces the exception text, unless it is empty.
                 message = ExceptionManager.LogException(exep, workflow != null ? workflow.OrganizationName : string.Empty, "DashboardService.GetReportDashboardData");
+                if (string.IsNullOrEmpty(message))
+                {
+                    message = exep.Message;
+                }
             }
             catch (Exception ex)
             {
