@@ -408,8 +408,8 @@ namespace Torrador.Healthcare.Spark.Business
                 if (workflow == null)
                 {
                     statusCode = (short)StatusCodes.Error_InvalidWorkFlowId;
-                    // This is thrown inside the try, so the catch below logs it. If the logger
-                    // returns a message, the caller gets it with Error_InvalidWorkFlowId.
+                    // This is thrown inside the try, so the catch below logs it. The caller gets
+                    // the logged message, else this text, with Error_InvalidWorkFlowId.
                     throw new FaultException("Provided workflow id not exist.");
                 }
 
@@ -466,9 +466,12 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (FaultException faultException)
             {
-                // Unlike the general catch, an empty logged message gets no fallback here. In that
-                // case no fault is raised and the list built so far is returned.
+                // An empty logged message falls back to the fault's own text.
                 msg = ExceptionManager.LogException(faultException, workflow?.OrganizationName, "ReportService.GetFavoriteReportData");
+                if (string.IsNullOrEmpty(msg))
+                {
+                    msg = faultException.Message;
+                }
             }
             catch (Exception exp)
             {
