@@ -69,6 +69,16 @@ namespace Business.Tests
             Assert.False(locations.isValidPlantName(message, "en-US", 0, SeededPlantName));
         }
 
+        [Fact]
+        public void TestTypeIdsOfAnUnknownWorkflowAreAFault()
+        {
+            // The variables page reads the ids with a workflow the services no longer know (an ended session).
+            var message = new MessageDetail { Type = "EstablishConnection", Source = Guid.NewGuid().ToString(), Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+
+            var fault = Assert.ThrowsAny<CommunicationException>(() => ServiceHelper.GetServiceChannel<ICustomParameterService>().GetAllTestMethodIds(message, "en-US"));
+            Assert.Contains("workflow id not exist", fault.Message);
+        }
+
         /// <summary>
         /// Logs on as the web app does: a new workflow from IEstablishConnection, then
         /// IUserAuthentication with the encrypted password.
