@@ -132,14 +132,14 @@ namespace Torrador.Healthcare.Spark.Data
                                 {
                                     // InvariantCulture makes a string such as "12.5" parse as
                                     // twelve and a half, whatever the server culture.
-                                    passValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
-                                    failValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                                    passValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                                    failValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                                     if (testPointViewModel.SelectedTestTypePassThresholdMaxValues != null && testPointViewModel.SelectedTestTypeFailThresholdMinValues != null)
                                     {
                                         if (testPointViewModel.SelectedTestTypePassThresholdMaxValues.ContainsKey(testType.ToString()) && testPointViewModel.SelectedTestTypeFailThresholdMinValues.ContainsKey(testType.ToString()))
                                         {
-                                            passThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
-                                            failThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                                            passThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                                            failThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                     }
                                 }
@@ -294,14 +294,14 @@ namespace Torrador.Healthcare.Spark.Data
                             {
                                 if ((testPointViewModel.SelectedTestTypePassValues.Keys.Where(x => x == testType.ToString() && testPointViewModel.SelectedTestTypePassValues[testType.ToString()] != null && testPointViewModel.SelectedTestTypeFailValues[testType.ToString()] != null).ToList()).Count > 0)
                                 {
-                                    passValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
-                                    failValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                                    passValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                                    failValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                                     if (testPointViewModel.SelectedTestTypePassThresholdMaxValues != null && testPointViewModel.SelectedTestTypeFailThresholdMinValues != null)
                                     {
                                         if (testPointViewModel.SelectedTestTypePassThresholdMaxValues.ContainsKey(testType.ToString()) && testPointViewModel.SelectedTestTypeFailThresholdMinValues.ContainsKey(testType.ToString()))
                                         {
-                                            passThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
-                                            failThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                                            passThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                                            failThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                     }
                                 }
@@ -519,14 +519,14 @@ namespace Torrador.Healthcare.Spark.Data
                                         {
                                             if ((testPointViewModel.SelectedTestTypePassValues.Keys.Where(x => x == testType.ToString() && testPointViewModel.SelectedTestTypePassValues[testType.ToString()] != null && testPointViewModel.SelectedTestTypeFailValues[testType.ToString()] != null).ToList()).Count > 0)
                                             {
-                                                passValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
-                                                failValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                                                passValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                                                failValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                                                 if (testPointViewModel.SelectedTestTypePassThresholdMaxValues != null && testPointViewModel.SelectedTestTypeFailThresholdMinValues != null)
                                                 {
                                                     if (testPointViewModel.SelectedTestTypePassThresholdMaxValues.ContainsKey(testType.ToString()) && testPointViewModel.SelectedTestTypeFailThresholdMinValues.ContainsKey(testType.ToString()))
                                                     {
-                                                        passThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
-                                                        failThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                                                        passThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+                                                        failThresholdValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()]?.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                                                     }
                                                 }
                                             }

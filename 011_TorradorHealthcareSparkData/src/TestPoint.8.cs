@@ -146,8 +146,8 @@ namespace Torrador.Healthcare.Spark.Data
                                                 {
                                                     // InvariantCulture makes "1.5" parse as 1.5 whatever
                                                     // the server's culture is.
-                                                    atpPassThreshold = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()], CultureInfo.InvariantCulture);
-                                                    atpFailThreshold = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()], CultureInfo.InvariantCulture);
+                                                    atpPassThreshold = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
+                                                    atpFailThreshold = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
 
                                                     if (testPointViewModel.SelectedTestTypePassThresholdMaxValues != null && testPointViewModel.SelectedTestTypeFailThresholdMinValues != null)
                                                     {
@@ -158,8 +158,8 @@ namespace Torrador.Healthcare.Spark.Data
                                                         {
                                                             if (testPointViewModel.SelectedTestTypeFailThresholdMinValues.ContainsKey(testType.ToString()))
                                                             {
-                                                                atpPassThresholdMaxValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()], CultureInfo.InvariantCulture);
-                                                                atpFailThresholdMinValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()], CultureInfo.InvariantCulture);
+                                                                atpPassThresholdMaxValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
+                                                                atpFailThresholdMinValue = Convert.ToDecimal(testPointViewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
                                                             }
                                                         }
                                                     }

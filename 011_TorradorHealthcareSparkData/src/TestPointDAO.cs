@@ -46,15 +46,15 @@ namespace Torrador.Healthcare.Spark.Data
                         {
                             if (viewModel.SelectedTestTypePassValues.Keys.Where(key => key == testType.ToString()).ToList().Count > 0)
                             {
-                                passThreshold = Convert.ToDecimal(viewModel.SelectedTestTypePassValues[testType.ToString()], CultureInfo.InvariantCulture);
-                                failThreshold = Convert.ToDecimal(viewModel.SelectedTestTypeFailValues[testType.ToString()], CultureInfo.InvariantCulture);
+                                passThreshold = Convert.ToDecimal(viewModel.SelectedTestTypePassValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
+                                failThreshold = Convert.ToDecimal(viewModel.SelectedTestTypeFailValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
                                 if (viewModel.SelectedTestTypePassThresholdMaxValues != null && viewModel.SelectedTestTypeFailThresholdMinValues != null)
                                 {
                                     if (viewModel.SelectedTestTypePassThresholdMaxValues.ContainsKey(testType.ToString())
                                         && viewModel.SelectedTestTypeFailThresholdMinValues.ContainsKey(testType.ToString()))
                                     {
-                                        passMax = Convert.ToDecimal(viewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()], CultureInfo.InvariantCulture);
-                                        failMin = Convert.ToDecimal(viewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()], CultureInfo.InvariantCulture);
+                                        passMax = Convert.ToDecimal(viewModel.SelectedTestTypePassThresholdMaxValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
+                                        failMin = Convert.ToDecimal(viewModel.SelectedTestTypeFailThresholdMinValues[testType.ToString()]?.Replace(",", "."), CultureInfo.InvariantCulture);
                                     }
                                 }
                             }
