@@ -348,7 +348,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // query.
                 var testmethodResult = (from OTM in context.OrganizationTestMethodMaster
                                         join OTMV in context.OrganizationTestMethodVersions on OTM.TestMethodId equals OTMV.TestMethodId
-                                        where OTM.OrganizationId == organizationId && OTMV.IsCurrent == true && OTMV.ShortName == "OT"
+                                        where OTM.OrganizationId == organizationId && OTMV.OrganizationId == organizationId && OTMV.IsCurrent == true && OTMV.ShortName == "OT"
                                         && locationPlantList.Contains((int)OTM.LocationId) && OTM.IsDeleted != true
                                         select new
                                         {
