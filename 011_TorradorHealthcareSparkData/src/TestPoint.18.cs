@@ -103,6 +103,7 @@ namespace Torrador.Healthcare.Spark.Data
                 List<int> RemovedPrevLocations = previousLocations.Except(testPointViewModel.SelectedLocationIds).ToList();
                 if (RemovedPrevLocations.Count() > 0)
                 {
+                    int lastGivenGroupId = updatedTestPointGroupId;
                     foreach (int locationId in RemovedPrevLocations)
                     {
                         List<TestPointMaster> removableTestPoints = context.TestPointMaster.Where(tstPt => tstPt.LocationId == locationId && tstPt.TestPointGroupId == master.TestPointGroupId).Select(testpoint => testpoint).ToList();
@@ -119,14 +120,16 @@ namespace Torrador.Healthcare.Spark.Data
                                 int TestPointGroupId;
                                 // Zero is used when the organization has no test point with a
                                 // nonzero group. Otherwise the next id comes from the maximum
-                                // across all organizations.
+                                // across all organizations, kept above the group id given to the
+                                // edited copies and any id already given in this call.
                                 if (!context.TestPointMaster.Any(ex => ex.TestPointGroupId != 0 && ex.OrganizationId == removableTestPoint.OrganizationId))
                                 {
                                     TestPointGroupId = 0;
                                 }
                                 else
                                 {
-                                    TestPointGroupId = context.TestPointMaster.Max(ex => ex.TestPointGroupId) + 1;
+                                    TestPointGroupId = Math.Max(context.TestPointMaster.Max(ex => ex.TestPointGroupId), lastGivenGroupId) + 1;
+                                    lastGivenGroupId = TestPointGroupId;
                                 }
                                 removableTestPoint.TestPointGroupId = TestPointGroupId;
                             }
