@@ -175,6 +175,59 @@ namespace Data.Tests
             }
         }
 
+        [Fact]
+        public void DeletingAPlanDeletesItsTestPointMappings()
+        {
+            AddPlan(2, "Daily", AddTestPoint("Sink"));
+
+            new SamplePlan().DeleteSamplePlans(new[] { 2 }, 1, 2);
+
+            using (var context = new DataModelContainer())
+            {
+                Assert.Empty(context.TestPlanMaster.Where(plan => plan.TestPlanId == 2));
+                Assert.Empty(context.TestPlanTestPointMapping.Where(mapping => mapping.TestPlanId == 2));
+            }
+        }
+
+        [Fact]
+        public void AMissedCollectionIsFlaggedInItsOwnOrganizationOnly()
+        {
+            AddPlan(2, "Daily", AddTestPoint("Sink"));
+            Execute("UPDATE TestPlanMaster SET IsScheduleApplicable = 1 WHERE TestPlanId = 2");
+            foreach (int organizationId in new[] { 2, 1 })
+            {
+                // Each organization numbers its plans, schedules and collections from its own 1.
+                Execute("INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions) VALUES (" + organizationId + ", 1, 1, 1, '2024-01-01 10:00:00', '10:00:00', 1, '2024-01-01 10:00:00', 2, 0, '2024-01-01 00:00:00', 2, 0)");
+                Execute("INSERT INTO SamplePlanSchedule (OrganizationId, ReportScheduleId, ScheduleDefinitionMasterId, ScheduleDate, IsMissingNotificationSend, IsScheduledNotificationSend) VALUES (" + organizationId + ", 1, 1, '2024-01-0" + organizationId + " 10:00:00', 0, 0)");
+            }
+
+            var schedule = new Schedule();
+            List<MissedScheduleDetailEntity> missed = schedule.GetMissedSchedule(1);
+            Assert.Single(missed);
+            schedule.UpdateIsMissingNotificationSend(missed);
+
+            Assert.Empty(schedule.GetMissedSchedule(1));
+            using (var context = new DataModelContainer())
+            {
+                Assert.False(context.SamplePlanSchedule.Single(row => row.OrganizationId == 2).IsMissingNotificationSend);
+            }
+        }
+
+        [Fact]
+        public void RenamingATestPointKeepingItsSiteAddsNoSecondRow()
+        {
+            int sink = AddTestPoint("Sink");
+            var renamed = new TestPointViewModel { OrganizationId = 1, TestPointId = sink, TestPointVersion = 1, TestPointName = "Basin", Status = (short)TestPointStatus.Active, IsCurrent = true, SelectedLocationIds = new List<int> { 1 }, CustomParameterList = new List<TestPointCustomParameterMapping>(), SelectedTestTypes = new List<int> { 1 }, IsThresholdOverridden = new Dictionary<string, bool> { { "1", false } } };
+            var master = new TestPointMaster { OrganizationId = 1, TestPointId = sink, TestPointVersion = 1, TestPointName = "Basin", Status = (short)TestPointStatus.Active, IsCurrent = true };
+
+            Assert.Equal(1, new TestPoint().UpdateTestPointDetailsWithLocations(master, 2, false, renamed, 1));
+
+            using (var context = new DataModelContainer())
+            {
+                Assert.Equal(new[] { "Basin" }, context.TestPointMaster.Where(point => point.Status != 3).Select(point => point.TestPointName).ToList());
+            }
+        }
+
         internal static int AddTestPoint(string name, int locationId = 1)
         {
             var model = new TestPointViewModel
