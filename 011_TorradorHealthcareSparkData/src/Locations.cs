@@ -187,7 +187,11 @@ namespace Torrador.Healthcare.Spark.Data
         public int AddLocation(LocationMaster location, int userId)
         {
             using (var entities = new DataModelContainer())
+            using (var transaction = entities.Database.BeginTransaction())
             {
+                // An exclusive application lock held until the transaction ends lets only one caller
+                // at a time work out and save a new id (as AddFacilityDetails takes it).
+                entities.Database.ExecuteSqlCommand("EXEC sp_getapplock @Resource = 'LocationMaster_NewLocationId', @LockMode = 'Exclusive', @LockOwner = 'Transaction'");
                 // The new id is one more than the highest LocationId in the same organization, not
                 // across the whole table. For example, ids 1, 4 and 7 give 8, and an organization
                 // with no locations gets 1.
@@ -206,6 +210,7 @@ namespace Torrador.Healthcare.Spark.Data
                 location.LastEditDate = DateTime.Now;
                 entities.LocationMaster.Add(location);
                 entities.SaveChanges();
+                transaction.Commit();
                 // insert default data in EntityLocationMapping for site level
                 if (location.ParentLocationId == 0)
                 {
@@ -231,6 +236,9 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     try
                     {
+                        // An exclusive application lock held until the transaction ends lets only one caller
+                        // at a time work out and save a new id (as AddFacilityDetails takes it).
+                        entities.Database.ExecuteSqlCommand("EXEC sp_getapplock @Resource = 'LocationMaster_NewLocationId', @LockMode = 'Exclusive', @LockOwner = 'Transaction'");
                         // Same per-organization rule as AddLocation: the new id is the highest
                         // LocationId plus 1, or 1 when the organization has none.
                         int? LocationId = (entities.LocationMaster.Where(expression => expression.OrganizationId == location.OrganizationId).Count() > 0 ? entities.LocationMaster.Where(expression => expression.OrganizationId == location.OrganizationId).Max(maxId => maxId.LocationId) : 0) + 1;
