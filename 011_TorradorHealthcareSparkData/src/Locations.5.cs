@@ -121,6 +121,7 @@ namespace Torrador.Healthcare.Spark.Data
         {
             long auditLogId;
             using (DataModelContainer context = new DataModelContainer())
+            using (var transaction = context.Database.BeginTransaction(System.Data.IsolationLevel.Serializable))
             {
                 var auditLog = new AuditLogMaster();
                 // The new id is one above the highest stored id, or 1 when the table is empty;
@@ -133,6 +134,7 @@ namespace Torrador.Healthcare.Spark.Data
                 auditLog.RootField = string.Empty;
                 context.AuditLogMaster.Add(auditLog);
                 context.SaveChanges();
+                transaction.Commit();
                 // The id is returned so the caller can attach detail rows to this entry.
                 auditLogId = auditLog.AuditLogId;
             }
