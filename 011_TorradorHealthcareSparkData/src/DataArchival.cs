@@ -27,9 +27,9 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 catch (Exception e)
                 {
-                    // Only the inner exception's message is passed on; its type and stack trace
-                    // are not kept.
-                    throw new Exception(e.InnerException.Message);
+                    // Only the inner exception's message (the exception's own when it has no
+                    // inner one) is passed on; its type and stack trace are not kept.
+                    throw new Exception((e.InnerException ?? e).Message);
                 }
             }
         }
@@ -197,7 +197,7 @@ namespace Torrador.Healthcare.Spark.Data
             }
             catch (Exception e)
             {
-                throw new Exception(e.InnerException.Message);
+                throw new Exception((e.InnerException ?? e).Message);
             }
         }
 
