@@ -773,9 +773,9 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 catch (Exception e)
                 {
-                    // Only the inner exception's message is carried over; its type and stack trace
-                    // are not.
-                    throw new Exception(e.InnerException.Message);
+                    // Only the inner exception's message (the exception's own when it has no
+                    // inner one) is carried over; its type and stack trace are not.
+                    throw new Exception((e.InnerException ?? e).Message);
                 }
             }
             return stateId;
