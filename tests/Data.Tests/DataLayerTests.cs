@@ -122,6 +122,44 @@ namespace Data.Tests
                 Assert.Equal(1, mapping.TestMethodId);
                 Assert.Equal(2, mapping.ThresholdType);
             }
+
+            var testTypes = new CustomParameter().GetAllTestTypes(1, null);
+            Assert.True(testTypes.Single(testType => testType.TestMethodId == 1).IsAssociatedToTestPoint);
+            Assert.False(testTypes.Single(testType => testType.TestMethodId == 2).IsAssociatedToTestPoint);
+        }
+
+        [Fact]
+        public void AVariableRenamedBeforeIsRenamedAgainByTheVariablesPage()
+        {
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                context.Database.ExecuteSqlCommand("INSERT INTO OrganizationCustomParameterMaster (Id, OrganizationId, OrganizationCategoryId, ParameterId, IsApplicable, CreatedDate, CreatedBy) VALUES (9, 1, 3, 1, 1, '2024-01-01', 2)");
+                context.Database.ExecuteSqlCommand("INSERT INTO OrganizationCustomParameterVersions (OrganizationId, OrganizationCategoryId, ParameterId, ParameterVersion, ParameterName, Status, IsCurrent, CreatedDate, CreatedBy) VALUES (1, 3, 1, 1, 'Wet', 1, 0, '2024-01-01', 2), (1, 3, 1, 2, 'Damp', 1, 1, '2024-01-01', 2)");
+            }
+
+            new CustomParameter().UpdateCustomParameters(new List<CustomParameterViewModel> { new CustomParameterViewModel { OrganizationId = 1, CustomParameterMasterId = 9, CategoryId = 3, ParameterId = 1, ParameterName = "Dry", Status = 1, IsApplicable = true, ParametesBtwLevelId = 1 } }, new Dictionary<string, string> { { "3", "Cleaning Method" } }, 2);
+
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                Assert.Equal(new[] { "1 Wet", "2 Damp", "3 Dry current" }, context.OrganizationCustomParameterVersions.Where(v => v.OrganizationCategoryId == 3).OrderBy(v => v.ParameterVersion).ToList().Select(v => v.ParameterVersion + " " + v.ParameterName + (v.IsCurrent ? " current" : string.Empty)));
+            }
+        }
+
+        [Fact]
+        public void SavingAUsersPlantsKeepsHisPlantsOfAnotherOrganization()
+        {
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                context.EntityLocationMapping.Add(new Torrador.Healthcare.Spark.Entities.EntityLocationMapping { OrganizationId = 2, EntityType = 1, EntityID = 2, LocationId = 5 });
+                context.SaveChanges();
+            }
+
+            Assert.True(new Torrador.Healthcare.Spark.Data.Masters.EntityLocationMappings().InsertFacilityUserMapping(new[] { 1 }, 1, 2, 1));
+
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                Assert.Equal(new[] { "1:1", "2:5" }, context.EntityLocationMapping.Where(m => m.EntityType == 1 && m.EntityID == 2).OrderBy(m => m.OrganizationId).ToList().Select(m => m.OrganizationId + ":" + m.LocationId));
+            }
         }
     }
 }
