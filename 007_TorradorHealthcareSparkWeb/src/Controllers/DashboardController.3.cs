@@ -88,7 +88,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             int pageSize = pageModel.PageSize == 0 ? serviceResult.Count() : pageModel.PageSize;
             int pageNumber = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
 
-            double pageCount = Math.Ceiling((serviceResult.Count() / (double)pageSize));
+            double pageCount = pageSize == 0 ? 0 : Math.Ceiling((serviceResult.Count() / (double)pageSize));
             // A requested page past the end is clamped to the last page. For example, 45 records
             // with page size 20 give a page count of 3, so a request for page 5 becomes page 3: it
             // skips 40 records and returns the last 5.

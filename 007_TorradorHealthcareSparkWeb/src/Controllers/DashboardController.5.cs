@@ -120,7 +120,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
             int pageNo = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
             // Example: 45 records with page size 10 give 5 pages. A request for page 7 is clamped
             // to page 5, which skips 40 rows and takes 5.
-            var totalPages = Math.Ceiling((double)totalRecordsCount / pageSize);
+            var totalPages = pageSize == 0 ? 0 : Math.Ceiling((double)totalRecordsCount / pageSize);
             if (totalPages < pageNo)
             {
                 pageNo = (int)totalPages;

@@ -135,7 +135,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 var toDisplayPageSize = pageModel.PageSize == 0 ? totalCount : pageModel.PageSize;
 
-                double totalPages = Math.Ceiling((double)totalCount / toDisplayPageSize);
+                double totalPages = toDisplayPageSize == 0 ? 0 : Math.Ceiling((double)totalCount / toDisplayPageSize);
                 if (pageModel.PageNumber > totalPages)
                 {
                     pageModel.PageNumber = 1;

@@ -151,7 +151,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 // Rounds up so a partial last page counts; for example 45 users with a page size
                 // of 20 gives Math.Ceiling(2.25) = 3 pages.
-                double totalPage = Math.Ceiling(userList.Count() / (double)pageSize);
+                double totalPage = pageSize == 0 ? 0 : Math.Ceiling(userList.Count() / (double)pageSize);
 
                 // A requested page past the end is clamped to the last page. When the list is
                 // empty, totalPage is 0, so pageNumber becomes 0.
@@ -245,7 +245,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 int pageSize = pageModel.PageSize == 0 ? userList.Count() : pageModel.PageSize;
                 int pageNumber = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
 
-                double totalPage = Math.Ceiling(userList.Count() / (double)pageSize);
+                double totalPage = pageSize == 0 ? 0 : Math.Ceiling(userList.Count() / (double)pageSize);
 
                 if (totalPage < pageNumber)
                 {

@@ -375,12 +375,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 }
 
                 // A page size of zero puts every record on one page. With zero records and zero
-                // size, 0/0 gives NaN. The comparison below is then false and the page number is
-                // kept.
+                // size there are 0 pages.
                 int recordsPerPage = pageModel.PageSize == 0 ? recordsCount : pageModel.PageSize;
                 // This holds the number of pages, not records. For example, 45 records at 20 per
                 // page give Math.Ceiling(2.25) = 3. A requested page 5 is then reset to 1.
-                double totalRecordCount = Math.Ceiling(recordsCount / (double)recordsPerPage);
+                double totalRecordCount = recordsPerPage == 0 ? 0 : Math.Ceiling(recordsCount / (double)recordsPerPage);
                 if (currentPageNumber > totalRecordCount)
                 {
                     currentPageNumber = 1;
@@ -473,7 +472,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 int recordsPerPage = pageModel.PageSize == 0 ? recordsCount : pageModel.PageSize;
                 // Same page count as the active plans list. For example, 45 records at 20 per page
                 // give 3 pages, and any later page falls back to 1.
-                double totalRecordCount = Math.Ceiling(recordsCount / (double)recordsPerPage);
+                double totalRecordCount = recordsPerPage == 0 ? 0 : Math.Ceiling(recordsCount / (double)recordsPerPage);
                 if (currentPageNumber > totalRecordCount)
                 {
                     currentPageNumber = 1;

@@ -194,7 +194,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // A page size of 0 means one page holding every record. For example, 45 records at
                 // size 20 give Math.Ceiling(2.25) = 3 pages.
                 int pageSize = pageModel.PageSize == 0 ? total : pageModel.PageSize;
-                double pageCount = Math.Ceiling((double)total / pageSize);
+                double pageCount = pageSize == 0 ? 0 : Math.Ceiling((double)total / pageSize);
                 // A page number past the last page is reported back as 1.
                 if (pageNumber > pageCount)
                     pageNumber = 1;

@@ -200,7 +200,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // gives a size of 45 and 1 page, and 45 rows with size 20 gives ceil(45 / 20) = 3
                 // pages.
                 int defaultPageSize = pageModel.PageSize == 0 ? totalcount : pageModel.PageSize;
-                double totalPages = Math.Ceiling((double)totalcount / defaultPageSize);
+                double totalPages = defaultPageSize == 0 ? 0 : Math.Ceiling((double)totalcount / defaultPageSize);
 
                 // Only the page number in the reply is reset to 1. The rows were already fetched
                 // with the page number the client asked for.
@@ -298,7 +298,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // Same paging rule as the test type list: size 0 puts all rows on one page, and a
                 // page past the end is reported as page 1.
                 int defaultPageSize = pageModel.PageSize == 0 ? totalcount : pageModel.PageSize;
-                double totalPages = Math.Ceiling((double)totalcount / defaultPageSize);
+                double totalPages = defaultPageSize == 0 ? 0 : Math.Ceiling((double)totalcount / defaultPageSize);
 
                 if (defaultPageNumber > totalPages)
                 {
