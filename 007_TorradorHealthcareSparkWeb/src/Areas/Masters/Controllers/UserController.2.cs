@@ -28,8 +28,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             CommonFunctions.RedirectToStep(2);
 
             CreateDDlModel User_Roles = GetCreateUserRoles();
-            ViewBag.Roles = User_Roles.OrganizationRoles;
-            ViewBag.SamplePlans = User_Roles.SamplePlans;
+            ViewBag.Roles = User_Roles != null ? User_Roles.OrganizationRoles : null;
+            ViewBag.SamplePlans = User_Roles != null ? User_Roles.SamplePlans : null;
             ViewBag.Status = UserStatus(0);
 
             int? AdminUserCount = (int?)Session["AdminUserCount"];

@@ -55,7 +55,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 ViewBag.FirstName = "";
             }
-            ViewBag.SamplePlans = this.GetCreateUserRoles().SamplePlans;
+            CreateDDlModel userRoles = this.GetCreateUserRoles();
+            ViewBag.SamplePlans = userRoles != null ? userRoles.SamplePlans : null;
             Session["IsEditUser"] = isEdit;
             Session["IsEditUserPageTwoLoadingFirstTime"] = true;
             return View();

@@ -93,7 +93,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             // The roles object goes to the view as its model, while its OrganizationRoles list
             // goes to the view through ViewBag.
             var organizationRoles = this.GetCreateUserRoles();
-            this.ViewBag.Roles = organizationRoles.OrganizationRoles;
+            this.ViewBag.Roles = organizationRoles != null ? organizationRoles.OrganizationRoles : null;
             return this.View(roles);
         }
 
