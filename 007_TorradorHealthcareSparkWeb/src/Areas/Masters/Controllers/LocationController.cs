@@ -180,7 +180,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             catch (Exception e)
             {
                 apiResponseFrom2Service = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
-                return Json(new { Error = apiResponseFrom2Service });
+                return Json(new { Error = apiResponseFrom2Service }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -236,7 +236,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             catch (Exception e)
             {
                 apiResponseFrom2Service = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
-                return Json(new { Error = apiResponseFrom2Service });
+                return Json(new { Error = apiResponseFrom2Service }, JsonRequestBehavior.AllowGet);
             }
         }
 

@@ -110,7 +110,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // Failures return JSON with the logged status instead of a view.
                 string ret = CommonFunctions.LogException(ex, "SamplePlan.Edit");
 
-                return Json(new { status = ret });
+                return Json(new { status = ret }, JsonRequestBehavior.AllowGet);
             }
         }
 

@@ -274,7 +274,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 errorMessage = CommonFunctions.LogException(e, "TestPointController.Index");
                 // A failed page load answers with JSON instead of the view.
-                return Json(new { error = errorMessage });
+                return Json(new { error = errorMessage }, JsonRequestBehavior.AllowGet);
             }
         }
         [HttpPost]

@@ -81,7 +81,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // On failure the action returns JSON instead of a view, so the caller has to
                 // handle both result types.
                 returnErrormessage = CommonFunctions.LogException(e, "TestPointController.EditTestPoint");
-                return this.Json(new { errorMessage = returnErrormessage });
+                return this.Json(new { errorMessage = returnErrormessage }, JsonRequestBehavior.AllowGet);
             }
         }
 
