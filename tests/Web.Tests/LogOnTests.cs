@@ -1,6 +1,8 @@
 namespace Web.Tests
 {
     using System.Collections.Generic;
+    using System.Data.SQLite;
+    using System.IO;
     using System.Net;
     using System.Net.Http;
     using System.Threading.Tasks;
@@ -67,6 +69,17 @@ namespace Web.Tests
                 Assert.Equal(HttpStatusCode.Found, response.StatusCode);
                 var logOn = await client.GetStringAsync(response.Headers.Location);
                 Assert.Contains("name=\"Password\"", logOn);
+            }
+        }
+
+        [Fact]
+        public async Task SessionTimeIsTheOrganizationsMinutes()
+        {
+            using (var client = await ServicesFoundationTests.LogOn(this.site))
+            using (var db = new SQLiteConnection("Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db")).OpenAndReturn())
+            {
+                var minutes = new SQLiteCommand("SELECT SessionTimeout FROM OrganizationConfiguration WHERE OrganizationId = 1", db).ExecuteScalar();
+                Assert.Contains("\"SessionTimeout\":" + minutes + "}", await ServicesFoundationTests.Post(client, "/Home/ResetSessionTime", "url=/Dashboard/Index"));
             }
         }
 

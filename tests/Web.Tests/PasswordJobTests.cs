@@ -63,6 +63,9 @@ namespace Web.Tests
                 using (var client = this.site.NewClient())
                 {
                     Assert.Contains(email + "</p>", await client.GetStringAsync(link));
+
+                    // An empty new password is refused under the organization's (not strong) rule.
+                    Assert.Contains("ChgPass_CriteriaErr", await Post(client, "/Password/SubmitResetPassword", "NewPassword=&ReenterPassword=&userName=" + email));
                 }
             }
             finally

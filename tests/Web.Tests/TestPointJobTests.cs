@@ -33,8 +33,10 @@ namespace Web.Tests
         {
             return this.WithWizardDone(async client =>
             {
-                // The list links to batch edit only once test points are chosen for it.
+                // The list links to batch edit only once test points are chosen for it; the
+                // batch page itself opens empty before that.
                 Assert.DoesNotContain("href=\"/Masters/TestPoint/BatchEditTestPoints\"", await client.GetStringAsync("/Masters/TestPoint/Index"));
+                Assert.Contains("(0)", await client.GetStringAsync("/Masters/TestPoint/BatchEditTestPoints"));
 
                 // A nameless test point is refused and not saved; a named one is version 1.
                 var refused = await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=&Description=Nameless" + Row);
