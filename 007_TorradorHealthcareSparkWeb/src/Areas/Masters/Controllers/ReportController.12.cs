@@ -221,7 +221,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 int totalCount = data != null ? data.Count() : 0;
                 int size = pageModel.PageSize == 0 ? totalCount : pageModel.PageSize;
                 int index = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
-                double pageCount = Math.Ceiling(totalCount / (double)size);
+                double pageCount = size == 0 ? 0 : Math.Ceiling(totalCount / (double)size);
                 if (pageCount < index)
                 {
                     index = (int)pageCount;
@@ -351,7 +351,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             int totalCount = topFailures.Count();
             int size = pageModel.PageSize == 0 ? topFailures.Count() : pageModel.PageSize;
             int index = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
-            double pageCount = Math.Ceiling((double)topFailures.Count() / (double)size);
+            double pageCount = size == 0 ? 0 : Math.Ceiling((double)topFailures.Count() / (double)size);
             if (pageCount < index)
             {
                 index = (int)pageCount;
