@@ -123,7 +123,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // takes 3.
                 var pageSize = pageModel.PageSize == 0 ? objTrendFullViewListdata.Count() : pageModel.PageSize;
                 var pageNumber = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
-                var totalPages = Math.Ceiling((double)objTrendFullViewListdata.Count() / (double)pageSize);
+                var totalPages = pageSize == 0 ? 0 : Math.Ceiling((double)objTrendFullViewListdata.Count() / (double)pageSize);
 
                 // On an empty list with a nonzero page size, totalPages is 0 and the page number
                 // becomes 0. The skip count is then negative, and Skip treats it as skipping
