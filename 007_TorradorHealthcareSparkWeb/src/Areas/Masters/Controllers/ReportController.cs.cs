@@ -371,7 +371,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 int pageNumber = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
                 // For example, 23 records at page size 10 give 3 pages, and a requested page 5 is
                 // clamped to 3. That gives skip 20, so 3 records are returned.
-                double noOfPages = Math.Ceiling((double)recordCount / pageSize);
+                double noOfPages = pageSize == 0 ? 0 : Math.Ceiling((double)recordCount / pageSize);
                 if (noOfPages < pageNumber)
                 {
                     pageNumber = (int)noOfPages;
