@@ -358,7 +358,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 }
 
                 var pageSize = pageModel.PageSize == 0 ? count : pageModel.PageSize;
-                double pageCount = Math.Ceiling(count / (double)pageSize);
+                double pageCount = pageSize == 0 ? 0 : Math.Ceiling(count / (double)pageSize);
                 if (pageModel.PageNumber > pageCount)
                 {
                     pageModel.PageNumber = 1;
