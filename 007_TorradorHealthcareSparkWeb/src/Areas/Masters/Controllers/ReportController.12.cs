@@ -270,7 +270,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 dashboardFilter.FinalEndDate = dashboardFilter.EndDate.ToString();
             }
 
-            if (dashboardFilter.DateOptionSelected == null && userModel.DashboardFilter.DateOptionSelected == null)
+            if (dashboardFilter.DateOptionSelected == null && (userModel.DashboardFilter == null || userModel.DashboardFilter.DateOptionSelected == null))
             {
                 dashboardFilter.DateOptionSelected = "1";
                 Dictionary<string, DateTime> originalDateRange = this.GetSelectedDateRangeForDateChange((short)Convert.ToInt32(dashboardFilter.DateOptionSelected));
