@@ -87,6 +87,10 @@ namespace Web.Tests
                 var run = await Post(client, "/Masters/Report/GetDashboardDetail", Dates + zone + "&requestedData=11");
                 var firstTests = Rows(Rows(run["ResultOverview"]).First()["ResultGraph"]).Single();
                 Assert.Equal(new object[] { 1, 1, 3 }, new[] { firstTests["PassedCount"], firstTests["CautionCount"], firstTests["FailedCount"] });
+
+                // The top failures' second page of one row (Dash Mixer) comes with that row's first-test graph.
+                var failures = await Post(client, "/Masters/Report/GetAllReportTopFailures", Dates + zone + "&OrganizationId=1&TimeZoneName=UTC&SelectAllSamplePlans=true&isPageLoadingFirstime=true&pageModel.PageSize=1&pageModel.PageNumber=2");
+                Assert.Equal(Rows(failures["Model"]).Select(x => string.Join(",", ((IEnumerable)x["firstTestGraphResultValue"]).Cast<object>())), ((IEnumerable)failures["firsttestGraph"]).Cast<object>().Select(g => string.Join(",", Rows(g).Select(p => p["ResultValue"]))));
                 var saved = await Post(client, "/Masters/Report/SaveDashboardFilter", Dates + zone + "&OrganizationId=1&reportId=0&reportType=1&reportName=Dash Report&markAsFavorite=false");
                 var secondDay = await Post(client, "/Masters/Report/SaveDashboardFilter", Dates.Replace("StartDate=03-02-2020&EndDate=03-03-2020", "StartDate=03-03-2020&EndDate=03-04-2020").Replace("additionalFilter.LocationId=1&", string.Empty) + zone + "&OrganizationId=1&reportId=0&reportType=1&reportName=Dash Report Second Day&markAsFavorite=false");
                 await client.PostAsync("/Masters/Report/LoadFilterToSession", ViewPagesTests.Form("reportFilterId=" + saved["ReportFilterId"]));
@@ -206,6 +210,26 @@ namespace Web.Tests
                     Assert.Contains("Dash Plan", Rows(history["Data"]).Select(x => (string)x["SamplePlanName"]));
                 }
             }, "DELETE FROM ArchivalMaster WHERE SamplePlan IN (SELECT TestPlanId FROM TestPlanMaster WHERE TestPlanName = 'Dash Plan')");
+        }
+
+        [Fact]
+        public Task ReportPageOfAUserWithNoSavedFilterHasItsForms()
+        {
+            return PageForms.WithWizardDone(this.site, async () =>
+            {
+                var email = "nofilter." + System.DateTime.UtcNow.Ticks + "@spark.org";
+                using (var client = await PageForms.LogOn(this.site))
+                {
+                    await PageForms.Post(client, await client.GetStringAsync("/Masters/User/Add"), "Add", "FirstName=No", "LastName=Filter", "Email=" + email, "RoleLevel=3", "IsLoginRequired=true", "PlantIds=1", "PrimaryLocation=1", "Password=Filter@2024");
+                }
+
+                using (var user = this.site.NewClient())
+                {
+                    await UserJobTests.Post(user, "/LogOn/LogOnUserNameOrEmail", "UserName", email);
+                    await UserJobTests.Post(user, "/LogOn/LogOn", "UserName", email, "Password", "Filter@2024");
+                    Assert.Contains("action=\"/Masters/Report/GetDashboardDetail\"", await user.GetStringAsync("/Masters/Report/Index"));
+                }
+            });
         }
 
         // Gives the results (below) and runs the job as the administrator with the set-up wizard done; then removes them.

@@ -77,6 +77,20 @@ namespace Web.Tests
             });
         }
 
+        [Fact]
+        public Task TheConversionFormPostedWithoutAFileShowsItsError()
+        {
+            return PageForms.WithWizardDone(this.site, async () =>
+            {
+                using (var client = await PageForms.LogOn(this.site))
+                {
+                    var request = new HttpRequestMessage(HttpMethod.Post, "/Masters/DataMigration/UploadExcelFileNg3") { Content = new MultipartFormDataContent { { new StringContent("true"), "SetCompatibleConvert" } } };
+                    request.Headers.Referrer = new Uri(WebSiteFixture.BaseAddress + "/Masters/DataMigration/AddNG3ConversionTool");
+                    Assert.Contains("<p class=\"error\">", await (await client.SendAsync(request)).Content.ReadAsStringAsync());
+                }
+            });
+        }
+
         // Posts the import page's upload form with the given (field, workbook) pairs and a ticked box.
         private static async Task<HttpResponseMessage> Upload(HttpClient client, string box, params object[] files)
         {
