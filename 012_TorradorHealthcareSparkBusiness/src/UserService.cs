@@ -3059,11 +3059,11 @@ namespace Torrador.Healthcare.Spark.Business
                     endDate = DateTime.Today.AddDays(-1);
                     break;
                 case 3: ////this week
-                    startDate = DateTime.Today.AddDays(-(int)(DateTime.Today.DayOfWeek) + 1);
+                    startDate = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
                     endDate = DateTime.Today;
                     break;
                 case 4: ////last week
-                    DateTime start = DateTime.Today.AddDays(-(int)(DateTime.Now.DayOfWeek) - 6);
+                    DateTime start = DateTime.Today.AddDays(-(((int)DateTime.Now.DayOfWeek + 6) % 7) - 7);
                     startDate = start;
                     endDate = start.AddDays(6);
                     break;

@@ -186,7 +186,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
             {
 
                 //Next enddate should start on the first day of the end date's week
-                DateTime eDate = endDate.AddDays(-(int)endDate.DayOfWeek + 1);
+                DateTime eDate = endDate.AddDays(-(((int)endDate.DayOfWeek + 6) % 7));
                 //Next start date should be the last second of the endDate
                 DateTime sDate = endDate.AddHours(24).AddSeconds(-1);
 
