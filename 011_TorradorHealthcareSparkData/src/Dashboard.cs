@@ -263,8 +263,7 @@ namespace Torrador.Healthcare.Spark.Data
         /// <returns></returns>
         public int[] GetLocationHierarchyIds(int organizationId, int[] LocationPlantArray)
         {
-            // This list collects the chosen locations. After each one is added, it also collects
-            // the children of every location gathered so far.
+            // This list collects the chosen locations, each followed by its child locations.
             List<LocationMaster> locationMasterList = new List<LocationMaster>();
             List<LocationMaster> locationTempList = new List<LocationMaster>();
             List<LocationMaster> lstlocation = new List<LocationMaster>();
@@ -285,9 +284,10 @@ namespace Torrador.Healthcare.Spark.Data
                         locationMasterList.Add(entity);
                     }
 
-                    foreach (LocationMaster masterLocation in locationMasterList)
+                    locationTempList.Clear();
+                    if (entity != null)
                     {
-                        locationTempList.AddRange(GetChildLocations(lstlocation, organizationId, masterLocation.LocationId));
+                        locationTempList.AddRange(GetChildLocations(lstlocation, organizationId, entity.LocationId));
                     }
                     locationMasterList.AddRange(locationTempList);
                 }

@@ -131,14 +131,14 @@ namespace Torrador.Healthcare.Spark.Data
                         rootLocation.Add(location);
                     }
 
-                    foreach (var locationMaster in rootLocation)
+                    // Only the plant of this iteration is expanded into its child locations.
+                    childLocations.Clear();
+                    if (location != null)
                     {
-                        var childLocationsList = this.GetChildLocations(locationsWithPlantId, organizationId, locationMaster.LocationId);
+                        var childLocationsList = this.GetChildLocations(locationsWithPlantId, organizationId, location.LocationId);
                         childLocations.AddRange(childLocationsList);
                     }
 
-                    // As above, childLocations keeps growing across plants, so the returned ids
-                    // can repeat once more than one plant is given.
                     rootLocation.AddRange(childLocations);
                 }
 

@@ -368,11 +368,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 if (locationObj != null)
                     locationIdList.Add(locationObj);
 
-                // The loop covers every location gathered so far and childIdList is never cleared,
-                // so the result can hold the same id more than once.
-                foreach (LocationModel obj in locationIdList)
+                // Only the location of this iteration is expanded into its child locations.
+                childIdList.Clear();
+                if (locationObj != null)
                 {
-                    childIdList.AddRange(GetChildLocations(allLocations, obj.LocationId));
+                    childIdList.AddRange(GetChildLocations(allLocations, locationObj.LocationId));
                 }
                 locationIdList.AddRange(childIdList);
             }
