@@ -60,11 +60,11 @@ namespace Torrador.Healthcare.Spark.Data
 
                 List<string> testTypeSearch = new List<string>();
                 // When filtering leaves nothing, the result is an empty list and SearchText is
-                // never read. Otherwise a null SearchText throws below.
+                // never read. A null SearchText reads as empty.
                 if (TypeOfTestMasterlist.Count > 0)
                 {
                     //Search filter for the search value followed by sorting and then returning top 5 of the records
-                    string searchkey = pageViewModel.SearchText.ToLower();
+                    string searchkey = (pageViewModel.SearchText ?? string.Empty).ToLower();
                     // Distinct collapses a name repeated across locations into one slot. An empty
                     // search text matches every name, and each match is at position 0.
                     testTypeSearch = TypeOfTestMasterlist.Where(x => x.TestMethodName.ToLower().Contains(searchkey.ToLower())).Select(x => { return x.TestMethodName; }).Distinct().ToList();

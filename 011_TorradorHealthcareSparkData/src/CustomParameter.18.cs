@@ -80,9 +80,9 @@ namespace Torrador.Healthcare.Spark.Data
                 List<string> data = new List<string>();
                 if (query.Count > 0)
                 {
-                    // SearchText must not be null here, or ToLower throws. It is read only when at
-                    // least one parameter survived the filters.
-                    var searchkey = pageViewModel.SearchText.ToLower();
+                    // A null SearchText reads as empty. It is read only when at least one
+                    // parameter survived the filters.
+                    var searchkey = (pageViewModel.SearchText ?? string.Empty).ToLower();
 
                     data = query.Where(x => x.ParameterName.ToLower().Contains(searchkey))
                                               .Select(x => x.ParameterName)

@@ -626,10 +626,9 @@ namespace Torrador.Healthcare.Spark.Data
                 comments = new List<string>();
                 if (resultList.Count > 0)
                 {
-                    // SearchText must be non-null whenever any comment passes the filters, because
-                    // ToLower is called on it. With no remaining comments, an empty list is
-                    // returned without reading it.
-                    var searchkey = pageViewModel.SearchText.ToLower();
+                    // A null SearchText reads as empty. With no remaining comments, an empty list
+                    // is returned without reading it.
+                    var searchkey = (pageViewModel.SearchText ?? string.Empty).ToLower();
                     // Matching is a case-insensitive substring test, unlike the exact match used
                     // by the paged list.
                     comments = resultList.ToList().Where(exp => exp.CommentText.ToLower().Contains(searchkey)).Select(x => x.CommentText).ToList();
