@@ -55,6 +55,11 @@ namespace Web.Tests
                 await Post(client, "/Masters/TestPoint/EditTestPointDetailsExceptLocations", "isToApplyChangesToAll=false&isLocationToBeUpdated=false&TestPointId=" + saved[0]
                     + "&TestPointName=Tap B&Description=Cold tap" + Row.Replace("TestPointGroupId=0", "TestPointGroupId=" + saved[2]));
                 Assert.Equal(new[] { "Tap B", "Cold tap" }, this.Rows("SELECT TestPointName, Description FROM TestPointMaster WHERE TestPointId = " + saved[0]).Single());
+
+                // Saved again with its locations (the plant it stands at), it keeps its one row.
+                Assert.Contains("\"errorMessage\":\"\"", await Post(client, "/Masters/TestPoint/EditTestPointDetailsExceptLocations", "isToApplyChangesToAll=false&isLocationToBeUpdated=true&TestPointId=" + saved[0]
+                    + "&TestPointName=Tap B&Description=Cold tap" + Row.Replace("TestPointGroupId=0", "TestPointGroupId=" + saved[2])));
+                Assert.Equal(new[] { "Tap B" }, this.Rows("SELECT TestPointName FROM TestPointMaster WHERE TestPointGroupId = " + saved[2]).Select(row => row[0]));
                 var view = await client.GetStringAsync("/Masters/TestPoint/ViewTestPoint?testPointVersion=1&testPointId=" + saved[0]);
                 Assert.Contains("Cold tap", view);
 
