@@ -180,12 +180,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
             {
                 //// Read the buffer from stream
                 int indexOfEndMessageStr = -1;
-                Stopwatch timer;
                 if (this.commStream.CanRead)
                 {
                     int recv = 0;
-                    timer = new Stopwatch();
-                    timer.Start();
                     strText = this.pendingText;
                     this.pendingText = string.Empty;
                     indexOfEndMessageStr = strText.IndexOf("#END#");
@@ -211,7 +208,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         }
                     }
 
-                    timer.Stop();
                     // Only text before the first marker is returned; anything read after it is
                     // kept for the next call.
                     if (indexOfEndMessageStr != -1)

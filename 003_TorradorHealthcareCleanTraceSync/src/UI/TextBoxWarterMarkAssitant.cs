@@ -9,7 +9,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.UI
     /// </summary>
     public static class TextBoxWarterMarkAssitant
     {
-        private static bool isInistialised = false;
         #region Watermark Dependency Property
         public static readonly DependencyProperty WatermarkProperty =
             DependencyProperty.RegisterAttached("Watermark", typeof(string), typeof(TextBoxWarterMarkAssitant),
@@ -34,7 +33,6 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.UI
             pwd.Unloaded += new RoutedEventHandler(pwd_Unloaded);
             pwd.Loaded -= new RoutedEventHandler(pwd_Loaded);
             pwd.Loaded += new RoutedEventHandler(pwd_Loaded);
-            isInistialised = true;
         }
         #endregion
 
