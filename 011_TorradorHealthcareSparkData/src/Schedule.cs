@@ -353,16 +353,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 foreach (MissedScheduleDetailEntity schedule in missedSchedules)
                 {
-                    // The row is found by ReportScheduleId, which the entity's ScheduleId holds,
-                    // together with its date and sample plan, and the first match is flagged.
-                    var obj = context.SamplePlanSchedule.Where(
-                       expression =>
-                       expression.ReportScheduleId == schedule.ScheduleId &&
-                       expression.ScheduleDate == schedule.ScheduleDate &&
-                       context.ScheduleDefinitionMaster.Any(definition =>
-                           definition.OrganizationId == expression.OrganizationId &&
-                           definition.ScheduleId == expression.ScheduleDefinitionMasterId &&
-                           definition.ScheduleSourceId == (long)schedule.SamplePlanId)).FirstOrDefault();
+                    var obj = FindScheduleRow(context, schedule);
                     obj.IsMissingNotificationSend = true;
                     context.Entry(obj).State = System.Data.Entity.EntityState.Modified;
                     // Saving inside the loop commits each flag on its own, so rows flagged before
@@ -382,16 +373,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 foreach (MissedScheduleDetailEntity schedule in schedules)
                 {
-                    // ScheduleId holds the ReportScheduleId of the row to flag, and the first
-                    // match is used.
-                    var obj = context.SamplePlanSchedule.Where(
-                       expression =>
-                       expression.ReportScheduleId == schedule.ScheduleId &&
-                       expression.ScheduleDate == schedule.ScheduleDate &&
-                       context.ScheduleDefinitionMaster.Any(definition =>
-                           definition.OrganizationId == expression.OrganizationId &&
-                           definition.ScheduleId == expression.ScheduleDefinitionMasterId &&
-                           definition.ScheduleSourceId == (long)schedule.SamplePlanId)).FirstOrDefault();
+                    var obj = FindScheduleRow(context, schedule);
                     obj.IsScheduledNotificationSend = true;
                     context.Entry(obj).State = System.Data.Entity.EntityState.Modified;
                     // Each flag is committed separately, so a failure part way through keeps the
@@ -399,6 +381,23 @@ namespace Torrador.Healthcare.Spark.Data
                     context.SaveChanges();
                 }
             }
+        }
+
+        /// <summary>
+        /// The schedule row a missed or today's schedule entry stands for: its ReportScheduleId
+        /// (the entry's ScheduleId), its date and its sample plan's definition in the row's own
+        /// organization. The first match is used.
+        /// </summary>
+        private static SamplePlanSchedule FindScheduleRow(DataModelContainer context, MissedScheduleDetailEntity schedule)
+        {
+            return context.SamplePlanSchedule.Where(
+               expression =>
+               expression.ReportScheduleId == schedule.ScheduleId &&
+               expression.ScheduleDate == schedule.ScheduleDate &&
+               context.ScheduleDefinitionMaster.Any(definition =>
+                   definition.OrganizationId == expression.OrganizationId &&
+                   definition.ScheduleId == expression.ScheduleDefinitionMasterId &&
+                   definition.ScheduleSourceId == (long)schedule.SamplePlanId)).FirstOrDefault();
         }
 
         /// <summary>
