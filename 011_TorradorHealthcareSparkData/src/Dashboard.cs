@@ -265,7 +265,6 @@ namespace Torrador.Healthcare.Spark.Data
         {
             // This list collects the chosen locations, each followed by its child locations.
             List<LocationMaster> locationMasterList = new List<LocationMaster>();
-            List<LocationMaster> locationTempList = new List<LocationMaster>();
             List<LocationMaster> lstlocation = new List<LocationMaster>();
             using (DataModelContainer context = new DataModelContainer())
             {
@@ -282,14 +281,8 @@ namespace Torrador.Healthcare.Spark.Data
                     if (entity != null)
                     {
                         locationMasterList.Add(entity);
+                        locationMasterList.AddRange(GetChildLocations(lstlocation, organizationId, entity.LocationId));
                     }
-
-                    locationTempList.Clear();
-                    if (entity != null)
-                    {
-                        locationTempList.AddRange(GetChildLocations(lstlocation, organizationId, entity.LocationId));
-                    }
-                    locationMasterList.AddRange(locationTempList);
                 }
                 // Only ids are returned, in the order they were collected.
                 return locationMasterList.Select(x => x.LocationId).ToArray();

@@ -115,7 +115,6 @@ namespace Torrador.Healthcare.Spark.Data
         public List<int> GetLocationHierarchyIds(int organizationId, List<int> plantList)
         {
             var rootLocation = new List<LocationMaster>();
-            var childLocations = new List<LocationMaster>();
             var locationsWithPlantId = new List<LocationMaster>();
             using (var dataContext = new DataModelContainer())
             {
@@ -126,20 +125,12 @@ namespace Torrador.Healthcare.Spark.Data
                     var location = locationsWithPlantId.Where(expression => expression.OrganizationId == organizationId
                         && expression.LocationId == locationId).FirstOrDefault();
 
+                    // Each plant is followed by its own child locations.
                     if (location != null)
                     {
                         rootLocation.Add(location);
+                        rootLocation.AddRange(this.GetChildLocations(locationsWithPlantId, organizationId, location.LocationId));
                     }
-
-                    // Only the plant of this iteration is expanded into its child locations.
-                    childLocations.Clear();
-                    if (location != null)
-                    {
-                        var childLocationsList = this.GetChildLocations(locationsWithPlantId, organizationId, location.LocationId);
-                        childLocations.AddRange(childLocationsList);
-                    }
-
-                    rootLocation.AddRange(childLocations);
                 }
 
                 var locationHierarchyIds = rootLocation.Select(x => x.LocationId).ToList();

@@ -19,7 +19,6 @@ namespace Torrador.Healthcare.Spark.Data
         {
             var dataModel = new DataModelContainer();
             List<LocationMaster> resultLocationList = new List<LocationMaster>();
-            List<LocationMaster> ChildLocationList = new List<LocationMaster>();
             List<LocationMaster> fetchLocationList = new List<LocationMaster>();
             using (dataModel)
             {
@@ -31,20 +30,13 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     //Get the parent Location (plant) details
                     var parentLocation = fetchLocationList.Where(expression => expression.OrganizationId == organizationId && (expression.LocationId == item)).FirstOrDefault();
-                    // A plant id that is not in this organization is skipped.
+                    // A plant id that is not in this organization is skipped; each plant is
+                    // followed by its own child locations.
                     if (parentLocation != null)
                     {
                         resultLocationList.Add(parentLocation);
+                        resultLocationList.AddRange(GetChildLocations(organizationId, parentLocation.LocationId, fetchLocationList));
                     }
-
-                    // Only the plant of this iteration is expanded into its child locations.
-                    ChildLocationList.Clear();
-                    if (parentLocation != null)
-                    {
-                        ChildLocationList.AddRange(GetChildLocations(organizationId, parentLocation.LocationId, fetchLocationList));
-                    }
-
-                    resultLocationList.AddRange(ChildLocationList);
                 }
 
                 return resultLocationList.Select(x => x.LocationId).ToList<int>();

@@ -359,22 +359,17 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         public int[] GetLocationHierarchyIds(List<LocationModel> allLocations, int[] LocationPlantArray)
         {
             List<LocationModel> locationIdList = new List<LocationModel>();
-            List<LocationModel> childIdList = new List<LocationModel>();
             foreach (int locationId in LocationPlantArray)
             {
                 // Ids not found in allLocations are skipped. Starting locations are kept whatever
                 // their status; only their descendants are limited to active ones.
                 LocationModel locationObj = allLocations.FirstOrDefault(expression => expression.LocationId == locationId);
-                if (locationObj != null)
-                    locationIdList.Add(locationObj);
-
-                // Only the location of this iteration is expanded into its child locations.
-                childIdList.Clear();
+                // Each location is followed by its own child locations.
                 if (locationObj != null)
                 {
-                    childIdList.AddRange(GetChildLocations(allLocations, locationObj.LocationId));
+                    locationIdList.Add(locationObj);
+                    locationIdList.AddRange(GetChildLocations(allLocations, locationObj.LocationId));
                 }
-                locationIdList.AddRange(childIdList);
             }
             return locationIdList.Select(x => x.LocationId).ToArray();
         }
