@@ -98,15 +98,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 }
                 ((StaticSessionDataDetails)this.Session["StaticTestPointDetails"]).customParameters = customParameters;
 
-                foreach (CustomParameterModel item in customParameters)
-                {
-                    // Categories are deduplicated by CategoryId. The first parameter seen sets the
-                    // category's name and its place in the list.
-                    if (selListItems_categories.Where(category => category.Value == item.CategoryId.ToString()).ToList().Count == 0)
-                    {
-                        selListItems_categories.Add(new SelectListItem { Text = item.CategoryName, Value = item.CategoryId.ToString() });
-                    }
-                }
+                selListItems_categories = CategoryItems(customParameters);
                 if (this.Session["StaticTestPointDetails"] == null)
                 {
                     this.Session["StaticTestPointDetails"] = new StaticSessionDataDetails();
@@ -131,6 +123,25 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 exceptionId = CommonFunctions.LogException(ex, "TestPointController.PopulateAllApplicableCustomParameters");
                 return Json(new { ErrorId = exceptionId });
             }
+        }
+
+        /// <summary>
+        /// The categories of the custom parameters, for the category list.
+        /// </summary>
+        private static List<SelectListItem> CategoryItems(List<CustomParameterModel> customParameters)
+        {
+            List<SelectListItem> selListItems_categories = new List<SelectListItem>();
+            foreach (CustomParameterModel item in customParameters)
+            {
+                // Categories are deduplicated by CategoryId. The first parameter seen sets the
+                // category's name and its place in the list.
+                if (selListItems_categories.Where(category => category.Value == item.CategoryId.ToString()).ToList().Count == 0)
+                {
+                    selListItems_categories.Add(new SelectListItem { Text = item.CategoryName, Value = item.CategoryId.ToString() });
+                }
+            }
+
+            return selListItems_categories;
         }
 
         public JsonResult PopulateAllApplicableEntities(List<int> locationId, int? testPointId = null, bool? isEditMode = false)
@@ -212,13 +223,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 });
                 ((StaticSessionDataDetails)this.Session["StaticTestPointDetails"]).customParameters = tests.ApplicableCustomParameters;
 
-                foreach (CustomParameterModel item in customParameters)
-                {
-                    if (selListItems_categories.Where(category => category.Value == item.CategoryId.ToString()).ToList().Count == 0)
-                    {
-                        selListItems_categories.Add(new SelectListItem { Text = item.CategoryName, Value = item.CategoryId.ToString() });
-                    }
-                }
+                selListItems_categories = CategoryItems(customParameters);
 
                 if (this.Session["StaticTestPointDetails"] == null)
                 {
