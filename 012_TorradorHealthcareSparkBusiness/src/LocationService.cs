@@ -22,11 +22,13 @@ namespace Torrador.Healthcare.Spark.Business
         /// <summary>
         /// The organization id
         /// </summary>
+        [ThreadStatic]
         private static int organizationId;
 
         /// <summary>
         /// The user id
         /// </summary>
+        [ThreadStatic]
         private static int userId;
 
         /// <summary>
@@ -107,10 +109,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLocationDetail");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLocationDetail");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -187,10 +189,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLocationsForReport");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLocationsForReport");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -1312,10 +1314,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelName");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelName");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -1381,7 +1383,7 @@ namespace Torrador.Healthcare.Spark.Business
             LocationModel model = new LocationModel();
 
             Tuple<string, string, string, bool> geoData = new Tuple<string, string, string, bool>("", "", "", false);
-            if (location.ParentLocationId == 0)
+            if (location.ParentLocationId == 0 && location.CountryId.HasValue && location.StateId.HasValue && location.CityId.HasValue)
             {
                 geoData = Locations.GetGeoNames(location.OrganizationId, location.LocationId, (short)location.CountryId, (int)location.StateId, (int)location.CityId);
             }
@@ -1733,10 +1735,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetUserwiseLocationDetail");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetUserwiseLocationDetail");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -1812,10 +1814,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneName");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneName");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -1886,10 +1888,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -1962,10 +1964,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -2037,10 +2039,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.SaveGlobalLocationFilter");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.SaveGlobalLocationFilter");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -2111,10 +2113,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -2185,10 +2187,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetLevelOneLocationsAssignedToUser");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -2260,6 +2262,16 @@ namespace Torrador.Healthcare.Spark.Business
                 }
             }
 
+            // Check if message is not empty
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = statusCode == 0 ? (short)608 : statusCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
+            }
+
             return null;
         }
 
@@ -2313,6 +2325,16 @@ namespace Torrador.Healthcare.Spark.Business
                     // Assigns the generic message
                     exceptionMessage = resourceManager.GetResourceKeyValue(string.Empty);
                 }
+            }
+
+            // Check if message is not empty
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = statusCode == 0 ? (short)608 : statusCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
             }
 
             return null;
@@ -2377,6 +2399,16 @@ namespace Torrador.Healthcare.Spark.Business
                 }
             }
 
+            // Check if message is not empty
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = statusCode == 0 ? (short)608 : statusCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
+            }
+
             return null;
         }
 
@@ -2437,6 +2469,16 @@ namespace Torrador.Healthcare.Spark.Business
                 }
             }
 
+            // Check if message is not empty
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = statusCode == 0 ? (short)608 : statusCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
+            }
+
             return false;
         }
 
@@ -2489,10 +2531,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetPlantData");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetPlantData");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -2561,10 +2603,10 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                this.exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetPlantUserPreferenceForLuminometerPin");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetPlantUserPreferenceForLuminometerPin");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
@@ -2597,6 +2639,8 @@ namespace Torrador.Healthcare.Spark.Business
         {
             // Scan the code
             short statusCode = 0;
+
+            string exceptionMessage = string.Empty;
 
             string organizationName = string.Empty;
             bool result = false;
@@ -2642,6 +2686,16 @@ namespace Torrador.Healthcare.Spark.Business
                     // Assigns the generic message
                     exceptionMessage = resourceManager.GetResourceKeyValue(string.Empty);
                 }
+            }
+
+            // Check if message is not empty
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = statusCode == 0 ? (short)608 : statusCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
             }
 
             return result;
