@@ -1288,12 +1288,12 @@ namespace Torrador.Healthcare.Spark.Business
                 }
 
                 // Union drops pairs that match in both key and value. Suppose two tables name the
-                // same missing plan with different plants. ToDictionary then throws on the
-                // repeated key, and the catch leaves the result as (false, null).
+                // same missing plan with different plants. Grouping by plan name then keeps the
+                // first plant seen, in table order.
                 if (isTestPoints.Item2.Count != 0 || isTestPointsResult.Item2.Count != 0 || isAdhocResults.Item2.Count != 0)
                 {
                     var concatData = isTestPoints.Item2.Union(isTestPointsResult.Item2).Union(isAdhocResults.Item2);
-                    requiredSamplePlan = concatData.ToDictionary(x => x.Key, x => x.Value);
+                    requiredSamplePlan = concatData.GroupBy(x => x.Key).ToDictionary(g => g.Key, g => g.First().Value);
                 }
 
                 final = new Tuple<bool, Dictionary<string, string>>(isMultiplePlan, requiredSamplePlan);
