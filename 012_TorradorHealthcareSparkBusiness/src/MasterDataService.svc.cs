@@ -71,7 +71,7 @@ namespace Torrador.Healthcare.Spark.Business
                         // incoming Type, so "x|3" gives 3. This must happen before Type is
                         // overwritten with the response type further down.
                         string[] sampleplanData = messageDetails.Type.Split('|');
-                        if (sampleplanData.Length > 0)
+                        if (sampleplanData.Length > 1)
                         {
                             userProfile = Convert.ToInt32(sampleplanData[1]);
                         }
@@ -177,7 +177,7 @@ namespace Torrador.Healthcare.Spark.Business
                     if (!string.IsNullOrEmpty(messageDetails.Type))
                     {
                         string[] sampleplanData = messageDetails.Type.Split('|');
-                        if (sampleplanData.Length > 0)
+                        if (sampleplanData.Length > 1)
                         {
                             userProfile = Convert.ToInt32(sampleplanData[1]);
                         }
