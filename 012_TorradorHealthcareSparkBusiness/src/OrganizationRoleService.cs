@@ -47,7 +47,7 @@ namespace Torrador.Healthcare.Spark.Business
             {
 
                 ///Write audit log
-                message = ExceptionManager.LogException(ex, objworkflowMaster.OrganizationName, "OrganizationRoleService.GetOrganizationRoles");
+                message = ExceptionManager.LogException(ex, objworkflowMaster != null ? objworkflowMaster.OrganizationName : null, "OrganizationRoleService.GetOrganizationRoles");
 
                 if (string.IsNullOrEmpty(message))
                 {
