@@ -279,6 +279,7 @@ namespace Torrador.Healthcare.Spark.Business
                     throw new FaultException(Messages.Comment_DuplicateName_Msg + ' ' + strLocationId);
                 }
 
+                capaComment.OrganizationId = organizationId;
                 CapaComments efCapaComment = this.ConvertModelToEF(capaComment);
                 isCommentAdded = organization.AddCapaComment(efCapaComment, capaComment.AssignedPlantIds);
             }
@@ -454,7 +455,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workFlowMasterDetails.OrganizationName, "OrganizationService.GetOrganizationAndProductData");
+                exceptionMessage = ExceptionManager.LogException(exception, workFlowMasterDetails == null ? string.Empty : workFlowMasterDetails.OrganizationName, "OrganizationService.GetOrganizationAndProductData");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.ApplicationData_GetApplicationData;
@@ -692,7 +693,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workFlowMasterDetails.OrganizationName, "OrganizationService.GetCapaCommentsList");
+                exceptionMessage = ExceptionManager.LogException(exception, workFlowMasterDetails == null ? string.Empty : workFlowMasterDetails.OrganizationName, "OrganizationService.GetCapaCommentsList");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // The raw exception message is the last resort when logging returns no text.
@@ -880,6 +881,7 @@ namespace Torrador.Healthcare.Spark.Business
                     throw new FaultException(Messages.Comment_DuplicateName_Msg + ' ' + strLocationId);
                 }
 
+                commentModel.OrganizationId = organizationId;
                 CapaComments comments = this.ConvertModelToEF(commentModel);
                 
                 // The location filter is passed along with the new plant list.
