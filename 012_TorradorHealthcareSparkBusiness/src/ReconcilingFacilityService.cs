@@ -46,7 +46,7 @@ namespace Torrador.Healthcare.Spark.Business
                 param.Add("OrganizationName", orgName);
                 // OrganizationId is nullable, so .Value throws InvalidOperationException when it
                 // has no value. That exception lands in the general catch below.
-                organizationId = workflow.OrganizationId.Value;
+                int organizationId = workflow.OrganizationId.Value;
 
                 return new Spark.Data.ReconcilingFacility().GetBuildings(organizationId);
 
@@ -58,7 +58,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, orgName, "ReconcilingFacilityServices.GetBuildings");
+                errMessage = exceptionMessage = ExceptionManager.LogException(ex, orgName, "ReconcilingFacilityServices.GetBuildings");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resManagr = new ResourceManager();
@@ -111,7 +111,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, orgName, "ReconcilingFacilityServices.GetBuildings");
+                errMessage = exceptionMessage = ExceptionManager.LogException(ex, orgName, "ReconcilingFacilityServices.GetBuildings");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resManagr = new ResourceManager();
