@@ -44,6 +44,7 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 KeyValueExtractor.SetLocaleInformation(language);
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 WorkflowManager workflowManager = new WorkflowManager();
                 workflowMaster = workflowManager.GetWorkflowDetail(messageDetails.Source);
 
@@ -52,6 +53,8 @@ namespace Torrador.Healthcare.Spark.Business
                     statusCode = (short)ResponseCodes.InvalidSource;
                     throw new FaultException("Provided workflow id not exist.");
                 }
+
+                dashboardFilter.OrganizationId = (int)workflowMaster.OrganizationId;
 
                 Dashboard dashboardData = new Dashboard();
 
