@@ -265,6 +265,15 @@ namespace Torrador.Healthcare.Spark.Business
                 }
             }
 
+            if (!string.IsNullOrEmpty(errorMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = (statusCode == 0) ? (short)608 : statusCode;
+                messageDetails.ErrorMessage = errorMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
+            }
+
             return searchResults;
         }
         #endregion Save Report Methods
