@@ -78,14 +78,14 @@ namespace Torrador.Healthcare.Spark.Business
                             collectiveFilter.Filter.TestTypeArray = AllTestTypes.ToArray();
 
                             // The dates are compared as strings in the organization's date format,
-                            // so the time of day is ignored. reportFilter is shifted first, so the
-                            // Filter end lands one day past it: an end of the 10th gives 11th and
-                            // 12th. reportFilter is shared across the loop, so later recipients
+                            // so the time of day is ignored. reportFilter is shifted first, and the
+                            // Filter end takes the same value: an end of the 10th gives 11th for
+                            // both. reportFilter is shared across the loop, so later recipients
                             // see the shifted value.
                             if (Convert.ToDateTime(reportFilter.EndDate).ToString(orgConfig.DateFormat) == DateTime.Now.ToString(orgConfig.DateFormat))
                             {
                                 reportFilter.EndDate = reportFilter.EndDate.Value.AddDays(1);
-                                collectiveFilter.Filter.EndDate = reportFilter.EndDate.Value.AddDays(1);
+                                collectiveFilter.Filter.EndDate = reportFilter.EndDate;
                             }
 
 
