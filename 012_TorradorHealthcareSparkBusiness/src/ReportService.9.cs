@@ -194,7 +194,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // A missing folder is logged, not created, and the method returns false.
                 if (Directory.Exists(schedule.ScheduleReportPath))
                 {
-                    File.WriteAllBytes(Path.Combine(schedule.ScheduleReportPath, fileName), outArray);
+                    File.WriteAllBytes(Path.Combine(schedule.ScheduleReportPath, Path.GetFileName(fileName)), outArray);
                     filecreated = true;
                 }
                 else
