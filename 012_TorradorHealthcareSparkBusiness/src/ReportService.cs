@@ -610,7 +610,7 @@ namespace Torrador.Healthcare.Spark.Business
                    }
                    catch (Exception ex)
                    {
-                       logManager.Log(Category.Exception, string.Format("ExecuteScheduler schedule id - {0} Exception - {1}", schedule.ScheduleId, ex.StackTrace));
+                       (logManager ?? new Logger(logFileBasePath, string.Empty, logFileName)).Log(Category.Exception, string.Format("ExecuteScheduler schedule id - {0} Exception - {1}", schedule.ScheduleId, ex.StackTrace));
                    }
                });
             }
