@@ -276,6 +276,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.AddResult");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
@@ -303,7 +304,7 @@ namespace Torrador.Healthcare.Spark.Business
             List<EditTestResultCustomParameterMapping> testResultCustomParameterMapping =
                     new List<EditTestResultCustomParameterMapping>();
 
-            for (int i = 0; i < resEdit.SelectedNewCategoryParameterIds.Count; i++)
+            for (int i = 0; i < (resEdit.SelectedNewCategoryParameterIds ?? resEdit.SelectedOldCategoryParameterIds).Count; i++)
             {
                 EditTestResultCustomParameterMapping parameterMapping =
                     new EditTestResultCustomParameterMapping();
@@ -413,6 +414,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.Edit");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
@@ -535,6 +537,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.GetTesterUsers");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
@@ -563,7 +566,8 @@ namespace Torrador.Healthcare.Spark.Business
             string orgName = string.Empty;
             try
             {
-
+                //check workflow Id
+                CommonHelper.CheckWorkflowIdAuthenticated(messageDetails.Source, ref statusCode);
                 //get details of workflow
                 WorkFlowMaster workFlowMaster = new WorkflowManager().GetWorkflowDetail(messageDetails.Source);
 
@@ -662,6 +666,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.GetSearchResults");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
@@ -727,6 +732,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.GetTesterUsers");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
@@ -790,6 +796,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.GetThresholdsForResult");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
@@ -834,7 +841,7 @@ namespace Torrador.Healthcare.Spark.Business
             List<TestResultCustomParameterMapping> testResultCustomParameterMapping =
                    new List<TestResultCustomParameterMapping>();
 
-            for (int i = 0; i < resEdit.SelectedNewCategoryParameterIds.Count; i++)
+            for (int i = 0; i < (resEdit.SelectedNewCategoryParameterIds ?? resEdit.SelectedOldCategoryParameterIds).Count; i++)
             {
                 TestResultCustomParameterMapping parameterMapping =
                     new TestResultCustomParameterMapping();
@@ -913,6 +920,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.UTCTimezoneNameBasedDate");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
@@ -973,6 +981,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 exceptionMessage = ExceptionManager.LogException(ex, orgName, "ResultService.RetestResultFacilityId");
+                errorMessage = exceptionMessage;
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     ResourceManager resMgmt = new ResourceManager();
