@@ -305,7 +305,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                     for (int i = 0; i < randamization.Count; i++)
                     {
-                        if (randamization.Contains("1"))
+                        if (randamization[i] == "1")
                         {
                             random.Add(true);
                         }
@@ -719,9 +719,9 @@ namespace Torrador.Healthcare.Spark.Business
                 List<int> invalidIds;
                 invalidTPIds = tstPntObject.GetInvalidTPIds(tstPntList, out validTstPntList, out invalidIds);
 
-                if (validTstPntList.Count > 0)
+                if (validTstPntList.Count > 0 && !samplePlanObject.AreAllTestPointFromSameLevelOneLocation(validTstPntList))
                 {
-                    samplePlanObject.AreAllTestPointFromSameLevelOneLocation(validTstPntList);
+                    throw new FaultException(Messages.NotAllTestPointFromOneLocation);
                 }
                 
                 // Invalid test point ids do not stop the save. The message is kept here and raised
@@ -879,9 +879,9 @@ namespace Torrador.Healthcare.Spark.Business
                 List<int> invalidIds;
                 invalidTPIds = tstPntObject.GetInvalidTPIds(tstPntList, out validTstPntList, out invalidIds);
 
-                if (validTstPntList.Count > 0)
+                if (validTstPntList.Count > 0 && !samplePlanObject.AreAllTestPointFromSameLevelOneLocation(validTstPntList))
                 {
-                    samplePlanObject.AreAllTestPointFromSameLevelOneLocation(validTstPntList);
+                    throw new FaultException(Messages.NotAllTestPointFromOneLocation);
                 }
 
 
@@ -1241,9 +1241,15 @@ namespace Torrador.Healthcare.Spark.Business
                 string palnt = locObject.GetPlantTZForLocation(workFlowData.OrganizationId.Value, addSamplePlanModel.TestPointIds[0].PlantId);
                 TimeZoneInfo timeZone = TimeZoneInfo.FindSystemTimeZoneById(palnt);
 
-                // AddSamplePlanDetails throws its own fault on failure. On success it returns the
-                // new id, which the mapping, schedule and user steps below depend on.
+                // AddSamplePlanDetails throws its own fault on failure, or answers -1 when no valid
+                // user or test point remains. On success it returns the new id, which the mapping,
+                // schedule and user steps below depend on.
                 int testPlanId = this.AddSamplePlanDetails(messageDetails, language, addSamplePlanModel).SamplePlanId;
+                if (testPlanId <= 0)
+                {
+                    throw new FaultException();
+                }
+
                 addSamplePlanModel.TestPlanId = testPlanId;
                 if (this.ConvertAddSamplePlanTstPtModelToTstPlanTstPtMapping(addSamplePlanModel, testPlanId))
                 {
