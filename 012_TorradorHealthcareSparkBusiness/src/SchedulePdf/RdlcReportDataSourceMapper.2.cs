@@ -181,13 +181,13 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                         }
                         break;
                     case "moreYear":
-                        numberOfP = GetPassRateForReport(startDate, startDate.AddYears(1), testPointNames, filter.organizationId, Convert.ToInt32(filter.CreatedBy), resultIds);
+                        numberOfP = GetPassRateForReport(startDate, startDate.AddYears(1).AddDays(-1) > endDate ? endDate : startDate.AddYears(1).AddDays(-1), testPointNames, filter.organizationId, Convert.ToInt32(filter.CreatedBy), resultIds);
                         Passes = numberOfP.Item1;
                         numberOfTests = numberOfP.Item2;
                         startDate = startDate.AddYears(1);
                         break;
                     case "month":
-                        numberOfP = GetPassRateForReport(startDate, startDate.AddMonths(1), testPointNames, filter.organizationId, Convert.ToInt32(filter.CreatedBy), resultIds);
+                        numberOfP = GetPassRateForReport(startDate, startDate.AddMonths(1).AddDays(-1) > endDate ? endDate : startDate.AddMonths(1).AddDays(-1), testPointNames, filter.organizationId, Convert.ToInt32(filter.CreatedBy), resultIds);
                         Passes = numberOfP.Item1;
                         numberOfTests = numberOfP.Item2;
                         startDate = startDate.AddMonths(1);
