@@ -81,7 +81,10 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
 
                     // Intersect returns distinct ids in the order of locationList, so duplicates
                     // in the requested locations collapse here.
-                    locationList = locationList.Intersect(loc).ToList();
+                    if (loc != null)
+                    {
+                        locationList = locationList.Intersect(loc).ToList();
+                    }
                 }
 
                 short ResultPassFailCaution = MapResultFilter(dashboardFilter.ResultFilter);
@@ -173,16 +176,16 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                                 TotalTest = filteredDataforFinalTest.Count(y => y.TestPointName == x.TestPointName && y.TestMethodName == x.TestMethodName && y.LevelOneLocationName == x.LevelOneLocationName),
                                 TestPointId = x.TestPointUniqueId,
                                 TestPointName = x.TestPointName,
-                                Id = (int)x.TesterId,
+                                Id = Convert.ToInt32(x.TesterId),
                                 TestTypeName = x.TestMethodName,
                                 HierarchicalLocationName = x.HierarchicalLocationName,
                                 SpNames = x.TestPlanName.Split('#').ToList(),
                                 TestTypeOrder = x.TestTypeOrder,
                                 LocationId = Convert.ToInt32(x.LocationId),
                                 LevelOneLocationName = x.LevelOneLocationName,
-                                FailAverage = Math.Round((double)filteredDataforFinalTest.Where(r => r.Result == failValue).Select(y => y.ResultValue).Sum() / (x.Result == failValue ? 1 : 0), 1),
-                                firstTestGraphResult = filteredDataforFinalTest.Where(y => y.TestPointName == x.TestPointName && y.TestMethodName == x.TestMethodName && y.LevelOneLocationName == x.LevelOneLocationName && !x.Retest).Select(i => i.Result).ToList(),
-                                firstTestGraphResultValue = filteredDataforFinalTest.Where(y => y.TestPointName == x.TestPointName && y.TestMethodName == x.TestMethodName && y.LevelOneLocationName == x.LevelOneLocationName && !x.Retest).Select(i => i.ThresholdType == 1 ? i.Result == 1 ? 100 : 500 : i.ResultValue).ToList(),
+                                FailAverage = Math.Round((double)new[] { x }.Where(r => r.Result == failValue).Select(y => y.ResultValue).Sum() / (x.Result == failValue ? 1 : 0), 1),
+                                firstTestGraphResult = filteredDataforFinalTest.Where(y => y.TestPointName == x.TestPointName && y.TestMethodName == x.TestMethodName && y.LevelOneLocationName == x.LevelOneLocationName && !y.Retest).Select(i => i.Result).ToList(),
+                                firstTestGraphResultValue = filteredDataforFinalTest.Where(y => y.TestPointName == x.TestPointName && y.TestMethodName == x.TestMethodName && y.LevelOneLocationName == x.LevelOneLocationName && !y.Retest).Select(i => i.ThresholdType == 1 ? i.Result == 1 ? 100 : 500 : i.ResultValue).ToList(),
                                 FailThreshold = x.FailThreshold,
                                 ThresholdType = x.ThresholdType
                             }).GroupBy(x => new { x.ResultId, x.LevelOneLocationName, x.TestTypeName }).Select(grp => grp.LastOrDefault()).ToList().Where(x => x.FailedCount > 0).OrderByDescending(x => x.FailedPercentage).ThenBy(x => x.TestPointName).ToList();
@@ -199,14 +202,14 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                                 TotalTest = x.Count(),
                                 TestPointId = x.FirstOrDefault().TestPointUniqueId,
                                 TestPointName = x.FirstOrDefault().TestPointName,
-                                Id = (int)x.FirstOrDefault().TesterId,
+                                Id = Convert.ToInt32(x.FirstOrDefault().TesterId),
                                 TestTypeName = x.FirstOrDefault().TestMethodName,
                                 HierarchicalLocationName = x.FirstOrDefault().HierarchicalLocationName,
                                 SpNames = x.Select(y => y.TestPlanName).Distinct().OrderBy(y => y).ToList(),
                                 TestTypeOrder = x.FirstOrDefault().TestTypeOrder,
                                 LocationId = Convert.ToInt32(x.FirstOrDefault().LocationId),
                                 LevelOneLocationName = x.FirstOrDefault().LevelOneLocationName,
-                                FailAverage = Math.Round((double)x.Select(t => t.ResultValue).Sum() / x.Count(y => y.Result == failValue), 1),
+                                FailAverage = Math.Round((double)x.Where(r => r.Result == failValue).Select(t => t.ResultValue).Sum() / x.Count(y => y.Result == failValue), 1),
                                 firstTestGraphResult = x.Where(tp => !tp.Retest).Select(d => d.Result).ToList(),
                                 firstTestGraphResultValue = x.Where(tp => !tp.Retest).Select(y => y.ThresholdType == 1 ? y.Result == 1 ? 100 : 500 : y.ResultValue).ToList(),
                                 FailThreshold = x.FirstOrDefault().FailThreshold,
@@ -266,7 +269,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                             TotalTest = x.Count(y => (additionalFilter.IncludeOnlyRTestFilter == false && additionalFilter.IncludeFirstTest == false && additionalFilter.IncludeOnlyFinalTest == false && (y.Retest == false || y.Retest == true)) || (additionalFilter.IncludeOnlyRTestFilter == false && additionalFilter.IncludeFirstTest == false && additionalFilter.IncludeOnlyFinalTest == false && (y.Retest == false)) || (additionalFilter.IncludeOnlyRTestFilter == false && additionalFilter.IncludeFirstTest == false && additionalFilter.IncludeOnlyFinalTest == false && (y.Retest == true)) || (additionalFilter.IncludeOnlyRTestFilter == false && additionalFilter.IncludeFirstTest == true && (y.Retest == false)) || (additionalFilter.IncludeOnlyRTestFilter == true && additionalFilter.IncludeFirstTest == false && (y.Retest == true)) || (additionalFilter.IncludeOnlyRTestFilter == true && additionalFilter.IncludeFirstTest == true && (y.Retest == true || y.Retest == false)) || (additionalFilter.IncludeOnlyRTestFilter == true && additionalFilter.IncludeFirstTest == false && additionalFilter.IncludeOnlyFinalTest == true && (y.Retest == true))),
                             TestPointId = x.FirstOrDefault().TestPointUniqueId,
                             TestPointName = x.FirstOrDefault().TestPointName,
-                            Id = (int)x.FirstOrDefault().TesterId,
+                            Id = Convert.ToInt32(x.FirstOrDefault().TesterId),
                             TestTypeName = x.FirstOrDefault().TestMethodName,
                             HierarchicalLocationName = x.FirstOrDefault().HierarchicalLocationName,
                             SpNames = x.Select(y => y.TestPlanName).Distinct().OrderBy(y => y).ToList(),
