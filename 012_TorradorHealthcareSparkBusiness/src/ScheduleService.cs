@@ -360,7 +360,10 @@ namespace Torrador.Healthcare.Spark.Business
                     {
                         emails = user.GetAdminEmailList(organizationId);
                         isEmailSend = this.SendMissedScheduleNotificationMail(emails, missedSchedules, timeZone);
-                        schedule.UpdateIsMissingNotificationSend(missedSchedules);
+                        if (isEmailSend)
+                        {
+                            schedule.UpdateIsMissingNotificationSend(missedSchedules);
+                        }
                     }
                 }
 
@@ -577,7 +580,7 @@ namespace Torrador.Healthcare.Spark.Business
                             samplePlanScheduleEntity.IsMissingNotificationSend = false;
                             samplePlanScheduleEntity.IsScheduledNotificationSend = false;
                             maxExecutionDate = samplePlanScheduleEntity.ScheduleDate;
-                            if (samplePlanScheduleEntity.ScheduleDate.Month == DateTime.UtcNow.Month)
+                            if (samplePlanScheduleEntity.ScheduleDate.Month == DateTime.UtcNow.Month && samplePlanScheduleEntity.ScheduleDate.Year == DateTime.UtcNow.Year)
                             {
                                 schedule.AddScheduleForSamplePlan(samplePlanScheduleEntity);
                             }
