@@ -419,6 +419,10 @@ namespace Torrador.Healthcare.Spark.Business
                                 isauthenticated = false;
                             }
                             break;
+
+                        default:
+                            statusCode = StatusCodeConstants.AuthenticationServiceInvalidCredential;
+                            throw new FaultException(Business.Resources.Messages.InvalidCredential);
                     }
 
                     if (workflowDetail.ConsumerSource == "SPARK_INSTRUMENT" || workflowDetail.ConsumerSource == "SPARK_SM")
