@@ -145,7 +145,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.CheckUserWithPlantAccess");
+                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.CheckUserWithPlantAccess");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = exception.Message;
@@ -3342,7 +3342,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.UpdateFlagOnResetUserPassword");
+                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.UpdateFlagOnResetUserPassword");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = exception.Message;
