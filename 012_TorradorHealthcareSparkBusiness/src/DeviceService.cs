@@ -93,7 +93,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.UpdateDeviceSyncDetail");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.UpdateDeviceSyncDetail");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // This is the fallback text, used when LogException returns nothing.
@@ -211,7 +211,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.UpdateDeviceSyncDetail");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.UpdateDeviceSyncDetail");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Device_ErrorUpdateDeviceSyncDetail;
@@ -359,7 +359,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.GetLuminometerDetails");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.GetLuminometerDetails");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileRetrivingDetail;
@@ -416,7 +416,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.GetLuminometerData");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.GetLuminometerData");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileRetrivingDetail;
@@ -603,7 +603,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.EditLuminometerDetails");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.EditLuminometerDetails");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileUpdatingDetail;
@@ -677,7 +677,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.AddLuminometerDetails");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.AddLuminometerDetails");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileAdding;
@@ -1082,7 +1082,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.GetLevelOnePlantData");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.GetLevelOnePlantData");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.DataMigration_LocationNotFound;
@@ -1145,7 +1145,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.checkserialNo");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.checkserialNo");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileRetrivingDetail;
@@ -1239,7 +1239,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.GetLuminometerDetailList");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.GetLuminometerDetailList");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileRetrivingDetail;
@@ -1300,7 +1300,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.GetLumiSearchBoxDataList");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.GetLumiSearchBoxDataList");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileRetrivingDetail;
@@ -1349,7 +1349,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.GetLumiAllDataList");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.GetLumiAllDataList");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileRetrivingDetail;
@@ -1446,7 +1446,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.UpdateLuminometerDetails");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.UpdateLuminometerDetails");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Luminometer_ErrorWhileUpdatingDetail;
@@ -1600,7 +1600,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception ex)
             {
-                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster.OrganizationName, "DeviceService.UpdateAPKInfoWifiSync");
+                exceptionMessage = ExceptionManager.LogException(ex, workFlowMaster == null ? string.Empty : workFlowMaster.OrganizationName, "DeviceService.UpdateAPKInfoWifiSync");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Messages.Device_ErrorUpdateDeviceSyncDetail;

@@ -3183,11 +3183,11 @@ namespace Torrador.Healthcare.Spark.Business
             catch (FaultException faultException)
             {
                 exceptionMessage = faultException.Message;
-                exceptionMessage = ExceptionManager.LogException(faultException, workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
+                exceptionMessage = ExceptionManager.LogException(faultException, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
+                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Resources.Messages.ApplicationData_GetApplicationData;
@@ -3242,11 +3242,11 @@ namespace Torrador.Healthcare.Spark.Business
             catch (FaultException faultException)
             {
                 exceptionMessage = faultException.Message;
-                exceptionMessage = ExceptionManager.LogException(faultException, workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
+                exceptionMessage = ExceptionManager.LogException(faultException, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
+                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetPlantIAssignedtoUser");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = Resources.Messages.ApplicationData_GetApplicationData;
@@ -3389,7 +3389,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.UpdateFlagOnResetUserPassword");
+                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.UpdateFlagOnResetUserPassword");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = exception.Message;
@@ -3463,7 +3463,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.GetSearchResultForAvailableSamplePlans")))
+                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetSearchResultForAvailableSamplePlans")))
                 {
                     exceptionMessage = Resources.Messages.ApplicationData_GetApplicationData;
                 }
@@ -3515,7 +3515,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.GetSearchResultForAssignedSamplePlans")))
+                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetSearchResultForAssignedSamplePlans")))
                 {
                     exceptionMessage = Resources.Messages.ApplicationData_GetApplicationData;
                 }
@@ -3572,7 +3572,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.GetUsersIdForSamplePlan")))
+                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetUsersIdForSamplePlan")))
                 {
                     exceptionMessage = Resources.Messages.ApplicationData_GetApplicationData;
                 }
@@ -3617,7 +3617,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.GetUsersIdForSamplePlan")))
+                if (string.IsNullOrEmpty(ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.GetUsersIdForSamplePlan")))
                 {
                     exceptionMessage = Resources.Messages.ApplicationData_GetApplicationData;
                 }
@@ -3652,7 +3652,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exception)
             {
-                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster.OrganizationName, "UserService.CheckOnlyAdminUserWithPlantAccess");
+                exceptionMessage = ExceptionManager.LogException(exception, workflowMaster == null ? string.Empty : workflowMaster.OrganizationName, "UserService.CheckOnlyAdminUserWithPlantAccess");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     exceptionMessage = exception.Message;
