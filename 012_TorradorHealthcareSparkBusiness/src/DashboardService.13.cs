@@ -58,6 +58,7 @@ namespace Torrador.Healthcare.Spark.Business
                     statusCode = 609;
                     throw new FaultException("Provided workflow id not exist.");
                 }
+                dashboardFilter.OrganizationId = (int)workFlowDetail.OrganizationId;
                 object threadLock = new object();
 
                 Dashboard dashboard = new Dashboard();

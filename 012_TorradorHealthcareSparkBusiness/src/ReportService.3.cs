@@ -51,6 +51,8 @@ namespace Torrador.Healthcare.Spark.Business
                     throw new FaultException("Provided workflow id not exist.");
                 }
 
+                dashboardFilter.OrganizationId = (int)workFlowManager.OrganizationId;
+
                 KeyValueExtractor.SetLocaleInformation(language);
                 orgtShortName = workFlowManager.OrganizationName;
                 // The list fields are joined with ',' and the parameter composite ids with '|'.

@@ -162,6 +162,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // texts are looked up after this call.
                 KeyValueExtractor.SetLocaleInformation(language);
                 organizationName = workflowDetails.OrganizationName;
+                dashboardFilter.OrganizationId = (int)workflowDetails.OrganizationId;
 
                 List<int> locationIdList = null;
 
