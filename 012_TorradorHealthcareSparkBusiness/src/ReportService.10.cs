@@ -147,7 +147,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // When the folder does not exist, nothing is written and no directory is created.
                 if (Directory.Exists(schedule.ScheduleReportPath))
                 {
-                    File.WriteAllBytes(Path.Combine(schedule.ScheduleReportPath, fileNameComplete), fileBytes);
+                    File.WriteAllBytes(Path.Combine(schedule.ScheduleReportPath, Path.GetFileName(fileNameComplete)), fileBytes);
                 }
             }
         }
