@@ -582,7 +582,7 @@ namespace Torrador.Healthcare.Spark.Business
         {
             // StringSplitOptions.None keeps empty segments and nothing is trimmed. "A>B>C" gives
             // ["A","B","C"], "A>>B" gives ["A","","B"], and "A > B" gives ["A "," B"].
-            return HierarchicalLocationName.Split(new string[] { ">" }, StringSplitOptions.None);
+            return HierarchicalLocationName.Replace("\"", "\"\"").Split(new string[] { ">" }, StringSplitOptions.None);
         }
 
         #endregion Spilt Hierarchical Location
