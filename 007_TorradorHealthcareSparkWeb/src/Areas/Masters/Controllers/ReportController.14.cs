@@ -519,8 +519,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         }
                     case "moreYear":
                         {
-                            // Year buckets run from each start to the same day one year later.
-                            dashboardPassRate = dashboardSearchService.GetPassRateForReport(startDate, startDate.AddYears(1), testPointNames, loggedInUser.OrganizationConfiguration.OrganizationId, loggedInUser.UserId, resultIds);
+                            // Year buckets run from each start to the day before the same day one year later, cut at endDate.
+                            dashboardPassRate = dashboardSearchService.GetPassRateForReport(startDate, startDate.AddYears(1).AddDays(-1) > endDate ? endDate : startDate.AddYears(1).AddDays(-1), testPointNames, loggedInUser.OrganizationConfiguration.OrganizationId, loggedInUser.UserId, resultIds);
                             totalPassCountForDay = dashboardPassRate.Item1;
                             totalCountForDay = dashboardPassRate.Item2;
                             startDate = startDate.AddYears(1);
@@ -528,7 +528,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         }
                     case "month":
                         {
-                            dashboardPassRate = dashboardSearchService.GetPassRateForReport(startDate, startDate.AddMonths(1), testPointNames, loggedInUser.OrganizationConfiguration.OrganizationId, loggedInUser.UserId, resultIds);
+                            dashboardPassRate = dashboardSearchService.GetPassRateForReport(startDate, startDate.AddMonths(1).AddDays(-1) > endDate ? endDate : startDate.AddMonths(1).AddDays(-1), testPointNames, loggedInUser.OrganizationConfiguration.OrganizationId, loggedInUser.UserId, resultIds);
                             totalPassCountForDay = dashboardPassRate.Item1;
                             totalCountForDay = dashboardPassRate.Item2;
                             // AddMonths clamps to the last day of a short month, and later steps
