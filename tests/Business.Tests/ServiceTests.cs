@@ -55,6 +55,9 @@ namespace Business.Tests
 
             Assert.Contains(detail.StatusCode, new short[] { (short)ErrorStatusCode.AuthenticationDetailIncorrect, (short)ErrorStatusCode.FailedLoginAttemptWarning });
             Assert.False(string.IsNullOrEmpty(detail.ErrorMessage));
+
+            // A request of no known type (none set) checks no credentials, so it is refused too.
+            Assert.Throws<ProtocolException>(() => LogOn(AdministratorPassword, 0));
         }
 
         [Fact]
@@ -75,15 +78,36 @@ namespace Business.Tests
             // The variables page reads the ids with a workflow the services no longer know (an ended session).
             var message = new MessageDetail { Type = "EstablishConnection", Source = Guid.NewGuid().ToString(), Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
 
-            var fault = Assert.ThrowsAny<CommunicationException>(() => ServiceHelper.GetServiceChannel<ICustomParameterService>().GetAllTestMethodIds(message, "en-US"));
-            Assert.Contains("workflow id not exist", fault.Message);
+            Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<ICustomParameterService>().GetAllTestMethodIds(message, "en-US")));
+
+            // Its plants check and the country of a plant answer the same fault, not a null reference or nothing.
+            Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<IUserService>().CheckUserWithPlantAccess(message, "en-US", new System.Collections.Generic.List<int>())));
+            Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<ILocationService>().GetCountryName(message, "en-US", 1)));
+        }
+
+        /// <summary>
+        /// The error message of the fault a call answers: the client's own, or that of the MessageDetail in the response.
+        /// </summary>
+        private static string FaultMessage(Action call)
+        {
+            var fault = Assert.ThrowsAny<CommunicationException>(call);
+            var response = (fault.InnerException as WebException)?.Response;
+            if (response == null)
+            {
+                return fault.Message;
+            }
+
+            using (var body = response.GetResponseStream())
+            {
+                return ((MessageDetail)new DataContractJsonSerializer(typeof(MessageDetail)).ReadObject(body)).ErrorMessage;
+            }
         }
 
         /// <summary>
         /// Logs on as the web app does: a new workflow from IEstablishConnection, then
         /// IUserAuthentication with the encrypted password.
         /// </summary>
-        private static MessageDetail LogOn(string password)
+        private static MessageDetail LogOn(string password, short requestType = 1)
         {
             var version = new SoftwareVersion { Build = "0000", Major = "0001", Minor = "0000", Release = "0000" };
             var platform = new PlatformInformation
@@ -97,7 +121,7 @@ namespace Business.Tests
                 .EstablishConnection(new MessageDetail { Type = "EstablishConnection", Source = "SPARK_WEBAPP", Destination = "SPARK_WEBAPP", SessionType = "SPARK" }, version, platform);
 
             var message = new MessageDetail { Type = "EstablishConnection", Source = connection.Destination, Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
-            var user = new LoginUserModel { UserName = AdministratorUserName, Password = EncryptionHelper.Encrypt(password), RequestType = 1 };
+            var user = new LoginUserModel { UserName = AdministratorUserName, Password = EncryptionHelper.Encrypt(password), RequestType = requestType };
             return ServiceHelper.GetServiceChannel<IUserAuthentication>().AuthenticateUser(message, user, "en-US");
         }
     }
