@@ -197,16 +197,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 }
                 else if (dateSelected.StartsWith("11") && daysCount > 366)//Years
                 {
-                    // end is pushed to its month's last day so the final period still gets a label
-                    // when start's day is later than end's. With a start on the 20th and an end on
-                    // the 10th of a later month, that month's label is kept.
-                    end = new DateTime(end.Year, end.Month, System.DateTime.DaysInMonth(end.Year, end.Month));
-                    // The range is lazy and TakeWhile stops it, so only the labels up to end are
-                    // built.
-                    X_axisValue = Enumerable.Range(0, Int32.MaxValue) // 0,1,2,...
-                        .Select(e => start.AddYears(e)) // Years
-                        .TakeWhile(e => e <= end) // Stop condition
-                        .Select(e => e.ToString("yyyy")).ToList(); // Selector
+                    X_axisValue = YearLabels(start, end);
                 }
                 else//Default Month
                 {
@@ -228,6 +219,23 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // client has to check for that key.
                 return Json(new { Exception = returnMsg });
             }
+        }
+
+        /// <summary>
+        /// The trend axis's year labels, from start's year on, for both the page's chart and the PDF's.
+        /// </summary>
+        private static List<string> YearLabels(DateTime start, DateTime end)
+        {
+            // end is pushed to its month's last day so the final period still gets a label
+            // when start's day is later than end's. With a start on the 20th and an end on
+            // the 10th of a later month, that month's label is kept.
+            end = new DateTime(end.Year, end.Month, System.DateTime.DaysInMonth(end.Year, end.Month));
+            // The range is lazy and TakeWhile stops it, so only the labels up to end are
+            // built.
+            return Enumerable.Range(0, Int32.MaxValue) // 0,1,2,...
+                .Select(e => start.AddYears(e)) // Years
+                .TakeWhile(e => e <= end) // Stop condition
+                .Select(e => e.ToString("yyyy")).ToList(); // Selector
         }
 
         [HttpPost]
@@ -392,11 +400,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 }
                 else if (dateSelected.StartsWith("11") && daysCount > 366)//Years
                 {
-                    end = new DateTime(end.Year, end.Month, System.DateTime.DaysInMonth(end.Year, end.Month));
-                    X_axisValue = Enumerable.Range(0, Int32.MaxValue) // 0,1,2,...
-                        .Select(e => start.AddYears(e)) // Years
-                        .TakeWhile(e => e <= end) // Stop condition
-                        .Select(e => e.ToString("yyyy")).ToList(); // Selector
+                    X_axisValue = YearLabels(start, end);
                 }
                 else//Default Month
                 {
