@@ -232,7 +232,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                     // The end bound is widened to the last second of the end day, so a 00:00:00
                     // end date becomes 23:59:59 of that day and tests run later that day are
                     // included. A missing start or end date falls back to today.
-                    List<KeyValuePair<int, string>> test2 = customParameterService.GetResultTestTypes(messageDtl, cultureInfo.Name, loc, user.UserId, dashboardFilter.StartDate ?? DateTime.Today, dashboardFilter.EndDate.HasValue ? dashboardFilter.EndDate.Value.AddDays(1).AddSeconds(-1) : DateTime.Today.AddDays(1).AddSeconds(-1));
+                    List<KeyValuePair<int, string>> resultTestTypes = customParameterService.GetResultTestTypes(messageDtl, cultureInfo.Name, loc, user.UserId, dashboardFilter.StartDate ?? DateTime.Today, dashboardFilter.EndDate.HasValue ? dashboardFilter.EndDate.Value.AddDays(1).AddSeconds(-1) : DateTime.Today.AddDays(1).AddSeconds(-1));
                     // Union drops identical ID/name pairs. The regrouping by name is
                     // case-insensitive and keeps the first entry, so when a name appears in both
                     // sources the configured test type's ID wins over the result's ID.
@@ -242,7 +242,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                     foreach (var item in testType.Where(x => x.TestMethodSelected && x.TestMethodDeleted != true && x.TestMethodName != null)
                     .GroupBy(c => c.TestMethodName, StringComparer.InvariantCultureIgnoreCase).Select(grp => grp.FirstOrDefault())
                         .Select(x => new KeyValuePair<int, string>((int)x.TestMethodId, x.TestMethodName))
-                    .Union(test2)
+                    .Union(resultTestTypes)
                         .Where(p => p.Value != null).GroupBy(c => c.Value, StringComparer.InvariantCultureIgnoreCase).Select(grp => grp.FirstOrDefault())
                         .OrderByDescending(x => x.Value.ToUpper() == "Visual inspection".ToUpper())
                         .ThenByDescending(x => x.Value.ToUpper() == "UXL 100 (Surface ATP)".ToUpper())
@@ -269,7 +269,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                 // conversion below happens at most once per session. It turns stored codes 1, 2
                 // and 3 into test type IDs.
                 if (Session["isTesttypeUpdated"] == null && !dashboardFilter.isTestTypeUpdated && user.DashboardFilter.TestTypeArray != null) {
-                    List<KeyValuePair<int, string>> testTypesList1 = new List<KeyValuePair<int, string>>();
+                    List<KeyValuePair<int, string>> orderedTestTypes = new List<KeyValuePair<int, string>>();
                     ICustomParameterService customParameterService = ServiceHelper.GetServiceChannel<ICustomParameterService>();
                     System.Net.ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
                     delegate (
@@ -284,11 +284,11 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                     List<OrganizationTestMethodMasterModel> testType = new List<OrganizationTestMethodMasterModel>();
                     testType = customParameterService.GetAllTestTypes(messageDtl, cultureInfo.Name, loc);
 
-                    List<KeyValuePair<int, string>> test2 = customParameterService.GetResultTestTypes(messageDtl, cultureInfo.Name, loc, user.UserId, dashboardFilter.StartDate ?? DateTime.Today, dashboardFilter.EndDate.HasValue ? dashboardFilter.EndDate.Value.AddDays(1).AddSeconds(-1) : DateTime.Today.AddDays(1).AddSeconds(-1));
+                    List<KeyValuePair<int, string>> resultTestTypes = customParameterService.GetResultTestTypes(messageDtl, cultureInfo.Name, loc, user.UserId, dashboardFilter.StartDate ?? DateTime.Today, dashboardFilter.EndDate.HasValue ? dashboardFilter.EndDate.Value.AddDays(1).AddSeconds(-1) : DateTime.Today.AddDays(1).AddSeconds(-1));
                     foreach (var item in testType.Where(x => x.TestMethodSelected && x.TestMethodDeleted != true && x.TestMethodName != null)
                    .GroupBy(c => c.TestMethodName, StringComparer.InvariantCultureIgnoreCase).Select(grp => grp.FirstOrDefault())
                   .Select(x => new KeyValuePair<int, string>((int)x.TestMethodId, x.TestMethodName))
-                        .Union(test2)
+                        .Union(resultTestTypes)
                    .Where(p => p.Value != null).GroupBy(c => c.Value, StringComparer.InvariantCultureIgnoreCase).Select(grp => grp.FirstOrDefault())
                    .OrderByDescending(x => x.Value.ToUpper() == "Visual inspection".ToUpper())
                    .ThenByDescending(x => x.Value.ToUpper() == "UXL 100 (Surface ATP)".ToUpper())
@@ -298,16 +298,16 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                    .ThenByDescending(x => x.Value.ToUpper() == "Temperature".ToUpper())
                    .ThenByDescending(x => x.Value.ToUpper() == "Allergens".ToUpper())
                         ) {
-                        testTypesList1.Add(new KeyValuePair<int, string>(item.Key, item.Value));
+                        orderedTestTypes.Add(new KeyValuePair<int, string>(item.Key, item.Value));
                     }
 
 
                     // taking in a gruop if they are not in the test type order
-                    var resultOther = testTypesList1.Where(x => x.Key > 14).OrderBy(y => y.Value).ToList();
+                    var resultOther = orderedTestTypes.Where(x => x.Key > 14).OrderBy(y => y.Value).ToList();
                     // IDs below 15 keep the priority order built above, and IDs above 14 follow
                     // sorted by name. For example, keys 3 "pH", 20 "Zinc" and 16 "Chlorine" come
                     // out as pH, Chlorine, Zinc.
-                    var resultOne = testTypesList1.Where(x => x.Key < 15).Union(resultOther).ToList();
+                    var resultOne = orderedTestTypes.Where(x => x.Key < 15).Union(resultOther).ToList();
                     var reportsTypeArrayList = new List<int>();
 
                     // Code 1 selects the three ATP test types by name, code 2 selects Visual
@@ -315,19 +315,19 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                     // three groups never overlap, the Distinct further down only guards against
                     // repeated IDs inside one group.
                     if (user.DashboardFilter.TestTypeArray.Contains(1)) {
-                        var rID = resultOne.Where(x => x.Value.ToUpper() == "UXL 100 (Surface ATP)".ToUpper() || x.Value.ToUpper() == "AQF 100 (Water free ATP)".ToUpper() || x.Value.ToUpper() == "AQT 200 (Water total ATP)".ToUpper()).Select(x => x.Key).ToList();
-                        reportsTypeArrayList.AddRange(rID);
+                        var testTypeIds = resultOne.Where(x => x.Value.ToUpper() == "UXL 100 (Surface ATP)".ToUpper() || x.Value.ToUpper() == "AQF 100 (Water free ATP)".ToUpper() || x.Value.ToUpper() == "AQT 200 (Water total ATP)".ToUpper()).Select(x => x.Key).ToList();
+                        reportsTypeArrayList.AddRange(testTypeIds);
                     }
 
                     if (user.DashboardFilter.TestTypeArray.Contains(2)) {
 
-                        var rID = resultOne.Where(x => x.Value.ToUpper() == "Visual inspection".ToUpper()).Select(x => x.Key).ToList();
-                        reportsTypeArrayList.AddRange(rID);
+                        var testTypeIds = resultOne.Where(x => x.Value.ToUpper() == "Visual inspection".ToUpper()).Select(x => x.Key).ToList();
+                        reportsTypeArrayList.AddRange(testTypeIds);
                     }
 
                     if (user.DashboardFilter.TestTypeArray.Contains(3)) {
-                        var rID = resultOne.Where(x => x.Value.ToUpper() != "Visual inspection".ToUpper() && x.Value.ToUpper() != "UXL 100 (Surface ATP)".ToUpper() && x.Value.ToUpper() != "AQF 100 (Water free ATP)".ToUpper() && x.Value.ToUpper() != "AQT 200 (Water total ATP)".ToUpper()).Select(x => x.Key).ToList();
-                        reportsTypeArrayList.AddRange(rID);
+                        var testTypeIds = resultOne.Where(x => x.Value.ToUpper() != "Visual inspection".ToUpper() && x.Value.ToUpper() != "UXL 100 (Surface ATP)".ToUpper() && x.Value.ToUpper() != "AQF 100 (Water free ATP)".ToUpper() && x.Value.ToUpper() != "AQT 200 (Water total ATP)".ToUpper()).Select(x => x.Key).ToList();
+                        reportsTypeArrayList.AddRange(testTypeIds);
                     }
 
                     // Binding selected data to Session
@@ -483,7 +483,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
 
 
                 var testTypeList = new List<KeyValuePair<int, string>>();
-                ICustomParameterService customParameterService1 = ServiceHelper.GetServiceChannel<ICustomParameterService>();
+                ICustomParameterService customParameterServiceForResponse = ServiceHelper.GetServiceChannel<ICustomParameterService>();
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
                delegate (
                   object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors error) {
@@ -493,18 +493,18 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                 // The same list is rebuilt for the response with the same ordering rules. It still
                 // reads the previously stored locations, because user.DashboardFilter has not been
                 // replaced yet.
-                List<int> loc1 = new List<int>();
+                List<int> locationIdsForResponse = new List<int>();
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length != 0) {
-                    loc1 = user.DashboardFilter.LocationPlantArray.ToList();
+                    locationIdsForResponse = user.DashboardFilter.LocationPlantArray.ToList();
                 }
-                List<OrganizationTestMethodMasterModel> testType1 = new List<OrganizationTestMethodMasterModel>();
-                testType1 = customParameterService1.GetAllTestTypes(messageDtl, cultureInfo.Name, loc1);
+                List<OrganizationTestMethodMasterModel> testTypesForResponse = new List<OrganizationTestMethodMasterModel>();
+                testTypesForResponse = customParameterServiceForResponse.GetAllTestTypes(messageDtl, cultureInfo.Name, locationIdsForResponse);
 
-                List<KeyValuePair<int, string>> test21 = customParameterService1.GetResultTestTypes(messageDtl, cultureInfo.Name, loc1, user.UserId, dashboardFilter.StartDate ?? DateTime.Today, dashboardFilter.EndDate.HasValue ? dashboardFilter.EndDate.Value.AddDays(1).AddSeconds(-1) : DateTime.Today.AddDays(1).AddSeconds(-1));
-                foreach (var item in testType1.Where(x => x.TestMethodSelected && x.TestMethodDeleted != true && x.TestMethodName != null)
+                List<KeyValuePair<int, string>> resultTestTypesForResponse = customParameterServiceForResponse.GetResultTestTypes(messageDtl, cultureInfo.Name, locationIdsForResponse, user.UserId, dashboardFilter.StartDate ?? DateTime.Today, dashboardFilter.EndDate.HasValue ? dashboardFilter.EndDate.Value.AddDays(1).AddSeconds(-1) : DateTime.Today.AddDays(1).AddSeconds(-1));
+                foreach (var item in testTypesForResponse.Where(x => x.TestMethodSelected && x.TestMethodDeleted != true && x.TestMethodName != null)
                     .GroupBy(c => c.TestMethodName, StringComparer.InvariantCultureIgnoreCase).Select(grp => grp.FirstOrDefault())
                     .Select(x => new KeyValuePair<int, string>((int)x.TestMethodId, x.TestMethodName))
-                            .Union(test21)
+                            .Union(resultTestTypesForResponse)
                     .Where(p => p.Value != null).GroupBy(c => c.Value, StringComparer.InvariantCultureIgnoreCase).Select(grp => grp.FirstOrDefault())
                     .OrderByDescending(x => x.Value.ToUpper() == "Visual inspection".ToUpper())
                     .ThenByDescending(x => x.Value.ToUpper() == "UXL 100 (Surface ATP)".ToUpper())
@@ -652,7 +652,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers {
                 var locationListFilter = list.Where(x => user.DashboardFilter.LocationPlantArray.Contains(x.LocationId)).ToList();
                 var locationListFilterNoChild = GetHasChildrenValueOfLocationModel(locationListFilter, locationMasterList);
                 var finalObjListLoc = (List<string>)Session["LocationInResult"];
-                var object2 = locationMasterList.Select(x => x.LocationId.ToString()).ToList().Except(finalObjListLoc).ToList();
+                var locationIdsNotInResult = locationMasterList.Select(x => x.LocationId.ToString()).ToList().Except(finalObjListLoc).ToList();
                 resultAchieved.ReportLocationList = locationListFilterNoChild;
                 ViewBag.LocationListFilter = locationListFilterNoChild;
 

@@ -63,8 +63,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception ex)
             {
-                string exceptionObject1 = CommonFunctions.LogException(ex, "HomeController.UpdateCurrentStep");
-                return this.Json(new { Value = exceptionObject1 }, JsonRequestBehavior.AllowGet);
+                string errorMessage = CommonFunctions.LogException(ex, "HomeController.UpdateCurrentStep");
+                return this.Json(new { Value = errorMessage }, JsonRequestBehavior.AllowGet);
             }
         }
 

@@ -135,7 +135,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             var permissionLevel = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.Configuration); if (permissionLevel == PermissionLevel.Deny) { return View("LogOn"); }; ViewBag.Permission = permissionLevel;
 
             List<LocationModel> rootLocations = new List<LocationModel>();
-            string apiResponseFrom2Service = string.Empty;
+            string errorMessage = string.Empty;
             Session["AfterUploaderror"] = null;
             Session["NG3Level"] = null;
             Session["NG3RadioButton"] = null;
@@ -179,8 +179,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception e)
             {
-                apiResponseFrom2Service = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
-                return Json(new { Error = apiResponseFrom2Service }, JsonRequestBehavior.AllowGet);
+                errorMessage = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
+                return Json(new { Error = errorMessage }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -190,7 +190,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
            
             List<LocationModel> rootLocations = new List<LocationModel>();
             List<KeyValuePair<int, string>> levelOneLocationsAssignedToUser = new List<KeyValuePair<int, string>>();
-            string apiResponseFrom2Service = string.Empty;
+            string errorMessage = string.Empty;
             try
             {
                 ILocationService locationService = ServiceHelper.GetServiceChannel<ILocationService>();
@@ -235,8 +235,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception e)
             {
-                apiResponseFrom2Service = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
-                return Json(new { Error = apiResponseFrom2Service }, JsonRequestBehavior.AllowGet);
+                errorMessage = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
+                return Json(new { Error = errorMessage }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -246,7 +246,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         /// <returns></returns>
         public ActionResult GetLocationDataFromSession(bool editLocation = false)
         {
-            string apiResponseFrom2Service = string.Empty;
+            string errorMessage = string.Empty;
             try
             {
                 GetLocationMasterDataFromSession(editLocation);
@@ -258,8 +258,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception e)
             {
-                apiResponseFrom2Service = CommonFunctions.LogException(e, "LocationController.GetLocationDataFromSession");
-                return Json(new { Error = apiResponseFrom2Service });
+                errorMessage = CommonFunctions.LogException(e, "LocationController.GetLocationDataFromSession");
+                return Json(new { Error = errorMessage });
             }
         }
 
@@ -269,7 +269,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         /// <returns></returns>
         public JsonResult GetRefreshedTree()
         {
-            string apiResponseFrom2Service = string.Empty;
+            string errorMessage = string.Empty;
             try
             {
                 GetLocationMasterDataFromSession(false);
@@ -286,8 +286,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception e)
             {
-                apiResponseFrom2Service = CommonFunctions.LogException(e, "LocationController.GetRefreshedTree");
-                return Json(new { Error = apiResponseFrom2Service });
+                errorMessage = CommonFunctions.LogException(e, "LocationController.GetRefreshedTree");
+                return Json(new { Error = errorMessage });
             }
         }
 
@@ -1674,7 +1674,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             ViewBag.Permission = permissionLevel;
 
             LocationModel plantModel = new LocationModel();
-            string apiResponseFrom2Service = string.Empty;
+            string errorMessage = string.Empty;
             try
             {
                 CommonFunctions.RedirectToStep(4);
@@ -1696,8 +1696,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception e)
             {
-                apiResponseFrom2Service = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
-                return Json(new { Error = apiResponseFrom2Service });
+                errorMessage = CommonFunctions.LogException(e, "LocationController.GetLocationDetails");
+                return Json(new { Error = errorMessage });
             }
         }
 

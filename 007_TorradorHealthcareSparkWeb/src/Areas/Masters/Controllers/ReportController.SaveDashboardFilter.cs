@@ -150,7 +150,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                             (dashboardFilter.EndDate != null) ? dashboardFilter.EndDate.Value.AddDays(1).AddSeconds(-1) : DateTime.Today.AddDays(1).AddSeconds(-1));
                     // Keeps only selected, undeleted test methods that have a name, with one entry
                     // per name ignoring case.
-                    var fifiedList = allTestForTM.Where(x => x.TestMethodSelected && x.TestMethodDeleted != true && x.TestMethodName != null)
+                    var selectedTestMethods = allTestForTM.Where(x => x.TestMethodSelected && x.TestMethodDeleted != true && x.TestMethodName != null)
                         .GroupBy(p => p.TestMethodName, StringComparer.InvariantCultureIgnoreCase)
                         .Select(grp => grp.FirstOrDefault()).ToList();
 
@@ -159,7 +159,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     // wins, so configured entries come before result entries. The sort is stable:
                     // the named tests come first in the order listed, and all others keep their
                     // merged order.
-                    var ttt = fifiedList.Select(x => new KeyValuePair<int, string>((int)x.TestMethodId, x.TestMethodName)).ToList()
+                    var orderedTestTypes = selectedTestMethods.Select(x => new KeyValuePair<int, string>((int)x.TestMethodId, x.TestMethodName)).ToList()
                         .Union(fromSelect.Select(x => new KeyValuePair<int, string>(x.Key, x.Value)).ToList())
                         .Where(p => p.Value != null)
                         .GroupBy(p => p.Value, StringComparer.InvariantCultureIgnoreCase)
@@ -171,7 +171,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         .ThenByDescending(x => (x.Value.ToUpper() == "pH".ToUpper()))
                         .ThenByDescending(x => (x.Value.ToUpper() == "Temperature".ToUpper()))
                         .ThenByDescending(x => (x.Value.ToUpper() == "Allergens".ToUpper()));
-                    foreach (var item in ttt)
+                    foreach (var item in orderedTestTypes)
                     {
                         newTestTypeArray.Add(item.Key);
                     }

@@ -228,8 +228,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 }
 
                 //This Condition TO Confirm that the Page size is Greater than Actual Data Count
-                int pszdResult = (index - 1) * size;
-                data = data != null ? data.Skip(pszdResult).Take(size).ToList() : null;
+                int skippedCount = (index - 1) * size;
+                data = data != null ? data.Skip(skippedCount).Take(size).ToList() : null;
                 var jsonResult = this.Json(new
                 {
                     Model = resultCalendarView,
@@ -358,9 +358,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
 
             //This Condition TO Confirm that the Page size is Greater than Actual Data Count
-            int pszdResult = (index - 1) * size;
-            topFailures = topFailures.Skip(pszdResult).Take(size).ToList();
-            firsttestGraph = firsttestGraph.Skip(pszdResult).Take(size).ToList();
+            int skippedCount = (index - 1) * size;
+            topFailures = topFailures.Skip(skippedCount).Take(size).ToList();
+            firsttestGraph = firsttestGraph.Skip(skippedCount).Take(size).ToList();
 
             PerfLogger.LogToFile(new StackTrace(true).GetFrame(0), DateTime.UtcNow, "GetAllTopFailures - END");
 

@@ -144,11 +144,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // to one less than the random points, never below zero. For example, 3 random
                 // points with a stored 5 gives 2, and 1 random point gives 0. If there are more
                 // random points than the stored count, the count is left as is.
-                short y = Convert.ToInt16(samplePlan.TestPoints.Count(x => (x.IsRandom == true)));
-                short x2 = samplePlan.RandomPointCount;
-                if (y <= x2)
+                short randomTestPointCount = Convert.ToInt16(samplePlan.TestPoints.Count(x => (x.IsRandom == true)));
+                short storedRandomPointCount = samplePlan.RandomPointCount;
+                if (randomTestPointCount <= storedRandomPointCount)
                 {
-                    samplePlan.RandomPointCount = Convert.ToInt16(y <= 1 ? 0 : y - 1);
+                    samplePlan.RandomPointCount = Convert.ToInt16(randomTestPointCount <= 1 ? 0 : randomTestPointCount - 1);
                 }
 
                 // The plant checked against is that of the first test point in plan order. A

@@ -205,11 +205,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 jsonResult.MaxJsonLength = 2147483644;
                 return jsonResult;
             }
-            catch (Exception lx)
+            catch (Exception ex)
             {
                 // On failure the client gets an object with only an Error message, which has
                 // already been logged.
-                errorMessage = CommonFunctions.LogException(lx, "SamplePlanController.PopulateSelectedTestPointForSchedule");
+                errorMessage = CommonFunctions.LogException(ex, "SamplePlanController.PopulateSelectedTestPointForSchedule");
                 return Json(new { Error = errorMessage });
             }
         }
@@ -271,9 +271,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 jsonResult.MaxJsonLength = 2147483644;
                 return jsonResult;
             }
-            catch (Exception lx)
+            catch (Exception ex)
             {
-                errorMessage = CommonFunctions.LogException(lx, "SamplePlanController.PopulateTestPointBeforeRandomization");
+                errorMessage = CommonFunctions.LogException(ex, "SamplePlanController.PopulateTestPointBeforeRandomization");
                 return Json(new { Error = errorMessage });
             }
         }
@@ -319,9 +319,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 jsonResult.MaxJsonLength = 2147483644;
                 return jsonResult;
             }
-            catch (Exception lx)
+            catch (Exception ex)
             {
-                errorMessage = CommonFunctions.LogException(lx, "SamplePlanController.GetRefreshedCombinedTree");
+                errorMessage = CommonFunctions.LogException(ex, "SamplePlanController.GetRefreshedCombinedTree");
                 return Json(new { Error = errorMessage });
             }
         }
@@ -359,9 +359,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 jsonResult.MaxJsonLength = 2147483644;
                 return jsonResult;
             }
-            catch (Exception lx)
+            catch (Exception ex)
             {
-                errorMessage = CommonFunctions.LogException(lx, "SamplePlanController.GetRefreshedCombinedTreeForScheduledTestPoint");
+                errorMessage = CommonFunctions.LogException(ex, "SamplePlanController.GetRefreshedCombinedTreeForScheduledTestPoint");
                 return Json(new { Error = errorMessage });
             }
         }

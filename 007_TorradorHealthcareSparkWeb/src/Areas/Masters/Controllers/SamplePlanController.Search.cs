@@ -387,27 +387,27 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     // The alphabetical sort comes first so that the stable bubble sort below keeps
                     // alphabetical order among names whose match starts at the same position.
                     newList.Sort();
-                    List<int> newList1 = new List<int>();
+                    List<int> matchPositions = new List<int>();
                     foreach (var item in newList)
                     {
                         int temp = item.ToLower().IndexOf(searchkey.ToLower());
-                        newList1.Add(temp);
+                        matchPositions.Add(temp);
                     }
                     // This bubble sort orders names by where the key first occurs, moving newList
-                    // and newList1 together because they are parallel by index. For key "ma", the
+                    // and matchPositions together because they are parallel by index. For key "ma", the
                     // alphabetical ["Alma", "Mask"] has positions [2, 0] and becomes ["Mask",
                     // "Alma"].
                     for (int i = 0; i < newList.Count - 1; i++)
                     {
                         for (int j = 0; j < newList.Count - i - 1; j++)
                         {
-                            if (newList1[j] > newList1[j + 1])
+                            if (matchPositions[j] > matchPositions[j + 1])
                             {
-                                int temp = newList1[j];
+                                int temp = matchPositions[j];
                                 string temp1 = newList[j];
-                                newList1[j] = newList1[j + 1];
+                                matchPositions[j] = matchPositions[j + 1];
                                 newList[j] = newList[j + 1];
-                                newList1[j + 1] = temp;
+                                matchPositions[j + 1] = temp;
                                 newList[j + 1] = temp1;
                             }
                         }

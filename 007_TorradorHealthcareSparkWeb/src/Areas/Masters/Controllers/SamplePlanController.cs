@@ -37,15 +37,15 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 #region Page Permissions
 
                 //First view bag is used in the master to take care of header showing to diffrent user roles. if other view bags are there page title will not match.
-                Torrador.Healthcare.Spark.Common.PermissionLevel p = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
+                Torrador.Healthcare.Spark.Common.PermissionLevel samplePlanPermission = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
                 //Check DEfine Testpoint Permssion to see wether contents of define Pass/Fail are Editable or viewable.
-                Torrador.Healthcare.Spark.Common.PermissionLevel defectressult_per = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.DEFINETESTPOINTS);
+                Torrador.Healthcare.Spark.Common.PermissionLevel defineTestPointsPermission = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.DEFINETESTPOINTS);
 
-                ViewBag.Permission = p;
+                ViewBag.Permission = samplePlanPermission;
 
                 // Pass/fail criteria rights are checked separately from plan rights, so a user may
                 // edit a plan but only view its criteria.
-                ViewBag.testpointPermission = defectressult_per;
+                ViewBag.testpointPermission = defineTestPointsPermission;
 
                 #endregion Page Permissions
 
@@ -109,9 +109,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             #region Page Permissions
 
             //First view bag is used in the master to take care of header showing to diffrent user roles. if other view bags are there page title will not match.
-            Torrador.Healthcare.Spark.Common.PermissionLevel p = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
+            Torrador.Healthcare.Spark.Common.PermissionLevel samplePlanPermission = CommonFunctions.GetRoleFeaturePermissionLevel(RoleFeature.SamplePlanManagement);
 
-            ViewBag.Permission = p;
+            ViewBag.Permission = samplePlanPermission;
 
             #endregion Page Permissions
             return View();

@@ -34,7 +34,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             int[] tpLocationId = null;
             try
             {
-                ITestPointService tpSC = ServiceHelper.GetServiceChannel<ITestPointService>();
+                ITestPointService testPointService = ServiceHelper.GetServiceChannel<ITestPointService>();
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
                 var culture = System.Globalization.CultureInfo.CurrentCulture;
                 UserModel loggedInUser = (UserModel)Session["LoggedInUser"];
@@ -75,7 +75,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     }
                 }
                 testPoints =
-                   tpSC.GetTestPointsDataList(messageDetail, culture.Name, tpLocationId, testTypes, TpOrOp, SelectedTps)
+                   testPointService.GetTestPointsDataList(messageDetail, culture.Name, tpLocationId, testTypes, TpOrOp, SelectedTps)
                        .ToList();
 
                 // Every later batch-edit action reads and edits this session list, so it defines
@@ -162,8 +162,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     // Reached only when no id matched, so in effect this matches by name. Single
                     // throws when no test point or more than one has that name, and the catch
                     // returns that as objError.
-                    var tpToRemove2 = testPoints.Where(ex => ex.TestPointId == testPointId || ex.TestPointName.Equals(testPointName)).Single();
-                    testPoints.Remove(tpToRemove2); // entity is the object to be deleted 
+                    var tpToRemoveByName = testPoints.Where(ex => ex.TestPointId == testPointId || ex.TestPointName.Equals(testPointName)).Single();
+                    testPoints.Remove(tpToRemoveByName); // entity is the object to be deleted 
                 }
                 else
                 {
@@ -238,13 +238,13 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             Tuple<bool, bool> objStatus = new Tuple<bool, bool>(false, false);
             try
             {
-                ITestPointService tpSC = ServiceHelper.GetServiceChannel<ITestPointService>();
+                ITestPointService testPointService = ServiceHelper.GetServiceChannel<ITestPointService>();
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
                 var culture = System.Globalization.CultureInfo.CurrentCulture;
                 // Posted ids are reduced to those still in the session batch, so test points
                 // removed from the batch are not updated.
                 testpointsIds = FilterToBatchEditTestPointIds(testpointsIds);
-                objStatus = tpSC.UpdateTestPointsStatus(messageDetail, culture.Name, testpointsIds, updatedStatus);
+                objStatus = testPointService.UpdateTestPointsStatus(messageDetail, culture.Name, testpointsIds, updatedStatus);
                 if (objStatus.Item1)
                 {
                     List<TestPointModel> testPoints = (List<TestPointModel>)Session["TestPointsToEdit"];
@@ -283,10 +283,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             List<SelectListItem> customParameters = new List<SelectListItem>();
             try
             {
-                ITestPointService tpSC = ServiceHelper.GetServiceChannel<ITestPointService>();
+                ITestPointService testPointService = ServiceHelper.GetServiceChannel<ITestPointService>();
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
                 var culture = System.Globalization.CultureInfo.CurrentCulture;
-                var resultInformation = tpSC.GetCleaningChemicalsForBatchEdit(messageDetail, culture.Name, testpointsIds, tpLocation);
+                var resultInformation = testPointService.GetCleaningChemicalsForBatchEdit(messageDetail, culture.Name, testpointsIds, tpLocation);
                 customParams = resultInformation.Item1;
                 var selectedUnitPresentIds = resultInformation.Item2;
 
@@ -351,13 +351,13 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             Tuple<bool, bool> objStatus = new Tuple<bool, bool>(false, false);
             try
             {
-                ITestPointService tpSC = ServiceHelper.GetServiceChannel<ITestPointService>();
+                ITestPointService testPointService = ServiceHelper.GetServiceChannel<ITestPointService>();
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
                 var culture = System.Globalization.CultureInfo.CurrentCulture;
                 // Same session filter as the status update. A null list passes through unchanged
                 // to the service.
                 testpointsIds = FilterToBatchEditTestPointIds(testpointsIds);
-                objStatus = tpSC.UpdateTPCleaningVariables(messageDetail, culture.Name, testpointsIds, customParameterSelected);
+                objStatus = testPointService.UpdateTPCleaningVariables(messageDetail, culture.Name, testpointsIds, customParameterSelected);
                 if (objStatus.Item1)
                 {
                     objMessage = App_LocalResources.Resources.BatchEditSuccessMsg;
@@ -435,8 +435,8 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
                 var culture = System.Globalization.CultureInfo.CurrentCulture;
-                ITestPointService tpSC = ServiceHelper.GetServiceChannel<ITestPointService>();
-                locationIds = tpSC.GetSelectedLocation(messageDetail, culture.Name, testpointsIds);
+                ITestPointService testPointService = ServiceHelper.GetServiceChannel<ITestPointService>();
+                locationIds = testPointService.GetSelectedLocation(messageDetail, culture.Name, testpointsIds);
                 return Json(new
                 {
                     locationIds

@@ -61,11 +61,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 //if user is first time editing the details
                 if (Session["UserDetails"] == null)
                 {
-                    IUserService client1 = ServiceHelper.GetServiceChannel<IUserService>();
+                    IUserService userServiceClient = ServiceHelper.GetServiceChannel<IUserService>();
                     List<KeyValuePair<string, string>> locale = CommonFunctions.GetLocaleInformationS(userModel);
 
                     MessageDetail objMsgDetail = CommonFunctions.GetMessageDetailInstance(false);
-                    userlistmodel = client1.GetUserInformation(userModel.DefaultOrganization, userId, locale, userModel.OrganizationConfiguration.TimezoneName);
+                    userlistmodel = userServiceClient.GetUserInformation(userModel.DefaultOrganization, userId, locale, userModel.OrganizationConfiguration.TimezoneName);
                     List<int> preFilerlisCount = new List<int>();
 
                     // The plant filter stays empty unless the editor's dashboard filter holds
@@ -75,7 +75,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         preFilerlisCount = userModel.DashboardFilter.LocationPlantArray.ToList();
                     }
 
-                    List<int> primaryPlantList = client1.GetPrimaryPlantIdAssignedtoUser(objMsgDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId, preFilerlisCount);
+                    List<int> primaryPlantList = userServiceClient.GetPrimaryPlantIdAssignedtoUser(objMsgDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId, preFilerlisCount);
                     // The primary plant is the largest positive id in the primary list, or else
                     // the smallest assigned plant id. For example, primary [0, 7, 3] gives 7, and
                     // primary [0] with plants [12, 5] gives 5. If both lists are empty,
@@ -86,7 +86,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     }
                     else
                     {
-                        List<int> plantList = client1.GetPlantIdAssignedtoUser(objMsgDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId, preFilerlisCount);
+                        List<int> plantList = userServiceClient.GetPlantIdAssignedtoUser(objMsgDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId, preFilerlisCount);
                         if (plantList.Count() > 0)
                         {
                             userlistmodel.PrimaryLocation = plantList.Min();
@@ -123,7 +123,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     // plant and redo the name and access checks for it.
                     if (primarylocation.Count() < 1 && primaryPlantName_Session.Count() < 1)
                     {
-                        List<int> plantList = client1.GetPlantIdAssignedtoUser(objMsgDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId, preFilerlisCount);
+                        List<int> plantList = userServiceClient.GetPlantIdAssignedtoUser(objMsgDetail, currLang.Name, userModel.OrganizationConfiguration.OrganizationId, userId, preFilerlisCount);
                         if (plantList.Count() > 0)
                         {
                             userlistmodel.PrimaryLocation = plantList.Min();

@@ -142,12 +142,12 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 CultureInfo culture = CultureInfo.CurrentCulture;
                 UserModel user = (UserModel)this.Session["LoggedInUser"];
-                List<int> omList = new List<int>();
+                List<int> dashboardLocationIds = new List<int>();
                 // Rows are limited to the sites chosen in the user's dashboard filter. With no
                 // user, no filter or no sites, an empty list is sent rather than null.
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
-                    omList = user.DashboardFilter.LocationPlantArray.ToList();
+                    dashboardLocationIds = user.DashboardFilter.LocationPlantArray.ToList();
                 }
 
                 // Page 0 is treated as page 1. The corrected value is written back so the service
@@ -184,7 +184,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         messageDetail,
                         culture.Name,
                         pageModel,
-                        omList,
+                        dashboardLocationIds,
                         testTypeFilterArray);
 
                 int totalcount = 0;
@@ -253,10 +253,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 CultureInfo culture = CultureInfo.CurrentCulture;
                 UserModel user = (UserModel)this.Session["LoggedInUser"];
-                List<int> omList = new List<int>();
+                List<int> dashboardLocationIds = new List<int>();
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
-                    omList = user.DashboardFilter.LocationPlantArray.ToList();
+                    dashboardLocationIds = user.DashboardFilter.LocationPlantArray.ToList();
                 }
 
                 int defaultPageNumber = pageModel.PageNumber == 0 ? 1 : pageModel.PageNumber;
@@ -282,7 +282,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // Item1 holds the rows and Item2 is sent back unchanged as
                 // CustomerSpecificPackageSettingsExist. A null Item1 is allowed and gives a total
                 // of 0.
-                Tuple<List<CustomParameterModel>, bool> customParameterTuple = customParameterService.GetCustomParameters(messageDetail, culture.Name, pageModel, omList);
+                Tuple<List<CustomParameterModel>, bool> customParameterTuple = customParameterService.GetCustomParameters(messageDetail, culture.Name, pageModel, dashboardLocationIds);
 
                 lstOtherCustomParameters = customParameterTuple.Item1;
 
@@ -460,17 +460,17 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
             CultureInfo culture = CultureInfo.CurrentCulture;
             UserModel user = (UserModel)this.Session["LoggedInUser"];
-            List<int> omList = new List<int>();
+            List<int> dashboardLocationIds = new List<int>();
             if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
             {
-                omList = user.DashboardFilter.LocationPlantArray.ToList();
+                dashboardLocationIds = user.DashboardFilter.LocationPlantArray.ToList();
             }
 
             lstTestTypeMasterModel =
                 customParameterService.GetTestTypes(
                     messageDetail,
                     culture.Name,
-                    omList);
+                    dashboardLocationIds);
             DataSourceResult result;
             foreach (UnitModel unitResult in this.GetAllPossibleUnits())
             {
@@ -702,10 +702,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, error) => error == SslPolicyErrors.None;
 
                 UserModel user = (UserModel)this.Session["LoggedInUser"];
-                List<int> omList = new List<int>();
+                List<int> dashboardLocationIds = new List<int>();
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
-                    omList = user.DashboardFilter.LocationPlantArray.ToList();
+                    dashboardLocationIds = user.DashboardFilter.LocationPlantArray.ToList();
                 }
 
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
@@ -718,7 +718,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         categoryId,
                         parameterId,
                         parameterVersion,
-                        omList);
+                        dashboardLocationIds);
 
                 ViewBag.TestStatus = CommonFunctions.GetEnumTestStatus();
                 return this.View(customParameter);
@@ -820,10 +820,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, error) => error == SslPolicyErrors.None;
 
                 UserModel user = (UserModel)this.Session["LoggedInUser"];
-                List<int> omList = new List<int>();
+                List<int> dashboardLocationIds = new List<int>();
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
-                    omList = user.DashboardFilter.LocationPlantArray.ToList();
+                    dashboardLocationIds = user.DashboardFilter.LocationPlantArray.ToList();
                 }
 
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
@@ -835,7 +835,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         messageDetail,
                         parameterDetails,
                         culture.Name,
-                        omList);
+                        dashboardLocationIds);
 
                 successMessage = Resources.UpdateSuccess;
             }
@@ -1040,10 +1040,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, error) => error == SslPolicyErrors.None;
 
                 UserModel user = (UserModel)this.Session["LoggedInUser"];
-                List<int> omList = new List<int>();
+                List<int> dashboardLocationIds = new List<int>();
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
-                    omList = user.DashboardFilter.LocationPlantArray.ToList();
+                    dashboardLocationIds = user.DashboardFilter.LocationPlantArray.ToList();
                 }
 
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
@@ -1054,7 +1054,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         messageDetail,
                         culture.Name,
                         pageModel,
-                        omList,
+                        dashboardLocationIds,
                         testtypeFilter);
                 var result = Json(new { SearchResults = lstSerachResults }, JsonRequestBehavior.AllowGet);
                 result.MaxJsonLength = 2147483644;
@@ -1085,10 +1085,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, error) => error == SslPolicyErrors.None;
 
                 UserModel user = (UserModel)this.Session["LoggedInUser"];
-                List<int> omList = new List<int>();
+                List<int> dashboardLocationIds = new List<int>();
                 if (user != null && user.DashboardFilter != null && user.DashboardFilter.LocationPlantArray != null && user.DashboardFilter.LocationPlantArray.Length > 0)
                 {
-                    omList = user.DashboardFilter.LocationPlantArray.ToList();
+                    dashboardLocationIds = user.DashboardFilter.LocationPlantArray.ToList();
                 }
 
                 MessageDetail messageDetail = CommonFunctions.GetMessageDetailInstance();
@@ -1099,7 +1099,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                         messageDetail,
                         culture.Name,
                         pageModel,
-                        omList);
+                        dashboardLocationIds);
                 var result = Json(new { SearchResults = lstSerachResults }, JsonRequestBehavior.AllowGet);
                 result.MaxJsonLength = 2147483644;
                 return result;
