@@ -337,7 +337,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     additionalFilter,
                     false,
                     applyGlobalFilter);
-                //Added for Bug 2572: Retest Incomplete -> Tester Information -  CHANGE TESTER DEFAULT USER NAME
                 if (reportModel.DashboardModel.Testers != null)
                 {
                     reportModel.DashboardModel.Testers.ForEach(x =>
@@ -707,9 +706,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     Session["selectedDashboardTab"] = null;
                 }
                 Session["TopFailureDashboardFilter"] = dashboardFilter;
-                /*START BUG 3100 Audit and batch report export*/
                 Session["ReportType"] = null;
-                /*END BUG 3100 Audit and batch report export*/
                 var data = Json(reportModel, JsonRequestBehavior.AllowGet);
                 // Without a raised limit, JsonResult uses the serializer's default maximum length
                 // and throws on large reports. This value is 3 below int.MaxValue.

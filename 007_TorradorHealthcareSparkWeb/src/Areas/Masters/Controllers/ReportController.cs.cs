@@ -85,7 +85,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
                 DashboardFilter objfilter = (DashboardFilter)Session["DashboardFilter"];
                 AdditionalDashboardFilter objAdditionalFilter = (AdditionalDashboardFilter)Session["AdditionalFilter"];
-                List<Int16> RequestedDataList = (List<Int16>)Session["RequestedData"];//[DE7946]
+                List<Int16> RequestedDataList = (List<Int16>)Session["RequestedData"];
                          
                 result = dashboardService.GetReportDetailsData(messageDetail, defaultCulture.Name, objfilter, objAdditionalFilter,RequestedDataList, loggedInUser.OrganizationConfiguration.DateFormat);
                 
@@ -99,7 +99,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     // Sorting alphabetically first is what sets the tie order for the position
                     // sort below. For example, with search "sink", the names Sink drain (0), Back
                     // sink (5) and Kitchen sink (8) come out in that order.
-                    suggestionList.Sort();//[DE7967]
+                    suggestionList.Sort();
                     List<int> suggestionsMatchIndex=new List<int>();
                     foreach (string item in suggestionList)
 		            {
@@ -165,7 +165,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 DashboardFilter objfilter = (DashboardFilter)Session["DashboardFilter"];
                 AdditionalDashboardFilter objAdditionalFilter = (AdditionalDashboardFilter)Session["AdditionalFilter"];
                 
-                List<Int16> RequestedDataList = (List<Int16>)Session["RequestedData"]; //[DE7946]
+                List<Int16> RequestedDataList = (List<Int16>)Session["RequestedData"];
 
                 List<string> suggestionList = new List<string>();
                 ReportDashboardModel reportDashboardModel=dashboardService.GetReportDashboardData(messageDetail, defaultCulture.Name, objfilter, objAdditionalFilter,RequestedDataList, loggedInUser.OrganizationConfiguration.DateFormat,false);    
@@ -177,7 +177,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     {
                         string searchkey = pageModel.SearchText.ToLower();
                         suggestionList = resultMSS.Where(exp => exp.TestPointName.ToLower().Contains(searchkey)).Select(x => x.TestPointName).Distinct().ToList();
-                        suggestionList.Sort();//[DE7967]
+                        suggestionList.Sort();
                         List<int> suggestionsMatchIndex = new List<int>();
                         foreach (string item in suggestionList)
                         {

@@ -313,7 +313,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // is copied so that later in-place removals leave the stored full list unchanged.
                 if (selectedTestpointDetails.Count() == 0 && Session["SP_AllAvailableTP"] != null)
                 {
-                    // Ref SP-1089, 
                     testpointDetails = new List<TestPointTestPlanModel>((List<TestPointTestPlanModel>)Session["SP_AllAvailableTP"]);
                 }
 
@@ -330,8 +329,6 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 #endregion
                 //update testpointDetails for MoveLeft  
                 Session["SP_TestPointResult"] = testpointDetails;
-
-                // Ref Us Story #470
 
                 if (selectedTestpointDetails != null)
                 {
