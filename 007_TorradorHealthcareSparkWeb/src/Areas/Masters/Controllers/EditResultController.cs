@@ -199,19 +199,19 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 // by the localized resource, so unmatched items keep their text.
                 if (x.Text == Constants.Pass_Text)
                 {
-                    x.Text = Resources.Legend_Pass.ToString();
+                    x.Text = Resources.Legend_Pass;
                 }
                 else if (x.Text == Constants.Fail_Text)
                 {
-                    x.Text = Resources.FailText.ToString();
+                    x.Text = Resources.FailText;
                 }
                 else if (x.Text == Constants.Caution_Text)
                 {
-                    x.Text = Resources.TestResult_Caution.ToString();
+                    x.Text = Resources.TestResult_Caution;
                 }
                 else if (x.Text == Constants.Undefined_Text)
                 {
-                    x.Text = Resources.Undefined_Text.ToString();
+                    x.Text = Resources.Undefined_Text;
                 }
             });
 
@@ -661,11 +661,11 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     {
                         if (!resultEdit.IsAdhoc)
                         {
-                            successMessage = Resources.Result_EditSuccess.ToString();
+                            successMessage = Resources.Result_EditSuccess;
                         }
                         else if (resultEdit.IsAdhoc)
                         {
-                            successMessage = Resources.ResultAdhoc_EditSuccess.ToString();
+                            successMessage = Resources.ResultAdhoc_EditSuccess;
                         }
                     }
 
@@ -740,15 +740,15 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     // matches, success stays empty.
                     if (proceed && resultAdd.ResultId == 0)
                     {
-                        successMessage = Resources.Result_AddSuccess.ToString();
+                        successMessage = Resources.Result_AddSuccess;
                     }
                     else if (proceed && resultAdd.IsRetest)
                     {
-                        successMessage = Resources.ResultRetest_AddSuccess.ToString();
+                        successMessage = Resources.ResultRetest_AddSuccess;
                     }
                     else if (proceed && resultAdd.ForMapping)
                     {
-                        successMessage = Resources.Result_TestPointMappingSuccess.ToString();
+                        successMessage = Resources.Result_TestPointMappingSuccess;
                     }
                 }
             }

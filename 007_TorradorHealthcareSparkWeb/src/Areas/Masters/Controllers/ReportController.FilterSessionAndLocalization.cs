@@ -98,7 +98,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                           .ThenByDescending(x => x.Value.ToUpper() == "Temperature".ToUpper())
                           .ThenByDescending(x => x.Value.ToUpper() == "Allergens".ToUpper()))
                     {
-                        values.Add(new KeyValuePair<int,string>((int)keyvalue.Key, keyvalue.Value));
+                        values.Add(new KeyValuePair<int,string>(keyvalue.Key, keyvalue.Value));
                     }
                     // Ids above 14 are re-sorted alphabetically and placed after ids up to 14,
                     // which keep the priority order from the loop above.
