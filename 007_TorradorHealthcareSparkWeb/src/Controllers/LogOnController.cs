@@ -395,7 +395,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
                             {
                                 if (loggedInUser.IsConfigurationComplete)
                                 {
-                                    if (loggedInUser.ApplicationAuthenticationMode == 1)
+                                    if (loggedInUser.ApplicationAuthenticationMode == (int)Enums.EnumAuthenticationMode.SPARK)
                                     {
                                         if (loggedInUser.ResetPassword)
                                         {
@@ -409,7 +409,7 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
                                 }
                             }
 
-                            if (loggedInUser.ApplicationAuthenticationMode == 1 &&
+                            if (loggedInUser.ApplicationAuthenticationMode == (int)Enums.EnumAuthenticationMode.SPARK &&
                                 loggedInUser.ResetPassword && !loggedInUser.Is3MUser)
                             {
                                 return RedirectToAction("ChangePasswordFirst", "Password");

@@ -150,7 +150,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     combinedTreeDataSourceInPlan = GetHasChildrenValueOfSPLocationModel(MasterParentLocations, masterLocations, masterTestpointDetails);
                 }
                 // Is true when any selected test point has Status 1, and false for an empty list.
-                isAlreadySelected = masterTestpointDetails.Any(e => e.Status == 1);
+                isAlreadySelected = masterTestpointDetails.Any(e => e.Status == (int)TestpointStatus.Active);
                 JsonResult result = Json(new { combinedTreeDataSourceInPlan, masterLocations, isAlreadySelected }, JsonRequestBehavior.AllowGet);
                 result.MaxJsonLength = 2147483644;
                 return result;

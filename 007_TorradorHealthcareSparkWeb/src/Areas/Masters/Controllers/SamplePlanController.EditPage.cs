@@ -251,7 +251,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 bool status = false;
                 // Status is taken before the name filter, so a search does not change it.
-                status = lstProducts.Any(tp => tp.Status == 1);
+                status = lstProducts.Any(tp => tp.Status == (int)TestpointStatus.Active);
                 if (!String.IsNullOrEmpty(pageModel.SearchText))
                 {
                     // Whole-name, case-insensitive equality, not a substring match.

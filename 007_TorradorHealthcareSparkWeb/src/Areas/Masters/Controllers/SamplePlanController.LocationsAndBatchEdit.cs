@@ -67,7 +67,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
             // In the add branch this looks at the test points still selected. Otherwise it looks
             // at the whole selected list.
-            return selectedTestpointDetails.Any(x => x.Status == 1);
+            return selectedTestpointDetails.Any(x => x.Status == (int)TestpointStatus.Active);
         }
 
         public JsonResult GetLocationsForSamplePlan()

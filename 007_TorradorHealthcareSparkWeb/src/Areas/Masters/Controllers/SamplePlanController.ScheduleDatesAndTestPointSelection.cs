@@ -237,7 +237,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 Session["SP_TestPointResult"] = testpointDetails;
 
-                isConfigured = selectedTestPointList.Any(x => x.Status == 1);
+                isConfigured = selectedTestPointList.Any(x => x.Status == (int)TestpointStatus.Active);
 
                 //end point search
 
@@ -332,7 +332,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
 
                 if (selectedTestpointDetails != null)
                 {
-                    isConfigured = selectedTestpointDetails.Any(x => x.Status == 1);
+                    isConfigured = selectedTestpointDetails.Any(x => x.Status == (int)TestpointStatus.Active);
                 }
                 else
                 {

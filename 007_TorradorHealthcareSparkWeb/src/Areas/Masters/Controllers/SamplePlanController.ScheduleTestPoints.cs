@@ -87,7 +87,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             int scheduledCount = testpointDetails.Count();
             Session["SP_TestPointBeforeRandomization"] = testpointDetails;
             // The flag is true when at least one selected item has Status 1.
-            allTestPointSelected =  (selectedTestpointDetails.Any(x => x.Status == 1));
+            allTestPointSelected =  (selectedTestpointDetails.Any(x => x.Status == (int)TestpointStatus.Active));
             return Json(new { AllTestPointSelected = allTestPointSelected, ScheduledtestPointCount = scheduledCount, SelectedTestPointCount= selectedSchedulesCount }, JsonRequestBehavior.AllowGet);
         }
 
@@ -140,7 +140,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             Session["SP_SelectedTestPointForSchedule"] = selectedTestpointDetails;
             int scheduledCount = testpointDetails.Count();
             Session["SP_TestPointBeforeRandomization"] = testpointDetails;
-            allTestPointSelected = selectedTestpointDetails.Any(x => x.Status == 1);
+            allTestPointSelected = selectedTestpointDetails.Any(x => x.Status == (int)TestpointStatus.Active);
             return Json(new { AllTestPointSelected = allTestPointSelected, ScheduledtestPointCount = scheduledCount, SelectedTestPointCount = selectedSchedulesCount }, JsonRequestBehavior.AllowGet);
         }
 

@@ -202,10 +202,10 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             {
                 if (userPreferences.SecretQuestion != null)
                 {
-                    if (userPreferences.SecretQuestion == 2
-                        || userPreferences.SecretQuestion == 3
-                        || userPreferences.SecretQuestion == 4
-                        || userPreferences.SecretQuestion == 5)
+                    if (userPreferences.SecretQuestion == (short)SecretQuestion.Question2
+                        || userPreferences.SecretQuestion == (short)SecretQuestion.Question3
+                        || userPreferences.SecretQuestion == (short)SecretQuestion.Question4
+                        || userPreferences.SecretQuestion == (short)SecretQuestion.Question5)
                     {
                         // 2 and 3 and 4 and 5 are old, so select value null to hit validations
                         userPreferences.SecretQuestion = null;
