@@ -434,7 +434,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                 CultureInfo culture = CultureInfo.CurrentCulture;
                 this.samplePlans = samplePlanService.GetSamplePlansListForOrganization(messageDetail, culture.Name, loggedInUser.OrganizationConfiguration.TimezoneName, null, null, null, null);
                 // Only plans whose TestPlanStatus is 1 are offered in the list.
-                this.samplePlans = this.samplePlans.Where(s => s.TestPlanStatus == 1)
+                this.samplePlans = this.samplePlans.Where(s => s.TestPlanStatus == (short)Enums.Status.Active)
                     .ToList();
 
                 List<SelectListItem> samplePlanSelectItem = new List<SelectListItem>();
