@@ -54,7 +54,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                                                            .Where(expression => expression.OrganizationId == organizationId),
                                                                                            tPTMMapping => tPTMMapping.TestPointId,
                                                                                            testPoint => testPoint.TestPointId,
-                                                                                           (tPTMMapping, testPoint) => (short)tPTMMapping.TestMethodId)
+                                                                                           (tPTMMapping, testPoint) => tPTMMapping.TestMethodId)
                                                                                            .ToList().Count > 0 ? true : false,
                                                                            Order = testType.Order,
                                                                            TestMethodDeleted = testType.IsDeleted

@@ -27,7 +27,7 @@ namespace Torrador.Healthcare.Spark.Data
                                        IsAssociatedToTestPoint = context.TestPointTestMethodMapping
                                                                   .Where(expression => expression.OrganizationId == orgnizationId && expression.TestMethodId == testType.TestMethodId)
                                                                    .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == orgnizationId && expression.Status != 3),
-                                                                    tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => (short)tPTMMapping.TestMethodId)
+                                                                    tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId)
                                                                     .ToList().Count > 0
                                                                   ? true : false
                                    }).Where(x => !x.IsAssociatedToTestPoint.Value).Select(x => (int)x.TestMethodId);

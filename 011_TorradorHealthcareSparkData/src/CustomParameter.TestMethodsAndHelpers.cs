@@ -113,7 +113,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // The mapping is filtered by organisation and joined only to test points that are
                 // not deleted. Distinct keeps each test method once, however many test points use
                 // it.
-                return context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId).Join(context.TestPointMaster.Where(expression => expression.Status != (int)TestPointStatus.Deleted), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => (short)(tPTMMapping.TestMethodId)).Distinct().ToList();
+                return context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId).Join(context.TestPointMaster.Where(expression => expression.Status != (int)TestPointStatus.Deleted), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId).Distinct().ToList();
             }
         }
         #endregion

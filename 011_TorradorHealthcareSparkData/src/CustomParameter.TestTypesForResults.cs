@@ -44,7 +44,7 @@ namespace Torrador.Healthcare.Spark.Data
                         (
                             from tPTMMapping in context.TestPointTestMethodMapping.Where(tPTMMapping => tPTMMapping.OrganizationId == organizationId && tPTMMapping.TestMethodId == testType.TestMethodId)
                             join testPoint in context.TestPointMaster.Where(testPoint => testPoint.OrganizationId == organizationId && testPoint.Status != 3) on tPTMMapping.TestPointId equals testPoint.TestPointId
-                            select (short)tPTMMapping.TestMethodId
+                            select tPTMMapping.TestMethodId
                         ).ToList().Count > 0 ? true : false
                                     });
                 

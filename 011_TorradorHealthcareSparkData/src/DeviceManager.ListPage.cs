@@ -66,7 +66,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // when no sync row of the device links to a user.
                 deviceDetail.ForEach(luminometer =>
                 {
-                    luminometer.PlantListName = string.Join(", ", luminometer.PlantNameList.ToList()).ToString();
+                    luminometer.PlantListName = string.Join(", ", luminometer.PlantNameList.ToList());
                     luminometer.SyncByName = (from user in context.UserMaster
                                               from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometer.DeviceSerialNumber && expression.OrganizationId == organizationId)
                                               where device.SyncBy.HasValue && device.SyncBy.Value == user.UserId

@@ -188,7 +188,7 @@ namespace Torrador.Healthcare.Spark.Data
                             {
                                 // The first mapping of any entity type for this user, with no
                                 // ordering, supplies the primary location.
-                                int? primaryLocationId = dbContext.EntityLocationMapping.Where(x => x.EntityID == userId).Select(x => (int?)(x.PrimaryLocationId)).FirstOrDefault();
+                                int? primaryLocationId = dbContext.EntityLocationMapping.Where(x => x.EntityID == userId).Select(x => x.PrimaryLocationId).FirstOrDefault();
 
                                 try
                                 {
@@ -198,7 +198,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         // already mapped to the user is used. With no mappings,
                                         // Min on an empty sequence throws, and the catch below
                                         // falls back to 1.
-                                        primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select (int)x.LocationId).Min();
+                                        primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select x.LocationId).Min();
 
 
                                     }
@@ -285,7 +285,7 @@ namespace Torrador.Healthcare.Spark.Data
                             {
                                 // Every row for the user, of any entity type, is considered, in no
                                 // fixed order.
-                                int? primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select (int?)x.PrimaryLocationId).FirstOrDefault();
+                                int? primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select x.PrimaryLocationId).FirstOrDefault();
                                 if (primaryLocationId == null)
                                 {
                                     primaryLocationId = (from x in dbContext.EntityLocationMapping where x.EntityID == userId select (int?)x.LocationId).Min() ?? 0;

@@ -87,7 +87,7 @@ namespace Torrador.Healthcare.Spark.Data
                     int? myLocId = locationMaster.FirstOrDefault().ParentLocationId;
                     if (myLocId.HasValue)
                     {
-                        int myLocId2 = (int)myLocId.Value;
+                        int myLocId2 = myLocId.Value;
                         // The parent id goes up together with this row's own name, so each level's
                         // name is the name of a child of the id at that level.
                         parentName = GetLocationNameInHierarchicalOrder(organizationId, (int)locationMaster.FirstOrDefault().ParentLocationId, locationMaster.FirstOrDefault().LocationName);
@@ -144,7 +144,7 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 else
                 {
-                    return (byte[])null;
+                    return null;
                 }
             }
         }
