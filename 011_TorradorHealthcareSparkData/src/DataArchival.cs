@@ -73,8 +73,8 @@ namespace Torrador.Healthcare.Spark.Data
                         {
                             while (reader.Read())
                             {
-                                int temp = Convert.ToInt32(reader["FinalPlanId"]);
-                                planIdList.Add(temp.ToString());
+                                int finalPlanId = Convert.ToInt32(reader["FinalPlanId"]);
+                                planIdList.Add(finalPlanId.ToString());
                             }
                         }
                     }
@@ -119,10 +119,10 @@ namespace Torrador.Healthcare.Spark.Data
                 }
             }
 
-            List<string> samplePlanList1 = new List<string>();
+            List<string> samplePlanIdList = new List<string>();
             for (int i = 0; i < samplePlanList.Count; i++)
             {
-                samplePlanList1.Add(samplePlanList[i].TestPlanId.ToString());
+                samplePlanIdList.Add(samplePlanList[i].TestPlanId.ToString());
             }
 
             try
@@ -152,7 +152,7 @@ namespace Torrador.Healthcare.Spark.Data
                         {
                             // Plan ids are compared as text, so a stored SamplePlan must be
                             // comma-separated ids with no spaces or leading zeros to match.
-                            if (samplePlanList1.Contains(samplePlanId))
+                            if (samplePlanIdList.Contains(samplePlanId))
                             {
                                 // An archival is added once for every matching plan id, so
                                 // duplicates are removed below.
@@ -174,10 +174,10 @@ namespace Torrador.Healthcare.Spark.Data
                                   select master).ToList()
                                     .SelectMany(archive => (from usr in context.UserMaster
                                                             where usr.UserId == archive.CreatedBy &&
-                                                            (from x1 in context.EntityLocationMapping
-                                                             where plants.Contains(x1.LocationId) &&
-                                                             x1.EntityID == usr.UserId
-                                                             select x1).Any()
+                                                            (from locationMapping in context.EntityLocationMapping
+                                                             where plants.Contains(locationMapping.LocationId) &&
+                                                             locationMapping.EntityID == usr.UserId
+                                                             select locationMapping).Any()
                                                             select usr).ToList(),
                                      (archive, user) => new DataArchivalViewModel
                                      {

@@ -148,9 +148,9 @@ namespace Torrador.Healthcare.Spark.Data
                 try
                 {
                     string currentVers = "1.2.0.4";
-                    Version v1 = new Version(deviceVersion.Replace(".0.0", ".0"));
-                    Version v2 = new Version(currentVers);
-                    var result = v1.CompareTo(v2);
+                    Version deviceVersionNumber = new Version(deviceVersion.Replace(".0.0", ".0"));
+                    Version currentVersionNumber = new Version(currentVers);
+                    var result = deviceVersionNumber.CompareTo(currentVersionNumber);
 
                     if (result < 0) { isOld = true; } else { isOld = false; }
                 }

@@ -43,8 +43,8 @@ namespace Torrador.Healthcare.Spark.Data
         // "North| South" gives "North" and " South". That is why the lookup trims each name.
         result.ForEach(x => x.PlantListName = string.Join("| ", x.PlantNameList));
 
-        List<LuminometerViewModel> result1 = result.Where(y => y.PlantListName == "").ToList();
-        foreach (LuminometerViewModel item in result1)
+        List<LuminometerViewModel> devicesWithoutPlants = result.Where(y => y.PlantListName == "").ToList();
+        foreach (LuminometerViewModel item in devicesWithoutPlants)
         {
           item.PlantListID.Insert(0, -1);
         }
@@ -69,7 +69,7 @@ namespace Torrador.Healthcare.Spark.Data
           foreach (LuminometerViewModel item in results)
           {
             string[] plantName = item.PlantListName.Split('|');
-            foreach (string item1 in plantName)
+            foreach (string name in plantName)
             {
               // This gives 0 when no plant matches the name.
               int loc = (from location in context.LocationMaster
@@ -78,7 +78,7 @@ namespace Torrador.Healthcare.Spark.Data
                          from plant in context.LuminometerPlantMapping
                          where plant.DeviceSerialNumber == item.DeviceSerialNumber &&
                          plant.OrganizationId == organizationId && location.LocationId == plant.LocationId &&
-                         location.LocationName == item1.Trim()
+                         location.LocationName == name.Trim()
                          select location.LocationId).FirstOrDefault();
               if (!locationFilterId.Contains(loc))
               {
@@ -107,16 +107,16 @@ namespace Torrador.Healthcare.Spark.Data
         {
           // The query runs lazily in the foreach below, so it sees the lowered searchkey set
           // before it. searchkey must be non-null. Ties keep their load order.
-          IEnumerable<LuminometerViewModel> locations1 =
+          IEnumerable<LuminometerViewModel> matchingDevices =
               result.Select(x => new { Val = x, Index = x.Name.ToLower().IndexOf(searchkey) })
                   .Where(tuple => tuple.Index >= 0)
                   .OrderBy(tuple => tuple.Index)
                   .Select(tuple => tuple.Val);
 
           searchkey = searchkey.ToLower();
-          foreach (var location in locations1)
+          foreach (var device in matchingDevices)
           {
-            devicelist.Add(location.Name);
+            devicelist.Add(device.Name);
           }
 
           // Duplicates among the first five collapse, so fewer than five names may come back.

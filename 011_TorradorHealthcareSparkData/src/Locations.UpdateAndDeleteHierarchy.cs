@@ -159,11 +159,11 @@ namespace Torrador.Healthcare.Spark.Data
                 List<int> userMappedList = dataContext.EntityLocationMapping.Where(x => locs.Contains(x.LocationId)).Select(y => y.EntityID).ToList(); ;
                 for (int j = 0; j < userMappedList.Count; j++)
                 {
-                    int i = userMappedList[j];
+                    int userId = userMappedList[j];
                         // Collects the user's ACTIVE top-level locations (ParentLocationId 0).
                         // This runs before the stored procedure, so the check at the deactivation
                         // step uses the mappings as they were at that point.
-                        var rows = dataContext.EntityLocationMapping.Join(dataContext.LocationMaster, entity => entity.LocationId, location => location.LocationId, (entity, location) => new { entity, location }).Where(x => x.entity.EntityID == i && x.location.Status == (short)LocationStatus.ACTIVE && x.location.ParentLocationId == 0).Select(x => x.location.LocationId).ToList();
+                        var rows = dataContext.EntityLocationMapping.Join(dataContext.LocationMaster, entity => entity.LocationId, location => location.LocationId, (entity, location) => new { entity, location }).Where(x => x.entity.EntityID == userId && x.location.Status == (short)LocationStatus.ACTIVE && x.location.ParentLocationId == 0).Select(x => x.location.LocationId).ToList();
 
                     //Execute the stored procedure for every user
                     var command = dataContext.Database.Connection.CreateCommand();
@@ -179,9 +179,9 @@ namespace Torrador.Healthcare.Spark.Data
 
                         // A user left with no active top-level location is soft-deleted. User id 2
                         // is always excluded.
-                        if (rows.Count == 0 && i!=2)
+                        if (rows.Count == 0 && userId!=2)
                         {
-                            UserMaster user = dataContext.UserMaster.Where(expression => expression.UserId == i && expression.Status != (short)UserStatus.DELETED).FirstOrDefault();
+                            UserMaster user = dataContext.UserMaster.Where(expression => expression.UserId == userId && expression.Status != (short)UserStatus.DELETED).FirstOrDefault();
                             if (user != null)
                             {
                                 user.Status = (short)UserStatus.DELETED;

@@ -21,32 +21,32 @@ namespace Torrador.Healthcare.Spark.Data
         /// </summary>
         private int getPalntLocation(int organizationId, List<int> plantLuminometerMapping, int testplanId)
         {
-            Locations l = new Locations();
-            Dictionary<int, int> list = new Dictionary<int, int>();
+            Locations locations = new Locations();
+            Dictionary<int, int> plantIdByLocationId = new Dictionary<int, int>();
             List<int> finalLocationList = new List<int>();
             try
             {
-                list = l.GetLocationHierarchyIdsWithPlants(organizationId, plantLuminometerMapping);
+                plantIdByLocationId = locations.GetLocationHierarchyIdsWithPlants(organizationId, plantLuminometerMapping);
                 using (DataModelContainer context = new DataModelContainer())
                 {
-                    var result = from q1 in context.TestPlanTestPointMapping
-                                 join i in context.TestPointMaster
-                                 on q1.TestPointId equals i.TestPointId
-                                 where q1.OrganizationId == organizationId && q1.TestPlanId == testplanId && i.Status == 1
-                                 select i.LocationId;
+                    var result = from mapping in context.TestPlanTestPointMapping
+                                 join testPoint in context.TestPointMaster
+                                 on mapping.TestPointId equals testPoint.TestPointId
+                                 where mapping.OrganizationId == organizationId && mapping.TestPlanId == testplanId && testPoint.Status == 1
+                                 select testPoint.LocationId;
 
-                    List<int> layouts = result.ToList().Distinct().ToList();
+                    List<int> locationIds = result.ToList().Distinct().ToList();
 
-                    foreach (int l1 in layouts)
+                    foreach (int locationId in locationIds)
                     {
                         // Locations missing from the hierarchy map are skipped and do not count.
-                        if (list.ContainsKey(l1))
+                        if (plantIdByLocationId.ContainsKey(locationId))
                         {
                             // Two locations mapping to the same value count once; locations 5 and
                             // 7 both mapped to 2 give a count of 1.
-                            if (!finalLocationList.Contains(list[l1]))
+                            if (!finalLocationList.Contains(plantIdByLocationId[locationId]))
                             {
-                                finalLocationList.Add(list[l1]);
+                                finalLocationList.Add(plantIdByLocationId[locationId]);
                             }
                         }
                     }

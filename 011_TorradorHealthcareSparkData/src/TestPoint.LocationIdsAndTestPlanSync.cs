@@ -62,7 +62,7 @@ namespace Torrador.Healthcare.Spark.Data
         {
             using (var context = new DataModelContainer())
             {
-                foreach (var x in AssocitedTestPointsWithTestPlan)
+                foreach (var associatedTestPoint in AssocitedTestPointsWithTestPlan)
                 {
                     var sp = "USP_UpdateAssocitedTestPointsWithTestPlan";
                     DbCommand cmd = context.Database.Connection.CreateCommand();
@@ -70,19 +70,19 @@ namespace Torrador.Healthcare.Spark.Data
                     cmd.CommandText = sp;
                     DbParameter organizationIdParam = cmd.CreateParameter();
                     organizationIdParam.ParameterName = "@OrganizationId"; //set the parameter name
-                    organizationIdParam.Value = x.Item1; //set a value for the parameter 
+                    organizationIdParam.Value = associatedTestPoint.Item1; //set a value for the parameter 
                     DbParameter testPointIdParam = cmd.CreateParameter();
                     testPointIdParam.ParameterName = "@TestPointId"; //set the parameter name
-                    testPointIdParam.Value = x.Item2; //set a value for the parameter 
+                    testPointIdParam.Value = associatedTestPoint.Item2; //set a value for the parameter 
                     DbParameter locationIdParam = cmd.CreateParameter();
                     locationIdParam.ParameterName = "@LocationId"; //set the parameter name
-                    locationIdParam.Value = x.Item3; //set a value for the parameter 
+                    locationIdParam.Value = associatedTestPoint.Item3; //set a value for the parameter 
                     DbParameter testPointNameParam = cmd.CreateParameter();
                     testPointNameParam.ParameterName = "@TestPointName"; //set the parameter name
-                    testPointNameParam.Value = x.Item4; //set a value for the parameter 
+                    testPointNameParam.Value = associatedTestPoint.Item4; //set a value for the parameter 
                     DbParameter statusOldParam = cmd.CreateParameter();
                     statusOldParam.ParameterName = "@StatusOld"; //set the parameter name
-                    statusOldParam.Value = x.Item5; //set a value for the parameter 
+                    statusOldParam.Value = associatedTestPoint.Item5; //set a value for the parameter 
                     cmd.Parameters.Add(organizationIdParam);
                     cmd.Parameters.Add(testPointIdParam);
                     cmd.Parameters.Add(locationIdParam);

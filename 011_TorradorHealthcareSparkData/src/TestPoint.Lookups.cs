@@ -84,10 +84,10 @@ namespace Torrador.Healthcare.Spark.Data
                 if (locationMaster.ToList().Count > 0)
                 {
                     // A root location has no parent id, so its own name starts the path.
-                    int? myLocId = locationMaster.FirstOrDefault().ParentLocationId;
-                    if (myLocId.HasValue)
+                    int? parentLocationId = locationMaster.FirstOrDefault().ParentLocationId;
+                    if (parentLocationId.HasValue)
                     {
-                        int myLocId2 = myLocId.Value;
+                        int parentLocationIdValue = parentLocationId.Value;
                         // The parent id goes up together with this row's own name, so each level's
                         // name is the name of a child of the id at that level.
                         parentName = GetLocationNameInHierarchicalOrder(organizationId, (int)locationMaster.FirstOrDefault().ParentLocationId, locationMaster.FirstOrDefault().LocationName);

@@ -61,28 +61,28 @@ namespace Torrador.Healthcare.Spark.Data
                 command.CommandText = storedProcedureName;
 
                 // Create params
-                var p1 = command.CreateParameter();
-                p1.ParameterName = "@OrganizationId";
-                p1.Value = organizationId;
+                var organizationIdParameter = command.CreateParameter();
+                organizationIdParameter.ParameterName = "@OrganizationId";
+                organizationIdParameter.Value = organizationId;
 
-                var p2 = command.CreateParameter();
-                p2.ParameterName = "@LocationArray";
-                p2.Value = tempLocationIdforFilter;
+                var locationArrayParameter = command.CreateParameter();
+                locationArrayParameter.ParameterName = "@LocationArray";
+                locationArrayParameter.Value = tempLocationIdforFilter;
 
                 // For Pagination
-                var p4 = command.CreateParameter();
-                p4.ParameterName = "@PageNumber";
-                p4.Value = pageNumber;
+                var pageNumberParameter = command.CreateParameter();
+                pageNumberParameter.ParameterName = "@PageNumber";
+                pageNumberParameter.Value = pageNumber;
 
-                var p5 = command.CreateParameter();
-                p5.ParameterName = "@RowsOfPage";
-                p5.Value = testPointPerServiceCall;
+                var rowsOfPageParameter = command.CreateParameter();
+                rowsOfPageParameter.ParameterName = "@RowsOfPage";
+                rowsOfPageParameter.Value = testPointPerServiceCall;
 
                 // Add params to command
-                command.Parameters.Add(p1);
-                command.Parameters.Add(p2);
-                command.Parameters.Add(p4);
-                command.Parameters.Add(p5);
+                command.Parameters.Add(organizationIdParameter);
+                command.Parameters.Add(locationArrayParameter);
+                command.Parameters.Add(pageNumberParameter);
+                command.Parameters.Add(rowsOfPageParameter);
 
 
                 // get data
@@ -129,12 +129,12 @@ namespace Torrador.Healthcare.Spark.Data
                 command.CommandText = storedProcedureName;
 
                 // Create params
-                var p1 = command.CreateParameter();
-                p1.ParameterName = "@OrganizationId";
-                p1.Value = organizationId;
+                var organizationIdParameter = command.CreateParameter();
+                organizationIdParameter.ParameterName = "@OrganizationId";
+                organizationIdParameter.Value = organizationId;
 
                 // Add params to command
-                command.Parameters.Add(p1);
+                command.Parameters.Add(organizationIdParameter);
 
                 // get data
                 db.Database.Connection.Open();
@@ -189,24 +189,24 @@ namespace Torrador.Healthcare.Spark.Data
                 command.CommandText = storedProcedureName;
 
                 // Create params
-                var p1 = command.CreateParameter();
-                p1.ParameterName = "@OrganizationId";
-                p1.Value = organizationId;
+                var organizationIdParameter = command.CreateParameter();
+                organizationIdParameter.ParameterName = "@OrganizationId";
+                organizationIdParameter.Value = organizationId;
 
-                var p2 = command.CreateParameter();
-                p2.ParameterName = "@LocationArray";
-                p2.Value = tempLocationIdforFilter;
+                var locationArrayParameter = command.CreateParameter();
+                locationArrayParameter.ParameterName = "@LocationArray";
+                locationArrayParameter.Value = tempLocationIdforFilter;
 
-                var p3 = command.CreateParameter();
-                p3.ParameterName = "@TestPointId";
-                p3.Value = testPointId;
+                var testPointIdParameter = command.CreateParameter();
+                testPointIdParameter.ParameterName = "@TestPointId";
+                testPointIdParameter.Value = testPointId;
 
 
 
                 // Add params to command
-                command.Parameters.Add(p1);
-                command.Parameters.Add(p2);
-                command.Parameters.Add(p3);
+                command.Parameters.Add(organizationIdParameter);
+                command.Parameters.Add(locationArrayParameter);
+                command.Parameters.Add(testPointIdParameter);
 
                 // get data
                 db.Database.Connection.Open();

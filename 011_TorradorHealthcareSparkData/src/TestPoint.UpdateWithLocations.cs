@@ -251,15 +251,15 @@ namespace Torrador.Healthcare.Spark.Data
 
                     if (testPointViewModel.CustomParameterList.Count() > 0)
                     {
-                        foreach (TestPointCustomParameterMapping obj in testPointViewModel.CustomParameterList)
+                        foreach (TestPointCustomParameterMapping customParameter in testPointViewModel.CustomParameterList)
                         {
                             TestPointCustomParameterMapping testPointCustomParameterMapping = new TestPointCustomParameterMapping();
                             testPointCustomParameterMapping.TestPointId = testPointViewModel.TestPointId;
                             testPointCustomParameterMapping.TestPointVersion = testPointViewModel.TestPointVersion;
                             testPointCustomParameterMapping.OrganizationId = testPointViewModel.OrganizationId;
-                            testPointCustomParameterMapping.CategoryId = obj.CategoryId;
-                            testPointCustomParameterMapping.ParameterId = obj.ParameterId;
-                            testPointCustomParameterMapping.ParameterVersion = obj.ParameterVersion;
+                            testPointCustomParameterMapping.CategoryId = customParameter.CategoryId;
+                            testPointCustomParameterMapping.ParameterId = customParameter.ParameterId;
+                            testPointCustomParameterMapping.ParameterVersion = customParameter.ParameterVersion;
 
                             // Each custom parameter is copied to every Active or Inactive point of
                             // the group. For example, 3 parameters and 4 points add 12 rows. The
