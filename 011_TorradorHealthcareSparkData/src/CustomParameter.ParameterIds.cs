@@ -29,7 +29,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         expression.OrganizationCategoryId == parameter.OrganizationCategoryId &&
                                         expression.ParameterId == parameter.ParameterId &&
                                         expression.IsCurrent &&
-                                        expression.Status != 3)
+                                        expression.Status != (int)Common.TestStatus.Deleted)
                                         from category in
                                             context.OrganizationCategoryMaster.Where(expression => expression.OrganizationCategoryId == parameter.OrganizationCategoryId &&
                                                                                    expression.OrganizationId == organizationId)
@@ -45,7 +45,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                                                          expression.ParameterId == parameter.ParameterId &&
                                                                                          expression.ParameterVersion == (int)version.ParameterVersion)
                                             .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId &&
-                                                                                     expression.Status != 3),
+                                                                                     expression.Status != (int)Common.TestPointStatus.Deleted),
                                                               testPointParamMapping => testPointParamMapping.TestPointId,
                                                               testPoint => testPoint.TestPointId,
                                                               (testPointParamMapping, testPoint) => testPoint).ToList().Count > 0 ? true : false

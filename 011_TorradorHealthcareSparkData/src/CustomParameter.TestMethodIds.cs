@@ -26,7 +26,7 @@ namespace Torrador.Healthcare.Spark.Data
                                        TestMethodId = testType.TestMethodId,
                                        IsAssociatedToTestPoint = context.TestPointTestMethodMapping
                                                                   .Where(expression => expression.OrganizationId == orgnizationId && expression.TestMethodId == testType.TestMethodId)
-                                                                   .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == orgnizationId && expression.Status != 3),
+                                                                   .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == orgnizationId && expression.Status != (int)TestPointStatus.Deleted),
                                                                     tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId)
                                                                     .ToList().Count > 0
                                                                   ? true : false

@@ -35,7 +35,7 @@ namespace Torrador.Healthcare.Spark.Data
                     Order = testType.Order,
                     LocationName = context.LocationMaster.Where(location => location.OrganizationId == organizationId && testType.LocationId == location.LocationId).Select(location => location.LocationName)
                     .FirstOrDefault(),
-                    IsAssociatedToTestPoint = context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId && (int)expression.TestMethodId == (int)testType.TestMethodId).Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId)
+                    IsAssociatedToTestPoint = context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId && (int)expression.TestMethodId == (int)testType.TestMethodId).Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != (int)Common.TestPointStatus.Deleted), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId)
                     .ToList().Count > 0 ? true : false,
                 });
 

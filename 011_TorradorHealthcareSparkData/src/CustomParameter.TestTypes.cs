@@ -45,7 +45,7 @@ namespace Torrador.Healthcare.Spark.Data
                         MinRangeValue = testTypeVersions.MinRange,
                         MaxRangeValue = testTypeVersions.MaxRange,
                         LocationName = context.LocationMaster.Where(location => location.OrganizationId == organizationId && location.LocationId == (int)testType.LocationId).Select(location => location.LocationName).FirstOrDefault(),
-                        IsAssociatedToTestPoint = context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId).Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId).Where(testMethodId => testMethodId == testType.TestMethodId).ToList().Count > 0 ? true : false
+                        IsAssociatedToTestPoint = context.TestPointTestMethodMapping.Where(expression => expression.OrganizationId == organizationId).Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != (int)Common.TestPointStatus.Deleted), tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId).Where(testMethodId => testMethodId == testType.TestMethodId).ToList().Count > 0 ? true : false
                     }
                     );
 

@@ -43,7 +43,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         IsAssociatedToTestPoint =
                         (
                             from tPTMMapping in context.TestPointTestMethodMapping.Where(tPTMMapping => tPTMMapping.OrganizationId == organizationId && tPTMMapping.TestMethodId == testType.TestMethodId)
-                            join testPoint in context.TestPointMaster.Where(testPoint => testPoint.OrganizationId == organizationId && testPoint.Status != 3) on tPTMMapping.TestPointId equals testPoint.TestPointId
+                            join testPoint in context.TestPointMaster.Where(testPoint => testPoint.OrganizationId == organizationId && testPoint.Status != (int)TestPointStatus.Deleted) on tPTMMapping.TestPointId equals testPoint.TestPointId
                             select tPTMMapping.TestMethodId
                         ).ToList().Count > 0 ? true : false
                                     });

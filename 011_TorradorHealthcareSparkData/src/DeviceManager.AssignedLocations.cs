@@ -23,7 +23,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // organization whose Status is 1.
                 if (lmId == "TKK532")
                 {
-                    plntLmMapping = context.LocationMaster.Where(ex => ex.OrganizationId == organizationId && ex.Status == 1).Select(lm => lm.LocationId).ToList();
+                    plntLmMapping = context.LocationMaster.Where(ex => ex.OrganizationId == organizationId && ex.Status == (int)LocationStatus.Active).Select(lm => lm.LocationId).ToList();
                 }
                 else
                 {

@@ -30,7 +30,7 @@ namespace Torrador.Healthcare.Spark.Data
                // values. An empty id list gives an empty result.
                List<int> plntLmMapping = (from exp in context.LuminometerPlantMapping.Where(exp => LumiId.Contains(exp.LuminometerId) && exp.OrganizationId == organizationId).ToList() select exp.LocationId).ToList();
                // ParentLocationId 0 and Status 1 select the active top-level sites.
-               IEnumerable<LocationMaster> result = (from exp in context.LocationMaster where exp.OrganizationId == organizationId && exp.ParentLocationId ==0 && exp.Status == 1 && plntLmMapping.Contains(exp.LocationId) select exp).AsEnumerable();
+               IEnumerable<LocationMaster> result = (from exp in context.LocationMaster where exp.OrganizationId == organizationId && exp.ParentLocationId ==0 && exp.Status == (int)Common.LocationStatus.Active && plntLmMapping.Contains(exp.LocationId) select exp).AsEnumerable();
                     plantIds = (result.Select(x=>x.LocationId)).ToList();
                 return plantIds;
             }
@@ -99,7 +99,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // AsEnumerable brings the rows into memory because the Tuple constructor cannot be
                 // translated to SQL. The bool is true when this device has a mapping to the site,
                 // and the list is ordered by LocationId.
-                result =(context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1).AsEnumerable().Select(exp => new Tuple<int, string, bool>(exp.LocationId, exp.LocationName, (plntLmMapping.Where(plnt => plnt.LocationId == exp.LocationId).Any()) ? true : false)).OrderBy(exp => exp.Item1)).ToList();
+                result =(context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)Common.LocationStatus.Active).AsEnumerable().Select(exp => new Tuple<int, string, bool>(exp.LocationId, exp.LocationName, (plntLmMapping.Where(plnt => plnt.LocationId == exp.LocationId).Any()) ? true : false)).OrderBy(exp => exp.Item1)).ToList();
                 return result;
             }
         }

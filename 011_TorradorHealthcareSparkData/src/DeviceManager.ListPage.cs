@@ -38,11 +38,11 @@ namespace Torrador.Healthcare.Spark.Data
                     OSVersion = luminometerM.OSVersion,
                     CalibrationDate = luminometerM.CalibrationDate,
                     OrganizationId = organizationId,
-                    PlantNameList = (from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
+                    PlantNameList = (from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)Common.LocationStatus.Active)
                                      from plant in context.LuminometerPlantMapping.Where(exp => exp.DeviceSerialNumber == luminometerM.DeviceSerialNumber && exp.OrganizationId == organizationId)
                                      where location.LocationId == plant.LocationId
                                      select location.LocationName).ToList(),
-                    PlantListID = (from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
+                    PlantListID = (from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)Common.LocationStatus.Active)
                                    from plant in context.LuminometerPlantMapping.Where(exp => exp.DeviceSerialNumber == luminometerM.DeviceSerialNumber && exp.OrganizationId == organizationId)
                                    where location.LocationId == plant.LocationId
                                    select location.LocationId).ToList(),
@@ -56,10 +56,10 @@ namespace Torrador.Healthcare.Spark.Data
                      where device.SyncBy.HasValue && device.SyncBy.Value == user.UserId
                      select user.FirstName + " " + user.LastName).FirstOrDefault() : string.Empty,
                     TimeZoneName = (from LPM in context.LuminometerPlantMapping.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber)
-                                    join L in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1) on LPM.LocationId equals L.LocationId
+                                    join L in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)Common.LocationStatus.Active) on LPM.LocationId equals L.LocationId
                                     select L.Timezone).Count() > 0 ?
                     (from LPM in context.LuminometerPlantMapping.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber)
-                     join L in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1) on LPM.LocationId equals L.LocationId
+                     join L in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)Common.LocationStatus.Active) on LPM.LocationId equals L.LocationId
                      select L.Timezone).FirstOrDefault() : string.Empty
                 }).ToList();
                 // These values are filled in memory after the query has run. SyncByName is empty

@@ -25,14 +25,14 @@ namespace Torrador.Healthcare.Spark.Data
                     OrganizationId = organizationId,
                     PlantNameList = (from location in context.LocationMaster
                                  where location.OrganizationId == organizationId &&
-                                 location.ParentLocationId == 0 && location.Status == 1
+                                 location.ParentLocationId == 0 && location.Status == (int)Common.LocationStatus.Active
                                  from exp in context.LuminometerPlantMapping
                                  where exp.DeviceSerialNumber == luminometerM.DeviceSerialNumber &&
                                  exp.OrganizationId == organizationId && location.LocationId == exp.LocationId
                                  select  location.LocationName).ToList(),
                     PlantListID = (from location in context.LocationMaster
                                    where location.OrganizationId == organizationId &&
-                                   location.ParentLocationId == 0 && location.Status == 1
+                                   location.ParentLocationId == 0 && location.Status == (int)Common.LocationStatus.Active
                                    from exp in context.LuminometerPlantMapping
                                    where exp.DeviceSerialNumber == luminometerM.DeviceSerialNumber &&
                                    exp.OrganizationId == organizationId && location.LocationId == exp.LocationId
@@ -74,7 +74,7 @@ namespace Torrador.Healthcare.Spark.Data
               // This gives 0 when no plant matches the name.
               int loc = (from location in context.LocationMaster
                          where location.OrganizationId == organizationId &&
-                         location.ParentLocationId == 0 && location.Status == 1
+                         location.ParentLocationId == 0 && location.Status == (int)Common.LocationStatus.Active
                          from plant in context.LuminometerPlantMapping
                          where plant.DeviceSerialNumber == item.DeviceSerialNumber &&
                          plant.OrganizationId == organizationId && location.LocationId == plant.LocationId &&

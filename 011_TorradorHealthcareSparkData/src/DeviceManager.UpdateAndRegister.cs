@@ -137,7 +137,7 @@ namespace Torrador.Healthcare.Spark.Data
                 result.Load(sqlCommand.ExecuteReader());
 
                 // Only test plans with Status 1 are loaded and can be stamped.
-                var testPlanMaster = containerobj.TestPlanMaster.Where(expression => expression.Status == 1).ToList();
+                var testPlanMaster = containerobj.TestPlanMaster.Where(expression => expression.Status == (int)Common.TestPlanStatus.Active).ToList();
 
                 if (result.Rows.Count > 0)
                 {

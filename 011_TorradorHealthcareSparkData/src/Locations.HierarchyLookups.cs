@@ -25,7 +25,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Only active rows (Status 1) are followed, so an inactive location hides its
                 // whole subtree. Each recursion level opens its own context and query, and the
                 // walk assumes parent links hold no cycle.
-                var childLocationList = dataContext.LocationMaster.Where(expression => expression.OrganizationId == organizationId && expression.ParentLocationId == parentLocationId && expression.Status == 1);
+                var childLocationList = dataContext.LocationMaster.Where(expression => expression.OrganizationId == organizationId && expression.ParentLocationId == parentLocationId && expression.Status == (int)Common.LocationStatus.Active);
                 locations.AddRange(childLocationList.ToList());
                 // Recursion runs over the direct children only. Descendants are collected
                 // separately and appended after the loop, because adding to the list being
@@ -157,7 +157,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var childLocationList = masterLocationList.Where(expression => expression.OrganizationId == organizationId
                 && expression.ParentLocationId.GetValueOrDefault() == parentLocationId
                 && expression.ParentLocationId.HasValue
-                && expression.Status == 1);
+                && expression.Status == (int)Common.LocationStatus.Active);
                 locations.AddRange(childLocationList.ToList());
                 foreach (var locationMaster in locations)
                 {
@@ -269,7 +269,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // so lazy loading would not work on the returned entities.
                 var locations = dataContext.LocationMaster.Include("LocationPreference")
                     .Where(loc => loc.OrganizationId == organizationId
-                        && loc.Status == 1 && loc.LocationName != unspecifiedLocationName).ToList();
+                        && loc.Status == (int)Common.LocationStatus.Active && loc.LocationName != unspecifiedLocationName).ToList();
 
                 return locations;
             }

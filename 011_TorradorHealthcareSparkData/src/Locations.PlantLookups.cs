@@ -102,7 +102,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Returns true only when no location with Status 1 has this exact name, so a name
                 // used only by other statuses counts as free. Distinct does not change the Any
                 // result.
-                var result = context.LocationMaster.Where(exp => exp.LocationName == locationName && exp.Status == 1).Select(exp => exp.LocationName).ToList().Distinct();
+                var result = context.LocationMaster.Where(exp => exp.LocationName == locationName && exp.Status == (int)Common.LocationStatus.Active).Select(exp => exp.LocationName).ToList().Distinct();
                 return !result.Any();
             }
         }

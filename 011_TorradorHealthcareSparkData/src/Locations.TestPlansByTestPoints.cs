@@ -24,13 +24,13 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // AsEnumerable makes this a local sequence, so the query below runs it first and
                 // uses its TestPointIds as constants. Points with status 3 are left out.
-                var testptList = context.TestPointMaster.Where(x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId) && x.Status != 3).AsEnumerable();
+                var testptList = context.TestPointMaster.Where(x => x.OrganizationId == organizationId && locationList.Contains(x.LocationId) && x.Status != (int)Common.TestPointStatus.Deleted).AsEnumerable();
 
                 // Plans with status 2 are dropped. ToList must run here because the context is
                 // disposed when the using block ends.
                 var result = (from tptpm in context.TestPlanTestPointMapping
                               join tpm in context.TestPlanMaster on tptpm.TestPlanId equals tpm.TestPlanId
-                              where testptList.Select(x => x.TestPointId).Contains(tptpm.TestPointId) && tpm.Status != 2
+                              where testptList.Select(x => x.TestPointId).Contains(tptpm.TestPointId) && tpm.Status != (int)Common.TestPlanStatus.Deleted
                               select tpm).ToList();
 
                 ret = result;

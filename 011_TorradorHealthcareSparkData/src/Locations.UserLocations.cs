@@ -33,7 +33,7 @@ namespace Torrador.Healthcare.Spark.Data
                     locations = (from loc in dbContext.LocationMaster
                                  join entityMapping in dbContext.EntityLocationMapping
                                  on loc.LocationId equals entityMapping.LocationId
-                                 where loc.OrganizationId == organizationId && loc.Status == 1
+                                 where loc.OrganizationId == organizationId && loc.Status == (int)Common.LocationStatus.Active
                                  && loc.LocationName != unspecifiedLocationName
                                  && entityMapping.EntityType == 1
                                  && entityMapping.EntityID == userid
@@ -120,7 +120,7 @@ namespace Torrador.Healthcare.Spark.Data
                     var level_One_Locations = (from exp in dbContext.LocationMaster
                                                where exp.OrganizationId == organizationId 
                                                && exp.ParentLocationId == 0
-                                               && exp.Status == 1
+                                               && exp.Status == (int)Common.LocationStatus.Active
                                                select exp);
                     var entity_Location_Mapping = (from x in dbContext.EntityLocationMapping where x.EntityType == 1 && x.EntityID == userId select x);
                     var query = (from location in level_One_Locations

@@ -32,7 +32,7 @@ namespace Torrador.Healthcare.Spark.Data
                     var result = from mapping in context.TestPlanTestPointMapping
                                  join testPoint in context.TestPointMaster
                                  on mapping.TestPointId equals testPoint.TestPointId
-                                 where mapping.OrganizationId == organizationId && mapping.TestPlanId == testplanId && testPoint.Status == 1
+                                 where mapping.OrganizationId == organizationId && mapping.TestPlanId == testplanId && testPoint.Status == (int)TestPointStatus.Active
                                  select testPoint.LocationId;
 
                     List<int> locationIds = result.ToList().Distinct().ToList();

@@ -37,7 +37,7 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         // Matches every non-deleted copy with the same name and location, not just
                         // the requested id, so all of them are marked deleted together.
-                        testPointObjList = context.TestPointMaster.Where(tp => tp.TestPointName == testpoint.TestPointName && tp.LocationId == testpoint.LocationId && tp.Status != 3).ToList();
+                        testPointObjList = context.TestPointMaster.Where(tp => tp.TestPointName == testpoint.TestPointName && tp.LocationId == testpoint.LocationId && tp.Status != (int)TestPointStatus.Deleted).ToList();
                         foreach (var t in testPointObjList)
                         {
                             t.Status = 3;
@@ -65,7 +65,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Saved first so the plan query sees the removed mappings and new statuses.
                 context.SaveChanges();
                 // Plan 1 is never deactivated.
-                var plansWithoutTestPoints = context.TestPlanMaster.Where(sp => sp.Status == 1 && sp.TestPlanId != 1 && affectedPlanIds.Contains(sp.TestPlanId) && !context.TestPlanTestPointMapping.Join(context.TestPointMaster.Where(tp => tp.OrganizationId == organizationId && tp.Status == 1), tpm => tpm.TestPointId, tp => tp.TestPointId, (tpm, tp) => new { tpm.TestPlanId }).Any(spm => spm.TestPlanId == sp.TestPlanId)).ToList();
+                var plansWithoutTestPoints = context.TestPlanMaster.Where(sp => sp.Status == (int)TestPlanStatus.Active && sp.TestPlanId != 1 && affectedPlanIds.Contains(sp.TestPlanId) && !context.TestPlanTestPointMapping.Join(context.TestPointMaster.Where(tp => tp.OrganizationId == organizationId && tp.Status == (int)TestPointStatus.Active), tpm => tpm.TestPointId, tp => tp.TestPointId, (tpm, tp) => new { tpm.TestPlanId }).Any(spm => spm.TestPlanId == sp.TestPlanId)).ToList();
                 plansWithoutTestPoints.ForEach(sp =>
                 {
                     sp.Status = (short)TestPlanStatus.Inactive;

@@ -59,7 +59,7 @@ namespace Torrador.Healthcare.Spark.Data
                 //Get all the child locations ids associated with the parent location id 
                 var childLocationList = masterLocationList.Where(expression => expression.OrganizationId == organizationId
                                                                                 && expression.ParentLocationId == parentLocationId
-                                                                                && expression.Status == 1);
+                                                                                && expression.Status == (int)Common.LocationStatus.Active);
                 // Direct children come first in the result, followed by their descendants
                 // depth-first.
                 resultLocationList.AddRange(childLocationList.ToList<LocationMaster>());
@@ -102,7 +102,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Status 2 is the value UpdateStatusOfInactiveTestPoints sets on points at
                 // inactive locations.
                 return dataModel.TestPointMaster.Any(
-                    x => x.OrganizationId == organizationId && x.Status == 2);
+                    x => x.OrganizationId == organizationId && x.Status == (int)Common.TestPointStatus.Inactive);
             }
         }
 
@@ -225,7 +225,7 @@ namespace Torrador.Healthcare.Spark.Data
                     if (isToApplyChangesToAll)
                     {
                         //Get all the TestPoints corresponding to the same TestPointGroupId
-                        var testPointIds = dataModel.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.Status == 1)
+                        var testPointIds = dataModel.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.Status == (int)Common.TestPointStatus.Active)
                                         .Select(testPoints => testPoints.TestPointId).ToList();
                         //Add changes to all the TestPoints passed in the parameter
                         for (int i = 0; i < testPointIds.Count; i++)
@@ -282,14 +282,14 @@ namespace Torrador.Healthcare.Spark.Data
                     // Points with status 3 are left out of the name check in both branches.
                     testPoints = dataModel.TestPointMaster.Where(tstPt => tstPt.OrganizationId == testPointMaster.OrganizationId
                                                     && tstPt.TestPointGroupId == testPointMaster.TestPointGroupId
-                                                    && tstPt.Status != 3)
+                                                    && tstPt.Status != (int)Common.TestPointStatus.Deleted)
                                                     .Select(testpoints => testpoints).ToList();
                 }
                 else
                 {
                     testPoints = dataModel.TestPointMaster.Where(tstPt => tstPt.TestPointId == testPointMaster.TestPointId
                                                     && tstPt.TestPointVersion == testPointMaster.TestPointVersion
-                                                    && tstPt.Status != 3)
+                                                    && tstPt.Status != (int)Common.TestPointStatus.Deleted)
                                                     .Select(testpoints => testpoints).ToList();
                 }
                 var locationIds = new List<int>();

@@ -32,14 +32,14 @@ namespace Torrador.Healthcare.Spark.Data
                     // Mappings to non-deleted (Status 3 excluded) copies of this test point, in
                     // any plan.
                     var testPoint = (from tp in context.TestPlanTestPointMapping.Where(x => x.OrganizationId == organizationId)
-                                     join t in context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3
+                                     join t in context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != (int)TestPointStatus.Deleted
                                          && expression.TestPointName == name && expression.LocationId == LocationId)
                                      on tp.TestPointId equals t.TestPointId
                                      select tp).ToList();
                     if (testPoint.Any())
                     {
                         // Only active plans (Status 1) are considered.
-                        var samplePlan = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == 1).ToList();
+                        var samplePlan = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == (int)TestPlanStatus.Active).ToList();
                         var mappedPlans = samplePlan.Where(x => testPoint.Any(m => m.TestPlanId == x.TestPlanId)).ToList();
                         if (mappedPlans.Any())
                         {
@@ -49,7 +49,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 // Mappings in this plan to test points that differ in name or
                                 // location from the one being checked.
                                 var existingTestPoint = context.TestPlanTestPointMapping.Where(x => x.OrganizationId == organizationId && x.TestPlanId == sp.TestPlanId)
-                                    .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3
+                                    .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != (int)TestPointStatus.Deleted
                                         && (expression.TestPointName != name || expression.LocationId != LocationId))
                                     , tp => tp.TestPointId, t => t.TestPointId, (tp, t) => tp).ToList();
                                 // True only if at least one of those other mappings points to an
@@ -91,7 +91,7 @@ namespace Torrador.Healthcare.Spark.Data
                         // Collects the mapped, non-deleted copies of each group member. The list
                         // can hold the same test point more than once.
                         var testPoints = (from tpTestPoint in context.TestPlanTestPointMapping.Where(x => x.OrganizationId == organizationId)
-                                          join t in context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3
+                                          join t in context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != (int)TestPointStatus.Deleted
                                               && expression.TestPointName == name && expression.LocationId == LocationId)
                                          on tpTestPoint.TestPointId equals t.TestPointId
                                          select t).ToList();
@@ -106,13 +106,13 @@ namespace Torrador.Healthcare.Spark.Data
                         int LocationId = locationbasedTestpointList.Where(x => x.TestPointGroupId == testPointGroupId && x.TestPointId == tp.TestPointId).Select(x => x.LocationId).FirstOrDefault();
                         //Gettting all the testpoint that is in a particular Testpoint Group
                         var TestpointinTestPointGroup = context.TestPlanTestPointMapping.Where(x => x.OrganizationId == organizationId)
-                            .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3
+                            .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != (int)TestPointStatus.Deleted
                                 && expression.TestPointName == name && expression.LocationId == LocationId)
                             , tpTestPoint => tpTestPoint.TestPointId, t => t.TestPointId, (tpTestPoint, t) => tpTestPoint)
                             .ToList();
                         if (TestpointinTestPointGroup.Any())
                         {
-                            var samplePlan = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == 1).ToList();
+                            var samplePlan = context.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == (int)TestPlanStatus.Active).ToList();
                             var mappedPlans = samplePlan.Where(x => TestpointinTestPointGroup.Any(m => m.TestPlanId == x.TestPlanId)).ToList();
                             if (mappedPlans.Any())
                             {
@@ -123,7 +123,7 @@ namespace Torrador.Healthcare.Spark.Data
                                     var TPIdList = locationbasedTestpointUniqueList.Select(x => x.TestPointId).ToList();
                                     //to get the testpoints included in the sample plan other than being requested testpoint
                                     var existingTestPoint = context.TestPlanTestPointMapping.Where(x => x.OrganizationId == organizationId && x.TestPlanId == sp.TestPlanId)
-                                        .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != 3
+                                        .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == organizationId && expression.Status != (int)TestPointStatus.Deleted
                                             && (expression.TestPointName != name || expression.LocationId !=LocationId))
                                         , tpTestPoint => tpTestPoint.TestPointId, t => t.TestPointId, (tpTestPoint, t) => tpTestPoint).ToList();
                                     // A plan survives only through a test point outside the group.

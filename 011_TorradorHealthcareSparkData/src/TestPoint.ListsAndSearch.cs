@@ -339,7 +339,7 @@ namespace Torrador.Healthcare.Spark.Data
                 if (configureOrg != null && !(bool)configureOrg)
                 {
                     locationPlantList = context.LocationMaster
-                    .Where(lc => lc.OrganizationId == organizationId && lc.ParentLocationId == 0 && lc.Status == 1)
+                    .Where(lc => lc.OrganizationId == organizationId && lc.ParentLocationId == 0 && lc.Status == (int)LocationStatus.Active)
                     .Select(lc => lc.LocationId)
                     .ToList();
                 }
@@ -377,7 +377,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Status 2 marks a test point as inactive. This checks every row in
                 // TestPointMaster, with no organization filter.
-                return context.TestPointMaster.Any(tp => tp.Status == 2);
+                return context.TestPointMaster.Any(tp => tp.Status == (int)TestPointStatus.Inactive);
             }
         }
     }

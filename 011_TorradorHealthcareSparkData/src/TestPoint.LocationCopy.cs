@@ -34,7 +34,7 @@ namespace Torrador.Healthcare.Spark.Data
                     // Rows with Status 3 are not counted as an existing copy, so a new row is
                     // created alongside them.
                     referenceTestPointMaster = contextForTrnsction.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointMaster.TestPointGroupId && tstPt.LocationId == testPointMaster.LocationId
-                            && tstPt.Status != 3).Select(testpoints => testpoints).ToList<TestPointMaster>().FirstOrDefault();
+                            && tstPt.Status != (int)Common.TestPointStatus.Deleted).Select(testpoints => testpoints).ToList<TestPointMaster>().FirstOrDefault();
                     result = 0;
 
                     if (referenceTestPointMaster == null)

@@ -111,11 +111,11 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // A plan is approved only if it has status 1, is not plan 1, and none of its
                 // mappings points at a test point of this organization that still has status 1.
-                var testPlansToApprove = context.TestPlanMaster.Where(sp => sp.Status == 1 && sp.TestPlanId != 1
+                var testPlansToApprove = context.TestPlanMaster.Where(sp => sp.Status == (int)TestPlanStatus.Active && sp.TestPlanId != 1
                     && !context.TestPlanTestPointMapping.Join(
                         context.TestPointMaster.Where(
                             tp => tp.OrganizationId == organizationId &&
-                            tp.Status == 1),
+                            tp.Status == (int)TestPointStatus.Active),
                         tpm => tpm.TestPointId,
                         tp => tp.TestPointId,
                         (tpm, tp) => new { TestPlanId = tpm.TestPlanId })
@@ -142,7 +142,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // Test points are matched by organization, name and location, and only those
                     // with status 3. The tuple's test point id and old status are not used here.
-                    var records = context.TestPointMaster.Where(x => x.OrganizationId == mapping.Item1 && x.TestPointName == mapping.Item4 && x.LocationId == mapping.Item3 && x.Status == 3);
+                    var records = context.TestPointMaster.Where(x => x.OrganizationId == mapping.Item1 && x.TestPointName == mapping.Item4 && x.LocationId == mapping.Item3 && x.Status == (int)TestPointStatus.Deleted);
                     var removedTps = records.Select(record => record.TestPointId).ToList();
                     List<TestPlanTestPointMapping> deleteMapping = context.TestPlanTestPointMapping.Where(x => removedTps.Contains(x.TestPointId)).ToList();
                     // Removals are only queued here. The single SaveChanges after the loop commits

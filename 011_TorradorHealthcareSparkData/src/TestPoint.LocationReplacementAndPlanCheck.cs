@@ -20,7 +20,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Status 3 records are left out here and in the lookup below, so both queries see
                 // the same set.
-                var locIds = mydb.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.Status != 3).Select(testpoints => testpoints.LocationId).ToList();
+                var locIds = mydb.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.Status != (int)TestPointStatus.Deleted).Select(testpoints => testpoints.LocationId).ToList();
 
                 // Except returns distinct values, so duplicate ids collapse. Example: current
                 // {1,2,3} and selected {2,4} give remove {1,3} and add {4}.
@@ -33,7 +33,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     foreach (int locationId in locationIdsToBeRemoved)
                     {
-                        var testPointRecord = mydb.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.LocationId == locationId && tstPt.Status != 3).FirstOrDefault();
+                        var testPointRecord = mydb.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointGroupId && tstPt.LocationId == locationId && tstPt.Status != (int)TestPointStatus.Deleted).FirstOrDefault();
                         // Each removed location takes the next unused added location in order. The
                         // Remove below makes sure it is not handed out twice.
                         if (!locationIdsToBeAdded.Any())
@@ -62,7 +62,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
 
                     // Only plans with status 1 are checked. Flagged plans are set to 0 below.
-                    var samplePlanMasters = mydb.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == 1).ToList();
+                    var samplePlanMasters = mydb.TestPlanMaster.Where(x => x.OrganizationId == organizationId && x.Status == (int)TestPlanStatus.Active).ToList();
 
 
                     samplePlanMasterList = samplePlanMasters.Where(samplePlan => testPointMapping.Select(assoc => assoc.TestPlanId).Contains(samplePlan.TestPlanId)).ToList();

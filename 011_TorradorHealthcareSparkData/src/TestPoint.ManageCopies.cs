@@ -96,7 +96,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Reads stored rows only, so the group and status changes made above are not seen
                 // here. Copies with status 3 are not counted as current locations.
                 List<int> previousLocations = context.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == master.TestPointGroupId
-               && (int)tstPt.Status != 3).Select(x => x.LocationId).ToList();
+               && (int)tstPt.Status != (int)TestPointStatus.Deleted).Select(x => x.LocationId).ToList();
 
                 // Previously active locations the user deselected. For example, {4, 7, 9} minus
                 // selected {7} gives {4, 9}.
@@ -113,7 +113,7 @@ namespace Torrador.Healthcare.Spark.Data
                             // A copy whose location still has an active child location is marked
                             // Removed and moved out of the group. Otherwise the copy is Declined
                             // and stays in the group.
-                            if (context.LocationMaster.Any(ex => ex.ParentLocationId == removableTestPoint.LocationId && ex.Status == 1))
+                            if (context.LocationMaster.Any(ex => ex.ParentLocationId == removableTestPoint.LocationId && ex.Status == (int)LocationStatus.Active))
                             {
                                 removableTestPoint.Status = ((short)(TestPointStatus.Removed));
 
@@ -173,7 +173,7 @@ namespace Torrador.Healthcare.Spark.Data
                     // Uses the group id sent by the view model, not updatedTestPointGroupId. A
                     // live copy already at that location is kept as is, and no mappings are added
                     // for it.
-                    var AreadyCopiedTestPoint = context.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointMaster.TestPointGroupId && tstPt.LocationId == testPointMaster.LocationId && (int)tstPt.Status != 3).ToList().FirstOrDefault();
+                    var AreadyCopiedTestPoint = context.TestPointMaster.Where(tstPt => tstPt.TestPointGroupId == testPointMaster.TestPointGroupId && tstPt.LocationId == testPointMaster.LocationId && (int)tstPt.Status != (int)TestPointStatus.Deleted).ToList().FirstOrDefault();
 
                     #region New copy Of Test Point
                     if (AreadyCopiedTestPoint == null)

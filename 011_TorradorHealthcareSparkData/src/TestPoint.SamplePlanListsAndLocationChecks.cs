@@ -23,7 +23,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // ToList loads every match before FirstOrDefault picks one, so the cost grows
                     // with the number of duplicate rows.
-                    var test = (from tstPt in db.TestPointMaster where tstPt.TestPointGroupId == testPointMaster.TestPointGroupId && tstPt.LocationId == testPointMaster.LocationId && tstPt.Status != 3 select tstPt).ToList().FirstOrDefault();
+                    var test = (from tstPt in db.TestPointMaster where tstPt.TestPointGroupId == testPointMaster.TestPointGroupId && tstPt.LocationId == testPointMaster.LocationId && tstPt.Status != (int)Common.TestPointStatus.Deleted select tstPt).ToList().FirstOrDefault();
                     if (test==default(TestPointMaster))
                         return 1;
                     else
@@ -240,7 +240,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Returns true when at least one child with Status 1 exists under this location in
                 // the organization, despite the method name.
-                isLowestLocation = db.LocationMaster.Where(ex => ex.OrganizationId == orgId && ex.ParentLocationId == locationId && ex.Status == 1).Select(lm => lm).Any();
+                isLowestLocation = db.LocationMaster.Where(ex => ex.OrganizationId == orgId && ex.ParentLocationId == locationId && ex.Status == (int)Common.LocationStatus.Active).Select(lm => lm).Any();
             }
             return isLowestLocation;
         }
@@ -278,7 +278,7 @@ namespace Torrador.Healthcare.Spark.Data
                                      join testPoint in db.TestPointMaster
                                      on testPlanMapping.TestPointId equals testPoint.TestPointId
                                      where testPoint.OrganizationId == organizationId
-                                            && testPoint.Status != 3
+                                            && testPoint.Status != (int)Common.TestPointStatus.Deleted
                                             && testPoint.TestPointName == testPointName
                                             && locations.Contains(testPoint.LocationId)
                                             && testPoint.TestPointVersion == (int?)testPointVersion

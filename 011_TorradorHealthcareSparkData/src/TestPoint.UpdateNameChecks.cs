@@ -27,7 +27,7 @@ namespace Torrador.Healthcare.Spark.Data
                    expression.OrganizationId == organizationId
                    && expression.TestPointName == testPointName
                    && expression.TestPointGroupId != testPointGroupId
-                   && expression.Status != 3
+                   && expression.Status != (int)Common.TestPointStatus.Deleted
                    && !context.TestPlanTestPointMapping.Any(x => x.TestPointId == expression.TestPointId)).Select(testPoint => testPoint).ToList()
                        .Where(point => point.TestPointGroupId != testPointGroupId).Select(point => point.LocationId);
 

@@ -196,7 +196,7 @@ namespace Torrador.Healthcare.Spark.Data
                     bool isImageChange = false;
                     // The group is read by organization and group id, leaving out rows with status
                     // 3.
-                    var testPointslist = (from tstPt in context.TestPointMaster where tstPt.OrganizationId == currentTestTestPointMaster.OrganizationId && tstPt.TestPointGroupId == currentTestTestPointMaster.TestPointGroupId && tstPt.Status != 3 select tstPt).ToList();
+                    var testPointslist = (from tstPt in context.TestPointMaster where tstPt.OrganizationId == currentTestTestPointMaster.OrganizationId && tstPt.TestPointGroupId == currentTestTestPointMaster.TestPointGroupId && tstPt.Status != (int)TestPointStatus.Deleted select tstPt).ToList();
                     for (int i = 0; i < testPointslist.Count; i++)
                     {
                         oldData.Add(new Tuple<int, int, int, string, int>(testPointslist[i].OrganizationId, testPointslist[i].TestPointId, testPointslist[i].LocationId, testPointslist[i].TestPointName, (int)testPointslist[i].Status));
@@ -357,7 +357,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // in SelectedLocationIds. For example, existing {10, 11, 12} and selected {11, 12,
                 // 13} give {10}, and 13 is handled by the add loop below. A null
                 // SelectedLocationIds makes Except throw, and the call returns -1.
-                var existingLocations = (from tstPt in context.TestPointMaster where ((isToApplyChangesToAll && tstPt.TestPointGroupId == updatedTestPointGroupId) || (!isToApplyChangesToAll && tstPt.TestPointId == currentTestTestPointMaster.TestPointId)) && tstPt.Status != 3 select tstPt.LocationId).ToList();
+                var existingLocations = (from tstPt in context.TestPointMaster where ((isToApplyChangesToAll && tstPt.TestPointGroupId == updatedTestPointGroupId) || (!isToApplyChangesToAll && tstPt.TestPointId == currentTestTestPointMaster.TestPointId)) && tstPt.Status != (int)TestPointStatus.Deleted select tstPt.LocationId).ToList();
                 List<int> removableLocationIds = existingLocations.Except(testPointViewModel.SelectedLocationIds).ToList();
                 List<Tuple<int, int>> removedTestPointGroupIds = new List<Tuple<int, int>>();
                 if (removableLocationIds.Count() > 0)
@@ -454,7 +454,7 @@ namespace Torrador.Healthcare.Spark.Data
                     // a row of the edited point (other than status 3), is
                     // left alone, so only new sites get rows. The lookup reads stored rows, so a
                     // location listed twice in SelectedLocationIds gets two new rows.
-                    var checkTestPoint = (from tstPt in context.TestPointMaster where (tstPt.TestPointGroupId == updatedTestPointGroupId || (!isToApplyChangesToAll && tstPt.TestPointId == currentTestTestPointMaster.TestPointId)) && tstPt.LocationId == associatedTestPoint.LocationId && tstPt.Status != 3 select tstPt).Select(testpoints => testpoints).FirstOrDefault();
+                    var checkTestPoint = (from tstPt in context.TestPointMaster where (tstPt.TestPointGroupId == updatedTestPointGroupId || (!isToApplyChangesToAll && tstPt.TestPointId == currentTestTestPointMaster.TestPointId)) && tstPt.LocationId == associatedTestPoint.LocationId && tstPt.Status != (int)TestPointStatus.Deleted select tstPt).Select(testpoints => testpoints).FirstOrDefault();
                     if (checkTestPoint == null)
                     {
                         checkTestPoint = new TestPointMaster();

@@ -20,11 +20,11 @@ namespace Torrador.Healthcare.Spark.Data
                 // empty list is returned.
                 if (db.TestPointMaster.Count(expression => expression.OrganizationId == organizationId
                      && expression.TestPointName == testPointName
-                     && (int)expression.Status != 3) > 0)
+                     && (int)expression.Status != (int)TestPointStatus.Deleted) > 0)
                 {
                     var testpointlocations = db.TestPointMaster.Where(expression => expression.OrganizationId == organizationId
                     && expression.TestPointName == testPointName
-                    && (int)expression.Status != 3).ToList();
+                    && (int)expression.Status != (int)TestPointStatus.Deleted).ToList();
                     // A null locations list throws here, but only when matching test points exist.
                     var locationList = (from point in testpointlocations
                              where (locations.Contains(point.LocationId))
