@@ -62,7 +62,7 @@ namespace Torrador.Healthcare.Spark.Data
         {
             using (var context = new DataModelContainer())
             {
-                foreach (var x in AssocitedTestPointsWithTestPlan)
+                foreach (var associatedTestPoint in AssocitedTestPointsWithTestPlan)
                 {
                     var sp = "USP_UpdateAssocitedTestPointsWithTestPlan";
                     DbCommand cmd = context.Database.Connection.CreateCommand();
@@ -70,19 +70,19 @@ namespace Torrador.Healthcare.Spark.Data
                     cmd.CommandText = sp;
                     DbParameter organizationIdParam = cmd.CreateParameter();
                     organizationIdParam.ParameterName = "@OrganizationId"; //set the parameter name
-                    organizationIdParam.Value = x.Item1; //set a value for the parameter 
+                    organizationIdParam.Value = associatedTestPoint.Item1; //set a value for the parameter 
                     DbParameter testPointIdParam = cmd.CreateParameter();
                     testPointIdParam.ParameterName = "@TestPointId"; //set the parameter name
-                    testPointIdParam.Value = x.Item2; //set a value for the parameter 
+                    testPointIdParam.Value = associatedTestPoint.Item2; //set a value for the parameter 
                     DbParameter locationIdParam = cmd.CreateParameter();
                     locationIdParam.ParameterName = "@LocationId"; //set the parameter name
-                    locationIdParam.Value = x.Item3; //set a value for the parameter 
+                    locationIdParam.Value = associatedTestPoint.Item3; //set a value for the parameter 
                     DbParameter testPointNameParam = cmd.CreateParameter();
                     testPointNameParam.ParameterName = "@TestPointName"; //set the parameter name
-                    testPointNameParam.Value = x.Item4; //set a value for the parameter 
+                    testPointNameParam.Value = associatedTestPoint.Item4; //set a value for the parameter 
                     DbParameter statusOldParam = cmd.CreateParameter();
                     statusOldParam.ParameterName = "@StatusOld"; //set the parameter name
-                    statusOldParam.Value = x.Item5; //set a value for the parameter 
+                    statusOldParam.Value = associatedTestPoint.Item5; //set a value for the parameter 
                     cmd.Parameters.Add(organizationIdParam);
                     cmd.Parameters.Add(testPointIdParam);
                     cmd.Parameters.Add(locationIdParam);
@@ -111,11 +111,11 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // A plan is approved only if it has status 1, is not plan 1, and none of its
                 // mappings points at a test point of this organization that still has status 1.
-                var testPlansToApprove = context.TestPlanMaster.Where(sp => sp.Status == 1 && sp.TestPlanId != 1
+                var testPlansToApprove = context.TestPlanMaster.Where(sp => sp.Status == (int)TestPlanStatus.Active && sp.TestPlanId != 1
                     && !context.TestPlanTestPointMapping.Join(
                         context.TestPointMaster.Where(
                             tp => tp.OrganizationId == organizationId &&
-                            tp.Status == 1),
+                            tp.Status == (int)TestPointStatus.Active),
                         tpm => tpm.TestPointId,
                         tp => tp.TestPointId,
                         (tpm, tp) => new { TestPlanId = tpm.TestPlanId })
@@ -142,7 +142,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // Test points are matched by organization, name and location, and only those
                     // with status 3. The tuple's test point id and old status are not used here.
-                    var records = context.TestPointMaster.Where(x => x.OrganizationId == mapping.Item1 && x.TestPointName == mapping.Item4 && x.LocationId == mapping.Item3 && x.Status == 3);
+                    var records = context.TestPointMaster.Where(x => x.OrganizationId == mapping.Item1 && x.TestPointName == mapping.Item4 && x.LocationId == mapping.Item3 && x.Status == (int)TestPointStatus.Deleted);
                     var removedTps = records.Select(record => record.TestPointId).ToList();
                     List<TestPlanTestPointMapping> deleteMapping = context.TestPlanTestPointMapping.Where(x => removedTps.Contains(x.TestPointId)).ToList();
                     // Removals are only queued here. The single SaveChanges after the loop commits

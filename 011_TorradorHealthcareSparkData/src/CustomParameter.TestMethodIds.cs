@@ -26,8 +26,8 @@ namespace Torrador.Healthcare.Spark.Data
                                        TestMethodId = testType.TestMethodId,
                                        IsAssociatedToTestPoint = context.TestPointTestMethodMapping
                                                                   .Where(expression => expression.OrganizationId == orgnizationId && expression.TestMethodId == testType.TestMethodId)
-                                                                   .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == orgnizationId && expression.Status != 3),
-                                                                    tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => (short)tPTMMapping.TestMethodId)
+                                                                   .Join(context.TestPointMaster.Where(expression => expression.OrganizationId == orgnizationId && expression.Status != (int)TestPointStatus.Deleted),
+                                                                    tPTMMapping => tPTMMapping.TestPointId, testPoint => testPoint.TestPointId, (tPTMMapping, testPoint) => tPTMMapping.TestMethodId)
                                                                     .ToList().Count > 0
                                                                   ? true : false
                                    }).Where(x => !x.IsAssociatedToTestPoint.Value).Select(x => (int)x.TestMethodId);
