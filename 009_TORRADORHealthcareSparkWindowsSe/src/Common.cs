@@ -23,12 +23,12 @@ namespace TORRADOR.Healthcare.Spark.WindowsServices
                 string traceFileName = "SparkWindowsService";
                 if (ConfigurationManager.AppSettings["WindowsServiceLogFileName"] != null)
                 {
-                    traceFileName = ConfigurationManager.AppSettings["WindowsServiceLogFileName"].ToString();
+                    traceFileName = ConfigurationManager.AppSettings["WindowsServiceLogFileName"];
                 }
 
                 if (ConfigurationManager.AppSettings["WindowsServiceLogPath"] != null)
                 {
-                    filepath = ConfigurationManager.AppSettings["WindowsServiceLogPath"].ToString();
+                    filepath = ConfigurationManager.AppSettings["WindowsServiceLogPath"];
                 }
                 else
                 {

@@ -120,7 +120,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         }
                         //Split by column
 
-                        string[] individualTestPointInfo = RemoveEscapeCharArray(indexValPair[i].Value.ToString().Split(','));
+                        string[] individualTestPointInfo = RemoveEscapeCharArray(indexValPair[i].Value.Split(','));
                         List<CustomParameterModel> customParams = CustomParameterInfo(indexValPair[i].Value);
 
                         testModel = UpdateTestResultParameters(indexValPair[i].Value, prevTestPointID, SP);
@@ -251,7 +251,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                 }
                 //Split by column
 
-                string[] individualTestPointInfo = RemoveEscapeCharArray(testInfoPair[i].Value.ToString().Split(','));
+                string[] individualTestPointInfo = RemoveEscapeCharArray(testInfoPair[i].Value.Split(','));
                 List<CustomParameterModel> customParams = CustomParameterInfo(testInfoPair[i].Value);
 
                 testModel = UpdateTestResultParameters(testInfoPair[i].Value, prevTestPointID, SP);

@@ -1111,7 +1111,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                         errorMessage = "An error occured while uploading the result : " + messageDetail.ErrorMessage + " Error Code : " + messageDetail.StatusCode;
                         // SynchronizeSamplePlanResult forwards this code to the device in
                         // MarkResultUploaded.
-                        errorStatusCode = (short)messageDetail.StatusCode;
+                        errorStatusCode = messageDetail.StatusCode;
                     }
                 }
                 logManager.Log(Category.Exception, errorMessage);
