@@ -426,7 +426,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     SessionType = "SPARK",
 
                 };
-                messageDetail.IsLinuxOS = USB_Interface_global.IsLinuxApp; // SPARK_FSD_2_0_003.08- Check OS_Version
+                messageDetail.IsLinuxOS = USB_Interface_global.IsLinuxApp; // Check OS_Version
                 // Log message to file
                 logger.Log(Category.Information, string.Format("messagedetail.IsLinuxOS {0}", messageDetail.IsLinuxOS));
                 var culture = CultureInfo.CurrentCulture.Name;
