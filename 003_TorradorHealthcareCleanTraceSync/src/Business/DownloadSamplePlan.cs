@@ -58,9 +58,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
             var sampleplanid = string.Empty;
             var applicationData = this.CurrentSessionType.ResultDataList.WebApplicationData;
             var masterData = this.wsc.DownloadMasterData();
-            var spusermap = applicationData.UserDetails;
+            var users = applicationData.UserDetails;
             var locations = applicationData.Locations;
-            var spmap = masterData.SamplePlans;
+            var samplePlans = masterData.SamplePlans;
             List<DeviceTestPointModel> testpoints = null;
 
             // Holds the Cleaning Agent values for the current test point
@@ -71,9 +71,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
             string locationName = string.Empty;
 
             // Checking if sample plan list is not equal to null...
-            if (spmap != null)
+            if (samplePlans != null)
             {
-                for (sampleplanCount = 0; sampleplanCount < spmap.Count; sampleplanCount++)
+                for (sampleplanCount = 0; sampleplanCount < samplePlans.Count; sampleplanCount++)
                 {
                     long passThreshold = 0;
                     long failThreshold = 0;
@@ -81,18 +81,18 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 
                     // Sample Plan Stream
                     string[] sampleplanStream = new string[0];
-                    int testpointCount = spmap[sampleplanCount].TestPointCount;
+                    int testpointCount = samplePlans[sampleplanCount].TestPointCount;
                     int cmdLength1;
                     List<TestMethodModel> testMethodList;
 
                     // Checking if sample plan is active, deleted and empty sample plans are not sent to CG
-                    if (spmap[sampleplanCount].TestPlanId != 1 && spmap[sampleplanCount].TestPlanStatus != 0 && testpointCount != 0)
+                    if (samplePlans[sampleplanCount].TestPlanId != 1 && samplePlans[sampleplanCount].TestPlanStatus != 0 && testpointCount != 0)
                     {
                         // Assigning user name of the first assigned user to local variable
                         defaultUserName = string.Empty;
-                        if (spmap[sampleplanCount].AssignedUsers.Count > 0)
+                        if (samplePlans[sampleplanCount].AssignedUsers.Count > 0)
                         {
-                            var currentUser = spusermap.Find(expression => expression.UserId == spmap[sampleplanCount].AssignedUsers[0]);
+                            var currentUser = users.Find(expression => expression.UserId == samplePlans[sampleplanCount].AssignedUsers[0]);
                             if (currentUser != null)
                             {
                                 defaultUserName = currentUser.UserName;
@@ -106,15 +106,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         }
 
                         // Clips sample plan ID limit to 65
-                        sampleplanid = this.StringClip65(spmap[sampleplanCount].DatabaseId);
+                        sampleplanid = this.StringClip65(samplePlans[sampleplanCount].DatabaseId);
 
                         // Copy Clipped sample plan name to variable
-                        samplePlanName = this.StringClip26(spmap[sampleplanCount].TestPlanName);
+                        samplePlanName = this.StringClip26(samplePlans[sampleplanCount].TestPlanName);
 
                         // Resizes the header array to a single command
                         Array.Resize(ref sendSPCmdHeader, 1);
-                        sendSPCmdHeader[0] = "SENDSPREQ," + sampleplanid + "," + spmap[sampleplanCount].TestPlanId + "," + samplePlanName;
-                        testpoints = spmap[sampleplanCount].TestPoints;
+                        sendSPCmdHeader[0] = "SENDSPREQ," + sampleplanid + "," + samplePlans[sampleplanCount].TestPlanId + "," + samplePlanName;
+                        testpoints = samplePlans[sampleplanCount].TestPoints;
 
                         // Resizes the array based on the number of TestPoints
                         Array.Resize(ref sampleplanStream, testpointCount + 3);
@@ -122,7 +122,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         int testpointsNumber = 0;
                         cmdLength1 = 2;
                         testMethodList = null;
-                        while (testpointsNumber < spmap[sampleplanCount].TestPointCount)
+                        while (testpointsNumber < samplePlans[sampleplanCount].TestPointCount)
                         {
                             // Clearing All Local Parameters
                             cleaningAgent1 = string.Empty;
@@ -205,7 +205,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 
                             // SP Sample Plan Command.
                             // Uploads the sample plan command to the internal structure
-                            sampleplanStream[cmdLength1] = sampleplanid + "," + spmap[sampleplanCount].TestPlanId + "," + testpoints[testpointsNumber].ImportId + "," + testPointName + "," + testpoints[testpointsNumber].Order + "," + passThreshold + "," + failThreshold + "," + testMethod + "," + cleaningAgent2 + "," + cleaningAgent1 + "," + cleaningAgent3 + "," + defaultLocation + "," + locationName + "," + defaultUserName;
+                            sampleplanStream[cmdLength1] = sampleplanid + "," + samplePlans[sampleplanCount].TestPlanId + "," + testpoints[testpointsNumber].ImportId + "," + testPointName + "," + testpoints[testpointsNumber].Order + "," + passThreshold + "," + failThreshold + "," + testMethod + "," + cleaningAgent2 + "," + cleaningAgent1 + "," + cleaningAgent3 + "," + defaultLocation + "," + locationName + "," + defaultUserName;
                             testpointsNumber++;
                             cmdLength1++;
                         }
@@ -214,8 +214,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         if (testpointCount > 0)
                         {
                             // Sample plan header commands
-                            sampleplanStream[0] = "SENDSP," + sampleplanid + "," + spmap[sampleplanCount].TestPlanId + "," + samplePlanName;
-                            sampleplanStream[1] = spmap[sampleplanCount].DatabaseId + "," + spmap[sampleplanCount].TestPlanId + "," + samplePlanName + "," + spmap[sampleplanCount].TestPlanId + ",N," + testpointCount + "," + defaultLocation;
+                            sampleplanStream[0] = "SENDSP," + sampleplanid + "," + samplePlans[sampleplanCount].TestPlanId + "," + samplePlanName;
+                            sampleplanStream[1] = samplePlans[sampleplanCount].DatabaseId + "," + samplePlans[sampleplanCount].TestPlanId + "," + samplePlanName + "," + samplePlans[sampleplanCount].TestPlanId + ",N," + testpointCount + "," + defaultLocation;
 
                             // Appends the end of records command after the last test point
                             sampleplanStream[cmdLength1] = "SENDSP";

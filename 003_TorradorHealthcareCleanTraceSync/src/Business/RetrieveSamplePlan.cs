@@ -160,10 +160,10 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                                 WebException webex = resulterr.InnerException as WebException;
                                 if (resulterr != null && webex != null)
                                 {
-                                    string r = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
+                                    string responseBody = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
                                     CurrentSessionType.ResultDataList.SPUploadStatus = "Failed to upload Sample Plan: " + testModel.TestPlanName;
 
-                                    messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(r);
+                                    messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(responseBody);
                                 }
                                 // If there was no WebException inside, messagedetail still holds
                                 // the value from InitializeResult, and that status code is what
@@ -297,12 +297,12 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         WebException webex = resulterr.InnerException as WebException;
                         if (resulterr != null && webex != null)
                         {
-                            string r = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
+                            string responseBody = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
                             var connectVM = new ViewModelLocator().ConnectionViewModel;
                             connectVM.DisplayStatus = "Failed to Upload Unplanned result: " + testModel.TestPlanName;
                             var cleanTraceVM = new ViewModelLocator().CleanTraceView;
                             cleanTraceVM.DisplayStatus = "Failed to Upload Unplanned result: " + testModel.TestPlanName;
-                            messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(r);
+                            messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(responseBody);
                         }
                         if (messagedetail.StatusCode == 608)
                         {
@@ -525,7 +525,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 
         public TestResultModel UpdateTestResultParameters(string TestPoint, int prevTestPointID, SamplePlan SP)
         {
-            var objSessioncTypeInfo = DeviceSession.GetInstance();
+            var deviceSession = DeviceSession.GetInstance();
             Logger logger = new Logger(logFileBasePath, "SyncManager", logFileName);
             TestResultModel TestResultModel = new TestResultModel();
             ISessionType CurrentSession = DeviceSession.GetInstance();
@@ -575,7 +575,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
             // The trailing Z is literal text. The parsed time is formatted as-is with no time-zone
             // conversion. OpenedDate and ResultDate both come from column 21.
             TestResultModel.OpenedDate = ParseDate(individualTestPointInfo[21]).ToString(@"yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'fff'Z'", DateTimeFormatInfo.InvariantInfo);
-            TestResultModel.SerialNo = objSessioncTypeInfo.VersionInformation.strInstSerialNumber;
+            TestResultModel.SerialNo = deviceSession.VersionInformation.strInstSerialNumber;
 
             TestResultModel.TestPointId = System.Convert.ToInt32(individualTestPointInfo[2]);
             TestResultModel.TestPointName = individualTestPointInfo[3];

@@ -182,13 +182,13 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     for (int ii = 0; ii < m; ii++)
                     {
 
-                        byte[] str1;
-                        byte[] str2 = new byte[10];
+                        byte[] fieldBytes;
+                        byte[] asciiBytes = new byte[10];
                         // Two bytes per character, ASCII code first and zero second, e.g. "AB"
                         // gives 41 00 42 00 (hex).
-                        str1 = StringToByteArray(chrSplit[ii]);
+                        fieldBytes = StringToByteArray(chrSplit[ii]);
 
-                        if (str1.Length > 0 && containsunicode(str1))
+                        if (fieldBytes.Length > 0 && containsunicode(fieldBytes))
                         {
                             char[] cStart = { Convert.ToChar("0"), Convert.ToChar("1") };
                             char[] cEnd = { Convert.ToChar("0"), Convert.ToChar("1") };
@@ -196,15 +196,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                             ss.Write(cStart, 1, 1);
                             // Swaps each byte pair to high byte first before sending. The length
                             // is always even, so j + 1 stays in range.
-                            for (int j = 0; j < str1.Length; j = j + 2)
+                            for (int j = 0; j < fieldBytes.Length; j = j + 2)
                             {
 
                                 byte cTemp;
-                                cTemp = str1[j];
-                                str1[j] = str1[j + 1];
-                                str1[j + 1] = cTemp;
+                                cTemp = fieldBytes[j];
+                                fieldBytes[j] = fieldBytes[j + 1];
+                                fieldBytes[j + 1] = cTemp;
                             }
-                            ss.Write(str1, 0, str1.Length);
+                            ss.Write(fieldBytes, 0, fieldBytes.Length);
                             ss.Write(cEnd, 0, 1);
                             ss.Write(cEnd, 1, 1);
                         }
@@ -212,15 +212,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         {
                             // Keeps only the even-indexed bytes, which are the ASCII codes, e.g.
                             // 41 00 42 00 becomes 41 42.
-                            int intCounter = str1.Length / 2;
-                            System.Array.Resize(ref str2, intCounter);
-                            for (int ij = 0; ij < str2.Length; ij++)
+                            int intCounter = fieldBytes.Length / 2;
+                            System.Array.Resize(ref asciiBytes, intCounter);
+                            for (int ij = 0; ij < asciiBytes.Length; ij++)
                             {
-                                str2[ij] = str1[ij * 2];
+                                asciiBytes[ij] = fieldBytes[ij * 2];
                             }
                             try
                             {
-                                ss.Write(str2, 0, str2.Length);
+                                ss.Write(asciiBytes, 0, asciiBytes.Length);
                             }
                             catch (TimeoutException exTimeOut)
                             {

@@ -239,7 +239,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
             }
             catch (Exception ex)
             {
-                string s = ex.Message;
+                string errorMessage = ex.Message;
                 errorStatusCode = (short)DeviceErrorCode.JsonParsingFailed;
                 logManager.Log(Category.Exception, "GETVERSION_RESPONSE_IS_FAILED GetVersionResponse() ");
             }
@@ -312,8 +312,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                 _viewModelLocator.CleanTraceView.ShowOnDisConnected = false;
                 new ViewModelLocator().CleanTraceView.IsBusyNG3 = false;
                 new ViewModelLocator().CleanTraceView.IsBusy = false;
-                LuminometerDetailsViewModel IsBusyView = new ViewModelLocator().LuminometerDetailsViewModel;
-                _viewModelLocator.CleanTraceView.CurrentView = IsBusyView;
+                LuminometerDetailsViewModel luminometerDetailsView = new ViewModelLocator().LuminometerDetailsViewModel;
+                _viewModelLocator.CleanTraceView.CurrentView = luminometerDetailsView;
                 _viewModelLocator.LuminometerDetailsViewModel.LmGridHeight = 198.0;
                 _viewModelLocator.PairedViewModel.LmGridHeight = 204.9;
                 new ViewModelLocator().CleanTraceView.ShowDone = false;
@@ -575,7 +575,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                                     // Find returns null, and the failure lands in the catch as
                                     // JsonParsingFailed.
                                     samplePlan.SamplePlanName = resultSummary.SPResults.Find(expression => expression.SPId == resultSet.SPId).SPName;
-                                    foreach (ResultSetInformation result1 in result)
+                                    foreach (ResultSetInformation planResultSet in result)
                                     {
                                         int totalResultSetCount = 0;
                                         // Until a count has been stored, ActualResultNum does not
@@ -583,11 +583,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                                         // total.
                                         if (int.TryParse(samplePlan.ActualResultNum, out totalResultSetCount))
                                         {
-                                            totalResultSetCount += result1.MeasurementCount;
+                                            totalResultSetCount += planResultSet.MeasurementCount;
                                         }
                                         else
                                         {
-                                            totalResultSetCount = result1.MeasurementCount;
+                                            totalResultSetCount = planResultSet.MeasurementCount;
                                         }
 
                                         samplePlan.ActualResultNum = totalResultSetCount.ToString();

@@ -125,7 +125,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             catch (Exception ex)
             {
                 WasStarted = false;
-                string e = ex.Message;
+                string errorMessage = ex.Message;
             }
         }
 
@@ -223,7 +223,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                 }
             }
             catch (Exception ex) {
-                string lE = ex.Message;
+                string errorMessage = ex.Message;
             }
         }
 

@@ -32,7 +32,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                     using (BluetoothClient hostRadio = new BluetoothClient())
                     {
                         BluetoothDeviceInfo[] devices = hostRadio.DiscoverDevices();
-                        for (int deviceIndex = devices.Length, i = 0; i < deviceIndex; i++)
+                        for (int deviceCount = devices.Length, i = 0; i < deviceCount; i++)
                         {
                             nearbyDevices.Add(new Device(devices[i]));
                         }
@@ -40,7 +40,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                 }
                 catch (Exception ex)
                 {
-                 string e = ex.Message;
+                 string errorMessage = ex.Message;
                 }
                 return nearbyDevices;
             });

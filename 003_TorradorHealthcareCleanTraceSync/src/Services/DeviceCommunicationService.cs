@@ -18,7 +18,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
     /// </summary>
     public class DeviceCommunicationService : IDeviceCommunicationService
     {
-        RerieveLuminometerDetails list = new RerieveLuminometerDetails();
+        RerieveLuminometerDetails luminometerDetails = new RerieveLuminometerDetails();
         #region Event Handles
 
         #region Delete Sample Plan Result Button Event collection
@@ -236,7 +236,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
         {
             return await Task.Run(() =>
             {
-                return list.GetLevelOnePlant();
+                return luminometerDetails.GetLevelOnePlant();
 
             });
         }

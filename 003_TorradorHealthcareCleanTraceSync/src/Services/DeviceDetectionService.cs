@@ -125,9 +125,9 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                 {
                     // Clears the port name and model so later serial calls see no device.
                     // ConnectToDevice checks CommPortName before it opens a port.
-                    DeviceSession userSession = DeviceSession.GetInstance();
-                    userSession.CommPortName = string.Empty;
-                    userSession.VersionInformation.PlatformModelNo = string.Empty;
+                    DeviceSession deviceSession = DeviceSession.GetInstance();
+                    deviceSession.CommPortName = string.Empty;
+                    deviceSession.VersionInformation.PlatformModelNo = string.Empty;
 
                     this._locator.LuminometerDetailsViewModel.Luminometername = string.Empty;
                     this._locator.LuminometerDetailsViewModel.SerialNo = string.Empty;
@@ -204,13 +204,13 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                 {
                     DeviceSession.GetInstance().VersionInformation.PlatformModelNo = "NG3";
 
-                    NG3CommunicationService locObject = NG3CommunicationService.GetInstance();
+                    NG3CommunicationService ng3Service = NG3CommunicationService.GetInstance();
                     // For NG3 the connected state comes from the full version read and web
                     // authentication, not from detection alone.
-                    short count;
+                    short connectResult;
                     try
                     {
-                        count = await locObject.ConnectToDevice();
+                        connectResult = await ng3Service.ConnectToDevice();
                     }
                     catch (Exception e)
                     {
@@ -222,7 +222,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                     this._locator.CleanTraceView.ShowRegisterDevice = this._locator.CleanTraceView.IsAdminUser;
                     // ConnectToDevice returns a short, so the Result value is cast before
                     // comparing.
-                    this.IsDeviceConnected = count == (short)Result.Success;
+                    this.IsDeviceConnected = connectResult == (short)Result.Success;
 
                     this._locator.CleanTraceView.DeviceConnected = "NG3";
 
@@ -285,15 +285,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
         /// <param name="adapterName">Adaptor Name ethernet</param>
         private void changeIP(string adapterName)
         {
-            string str = @"C:\Windows\System32\netsh.exe";
+            string netshPath = @"C:\Windows\System32\netsh.exe";
             string safeName = (adapterName ?? string.Empty).Replace("\"", string.Empty);
-            string agrs = "interface ip set address name=\"" + safeName + "\" static 192.168.100.100 255.255.255.0 192.168.100.0";
+            string arguments = "interface ip set address name=\"" + safeName + "\" static 192.168.100.100 255.255.255.0 192.168.100.0";
             try
             {
                 Process cmd = new Process();
-                ProcessStartInfo T = new ProcessStartInfo(str, agrs);
-                cmd.StartInfo = T;
-                T.UseShellExecute = false;
+                ProcessStartInfo startInfo = new ProcessStartInfo(netshPath, arguments);
+                cmd.StartInfo = startInfo;
+                startInfo.UseShellExecute = false;
                 cmd.Start();
             }
             catch (Exception e)
@@ -324,11 +324,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                 {
                     DeviceSession.GetInstance().VersionInformation.PlatformModelNo = "NG3";
 
-                    NG3CommunicationService locObject = NG3CommunicationService.GetInstance();
-                    var count = await locObject.ConnectToDevice();
+                    NG3CommunicationService ng3Service = NG3CommunicationService.GetInstance();
+                    var connectResult = await ng3Service.ConnectToDevice();
 
                     this._locator.CleanTraceView.ShowRegisterDevice = this._locator.CleanTraceView.IsAdminUser;
-                    this.IsDeviceConnected = count == (short)Result.Success;
+                    this.IsDeviceConnected = connectResult == (short)Result.Success;
 
                     this._locator.CleanTraceView.DeviceConnected = "NG3";
 

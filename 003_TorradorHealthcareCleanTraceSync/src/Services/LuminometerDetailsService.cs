@@ -18,7 +18,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
         /// <summary>
         /// An Instance to call the RerieveLuminometerDetails class
         /// </summary>
-        private RerieveLuminometerDetails list = new RerieveLuminometerDetails();
+        private RerieveLuminometerDetails luminometerDetails = new RerieveLuminometerDetails();
 
         /// <summary>
         /// Gets Luminometer LuminometerDetail
@@ -31,7 +31,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             return await Task.Run(() =>
             {
                 List<LuminometerModel> luminometerList = new List<LuminometerModel>();
-                return this.list.GetLuminoMeterInfo();
+                return this.luminometerDetails.GetLuminoMeterInfo();
             });
         }
     }

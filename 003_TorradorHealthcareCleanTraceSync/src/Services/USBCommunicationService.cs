@@ -144,13 +144,13 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             }
             catch (Exception ex)
             {
-                string e = ex.Message;
+                string errorMessage = ex.Message;
             }
         }
 
         private void Listener()
         {
-            Socket listener = null;
+            Socket deviceSocket = null;
             Socket clientSocket = null;
             IPEndPoint remoteEP = null;
             ADBCommunication_Port = Int32.Parse(Config_ADBCommunication_port);
@@ -193,44 +193,44 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                     }
                     // The socket connected on the previous pass is closed before a new connection
                     // attempt.
-                    if (listener != null && listener.IsBound)
+                    if (deviceSocket != null && deviceSocket.IsBound)
                     {
-                        listener.Close();
-                        listener.Dispose();
-                        listener = null;
+                        deviceSocket.Close();
+                        deviceSocket.Dispose();
+                        deviceSocket = null;
                     }
-                    if (listener != null && listener.IsBound == false)
-                        listener = null;
+                    if (deviceSocket != null && deviceSocket.IsBound == false)
+                        deviceSocket = null;
                     try
                     {
-                        // Despite its name, this socket connects outward to remoteEP, so the
-                        // device side must be listening.
-                        listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                        listener.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                        listener.Connect(remoteEP);
+                        // This socket connects outward to remoteEP, so the device side must be
+                        // listening.
+                        deviceSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        deviceSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                        deviceSocket.Connect(remoteEP);
                         logger.Log(Category.Information, "remoteEP is-- " + remoteEP?.ToString());
                     }
                     catch
                     {
                         // When the connection fails, the socket is dropped and the next pass tries
                         // the other endpoint.
-                        if (listener != null)
+                        if (deviceSocket != null)
                         {
                             try
                             {
-                                listener.Shutdown(SocketShutdown.Both);
+                                deviceSocket.Shutdown(SocketShutdown.Both);
                             }
                             catch (SocketException)
                             {
                             }
-                            listener.Close();
-                            listener.Dispose();
+                            deviceSocket.Close();
+                            deviceSocket.Dispose();
                         }
 
-                        listener = null;
+                        deviceSocket = null;
                         continue;
                     }
-                    clientSocket = listener;
+                    clientSocket = deviceSocket;
                     try
                     {
                         // A new state machine is made for each connection. The mode and model go
@@ -250,8 +250,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                     }
                     catch (Exception)
                     {
-                        listener.Shutdown(SocketShutdown.Both);
-                        listener.Close();
+                        deviceSocket.Shutdown(SocketShutdown.Both);
+                        deviceSocket.Close();
                     }
                 }
                 catch (Exception)

@@ -24,15 +24,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.UI
         }
         private static void WatermarkChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            // Attach Watermark only to a TextBox; on any other element pwd is null.
-            TextBox pwd = obj as TextBox;
-            CheckShowWatermark(pwd);
-            pwd.TextChanged -= new TextChangedEventHandler(pwd_PasswordChanged);
-            pwd.TextChanged += new TextChangedEventHandler(pwd_PasswordChanged);
-            pwd.Unloaded -= new RoutedEventHandler(pwd_Unloaded);
-            pwd.Unloaded += new RoutedEventHandler(pwd_Unloaded);
-            pwd.Loaded -= new RoutedEventHandler(pwd_Loaded);
-            pwd.Loaded += new RoutedEventHandler(pwd_Loaded);
+            // Attach Watermark only to a TextBox; on any other element textBox is null.
+            TextBox textBox = obj as TextBox;
+            CheckShowWatermark(textBox);
+            textBox.TextChanged -= new TextChangedEventHandler(TextBox_TextChanged);
+            textBox.TextChanged += new TextChangedEventHandler(TextBox_TextChanged);
+            textBox.Unloaded -= new RoutedEventHandler(TextBox_Unloaded);
+            textBox.Unloaded += new RoutedEventHandler(TextBox_Unloaded);
+            textBox.Loaded -= new RoutedEventHandler(TextBox_Loaded);
+            textBox.Loaded += new RoutedEventHandler(TextBox_Loaded);
         }
         #endregion
 
@@ -50,13 +50,13 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.UI
             obj.SetValue(ShowWatermarkProperty, value);
         }
         #endregion
-        private static void CheckShowWatermark(TextBox pwd)
+        private static void CheckShowWatermark(TextBox textBox)
         {
             // Recomputed on every text change. It stays at its default of false until Watermark is
             // first set.
-            pwd.SetValue(ShowWatermarkProperty, pwd.Text==string.Empty);
+            textBox.SetValue(ShowWatermarkProperty, textBox.Text==string.Empty);
         }
-        private static void pwd_PasswordChanged(object sender, RoutedEventArgs e)
+        private static void TextBox_TextChanged(object sender, RoutedEventArgs e)
         {
             CheckShowWatermark(sender as TextBox);
         }
@@ -65,17 +65,17 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.UI
         /// Removing with a new delegate works because delegates to the same static method compare
         /// equal.
         /// </summary>
-        private static void pwd_Unloaded(object sender, RoutedEventArgs e)
+        private static void TextBox_Unloaded(object sender, RoutedEventArgs e)
         {
-            (sender as TextBox).TextChanged -= new TextChangedEventHandler(pwd_PasswordChanged);
+            (sender as TextBox).TextChanged -= new TextChangedEventHandler(TextBox_TextChanged);
         }   
 
-        private static void pwd_Loaded(object sender, RoutedEventArgs e)
+        private static void TextBox_Loaded(object sender, RoutedEventArgs e)
         {
-            TextBox pwd = sender as TextBox;
-            pwd.TextChanged -= new TextChangedEventHandler(pwd_PasswordChanged);
-            pwd.TextChanged += new TextChangedEventHandler(pwd_PasswordChanged);
-            CheckShowWatermark(pwd);
+            TextBox textBox = sender as TextBox;
+            textBox.TextChanged -= new TextChangedEventHandler(TextBox_TextChanged);
+            textBox.TextChanged += new TextChangedEventHandler(TextBox_TextChanged);
+            CheckShowWatermark(textBox);
         }
 
     }

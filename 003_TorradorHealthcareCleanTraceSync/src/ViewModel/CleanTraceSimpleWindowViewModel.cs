@@ -426,25 +426,25 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                     return string.Empty;
             }
         }
-        public void ExecuteMyCommand(object a)
+        public void ExecuteMyCommand(object commandParameter)
         {
-            string selectedLanguage = Convert.ToString(a);
+            string selectedLanguage = Convert.ToString(commandParameter);
             // Finds the resource key whose text in the current culture equals the chosen menu
             // text, so the parameter must be the same text AvailableLanguages put on the item. If
             // two keys share that text, the first entry found is used.
             var key = new ResourceManager("Torrador.Healthcare.CleanTrace.SyncManager.Resources.Resources", GetType().Assembly).GetResourceSet(Thread.CurrentThread.CurrentCulture, true, true).OfType<DictionaryEntry>().FirstOrDefault(e => e.Value.ToString() == selectedLanguage).Key;
-            LanguageList myStatus;
+            LanguageList language;
             if (key != null && !string.IsNullOrEmpty(key.ToString()))
             {
                 // Only keys that are also LanguageList member names go on. Any other resource key
                 // with the same text is ignored here.
-                if (System.Enum.TryParse(key.ToString(), out myStatus))
+                if (System.Enum.TryParse(key.ToString(), out language))
                 {
                     // Each LanguageList member needs a DescriptionAttribute holding a culture
                     // name. That name is applied now and kept in SetLanguageDescription so
                     // RegisterDevice can apply it again.
                     var DescriptionAttributes = (DescriptionAttribute[])
-                    myStatus.GetType().GetMember(myStatus.ToString())[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
+                    language.GetType().GetMember(language.ToString())[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
                     DescriptionAttribute description = DescriptionAttributes.Length > 0 ? DescriptionAttributes[0] : null;
                     App.ChangeCulture(description.Description);
                     SetLanguageDescription = description.Description;

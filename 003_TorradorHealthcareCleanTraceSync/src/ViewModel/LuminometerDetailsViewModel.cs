@@ -131,8 +131,8 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
         {
             // Registration is delegated to the CleanTraceView view model obtained through a new
             // locator.
-            CleanTraceSimpleWindowViewModel clearnViewModel = new ViewModelLocator().CleanTraceView;
-            clearnViewModel.RegisterDevice();
+            CleanTraceSimpleWindowViewModel cleanTraceViewModel = new ViewModelLocator().CleanTraceView;
+            cleanTraceViewModel.RegisterDevice();
         }
         public ObservableCollection<Spark.Model.LuminometerModel> Luminometers
         {

@@ -151,14 +151,14 @@ namespace Torrador.Healthcare.Spark.Web.App_Code
 
             if (section != null)
             {
-                foreach (Section object_service in section.ServiceInfo)
+                foreach (Section serviceSection in section.ServiceInfo)
                 {
-                    if (object_service.Name == typeof(TClass).Name)
+                    if (serviceSection.Name == typeof(TClass).Name)
                     {
-                        bindingType = object_service.BindingType;
+                        bindingType = serviceSection.BindingType;
                         // A BindingType that is not a property of Section makes GetProperty return
                         // null, and this line throws.
-                        bindingUrl = object_service.GetType().GetProperty(bindingType).GetValue(object_service).ToString();
+                        bindingUrl = serviceSection.GetType().GetProperty(bindingType).GetValue(serviceSection).ToString();
                         break;
                     }
                 }
