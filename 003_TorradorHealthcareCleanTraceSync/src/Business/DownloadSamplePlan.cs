@@ -86,7 +86,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     List<TestMethodModel> testMethodList;
 
                     // Checking if sample plan is active, deleted and empty sample plans are not sent to CG
-                    if (samplePlans[sampleplanCount].TestPlanId != 1 && samplePlans[sampleplanCount].TestPlanStatus != 0 && testpointCount != 0)
+                    if (samplePlans[sampleplanCount].TestPlanId != Spark.Common.Constants.TestPlanIdNone && samplePlans[sampleplanCount].TestPlanStatus != 0 && testpointCount != 0)
                     {
                         // Assigning user name of the first assigned user to local variable
                         defaultUserName = string.Empty;

@@ -130,7 +130,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         {
                             RM = ser.AddTestResult(messagedetail, cultreInfo, testModel, measurementValue, customParams);
 
-                            if (RM.messageDetails.StatusCode == 200)
+                            if (RM.messageDetails.StatusCode == (short)StatusCode.SUCCESS)
                             {
                                 // Set on the first 200 answer and cleared again if a later row
                                 // throws, so it reflects the state when the loop stopped.
@@ -168,7 +168,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                                 // If there was no WebException inside, messagedetail still holds
                                 // the value from InitializeResult, and that status code is what
                                 // gets tested here.
-                                if (messagedetail.StatusCode == 608)
+                                if (messagedetail.StatusCode == (short)StatusCode.INTERNAL_SERVER_ERROR)
                                 {
                                     logger.Log(Category.Exception, "INTERNAL_SERVER_ERROR for sample plan:" + testModel.TestPlanName);
                                 }
@@ -275,7 +275,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     testModel.TestPointId = unplannedValue;
 
 
-                    if (RM.messageDetails.StatusCode == 200)
+                    if (RM.messageDetails.StatusCode == (short)StatusCode.SUCCESS)
                     {
                         succesfulUploadStatus = true;
                         var connectVM = new ViewModelLocator().ConnectionViewModel;
@@ -304,7 +304,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                             cleanTraceVM.DisplayStatus = "Failed to Upload Unplanned result: " + testModel.TestPlanName;
                             messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(responseBody);
                         }
-                        if (messagedetail.StatusCode == 608)
+                        if (messagedetail.StatusCode == (short)StatusCode.INTERNAL_SERVER_ERROR)
                         {
                             logger.Log(Category.Exception, "INTERNAL_SERVER_ERRORwhile uploading sample plan:" + testModel.TestPlanName);
                         }

@@ -247,7 +247,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
             // Both 200 and 999 load the session and the connected-device UI. Only 200 returns 1. A
             // 999 reply returns 2 and always opens device registration, while 200 opens it only
             // over USB and only after the web connection succeeds.
-            if (messageParsed.MessageDetail.StatusCode == 200 || messageParsed.MessageDetail.StatusCode == 999)
+            if (messageParsed.MessageDetail.StatusCode == (short)StatusCode.SUCCESS || messageParsed.MessageDetail.StatusCode == 999)
             {
                 logManager.Log(Category.Information, "GETVERSION_RESPONSE_IS_SUCCESSFUL");
                 currentSession.VersionInformation.PlatformModelNo = messageParsed.Version.PlatformModelNo;
@@ -337,11 +337,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                 _viewModelLocator.CleanTraceView.ShowRegisterDevice = false;
                 _viewModelLocator.CleanTraceView.ShowSyncNow = false;
                 _viewModelLocator.CleanTraceView.ShowDeleteSamplePlan = false;
-                if (messageParsed.MessageDetail.StatusCode == 200)
+                if (messageParsed.MessageDetail.StatusCode == (short)StatusCode.SUCCESS)
                 {
                     returnValue = 1;
                         WebServiceClass webSerivceClass = new WebServiceClass(currentSession);
-                        if (webSerivceClass.EstablishConnection().StatusCode == (short)200 && syncMode == SyncMode.Usb)
+                        if (webSerivceClass.EstablishConnection().StatusCode == (short)StatusCode.SUCCESS && syncMode == SyncMode.Usb)
                         {
                             _viewModelLocator.CleanTraceView.DeviceConnected = "Spark";
                                 // Wait() blocks this thread until RegisterDevice has finished on a
@@ -391,7 +391,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
 
             var authResults = proxy.Authentication(true);
             workFlowId = authResults.Destination;
-            status = (authResults.StatusCode == 200);
+            status = (authResults.StatusCode == (short)StatusCode.SUCCESS);
             errorStatusCode = authResults.StatusCode;
             userId = UserSession.GetInstance().LoggedInUserId;
 
@@ -754,7 +754,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                     string resultOfSyncApplicationData = communicator.ReceiveResponseFromClient(true);
                     logManager.Log(Category.Information, "Received response from device. Started parsing the response...");
                     MessageDetail result = JsonHelper.JsonDeserialize<MessageDetail>(resultOfSyncApplicationData);
-                    if (result.StatusCode == 200)
+                    if (result.StatusCode == (short)StatusCode.SUCCESS)
                     {
                         status = true;
                     }
@@ -812,7 +812,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                     if (!string.IsNullOrEmpty(resultOfSyncMasterData))
                     {
                         MessageDetail result = JsonHelper.JsonDeserialize<MessageDetail>(resultOfSyncMasterData);
-                        if (result.StatusCode == 200)
+                        if (result.StatusCode == (short)StatusCode.SUCCESS)
                         {
                             status = true;
                         }
@@ -918,7 +918,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                     {
                         logManager.Log(Category.Information, "Waiting for responce from device.");
                         MessageDetail result = JsonHelper.JsonDeserialize<MessageDetail>(communicator.ReceiveResponseFromClient(true));
-                        isStatus = (result.StatusCode == 200);
+                        isStatus = (result.StatusCode == (short)StatusCode.SUCCESS);
                     }
 
                     if (!isStatus)
@@ -954,7 +954,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                 logManager.Log(Category.Information, "Updating device sync detail.");
                 // Only a 200 from the web service counts. The device list is refreshed, and the
                 // Bluetooth connection name is cleared.
-                result = (webSerivceClass.UpdateDeviceDetails(communicationMode, (SyncType)deviceSyncType).StatusCode == 200) ? true : false;
+                result = (webSerivceClass.UpdateDeviceDetails(communicationMode, (SyncType)deviceSyncType).StatusCode == (short)StatusCode.SUCCESS) ? true : false;
                 if (result)
                 {
                     logManager.Log(Category.Information, "Device synchronization completed.");
@@ -990,7 +990,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                         logManager.Log(Category.Information, "Checking for upgradable software version.");
                         var checkUpdateResult = webSerivceClass.CheckSoftwareUpdate(messageReceived.CurrentFirmwareVersion, messageReceived.CurrentApplicationversion,
                             messageReceived.CurrentOSVersion, messageReceived.CurrentSparkServiceVersion);
-                        result = (checkUpdateResult.MessageDetail.StatusCode == 200);
+                        result = (checkUpdateResult.MessageDetail.StatusCode == (short)StatusCode.SUCCESS);
                         if (result)
                         {
                             logManager.Log(Category.Information, "Completed the checking of upgraded version.");
@@ -1025,7 +1025,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Model
                                         {
                                             logManager.Log(Category.Information, "Waiting for responce from device.");
                                             MessageDetail responceMessageInFile = JsonHelper.JsonDeserialize<MessageDetail>(communicator.ReceiveResponseFromClient(true));
-                                            result = (responceMessageInFile.StatusCode == 200);
+                                            result = (responceMessageInFile.StatusCode == (short)StatusCode.SUCCESS);
                                         }
                                     }
                                     else

@@ -183,7 +183,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
 
                         // A syncMode of 0 shows the USB label, and any other mode shows the label
                         // followed by the mode name.
-                        this._locator.CleanTraceView.SyncMode = (int)DeviceSession.GetInstance().syncMode == 0 ? Resources.Resources.ConnectionModeUsb : Resources.Resources.ConnectionMode + ": " + DeviceSession.GetInstance().syncMode.ToString();
+                        this._locator.CleanTraceView.SyncMode = DeviceSession.GetInstance().syncMode == SyncMode.Usb ? Resources.Resources.ConnectionModeUsb : Resources.Resources.ConnectionMode + ": " + DeviceSession.GetInstance().syncMode.ToString();
 
                         DeviceSession.GetInstance().VersionInformation.ConnectionStatus = "Connected";
                         // Cached sample plans are cleared on every successful version read of a
@@ -195,11 +195,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
                         // it does not, DeviceAuthentication is left unchanged and the result stays
                         // Error.
                         MessageDetail responses = await service.EstablishWebConnection();
-                        if (responses.StatusCode == 200)
+                        if (responses.StatusCode == (short)StatusCode.SUCCESS)
                         {
                             logManager.Log(Category.Information, "AUTHENTICATION_STARTED for Device Serial No.: " + versionInfo.strInstSerialNumber);
                             MessageDetail authResponses = await service.AuthenticationService();
-                            if (authResponses.StatusCode == 200)
+                            if (authResponses.StatusCode == (short)StatusCode.SUCCESS)
                             {
                                 // if response is successful, device is authenticated
                                 this._locator.ConnectionViewModel.ButtonVisibility = true;

@@ -144,7 +144,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
 
                 // Show Add Luminometer Screen.
             }
-            else if (registerResult.StatusCode == 200)
+            else if (registerResult.StatusCode == (short)StatusCode.SUCCESS)
             {
                 IsWindowEnabled = true;
                 // MessageBox.Show blocks until the box is closed, so the state changes below take
@@ -198,7 +198,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             {
                 // 616 moves on the same way as success for the device type, but shows no message
                 // and leaves grid options and plant mapping as they are.
-                if (registerResult.StatusCode == 616)
+                if (registerResult.StatusCode == (short)StatusCode.ALREADY_REGISTERED)
                 {
                     if (DeviceSession.GetInstance().VersionInformation.PlatformModelNo == "NG3")
                     {

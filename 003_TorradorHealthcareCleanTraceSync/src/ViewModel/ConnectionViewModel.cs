@@ -3,6 +3,7 @@ using GalaSoft.MvvmLight.Messaging;
 using Torrador.Healthcare.CleanTrace.SyncManager.Business;
 using Torrador.Healthcare.CleanTrace.SyncManager.Business.USBClass;
 using Torrador.Healthcare.CleanTrace.SyncManager.Data;
+using Torrador.Healthcare.CleanTrace.SyncManager.Enum;
 using Torrador.Healthcare.CleanTrace.SyncManager.Interfaces;
 using Torrador.Healthcare.CleanTrace.SyncManager.Model;
 using Torrador.Healthcare.CleanTrace.SyncManager.Resources;
@@ -354,12 +355,12 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
            var response = await deviceConnectionService.RegisterDeviceService();
             IsBusy = false;
             new ViewModelLocator().CleanTraceView.IsBusyNG3 = false;
-            if (response.StatusCode == 200)
+            if (response.StatusCode == (short)StatusCode.SUCCESS)
             {
                 DisplayStatus = Resources.Resources.DeviceRegistrationSuccess;
                 new ViewModelLocator().CleanTraceView.DisplayStatus = Resources.Resources.DeviceRegistrationSuccess;
             }
-            else if (response.StatusCode == 616)
+            else if (response.StatusCode == (short)StatusCode.ALREADY_REGISTERED)
             {
                 DisplayStatus = Resources.Resources.AlreadyRegistered;
                 new ViewModelLocator().CleanTraceView.DisplayStatus = Resources.Resources.AlreadyRegistered;

@@ -31,11 +31,11 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                     {
                         // Keeps only top-level entries (parent id 0) with status 1. ToDictionary
                         // throws if two of them share a LocationId.
-                        Items = loadApplData.LocationsByUserId.Where(exp => exp.LocationParentId == 0 && exp.LocationStatus == 1).ToList().OrderByDescending(x => x.LocationName).ToDictionary(x => x.LocationId, x => x.LocationName);
+                        Items = loadApplData.LocationsByUserId.Where(exp => exp.LocationParentId == 0 && exp.LocationStatus == (short)Spark.Common.LocationStatus.Active).ToList().OrderByDescending(x => x.LocationName).ToDictionary(x => x.LocationId, x => x.LocationName);
                     }
                     else
                     {
-                        Items = loadApplData.Locations.Where(exp => exp.LocationParentId == 0 && exp.LocationStatus == 1).ToList().OrderByDescending(x => x.LocationName).ToDictionary(x => x.LocationId, x => x.LocationName);
+                        Items = loadApplData.Locations.Where(exp => exp.LocationParentId == 0 && exp.LocationStatus == (short)Spark.Common.LocationStatus.Active).ToList().OrderByDescending(x => x.LocationName).ToDictionary(x => x.LocationId, x => x.LocationName);
                     }
                 }
             }

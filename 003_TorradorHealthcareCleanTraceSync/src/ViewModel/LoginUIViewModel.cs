@@ -5,6 +5,7 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Torrador.Healthcare.CleanTrace.SyncManager.Business;
 using Torrador.Healthcare.CleanTrace.SyncManager.Data;
+using Torrador.Healthcare.CleanTrace.SyncManager.Enum;
 using Torrador.Healthcare.CleanTrace.SyncManager.Model;
 using Torrador.Healthcare.CleanTrace.SyncManager.Services;
 using System.ComponentModel;
@@ -142,17 +143,17 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
             try
             {
                 Spark.Model.MessageDetail webConnection = await wsConnection.EstablishWebConnection();
-                if (webConnection.StatusCode == 200)
+                if (webConnection.StatusCode == (short)StatusCode.SUCCESS)
                 {
                     logManager.Log(Category.Information, "AUTHENTICATION_STARTED for Username: " + UserName);
                     Spark.Model.MessageDetail authorizationResponse = await _loginUIService.AuthenticationService();
 
-                    if (authorizationResponse.StatusCode == 200)  // success 200 status code
+                    if (authorizationResponse.StatusCode == (short)StatusCode.SUCCESS)  // success 200 status code
                     {
                         logManager.Log(Category.Information, "AUTHENTICATION_IS_SUCCESSFUL for Username: " + UserName);
                         logManager.Log(Category.Information, "DOWNLOAD_APPLICATION_DATA_STARTED");
                         Spark.Model.ApplicationData authResponse = await wsConnection.GetApplicationDataService();
-                        if (authResponse.MessageDetail.StatusCode == 200)
+                        if (authResponse.MessageDetail.StatusCode == (short)StatusCode.SUCCESS)
                         {
                             logManager.Log(Category.Information, "DOWNLOADED_APPLICATION_DATA_IS_SUCCESSFUL");
                             // The downloaded data is stored in both sessions. LocationViewModel
@@ -225,7 +226,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.ViewModel
                         logManager.Log(Category.Exception, "AUTHENTICATION_FAILED : Organization configuration is not completed.");
                         _locator.LoginUIViewModel.DisplayStatus = authorizationResponse.StatusCode.ToString() + " : " + Resources.Resources.Status_OrgConfigNotCompleted;
                     }
-                    else if (authorizationResponse.StatusCode == 608)  // internal server error
+                    else if (authorizationResponse.StatusCode == (short)StatusCode.INTERNAL_SERVER_ERROR)  // internal server error
                     {
                         // Only logged. DisplayStatus stays empty from the start of the attempt.
                         logManager.Log(Category.Exception, "AUTHENTICATION_FAILED: because of Internal Server Error : " + authorizationResponse.StatusCode.ToString());
