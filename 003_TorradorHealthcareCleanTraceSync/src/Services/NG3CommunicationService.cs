@@ -283,8 +283,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Services
             this.scomm.CommandNGL(strCommand, index, SP);
             // The reply is read from SerialComm after both commands have been sent. An empty list
             // means the device did not answer.
-            List<string> versionInfoDetails = this.scomm.GetVerInfo();
-            return versionInfoDetails;
+            return this.scomm.GetVerInfo();
         }
 
         /// <summary>
