@@ -120,7 +120,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         }
                         //Split by column
 
-                        string[] individualTestPointInfo = RemoveEscapeCharArray(indexValPair[i].Value.ToString().Split(','));
+                        string[] individualTestPointInfo = RemoveEscapeCharArray(indexValPair[i].Value.Split(','));
                         List<CustomParameterModel> customParams = CustomParameterInfo(indexValPair[i].Value);
 
                         testModel = UpdateTestResultParameters(indexValPair[i].Value, prevTestPointID, SP);
@@ -130,7 +130,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         {
                             RM = ser.AddTestResult(messagedetail, cultreInfo, testModel, measurementValue, customParams);
 
-                            if (RM.messageDetails.StatusCode == 200)
+                            if (RM.messageDetails.StatusCode == (short)StatusCode.SUCCESS)
                             {
                                 // Set on the first 200 answer and cleared again if a later row
                                 // throws, so it reflects the state when the loop stopped.
@@ -160,15 +160,15 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                                 WebException webex = resulterr.InnerException as WebException;
                                 if (resulterr != null && webex != null)
                                 {
-                                    string r = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
+                                    string responseBody = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
                                     CurrentSessionType.ResultDataList.SPUploadStatus = "Failed to upload Sample Plan: " + testModel.TestPlanName;
 
-                                    messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(r);
+                                    messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(responseBody);
                                 }
                                 // If there was no WebException inside, messagedetail still holds
                                 // the value from InitializeResult, and that status code is what
                                 // gets tested here.
-                                if (messagedetail.StatusCode == 608)
+                                if (messagedetail.StatusCode == (short)StatusCode.INTERNAL_SERVER_ERROR)
                                 {
                                     logger.Log(Category.Exception, "INTERNAL_SERVER_ERROR for sample plan:" + testModel.TestPlanName);
                                 }
@@ -251,7 +251,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                 }
                 //Split by column
 
-                string[] individualTestPointInfo = RemoveEscapeCharArray(testInfoPair[i].Value.ToString().Split(','));
+                string[] individualTestPointInfo = RemoveEscapeCharArray(testInfoPair[i].Value.Split(','));
                 List<CustomParameterModel> customParams = CustomParameterInfo(testInfoPair[i].Value);
 
                 testModel = UpdateTestResultParameters(testInfoPair[i].Value, prevTestPointID, SP);
@@ -275,7 +275,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                     testModel.TestPointId = unplannedValue;
 
 
-                    if (RM.messageDetails.StatusCode == 200)
+                    if (RM.messageDetails.StatusCode == (short)StatusCode.SUCCESS)
                     {
                         succesfulUploadStatus = true;
                         var connectVM = new ViewModelLocator().ConnectionViewModel;
@@ -297,14 +297,14 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
                         WebException webex = resulterr.InnerException as WebException;
                         if (resulterr != null && webex != null)
                         {
-                            string r = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
+                            string responseBody = new StreamReader(webex.Response.GetResponseStream()).ReadToEnd();
                             var connectVM = new ViewModelLocator().ConnectionViewModel;
                             connectVM.DisplayStatus = "Failed to Upload Unplanned result: " + testModel.TestPlanName;
                             var cleanTraceVM = new ViewModelLocator().CleanTraceView;
                             cleanTraceVM.DisplayStatus = "Failed to Upload Unplanned result: " + testModel.TestPlanName;
-                            messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(r);
+                            messagedetail = JsonHelper.JsonDeserialize<MessageDetail>(responseBody);
                         }
-                        if (messagedetail.StatusCode == 608)
+                        if (messagedetail.StatusCode == (short)StatusCode.INTERNAL_SERVER_ERROR)
                         {
                             logger.Log(Category.Exception, "INTERNAL_SERVER_ERRORwhile uploading sample plan:" + testModel.TestPlanName);
                         }
@@ -525,7 +525,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
 
         public TestResultModel UpdateTestResultParameters(string TestPoint, int prevTestPointID, SamplePlan SP)
         {
-            var objSessioncTypeInfo = DeviceSession.GetInstance();
+            var deviceSession = DeviceSession.GetInstance();
             Logger logger = new Logger(logFileBasePath, "SyncManager", logFileName);
             TestResultModel TestResultModel = new TestResultModel();
             ISessionType CurrentSession = DeviceSession.GetInstance();
@@ -575,7 +575,7 @@ namespace Torrador.Healthcare.CleanTrace.SyncManager.Business
             // The trailing Z is literal text. The parsed time is formatted as-is with no time-zone
             // conversion. OpenedDate and ResultDate both come from column 21.
             TestResultModel.OpenedDate = ParseDate(individualTestPointInfo[21]).ToString(@"yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'fff'Z'", DateTimeFormatInfo.InvariantInfo);
-            TestResultModel.SerialNo = objSessioncTypeInfo.VersionInformation.strInstSerialNumber;
+            TestResultModel.SerialNo = deviceSession.VersionInformation.strInstSerialNumber;
 
             TestResultModel.TestPointId = System.Convert.ToInt32(individualTestPointInfo[2]);
             TestResultModel.TestPointName = individualTestPointInfo[3];
