@@ -148,7 +148,8 @@ namespace Torrador.Healthcare.Spark.Data
                           map.TestPointVersion == existingTestPoint.TestPointVersion).ToList();
                     if (tp.Count > 0)
                     {
-                        //Bug 1921 - Sample Plans > Test Point Sequence > Randomization checkbox is cleared and the test point does not randomize
+                        // The Randomization choice of the test point sequence is copied to the existing mapping,
+                        // so the checkbox is not cleared and the test point still randomizes.
                         tp.FirstOrDefault().IsRandom = samplePlantestPointsList[i].IsRandom;
                         // Lazy loading and proxies are off, so the entity is marked Modified
                         // explicitly to make sure the change is written.
