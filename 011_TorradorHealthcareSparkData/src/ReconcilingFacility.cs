@@ -673,7 +673,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 List<int> ParentChildlocationIds = locationLevels.GetLocationHierarchy(orgnizationId, location.ChildLocationIds.ToArray());
 
                                 var testResults = context.TestPointMaster.Join(
-                                                context.TestPointResult.Where(x => testmethodstoBeUpdated.Contains(x.TestMethodId) && ParentChildlocationIds.Contains((int)x.TestPointLocationId)),
+                                                context.TestPointResult.Where(x => testmethodstoBeUpdated.Contains(x.TestMethodId) && ParentChildlocationIds.Contains(x.TestPointLocationId)),
                                             testpoints => testpoints.TestPointId,
                                             result => result.TestPointId,
                                             (testpoints, result) => result).ToList();

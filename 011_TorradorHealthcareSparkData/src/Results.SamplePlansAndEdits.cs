@@ -168,7 +168,7 @@ namespace Torrador.Healthcare.Spark.Data
             var testPlanIds = new List<int>();
             for (int i = 0; i < objTestpoints.Count; i++)
             {
-                testPlanIds.Add((int)objTestpoints[i].TestPlanId);
+                testPlanIds.Add(objTestpoints[i].TestPlanId);
                 testPlanIds.Add(1); // 1 is the type id for All Location Plan
             }
 
