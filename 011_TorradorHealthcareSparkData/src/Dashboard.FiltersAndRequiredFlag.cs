@@ -42,8 +42,8 @@ namespace Torrador.Healthcare.Spark.Data
                 paramList.Add(new OrganizationCustomParameterVersions()
                 {
                     OrganizationId = organizationId,
-                    OrganizationCategoryId = Convert.ToInt32(categoryParam.Split(',')[0].ToString()),
-                    ParameterId = Convert.ToInt32(categoryParam.Split(',')[1].ToString()),
+                    OrganizationCategoryId = Convert.ToInt32(categoryParam.Split(',')[0]),
+                    ParameterId = Convert.ToInt32(categoryParam.Split(',')[1]),
                 });
             }
             
