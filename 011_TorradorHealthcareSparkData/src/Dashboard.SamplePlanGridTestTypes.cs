@@ -23,7 +23,7 @@ namespace Torrador.Healthcare.Spark.Data
                     // Picked ids with no current version in this organization add no category and
                     // so drop out.
                     List<string> testTypeShortList = _dbContext.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && testTypeArray.Contains((int)ex.TestMethodId)).Select(tm => tm.ShortName).Distinct().ToList();
-                    List<int> junk = new List<int>();
+                    List<int> otherTestTypeIds = new List<int>();
                     // Only the "OT" branch below uses these names.
                     List<string> testTypeName = _dbContext.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && testTypeArray.Contains((int)ex.TestMethodId)).Select(tm => tm.TestMethodName).Distinct().ToList();
                     // The match is exact and case-sensitive against the stored short names, so
@@ -69,8 +69,8 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         // Unlike the other categories, "OT" is narrowed to current versions whose
                         // name equals a picked method's name, not the whole category.
-                        junk = _dbContext.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && testTypeName.Contains(ex.TestMethodName) && ex.ShortName == "OT").Select(tm => (int)tm.TestMethodId).ToList();
-                        _testTypeIdArray.AddRange(junk);
+                        otherTestTypeIds = _dbContext.OrganizationTestMethodVersions.Where(ex => ex.OrganizationId == organizationId && ex.IsCurrent && testTypeName.Contains(ex.TestMethodName) && ex.ShortName == "OT").Select(tm => (int)tm.TestMethodId).ToList();
+                        _testTypeIdArray.AddRange(otherTestTypeIds);
 
                     }
                 }

@@ -115,7 +115,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Date bounds are inclusive, and a null bound leaves that side open. Only
                 // organization, plan and dates are filtered in the database; the location checks
                 // run in memory on the rows returned.
-                List<DashBoardView> q1 = dataModel.DashBoardView.Where(
+                List<DashBoardView> dashboardRows = dataModel.DashBoardView.Where(
                     x => x.OrganizationId == organizationId
                     && (x.TestPlanId == samplePlanId)
                     && ((utcStartDate == null || x.ResultDate >= utcStartDate) && (utcEndDate == null || x.ResultDate <= utcEndDate)))
@@ -131,13 +131,13 @@ namespace Torrador.Healthcare.Spark.Data
                 // filter.
                 if (usersArray != null && usersArray.Count() > 0)
                 {
-                    q1 = q1.Where(
+                    dashboardRows = dashboardRows.Where(
                  t => !usersArray.Any()
                                   || (usersArray.Contains(0)) ||
                                   usersArray.Contains(t.RecordCreatorId)).ToList();
                 }
 
-                return q1.ToList();
+                return dashboardRows.ToList();
             }
         }
 

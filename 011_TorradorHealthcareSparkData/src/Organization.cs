@@ -192,7 +192,7 @@ namespace Torrador.Healthcare.Spark.Data
                                         where location.LocationId == plant.LocationId
                                         select location.LocationId).ToList();
 
-                var data1 = (from comment in context.CapaComments
+                var matchingComments = (from comment in context.CapaComments
                              where comment.OrganizationId == organizationId && comment.CommentId == commentId && comment.IsDeleted != true
                              select new CapaCommentsViewModel
                              {
@@ -207,7 +207,7 @@ namespace Torrador.Healthcare.Spark.Data
                              });
                 // This returns null when the comment does not exist, belongs to another
                 // organization, or is deleted.
-                return data1.ToList().FirstOrDefault();
+                return matchingComments.ToList().FirstOrDefault();
             }
         }
 

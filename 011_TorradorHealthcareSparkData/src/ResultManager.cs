@@ -538,10 +538,10 @@ namespace Torrador.Healthcare.Spark.Data
                 short version = 1;
                 // Custom parameters follow the same rule, scoped by organization, category and
                 // parameter.
-                var customp = context.OrganizationCustomParameterVersions.Where(expression => expression.OrganizationId == organizationId && expression.OrganizationCategoryId == categoryId && expression.ParameterId == parameterId && expression.CreatedDate <= lastSyncTime).OrderByDescending(e => e.CreatedDate).FirstOrDefault();
-                if (customp != null)
+                var customParameterVersion = context.OrganizationCustomParameterVersions.Where(expression => expression.OrganizationId == organizationId && expression.OrganizationCategoryId == categoryId && expression.ParameterId == parameterId && expression.CreatedDate <= lastSyncTime).OrderByDescending(e => e.CreatedDate).FirstOrDefault();
+                if (customParameterVersion != null)
                 {
-                    version = customp.ParameterVersion;
+                    version = customParameterVersion.ParameterVersion;
                 }
 
                 return version;

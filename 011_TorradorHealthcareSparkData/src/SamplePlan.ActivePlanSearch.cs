@@ -121,7 +121,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Only plans in testPlanIds qualify, so no resolved locations means an empty
                 // result. Plan id 1 and any Status other than 1 are always excluded.
-                var log= context.TestPlanMaster.Where(
+                var matchingPlans= context.TestPlanMaster.Where(
                      testPlan => testPlan.OrganizationId == organizationId
                           && testPlan.TestPlanId != 1
                           && testPlan.Status == 1
@@ -140,13 +140,13 @@ namespace Torrador.Healthcare.Spark.Data
                }).ToList();
 
                 testPlanNameList = new List<string>();
-                if (log.Count > 0)
+                if (matchingPlans.Count > 0)
                 {
                     var searchkey = pageViewModel.SearchText.ToLower();
 
                     // Matches are checked again in lower case here so case does not affect the
                     // position ordering below.
-                    testPlanNameList = log.Where(x => x.testPlan.TestPlanName.ToLower().Contains(searchkey) || x.testPlan.TestPlanName.ToLower().IndexOf(searchkey.ToLower()) > -1)
+                    testPlanNameList = matchingPlans.Where(x => x.testPlan.TestPlanName.ToLower().Contains(searchkey) || x.testPlan.TestPlanName.ToLower().IndexOf(searchkey.ToLower()) > -1)
                     .Select(x => x.testPlan.TestPlanName).ToList();
                     // Alphabetical order comes first so it settles ties in the position sort
                     // below.

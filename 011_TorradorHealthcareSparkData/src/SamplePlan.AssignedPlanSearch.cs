@@ -97,9 +97,9 @@ namespace Torrador.Healthcare.Spark.Data
 
             #region filter
             List<int> testPlanIds = new List<int>();
-            for (var n2 = 0; n2 < sampleplanlist.Count; n2++)
+            for (var i = 0; i < sampleplanlist.Count; i++)
             {
-                testPlanIds.Add(sampleplanlist[n2].TestPlanId);
+                testPlanIds.Add(sampleplanlist[i].TestPlanId);
             }
             #endregion
 

@@ -105,15 +105,15 @@ namespace Torrador.Healthcare.Spark.Data
                     var query = context.TestPlanMaster.Where(x => testPlanIds.Contains(x.TestPlanId) && x.OrganizationId == organizationId && x.IsCurrent == true).
                         SelectMany(spm => context.TestPlanTestPointMapping.Where(sptpm => sptpm.TestPlanId == spm.TestPlanId && sptpm.OrganizationId == organizationId && sptpm.TestPlanVersion == spm.TestPlanVersion),
                         (spm, sptpm) => new { spm = spm, sptpm = sptpm });
-                    var servicescan = query.Where(h => h.sptpm.TestPlanId != null).Select(h => h.spm).Any();
+                    var hasTestPointMapping = query.Where(h => h.sptpm.TestPlanId != null).Select(h => h.spm).Any();
 
                     var query1 = context.TestPlanMaster.Where(x => testPlanIds.Contains(x.TestPlanId) && x.OrganizationId == organizationId && x.IsCurrent == true).
                        SelectMany(spm => context.TestPlanUserMapping.Where(sptpm => sptpm.TestPlanId == spm.TestPlanId && sptpm.OrganizationId == organizationId && sptpm.TestPlanVersion == spm.TestPlanVersion),
                        (spm, sptpm) => new { spm = spm, sptpm = sptpm });
-                    var serviceScan1 = query1.Where(h => h.sptpm.TestPlanId != null).Select(h => h.spm).Any();
+                    var hasUserMapping = query1.Where(h => h.sptpm.TestPlanId != null).Select(h => h.spm).Any();
                     // A link to either test points or users is enough to report the plan as
                     // associated.
-                    if ((servicescan) || (serviceScan1))
+                    if ((hasTestPointMapping) || (hasUserMapping))
                     {
                         flag = true;
                     }

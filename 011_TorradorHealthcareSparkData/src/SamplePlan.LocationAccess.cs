@@ -20,7 +20,7 @@ namespace Torrador.Healthcare.Spark.Data
             // Returns the TestPlanId of every row in the procedure's order, with duplicates kept
             // and no organization, status or user filter.
             var list = new List<CustomEntities.ListSamplePlanEntity>();
-            using (DataModelContainer te = new DataModelContainer())
+            using (DataModelContainer context = new DataModelContainer())
             {
                 // There is no catch, so database errors reach the caller after the connection is
                 // closed.
@@ -31,26 +31,26 @@ namespace Torrador.Healthcare.Spark.Data
                     // string.Join throw.
                     var locationIdsArray = string.Join(",", locationIds);
                     string spName = "GetTestPointListForSelectedLocations";
-                    var cmd = te.Database.Connection.CreateCommand();
+                    var cmd = context.Database.Connection.CreateCommand();
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.CommandText = spName;
                     var paramArray = cmd.CreateParameter();
                     paramArray.ParameterName = "@LocationArray";
                     paramArray.Value = locationIdsArray;
                     cmd.Parameters.Add(paramArray);
-                    te.Database.Connection.Open();
+                    context.Database.Connection.Open();
                     using (var reader = cmd.ExecuteReader())
                     {
                         try
                         {
                             // Translate matches result columns by name to the properties of
                             // ListSamplePlanEntity.
-                            var loop = ((IObjectContextAdapter)te).ObjectContext.Translate<CustomEntities.ListSamplePlanEntity>(reader).ToList();
-                            list = loop.ToList();
+                            var testPointList = ((IObjectContextAdapter)context).ObjectContext.Translate<CustomEntities.ListSamplePlanEntity>(reader).ToList();
+                            list = testPointList.ToList();
                         }
                         finally
                         {
-                            te.Database.Connection.Close();
+                            context.Database.Connection.Close();
                         }
                     }
                 }
@@ -58,7 +58,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // This close also covers failures before or during ExecuteReader. Calling
                     // Close on a connection that is already closed does nothing.
-                    te.Database.Connection.Close();
+                    context.Database.Connection.Close();
                 }
             }
             List<int> returnedList = new List<int>();
@@ -84,14 +84,14 @@ namespace Torrador.Healthcare.Spark.Data
             // locations, and keeps only the plans assigned to the user.
             var allLocationPlant = new List<int>();
             var list = new List<CustomEntities.ListSamplePlanEntity>();
-            using (var te = new DataModelContainer())
+            using (var context = new DataModelContainer())
             {
                 try
                 {
                     // A null array becomes an empty string instead of throwing.
                     var locationPlantIdsArray = locationPlantArray != null ? string.Join(",", locationPlantArray) : string.Empty;
                     var locationHierarchySP = "GetLocationHierarchy";
-                    var cmd = te.Database.Connection.CreateCommand();
+                    var cmd = context.Database.Connection.CreateCommand();
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.CommandText = locationHierarchySP;
                     var parameterOrginization = cmd.CreateParameter();
@@ -102,7 +102,7 @@ namespace Torrador.Healthcare.Spark.Data
                     paramArrayLocation.Value = locationPlantIdsArray;
                     cmd.Parameters.Add(parameterOrginization);
                     cmd.Parameters.Add(paramArrayLocation);
-                    te.Database.Connection.Open();
+                    context.Database.Connection.Open();
                     using (var reader = cmd.ExecuteReader())
                     {
                         try
@@ -119,7 +119,7 @@ namespace Torrador.Healthcare.Spark.Data
                         }
                         finally
                         {
-                            te.Database.Connection.Close();
+                            context.Database.Connection.Close();
                         }
                     }
 
@@ -130,30 +130,30 @@ namespace Torrador.Healthcare.Spark.Data
                     // The finally above has closed the connection, so this second command reopens
                     // it. The hierarchy must be read completely first, because its output is the
                     // input here.
-                    cmd = te.Database.Connection.CreateCommand();
+                    cmd = context.Database.Connection.CreateCommand();
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.CommandText = locationHierarchySP;
                     paramArrayLocation = cmd.CreateParameter();
                     paramArrayLocation.ParameterName = "@LocationArray";
                     paramArrayLocation.Value = locationPlantIdsArray;
                     cmd.Parameters.Add(paramArrayLocation);
-                    te.Database.Connection.Open();
+                    context.Database.Connection.Open();
                     using (var reader = cmd.ExecuteReader())
                     {
                         try
                         {
-                            var loop = ((IObjectContextAdapter)te).ObjectContext.Translate<CustomEntities.ListSamplePlanEntity>(reader).ToList();
-                            list = loop.ToList();
+                            var testPointList = ((IObjectContextAdapter)context).ObjectContext.Translate<CustomEntities.ListSamplePlanEntity>(reader).ToList();
+                            list = testPointList.ToList();
                         }
                         finally
                         {
-                            te.Database.Connection.Close();
+                            context.Database.Connection.Close();
                         }
                     }
                 }
                 finally
                 {
-                    te.Database.Connection.Close();
+                    context.Database.Connection.Close();
                 }
             }
 
@@ -166,12 +166,12 @@ namespace Torrador.Healthcare.Spark.Data
                 testPlanIds.Add(list[i].TestPlanId);
             }
 
-            using (var te = new DataModelContainer())
+            using (var context = new DataModelContainer())
             {
                 // Keeps plans of this organization with Status 1 and excludes plan id 1. The id
                 // must also appear both in the user's assigned list and in the procedure's list,
                 // so if either list is empty the result is empty.
-                var returnData = te.TestPlanMaster
+                var returnData = context.TestPlanMaster
                     .Where(expression => expression.OrganizationId == organizationId
                     && expression.TestPlanId != 1
                     && expression.Status == 1
@@ -198,13 +198,13 @@ namespace Torrador.Healthcare.Spark.Data
             // test-point procedure.
             var allLocationPlant = new List<int>();
             var list = new List<CustomEntities.ListSamplePlanEntity>();
-            using (var te = new DataModelContainer())
+            using (var context = new DataModelContainer())
             {
                 try
                 {
                     var locationPlantIdsArray = locationPlantArray != null ? string.Join(",", locationPlantArray) : string.Empty;
                     var locationHierarchySP = "GetLocationHierarchy";
-                    var cmd = te.Database.Connection.CreateCommand();
+                    var cmd = context.Database.Connection.CreateCommand();
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.CommandText = locationHierarchySP;
                     var parameterOrginization = cmd.CreateParameter();
@@ -215,7 +215,7 @@ namespace Torrador.Healthcare.Spark.Data
                     paramArrayLocation.Value = locationPlantIdsArray;
                     cmd.Parameters.Add(parameterOrginization);
                     cmd.Parameters.Add(paramArrayLocation);
-                    te.Database.Connection.Open();
+                    context.Database.Connection.Open();
                     using (var reader = cmd.ExecuteReader())
                     {
                         try
@@ -230,7 +230,7 @@ namespace Torrador.Healthcare.Spark.Data
                         }
                         finally
                         {
-                            te.Database.Connection.Close();
+                            context.Database.Connection.Close();
                         }
                     }
 
@@ -238,30 +238,30 @@ namespace Torrador.Healthcare.Spark.Data
                     // This is the only step that differs from GetSamplePlansWithAssignedLocations,
                     // which calls GetTestPointListForSelectedLocations instead.
                     locationHierarchySP = "GetTestPointListForLocations";
-                    cmd = te.Database.Connection.CreateCommand();
+                    cmd = context.Database.Connection.CreateCommand();
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.CommandText = locationHierarchySP;
                     paramArrayLocation = cmd.CreateParameter();
                     paramArrayLocation.ParameterName = "@LocationArray";
                     paramArrayLocation.Value = locationPlantIdsArray;
                     cmd.Parameters.Add(paramArrayLocation);
-                    te.Database.Connection.Open();
+                    context.Database.Connection.Open();
                     using (var reader = cmd.ExecuteReader())
                     {
                         try
                         {
-                            var loop = ((IObjectContextAdapter)te).ObjectContext.Translate<CustomEntities.ListSamplePlanEntity>(reader).ToList();
-                            list = loop.ToList();
+                            var testPointList = ((IObjectContextAdapter)context).ObjectContext.Translate<CustomEntities.ListSamplePlanEntity>(reader).ToList();
+                            list = testPointList.ToList();
                         }
                         finally
                         {
-                            te.Database.Connection.Close();
+                            context.Database.Connection.Close();
                         }
                     }
                 }
                 finally
                 {
-                    te.Database.Connection.Close();
+                    context.Database.Connection.Close();
                 }
             }
 
@@ -272,9 +272,9 @@ namespace Torrador.Healthcare.Spark.Data
                 testPlanIds.Add(list[i].TestPlanId);
             }
 
-            using (var te = new DataModelContainer())
+            using (var context = new DataModelContainer())
             {
-                var returnData = te.TestPlanMaster
+                var returnData = context.TestPlanMaster
                     .Where(expression => expression.OrganizationId == organizationId
                     && expression.TestPlanId != 1
                     && expression.Status == 1

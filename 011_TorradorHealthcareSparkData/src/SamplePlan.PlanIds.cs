@@ -144,7 +144,7 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         // The ids are joined comma-separated, e.g. {4, 9} becomes "4,9". An empty
                         // array gives an empty string.
-                        var strtest = (locationPlantArray != null) ? string.Join(",", locationPlantArray) : string.Empty;
+                        var locationIdString = (locationPlantArray != null) ? string.Join(",", locationPlantArray) : string.Empty;
                         var commandName = "GetLocationHierarchy";
                         var myCommand = context.Database.Connection.CreateCommand();
                         myCommand.CommandType = CommandType.StoredProcedure;
@@ -155,7 +155,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                         var param2 = myCommand.CreateParameter();
                         param2.ParameterName = "@LocationArray";
-                        param2.Value = strtest;
+                        param2.Value = locationIdString;
 
                         myCommand.Parameters.Add(param);
                         myCommand.Parameters.Add(param2);
@@ -210,8 +210,8 @@ namespace Torrador.Healthcare.Spark.Data
                             // Translate maps result columns onto ListSamplePlanEntity properties
                             // by name. It must finish while the reader and connection are still
                             // open.
-                            var test = ((IObjectContextAdapter)context).ObjectContext.Translate<ListSamplePlanEntity>(rd).ToList();
-                            finalplanIds = test.ToList();
+                            var testPointList = ((IObjectContextAdapter)context).ObjectContext.Translate<ListSamplePlanEntity>(rd).ToList();
+                            finalplanIds = testPointList.ToList();
                         }
                         finally
                         {

@@ -353,9 +353,9 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 foreach (MissedScheduleDetailEntity schedule in missedSchedules)
                 {
-                    var obj = FindScheduleRow(context, schedule);
-                    obj.IsMissingNotificationSend = true;
-                    context.Entry(obj).State = System.Data.Entity.EntityState.Modified;
+                    var scheduleRow = FindScheduleRow(context, schedule);
+                    scheduleRow.IsMissingNotificationSend = true;
+                    context.Entry(scheduleRow).State = System.Data.Entity.EntityState.Modified;
                     // Saving inside the loop commits each flag on its own, so rows flagged before
                     // a failure stay flagged.
                     context.SaveChanges();
@@ -373,9 +373,9 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 foreach (MissedScheduleDetailEntity schedule in schedules)
                 {
-                    var obj = FindScheduleRow(context, schedule);
-                    obj.IsScheduledNotificationSend = true;
-                    context.Entry(obj).State = System.Data.Entity.EntityState.Modified;
+                    var scheduleRow = FindScheduleRow(context, schedule);
+                    scheduleRow.IsScheduledNotificationSend = true;
+                    context.Entry(scheduleRow).State = System.Data.Entity.EntityState.Modified;
                     // Each flag is committed separately, so a failure part way through keeps the
                     // earlier flags and stops GetTodaysSchedule returning those rows.
                     context.SaveChanges();

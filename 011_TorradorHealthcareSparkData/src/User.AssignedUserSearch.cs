@@ -87,13 +87,13 @@ namespace Torrador.Healthcare.Spark.Data
                     // alphabetical.
                     names.Sort();
 
-                    List<int> loc = new List<int>();
+                    List<int> matchPositions = new List<int>();
                     foreach (string item in names)
                     {
                         // Never -1 here, because the names were already filtered on the same
                         // lowercase match.
-                        int y = item.ToLower().IndexOf(searchkey.ToLower());
-                        loc.Add(y);
+                        int matchPosition = item.ToLower().IndexOf(searchkey.ToLower());
+                        matchPositions.Add(matchPosition);
                     }
 
                     // Stable bubble sort on match position that swaps only on a strictly greater
@@ -102,13 +102,13 @@ namespace Torrador.Healthcare.Spark.Data
                     {
                         for (int j = 0; j < names.Count - i - 1; j++)
                         {
-                            if (loc[j] > loc[j + 1])
+                            if (matchPositions[j] > matchPositions[j + 1])
                             {
-                                int ctemp = loc[j];
+                                int ctemp = matchPositions[j];
                                 string temp = names[j];
-                                loc[j] = loc[j + 1];
+                                matchPositions[j] = matchPositions[j + 1];
                                 names[j] = names[j + 1];
-                                loc[j + 1] = ctemp;
+                                matchPositions[j + 1] = ctemp;
                                 names[j + 1] = temp;
                             }
                         }

@@ -86,8 +86,8 @@ namespace Torrador.Healthcare.Spark.Data
                 List<int> prefixStartRank = new List<int>();
                 foreach (var uniqueResult in finalResults)
                 {
-                    int temp = uniqueResult.ToLower().IndexOf(searchkey.ToLower());
-                    prefixStartRank.Add(temp);
+                    int matchPosition = uniqueResult.ToLower().IndexOf(searchkey.ToLower());
+                    prefixStartRank.Add(matchPosition);
                 }
                 // Stable bubble sort on match position. Swaps happen only on strictly greater
                 // positions, so names with equal positions keep the alphabetical order from the

@@ -22,13 +22,13 @@ namespace Torrador.Healthcare.Spark.Data
                 foreach (var plant in UncheckedPlants)
                 {
 
-                    var roles = db.EntityLocationMapping.Where(a => a.OrganizationId == organizationId
+                    var mappedAdmins = db.EntityLocationMapping.Where(a => a.OrganizationId == organizationId
                       && a.EntityType == 1 && a.LocationId == plant && userlist.Contains(a.EntityID)).Select(a => a.EntityID);
-                    var tempList = roles.ToList();
+                    var mappedAdminIds = mappedAdmins.ToList();
 
                     // Only a plant with exactly one mapping qualifies; zero or several (including
                     // duplicate rows for one user) skip it.
-                    if (tempList.Count() == 1)
+                    if (mappedAdminIds.Count() == 1)
                     {
                         hasAccess = true;
                         checkedPlants.Add(plant);
