@@ -38,27 +38,27 @@ namespace Torrador.Healthcare.Spark.Data
                     // 1 is excluded, and only status 1 and role level 3 or above are kept.
                     var result = context.UserMaster.Where(
                     x => context.EntityLocationMapping.Any(y => y.LocationId == plantId && y.EntityID == x.UserId))
-                    .Where(user => user.DefaultOrganization == organizationId && user.UserId != 1 && user.Status == 1 && !selectedUserId.Contains(user.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new
+                    .Where(user => user.DefaultOrganization == organizationId && user.UserId != 1 && user.Status == (int)Common.UserStatus.Active && !selectedUserId.Contains(user.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new
                     {
                         Name = user.FirstName + " " + user.LastName,
                         RoleName = role.RoleName,
                         RoleId = role.RoleId,
                         RoleLevel = role.RoleLevel
                     })
-                    .Where(h => h.RoleLevel >= 3).Select(x => new Entities.CustomEntities.UserListViewModel { Name = x.Name, RoleName = x.RoleName, RoleId = x.RoleId }).ToList();
+                    .Where(h => h.RoleLevel >= (int)Common.RoleLevel.ClientSuperAdmin).Select(x => new Entities.CustomEntities.UserListViewModel { Name = x.Name, RoleName = x.RoleName, RoleId = x.RoleId }).ToList();
                     users = result;
 
                 }
                 else{
                 var result = context.UserMaster
-                    .Where(user => user.DefaultOrganization == organizationId && user.UserId != 1 && user.Status == 1 && !selectedUserId.Contains(user.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new
+                    .Where(user => user.DefaultOrganization == organizationId && user.UserId != 1 && user.Status == (int)Common.UserStatus.Active && !selectedUserId.Contains(user.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new
                     {
                         Name = user.FirstName + " " + user.LastName,
                         RoleName = role.RoleName,
                         RoleId = role.RoleId,
                         RoleLevel = role.RoleLevel
                     })
-                    .Where(h => h.RoleLevel >= 3).Select(x => new Entities.CustomEntities.UserListViewModel { Name = x.Name, RoleName = x.RoleName, RoleId = x.RoleId }).ToList();
+                    .Where(h => h.RoleLevel >= (int)Common.RoleLevel.ClientSuperAdmin).Select(x => new Entities.CustomEntities.UserListViewModel { Name = x.Name, RoleName = x.RoleName, RoleId = x.RoleId }).ToList();
                     users = result;
                 }
             }

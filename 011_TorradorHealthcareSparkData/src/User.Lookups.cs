@@ -15,9 +15,9 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // The Count runs as its own query before the filtered query. When it is zero, the
                 // method returns a view model with no fields set, never null.
-                if (dataContext.UserMaster.Count(expression => expression.DefaultOrganization == organizationId && expression.Status == 1 && expression.CurrentRole == 2) > 0)
+                if (dataContext.UserMaster.Count(expression => expression.DefaultOrganization == organizationId && expression.Status == (int)Common.UserStatus.Active && expression.CurrentRole == (int)Common.RoleId.Administrator) > 0)
                 {
-                    var userDetails = dataContext.UserMaster.Where(expression => expression.DefaultOrganization == organizationId && expression.Status == 1 && expression.CurrentRole == 2).OrderBy(expression => expression.UserId);
+                    var userDetails = dataContext.UserMaster.Where(expression => expression.DefaultOrganization == organizationId && expression.Status == (int)Common.UserStatus.Active && expression.CurrentRole == (int)Common.RoleId.Administrator).OrderBy(expression => expression.UserId);
                     var user = userDetails.FirstOrDefault();
                     if (user != null)
                     {
@@ -37,10 +37,10 @@ namespace Torrador.Healthcare.Spark.Data
             var clientAdminUsers = new List<UserViewModel>();
             using (var dataContext = new DataModelContainer())
             {
-                if (dataContext.UserMaster.Count(expression => expression.Status == 1 && expression.CurrentRole == 2) > 0)
+                if (dataContext.UserMaster.Count(expression => expression.Status == (int)Common.UserStatus.Active && expression.CurrentRole == (int)Common.RoleId.Administrator) > 0)
                 {
                     var clientAdminUsersInfo =
-                    dataContext.UserMaster.Where(expression => expression.Status == 1 && expression.UserId != 1 && expression.CurrentRole == 2).OrderBy(expression => expression.UserId);
+                    dataContext.UserMaster.Where(expression => expression.Status == (int)Common.UserStatus.Active && expression.UserId != 1 && expression.CurrentRole == (int)Common.RoleId.Administrator).OrderBy(expression => expression.UserId);
                     var clientAdminUser = clientAdminUsersInfo.ToList();
 
                     if (clientAdminUser != null && clientAdminUser.Count > 0)
@@ -93,7 +93,7 @@ namespace Torrador.Healthcare.Spark.Data
             List<UserListViewModel> users;
             using (var dataContext = new DataModelContainer())
             {
-                var usersInformation = dataContext.UserMaster.Include(user => user.OrganizationRoleMaster).Where(expression => expression.DefaultOrganization == organizationId && expression.Status != 2 && expression.UserId > 2);
+                var usersInformation = dataContext.UserMaster.Include(user => user.OrganizationRoleMaster).Where(expression => expression.DefaultOrganization == organizationId && expression.Status != (int)Common.UserStatus.Inactive && expression.UserId > 2);
                 var userList = usersInformation.ToList();
                 // Each user needs a role row for this organization, since
                 // FirstOrDefault().RoleLevel throws when none matches.
@@ -107,7 +107,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Only users whose role in this organization has level 7 are kept, in ascending
                 // UserId order.
                 var superVisors =
-                    users.Where(super => super.RoleLevel == 7)
+                    users.Where(super => super.RoleLevel == (int)Common.RoleLevel.Supervisor)
                         .Select(super => super.Email)
                         .ToList();
 

@@ -24,7 +24,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // users are filtered in SQL and projected in memory, the look-ups one query each,
                 // as SQLite has no APPLY join.
                 var users = (from user in context.UserMaster.Where(user => user.DefaultOrganization == organizationId && (user.CreatedDate > lastSyncTime || user.LastEditDate > lastSyncTime) && user.IsEnableLuminometerPin == true &&
-                          user.Status == 1 && user.UserId != 2).AsEnumerable()
+                          user.Status == (int)Common.UserStatus.Active && user.UserId != 2).AsEnumerable()
                     join preference in context.UserPreferences on user.UserId equals preference.UserId
                     let roleId = user.OrganizationRoleMaster.FirstOrDefault().RoleId
                           select new UserInformation
@@ -40,7 +40,7 @@ namespace Torrador.Healthcare.Spark.Data
                               Status = user.Status,
                               IsLoginRequired = user.IsLoginRequired,
                               UserRole = user.OrganizationRoleMaster.FirstOrDefault(role => role.OrganizationId == user.DefaultOrganization).RoleLevel,
-                              AssignedLevelOneLocation = context.EntityLocationMapping.Where(ex => ex.EntityID == user.UserId && ex.EntityType == 1).Select(x => x.LocationId).ToList(),
+                              AssignedLevelOneLocation = context.EntityLocationMapping.Where(ex => ex.EntityID == user.UserId && ex.EntityType == (int)Common.LocationMapping.UserWise).Select(x => x.LocationId).ToList(),
                               LuminometerReset = context.PermissionMaster.Where(ex => ex.FeatureId == 10 && ex.RoleId == roleId).Select(x => x.Permission).FirstOrDefault(),
                               CommentsPermission = context.PermissionMaster.Where(ex => ex.FeatureId == 4 && ex.RoleId == roleId).Select(x => x.Permission).FirstOrDefault(),
                           });

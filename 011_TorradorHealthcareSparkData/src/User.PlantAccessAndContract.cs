@@ -17,13 +17,13 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // Stays a query, so each plant's Contains runs as a database subquery.
                 var userlist = db.UserMaster.Where(user => user.DefaultOrganization == organizationId
-                && user.UserId != 1 && user.Status == 1 && user.CurrentRole == 2).Select(user => user.UserId);
+                && user.UserId != 1 && user.Status == (int)Common.UserStatus.Active && user.CurrentRole == (int)Common.RoleId.Administrator).Select(user => user.UserId);
 
                 foreach (var plant in UncheckedPlants)
                 {
 
                     var mappedAdmins = db.EntityLocationMapping.Where(a => a.OrganizationId == organizationId
-                      && a.EntityType == 1 && a.LocationId == plant && userlist.Contains(a.EntityID)).Select(a => a.EntityID);
+                      && a.EntityType == (int)Common.LocationMapping.UserWise && a.LocationId == plant && userlist.Contains(a.EntityID)).Select(a => a.EntityID);
                     var mappedAdminIds = mappedAdmins.ToList();
 
                     // Only a plant with exactly one mapping qualifies; zero or several (including

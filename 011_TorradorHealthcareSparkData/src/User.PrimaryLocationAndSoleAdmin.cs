@@ -26,7 +26,7 @@ namespace Torrador.Healthcare.Spark.Data
                 int? locationId = (from locPreference in context.LocationPreference
                                    join entityLocMapping in context.EntityLocationMapping
                                     on new { locPreference.OrganizationId, locPreference.LocationId } equals new { entityLocMapping.OrganizationId, entityLocMapping.LocationId }
-                                   where locPreference.OrganizationId == organizationId && entityLocMapping.EntityID == userId && entityLocMapping.EntityType == 1
+                                   where locPreference.OrganizationId == organizationId && entityLocMapping.EntityID == userId && entityLocMapping.EntityType == (int)LocationMapping.UserWise
                                    select entityLocMapping.PrimaryLocationId).OrderBy(lc => !lc.HasValue).FirstOrDefault();
                 if (!locationId.HasValue)
                 {
@@ -35,7 +35,7 @@ namespace Torrador.Healthcare.Spark.Data
                     locationId = (from entityLocMapping in context.EntityLocationMapping
                                   join locMaster in context.LocationMaster
                                    on new { entityLocMapping.OrganizationId, entityLocMapping.LocationId } equals new { locMaster.OrganizationId, locMaster. LocationId }
-                                  where entityLocMapping.OrganizationId == organizationId && entityLocMapping.EntityID == userId && entityLocMapping.EntityType == 1
+                                  where entityLocMapping.OrganizationId == organizationId && entityLocMapping.EntityID == userId && entityLocMapping.EntityType == (int)LocationMapping.UserWise
                                   select locMaster.LocationId).OrderBy(loc => loc).FirstOrDefault();
                 }
 

@@ -44,10 +44,10 @@ namespace Torrador.Healthcare.Spark.Data
                                 where user.DefaultOrganization == organizationId
                                       && user.UserId != 1
                                       && context.EntityLocationMapping.Any(x => x.LocationId == plantId && x.EntityID == user.UserId)
-                                      && user.Status == 1
+                                      && user.Status == (int)Common.UserStatus.Active
                                       && selectedIds.Contains(user.UserId)
                                 from role in user.OrganizationRoleMaster
-                                where role.RoleLevel >= 3
+                                where role.RoleLevel >= (int)Common.RoleLevel.ClientSuperAdmin
                                 select new UserListViewModel
                                 {
                                     UserId = user.UserId,
@@ -62,10 +62,10 @@ namespace Torrador.Healthcare.Spark.Data
                     userList = (from user in context.UserMaster
                                 where user.DefaultOrganization == organizationId
                                       && user.UserId != 1
-                                      && user.Status == 1
+                                      && user.Status == (int)Common.UserStatus.Active
                                       && selectedIds.Contains(user.UserId)
                                 from role in user.OrganizationRoleMaster
-                                where role.RoleLevel >= 3
+                                where role.RoleLevel >= (int)Common.RoleLevel.ClientSuperAdmin
                                 select new UserListViewModel
                                 {
                                     UserId = user.UserId,

@@ -28,7 +28,7 @@ namespace Torrador.Healthcare.Spark.Data
                 if (context.OrganizationMaster.Where(x => x.OrganizationId == organizationId).Select(x => x.ConfigurationComplete).FirstOrDefault() == true)
                 {
                     // do not fetch users that are not assigned to this plant.
-                    userList = context.UserMaster.Where(x => context.EntityLocationMapping.Any(y => y.LocationId == plantId && y.EntityID == x.UserId) && x.DefaultOrganization == organizationId && x.UserId != 1 && x.Status == 1 && !selectedIds.Contains(x.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new { user, role }).Where(h => h.role.RoleLevel >= 3).Select(h => new UserListViewModel()
+                    userList = context.UserMaster.Where(x => context.EntityLocationMapping.Any(y => y.LocationId == plantId && y.EntityID == x.UserId) && x.DefaultOrganization == organizationId && x.UserId != 1 && x.Status == (int)UserStatus.Active && !selectedIds.Contains(x.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new { user, role }).Where(h => h.role.RoleLevel >= (int)RoleLevel.ClientSuperAdmin).Select(h => new UserListViewModel()
                     {
                         UserId = h.user.UserId,
                         Name = h.user.FirstName + " " + h.user.LastName,
@@ -41,7 +41,7 @@ namespace Torrador.Healthcare.Spark.Data
                 {
                     // SelectMany yields one row per user and role, so a user holding several roles
                     // of level 3 or above is listed once per role.
-                    userList = context.UserMaster.Where(user => user.DefaultOrganization == organizationId && user.UserId != 1 && user.Status == 1 && !selectedIds.Contains(user.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new { user, role }).Where(h => h.role.RoleLevel >= 3).Select(h => new UserListViewModel()
+                    userList = context.UserMaster.Where(user => user.DefaultOrganization == organizationId && user.UserId != 1 && user.Status == (int)UserStatus.Active && !selectedIds.Contains(user.UserId)).SelectMany(user => user.OrganizationRoleMaster, (user, role) => new { user, role }).Where(h => h.role.RoleLevel >= (int)RoleLevel.ClientSuperAdmin).Select(h => new UserListViewModel()
                     {
                         UserId = h.user.UserId,
                         Name = h.user.FirstName + " " + h.user.LastName,

@@ -39,9 +39,9 @@ namespace Torrador.Healthcare.Spark.Data
                     listOfUsers = (from user in context.UserMaster.Where(x => context.EntityLocationMapping.Where(x1 => x1.LocationId == plantId && x1.EntityID == x.UserId).Any())
                                    where user.DefaultOrganization == organizationId
                                    where user.UserId != 1
-                                   where user.Status == 1
+                                   where user.Status == (int)Common.UserStatus.Active
                                    from role in user.OrganizationRoleMaster
-                                   where role.RoleLevel >= 3
+                                   where role.RoleLevel >= (int)Common.RoleLevel.ClientSuperAdmin
                                    select new UserListViewModel
                                    {
                                        UserId = user.UserId,
@@ -56,9 +56,9 @@ namespace Torrador.Healthcare.Spark.Data
                     listOfUsers = (from user in context.UserMaster
                                     where user.DefaultOrganization == organizationId
                                     where user.UserId != 1
-                                    where user.Status == 1
+                                    where user.Status == (int)Common.UserStatus.Active
                                    from role in user.OrganizationRoleMaster
-                                   where role.RoleLevel >= 3
+                                   where role.RoleLevel >= (int)Common.RoleLevel.ClientSuperAdmin
                                    select new UserListViewModel
                                        {
                                            UserId = user.UserId,

@@ -149,7 +149,7 @@ namespace Torrador.Healthcare.Spark.Data
         {
             using (var context = new DataModelContainer())
             {
-                var userMaster = context.UserMaster.FirstOrDefault(user => user.LoginName == logOnId && user.Status == 1);
+                var userMaster = context.UserMaster.FirstOrDefault(user => user.LoginName == logOnId && user.Status == (int)UserStatus.Active);
                 if (userMaster != null)
                 {
                     userMaster.LastLoginDateTime = DateTime.UtcNow;
@@ -169,7 +169,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Accounts whose Status is 4 are never matched. If several remain for the login
                 // name, only the first is changed.
                 var data = (from user in context.UserMaster
-                            where user.LoginName == logOnId && user.Status != 4
+                            where user.LoginName == logOnId && user.Status != (int)UserStatus.Deleted
                             select user).ToList();
 
                 if (data.Count > 0)

@@ -71,7 +71,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                 createDDlEntity.OrganizationRoles = new List<KeyValuePair<short, string>>();
                 createDDlEntity.SamplePlans = new List<KeyValuePair<int, string>>();
-                createDDlEntity.OrganizationRoles = context.OrganizationRoleMaster.Where(exp => exp.OrganizationId == organizationId && exp.RoleLevel>=3).OrderBy(ex => ex.RoleName).AsEnumerable().Select(exp => new KeyValuePair<short, string>(exp.RoleLevel,exp.RoleName)).ToList();
+                createDDlEntity.OrganizationRoles = context.OrganizationRoleMaster.Where(exp => exp.OrganizationId == organizationId && exp.RoleLevel>=(int)RoleLevel.ClientSuperAdmin).OrderBy(ex => ex.RoleName).AsEnumerable().Select(exp => new KeyValuePair<short, string>(exp.RoleLevel,exp.RoleName)).ToList();
                 // Projection runs after AsEnumerable because LINQ to Entities cannot translate the
                 // KeyValuePair constructor into SQL.
                 createDDlEntity.SamplePlans = context.TestPlanMaster.Where((expression) => expression.OrganizationId == organizationId && expression.TestPlanId != 1 && expression.Status == (int)TestPlanStatus.Active).AsEnumerable().Select(exp => new KeyValuePair<int, string>(exp.TestPlanId, exp.TestPlanName)).ToList();

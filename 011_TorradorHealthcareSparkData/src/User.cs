@@ -136,7 +136,7 @@ namespace Torrador.Healthcare.Spark.Data
             using (DataModelContainer dbConObj = new DataModelContainer())
             {
                 //To get the Failed attempts count as per constants.cs with id=1 (Invalid login attempts)
-                List<FailedLoginAttempts> failedAttemptsAll = dbConObj.FailedLoginAttempts.Where(expresion => expresion.LoginName == logOnId && expresion.AttemptType == 1).Where(failed => failed.OrganizationId == organizationId).ToList<FailedLoginAttempts>();
+                List<FailedLoginAttempts> failedAttemptsAll = dbConObj.FailedLoginAttempts.Where(expresion => expresion.LoginName == logOnId && expresion.AttemptType == (int)AttemptType.Fail).Where(failed => failed.OrganizationId == organizationId).ToList<FailedLoginAttempts>();
                 return failedAttemptsAll.Count();
             }
         }
@@ -152,7 +152,7 @@ namespace Torrador.Healthcare.Spark.Data
             using (DataModelContainer dbConObj = new DataModelContainer())
             {
                 // To get the Failed attempts count as per constants.cs with id=2 (Forgot password attempts)
-                List<FailedLoginAttempts> failedAttemptsAll = dbConObj.FailedLoginAttempts.Where(expresion => expresion.LoginName == loginName && expresion.AttemptType == 2).Where(failed => failed.OrganizationId == organizationId).ToList<FailedLoginAttempts>();
+                List<FailedLoginAttempts> failedAttemptsAll = dbConObj.FailedLoginAttempts.Where(expresion => expresion.LoginName == loginName && expresion.AttemptType == (int)AttemptType.Forgot).Where(failed => failed.OrganizationId == organizationId).ToList<FailedLoginAttempts>();
                 return failedAttemptsAll.Count();
             }
         }
