@@ -160,7 +160,7 @@ namespace Torrador.Healthcare.Spark.Data
             using (var context = new DataModelContainer())
             {
                 // ParentLocationId 0 marks a top-level location, and Status 1 marks an active one.
-                var locations = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1).ToList();
+                var locations = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active).ToList();
                 return locations;
             }
         }

@@ -171,7 +171,7 @@ namespace Torrador.Healthcare.Spark.Data
             DataModelContainer dataModelContainer = new DataModelContainer();
             try
             {
-                var testers = dataModelContainer.UserMaster.Where(x => x.DefaultOrganization == organizationId && x.Status == 1);
+                var testers = dataModelContainer.UserMaster.Where(x => x.DefaultOrganization == organizationId && x.Status == (int)UserStatus.Active);
                 
                 // The first ToList loads the rows, so the names are joined in memory, e.g. "Ann"
                 // and "Lee" give "Ann Lee".

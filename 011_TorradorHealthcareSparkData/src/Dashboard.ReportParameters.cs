@@ -28,7 +28,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 (variable, variableVersion) => new
                                 {
                                     variable,
-                                    AssignedLocation = (context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1).SelectMany(location => context.CustomParameterLocationMapping.Where(exp => exp.CategoryId == variableVersion.OrganizationCategoryId &&  exp.ParameterId == variableVersion.ParameterId && exp.OrganizationId == variableVersion.OrganizationId).Select(plant => new { location, plant })).Where(h => h.location.LocationId == h.plant.LocationId)).Select(h => h.location.LocationId).ToList()
+                                    AssignedLocation = (context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)Common.LocationStatus.Active).SelectMany(location => context.CustomParameterLocationMapping.Where(exp => exp.CategoryId == variableVersion.OrganizationCategoryId &&  exp.ParameterId == variableVersion.ParameterId && exp.OrganizationId == variableVersion.OrganizationId).Select(plant => new { location, plant })).Where(h => h.location.LocationId == h.plant.LocationId)).Select(h => h.location.LocationId).ToList()
                                 }).ToList();
 
                 // Runs in memory after ToList. LocationPlantArrays must not be null. An empty

@@ -187,7 +187,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Assigned plants are active top-level locations (ParentLocationId 0, Status 1)
                 // that are mapped to the comment and also appear in locationFilterId. The list is
                 // read once and reused in the projection.
-                var assignedPlantIds = (from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
+                var assignedPlantIds = (from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active)
                                         from plant in context.EntityLocationMapping.Where(exp => exp.EntityID == commentId && exp.OrganizationId == organizationId && exp.EntityType == (int)LocationMapping.CapaComment && locationFilterId.Contains(exp.LocationId))
                                         where location.LocationId == plant.LocationId
                                         select location.LocationId).ToList();
@@ -476,10 +476,10 @@ namespace Torrador.Healthcare.Spark.Data
                         OrganizationId = comments.OrganizationId,
                         CommentId = comments.CommentId,
                         CommentText = comments.CommentText,
-                        TotalPlantsCount = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1).Select(location => location.LocationId).Count()
+                        TotalPlantsCount = context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active).Select(location => location.LocationId).Count()
 ,
                         AssignedPlantIds = (
-                                  from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
+                                  from location in context.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active)
                                   from plant in context.EntityLocationMapping.Where(exp => exp.EntityID == comments.CommentId && exp.OrganizationId == comments.OrganizationId && exp.EntityType == (int)LocationMapping.CapaComment)
                                   where location.LocationId == plant.LocationId && locationFilterId.Contains(location.LocationId)
                                   select location.LocationId
@@ -606,7 +606,7 @@ namespace Torrador.Healthcare.Spark.Data
                     CommentId = capaComment.CommentId,
                     CommentText = capaComment.CommentText,
                     AssignedPlantIds = (
-                                  from location in dbContext.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == 1)
+                                  from location in dbContext.LocationMaster.Where(exp => exp.OrganizationId == organizationId && exp.ParentLocationId == 0 && exp.Status == (int)LocationStatus.Active)
                                   from plant in dbContext.EntityLocationMapping.Where(exp => exp.EntityID == capaComment.CommentId && exp.OrganizationId == capaComment.OrganizationId && exp.EntityType == (int)LocationMapping.CapaComment)
                                   where location.LocationId == plant.LocationId
                                   select location.LocationId

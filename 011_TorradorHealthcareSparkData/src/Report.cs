@@ -298,7 +298,7 @@ namespace Torrador.Healthcare.Spark.Data
                             ScheduleType = report.SchedulingType,
                             ScheduleFrequency = report.ScheduleFrequency != null ? report.ScheduleFrequency : 0,
                             MappedLocations = (from location in context.LocationMaster
-                                               where location.OrganizationId == organizationId && location.Status == 1
+                                               where location.OrganizationId == organizationId && location.Status == (int)Common.LocationStatus.Active
                                                select new ReportLocationMappingViewModel
                                                {
                                                    LocationId = location.LocationId,
@@ -306,7 +306,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                    LocationName = location.LocationName,
                                                    ParentLocationId = location.ParentLocationId,
                                                    LocationTestPointCount = context.TestPointMaster.Count(testpoint => testpoint.OrganizationId == organizationId &&
-                                                                                                                      testpoint.Status == 1 &&
+                                                                                                                      testpoint.Status == (int)Common.TestPointStatus.Active &&
                                                                                                                       testpoint.LocationId == location.LocationId),
                                                    CreatedDate = location.CreatedDate,
                                                    IsSelected = context.ReportLocationMapping.Any(testpointmapping => testpointmapping.LocationId == location.LocationId &&

@@ -79,7 +79,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Only active users whose default organization matches are returned, and user 2 is
                 // always excluded, so the "UserId <= 2" branch admits ids of 2 or lower other than
                 // 2 without any location mapping. Names are joined with one space, e.g. "Ann Lee".
-                var tester = (from user in context.UserMaster where ((user.Status == 1 && user.UserId != 2) && user.DefaultOrganization == getActiveLocations.organizationId) && (context.EntityLocationMapping.Where(x1 => plants.Contains(x1.LocationId) && x1.EntityID == user.UserId).Any() || user.UserId <= 2) select new ResultsViewModel { TesterId = user.UserId, TesterName = user.FirstName + " " + user.LastName }).ToList();
+                var tester = (from user in context.UserMaster where ((user.Status == (int)Common.UserStatus.Active && user.UserId != 2) && user.DefaultOrganization == getActiveLocations.organizationId) && (context.EntityLocationMapping.Where(x1 => plants.Contains(x1.LocationId) && x1.EntityID == user.UserId).Any() || user.UserId <= 2) select new ResultsViewModel { TesterId = user.UserId, TesterName = user.FirstName + " " + user.LastName }).ToList();
                 return tester;
             }
         }

@@ -124,7 +124,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var matchingPlans= context.TestPlanMaster.Where(
                      testPlan => testPlan.OrganizationId == organizationId
                           && testPlan.TestPlanId != 1
-                          && testPlan.Status == 1
+                          && testPlan.Status == (int)Common.TestPlanStatus.Active
                           && testPlan.TestPlanName.Contains(pageViewModel.SearchText)
                           && !selectedSamplePlans.Contains(testPlan.TestPlanId)
                           && testPlanIds.Contains(testPlan.TestPlanId)

@@ -108,7 +108,7 @@ namespace Torrador.Healthcare.Spark.Data
             {
                 // A plan is kept only if it is in the organization, matches the search text, is in
                 // selectedSamplePlans and was returned by the location procedure.
-                var dbQueryResult = context.TestPlanMaster.Where(testPlan => testPlan.OrganizationId == organizationId && testPlan.TestPlanId != 1 && testPlan.Status == 1 && testPlan.TestPlanName.Contains(pageViewModel.SearchText)
+                var dbQueryResult = context.TestPlanMaster.Where(testPlan => testPlan.OrganizationId == organizationId && testPlan.TestPlanId != 1 && testPlan.Status == (int)Common.TestPlanStatus.Active && testPlan.TestPlanName.Contains(pageViewModel.SearchText)
                 && selectedSamplePlans.Contains(testPlan.TestPlanId) && testPlanIds.Contains(testPlan.TestPlanId))
                     .Select(testPlan =>
                         new

@@ -59,7 +59,7 @@ namespace Torrador.Healthcare.Spark.Data
                                    x.TestPointName == tpm.TestPointName &&
                                    x.LocationId == tpm.LocationId &&
                                    !testPointsWithSameName_Location.Select(tp => tp.TestPointId).Contains(x.TestPointId) &&
-                                   (int)x.Status != 3);
+                                   (int)x.Status != (int)Common.TestPointStatus.Deleted);
                         if (otherTestPointsToKeep.Count() == 0)
                         {
                             // When no other point with this name and location survives, the

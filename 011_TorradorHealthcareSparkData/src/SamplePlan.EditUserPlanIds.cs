@@ -98,7 +98,7 @@ namespace Torrador.Healthcare.Spark.Data
                                                  where (testPlan.OrganizationId == organizationId &&
                                                       _spark_Entities.TestPlanTestPointMapping.Where(TPM => TPM.OrganizationId == organizationId && _spark_Entities.TestPointMaster.Where(TP => TP.OrganizationId == organizationId).Any(TP => TP.TestPointId == TPM.TestPointId)).Any(TPM => TPM.TestPlanId == testPlan.TestPlanId) &&
                                                       (testPlan.TestPlanId != 1) &&
-                                                      (testPlan.Status != 2) &&
+                                                      (testPlan.Status != (int)TestPlanStatus.Deleted) &&
                                                       testPlanIds.Contains(testPlan.TestPlanId))
                                                  select testPlan);
 

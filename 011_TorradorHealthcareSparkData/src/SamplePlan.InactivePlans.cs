@@ -32,7 +32,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var samplePlanTestPointMapping = context.TestPlanTestPointMapping.Join(context.TestPlanMaster, TPTPM => TPTPM.TestPlanId, TPM => TPM.TestPlanId, (TPTPM, TPM) => TPTPM.TestPlanId).ToList();
                 // Keeps plans that have no test point mapping, excluding status 2. No organization
                 // filter is applied yet; that happens in the main query.
-                singleSamplePlans = context.TestPlanMaster.Where(x => !samplePlanTestPointMapping.Contains(x.TestPlanId) && x.Status != 2).Select(y => y.TestPlanId).ToList();
+                singleSamplePlans = context.TestPlanMaster.Where(x => !samplePlanTestPointMapping.Contains(x.TestPlanId) && x.Status != (int)TestPlanStatus.Deleted).Select(y => y.TestPlanId).ToList();
                 testPlanIds.AddRange(singleSamplePlans);
 
                 // Restricts to the given organization and leaves out plan id 1. Users count only

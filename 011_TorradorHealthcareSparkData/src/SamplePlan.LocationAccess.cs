@@ -174,7 +174,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var returnData = context.TestPlanMaster
                     .Where(expression => expression.OrganizationId == organizationId
                     && expression.TestPlanId != 1
-                    && expression.Status == 1
+                    && expression.Status == (int)Common.TestPlanStatus.Active
                     && selectedSamplePlans.Contains(expression.TestPlanId) && testPlanIds.Contains(expression.TestPlanId))
                     .Select(testPlan => testPlan.TestPlanId);
 
@@ -277,7 +277,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var returnData = context.TestPlanMaster
                     .Where(expression => expression.OrganizationId == organizationId
                     && expression.TestPlanId != 1
-                    && expression.Status == 1
+                    && expression.Status == (int)Common.TestPlanStatus.Active
                     && selectedSamplePlans.Contains(expression.TestPlanId) && testPlanIds.Contains(expression.TestPlanId))
                     .Select(testPlan => testPlan.TestPlanId);
 

@@ -51,7 +51,7 @@ namespace Torrador.Healthcare.Spark.Data
                         && context.TestPointMaster.Where(TP => TP.OrganizationId == organizationId).Any(TP => TP.TestPointId == TPM.TestPointId))
                         .Any(TPM => TPM.TestPlanId == expression.TestPlanId)
                     && expression.TestPlanId != 1
-                    && expression.Status != 2
+                    && expression.Status != (int)Common.TestPlanStatus.Deleted
                     && testPlanIds.Contains(expression.TestPlanId)).AsEnumerable().Select(testPlan => new
                  {
                      testPlan = testPlan,
@@ -60,7 +60,7 @@ namespace Torrador.Healthcare.Spark.Data
                                   && expression.TestPlanVersion == testPlan.TestPlanVersion)
                               from userMaster in context.UserMaster.Where(usr => usr.UserId == user.UserId
                                   && usr.DefaultOrganization == user.OrganizationId
-                                  && usr.Status == 1)
+                                  && usr.Status == (int)Common.UserStatus.Active)
                               select userMaster.FirstName + " " + userMaster.LastName).ToList(),
                      schedule = context.ScheduleDefinitionMaster.FirstOrDefault(expression => expression.OrganizationId == organizationId && expression.ScheduleSourceId == testPlan.TestPlanId),
                      testPlanMapping = (from testPlanMapping in context.TestPlanTestPointMapping.Where(x => x.TestPlanId == testPlan.TestPlanId && x.TestPlanVersion == testPlan.TestPlanVersion)

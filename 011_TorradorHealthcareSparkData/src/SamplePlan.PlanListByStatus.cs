@@ -30,7 +30,7 @@ namespace Torrador.Healthcare.Spark.Data
                     context.TestPointMaster.Where(TP => TP.OrganizationId == organizationId).Any(TP => TP.TestPointId == TPM.TestPointId))
                     .Any(TPM => TPM.TestPlanId == expression.TestPlanId) &&
                                          expression.TestPlanId != 1 &&
-                                         expression.Status != 2 &&
+                                         expression.Status != (int)Common.TestPlanStatus.Deleted &&
                                          testPlanIds.Contains(expression.TestPlanId))
                     .AsEnumerable()
                     .Select(testPlan => new
@@ -43,7 +43,7 @@ namespace Torrador.Healthcare.Spark.Data
                         .SelectMany(user => context.UserMaster
                                                             .Where(usr => usr.UserId == user.UserId &&
                                                                                 usr.DefaultOrganization == user.OrganizationId &&
-                                                                                usr.Status == 1),
+                                                                                usr.Status == (int)Common.UserStatus.Active),
                                                                                 (user, userMaster) => userMaster.FirstName + " " + userMaster.LastName)
                         .ToList(),
 

@@ -131,7 +131,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // found in the location hierarchy lookup; TestPlanId 1 is always left out. Test
                 // points are counted only for the plan's current version.
                 var preResult = context.TestPlanMaster
-                                .Where(expression => expression.OrganizationId == organizationId && expression.TestPlanId != 1 && expression.Status == 1
+                                .Where(expression => expression.OrganizationId == organizationId && expression.TestPlanId != 1 && expression.Status == (int)Common.TestPlanStatus.Active
                                 && !selectedSamplePlans.Contains(expression.TestPlanId)
                                 && testPlanIds.Contains(expression.TestPlanId)
                                 ).Select(testPlan => new

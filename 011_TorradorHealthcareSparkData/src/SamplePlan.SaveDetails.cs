@@ -22,7 +22,7 @@ namespace Torrador.Healthcare.Spark.Data
                 //uniqueness will be of sample name goes only for the orgid
                 var testPlans = dataContext.TestPlanMaster.Where(expression => expression.OrganizationId == orgId &&
                                 expression.TestPlanName == testPlanName &&
-                                expression.TestPlanId != testPlanId && expression.Status != 2).ToList();
+                                expression.TestPlanId != testPlanId && expression.Status != (int)TestPlanStatus.Deleted).ToList();
                 if (testPlans != null && testPlans.Count > 0)
                 {
                     //need to read basic info and check the plant id is same need to check

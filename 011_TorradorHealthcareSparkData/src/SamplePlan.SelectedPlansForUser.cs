@@ -127,7 +127,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var result = from testPlan in context.TestPlanMaster
                              where testPlan.OrganizationId == organizationId &&
                                     testPlan.TestPlanId != 1 &&
-                                    testPlan.Status == 1 &&
+                                    testPlan.Status == (int)Common.TestPlanStatus.Active &&
                                     selectedSamplePlans.Contains(testPlan.TestPlanId) &&
                                     testPlanIds.Contains(testPlan.TestPlanId)
                              select new

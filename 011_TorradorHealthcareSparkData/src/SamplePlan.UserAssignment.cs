@@ -120,7 +120,7 @@ namespace Torrador.Healthcare.Spark.Data
                 var TP = dbEntity.TestPointMaster.ToList().GroupBy(x => x.LocationId).Select(y => y.Key);
                 // Only status 1 locations are returned, and the location named "Unspecified" is
                 // always left out.
-                locations = dbEntity.LocationMaster.Where(x => x.OrganizationId == organizationId && x.Status == 1 && x.LocationName != "Unspecified" && TP.Contains(x.LocationId)).ToList();
+                locations = dbEntity.LocationMaster.Where(x => x.OrganizationId == organizationId && x.Status == (int)Common.LocationStatus.Active && x.LocationName != "Unspecified" && TP.Contains(x.LocationId)).ToList();
             }
 
             return locations;
