@@ -200,7 +200,7 @@ namespace CleanTraceInstallerUI.Views
                 case '_':
                 case '%':
                 case ':':
-                    return (char)myValue;
+                    return myValue;
 
                 // whitespace characters become spaces
                 case ' ':
