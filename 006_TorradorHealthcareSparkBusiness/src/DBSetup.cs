@@ -1794,7 +1794,6 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 // The server name is passed in by the caller and then reused to hold the pipe
                 // name.
-                ServerName = ServerName.ToString();
                 // The server name must contain a backslash, as in "HOST\SPARK". The part after the
                 // first backslash is taken as the LocalDB instance name. A name without a
                 // backslash throws here and the method returns false.
@@ -1862,7 +1861,7 @@ namespace Torrador.Healthcare.Spark.Business
                     logConnectionString.Password = "****";
                 }
 
-	            Utility.SaveLogData(logConnectionString.ConnectionString.ToString());
+	            Utility.SaveLogData(logConnectionString.ConnectionString);
 	
                 SqlConnection conn = new SqlConnection(connectionString.ConnectionString);
                 if (conn == null)

@@ -1127,7 +1127,7 @@ namespace CleanTraceInstallerUI.Views
                 bool haserrors = false;
                 var errorMessage = new System.Text.StringBuilder();
 
-                dBName = this.cbserver.Text.ToString();
+                dBName = this.cbserver.Text;
 
                 // A name of only whitespace counts as empty. The name itself is stored untrimmed.
                 if (string.IsNullOrEmpty(dBName.Trim()))
@@ -1151,8 +1151,8 @@ namespace CleanTraceInstallerUI.Views
                 // the last SQL sign-in attempt.
                 if (sqlAuth == SQLAuthentication.Sql)
                 {
-                    userName = this.tbusername.Text.ToString();
-                    password = this.tbpassword.Password.ToString();
+                    userName = this.tbusername.Text;
+                    password = this.tbpassword.Password;
 
                     if (string.IsNullOrEmpty(userName))
                     {

@@ -197,7 +197,7 @@ namespace Torrador.Healthcare.Spark.UI
                         string iEPath = string.Empty;
                         if (ConfigurationManager.AppSettings["IEBrowserPath"] != null)
                         {
-                            iEPath = ConfigurationManager.AppSettings["IEBrowserPath"].ToString();
+                            iEPath = ConfigurationManager.AppSettings["IEBrowserPath"];
                         }
                         // The anchor is added after encoding, so the encoding step never touches
                         // its markup. The link points at the IEBrowserPath setting, or at an empty
