@@ -180,8 +180,7 @@ namespace CleanTraceInstallerUI.Views
                 serverlist = new List<string>();
             }            
             serverlist.Insert(0, CleanTraceInstallerUI.Resources.Resource.DatabaseScreen_cbServerOptionText);
-            /* NAS-5514	InstallationComplete: Mixed Mode check following with error message
-            added dispay of server names in server combobox*/
+            // The server names are shown in the server combo box.
             cbserver.ItemsSource = serverlist;
             // Fires cbserver_SelectionChanged with index 0 while selectedIndexChangebyCode is
             // false. That resets the message area and keeps the verify button disabled.
@@ -656,7 +655,6 @@ namespace CleanTraceInstallerUI.Views
                 // a mixed-mode error keeps the error message visible and only disables verify.
                 if (!selectedIndexChangebyCode)
                 {
-                    //NAS-5514	InstallationComplete: Mixed Mode check following with error message
                     //adding control to handle invalid server when selected server name
                     this.gridcontent2.Visibility = Visibility.Hidden;
                     this.btnServerVerify.Visibility = Visibility.Visible;
@@ -869,7 +867,6 @@ namespace CleanTraceInstallerUI.Views
 
         private void btnServerVerify_Click(object sender, RoutedEventArgs e)
         {
-            //NAS-5514	InstallationComplete: Mixed Mode check following with error message
             //checking if user has not selected dB name from dropdown
             if (this.cbserver.Text == string.Empty || this.cbserver.SelectedIndex == 0)
             {
@@ -960,7 +957,7 @@ namespace CleanTraceInstallerUI.Views
         {
             bool isWindowsAuthFail = false;
 
-            //Added to reset drop DB value to True everytime a New server is selected Node: NAS-5682
+            // The drop DB value is reset to true every time a new server is selected.
             installer.isExecuteDropDb = true;
             Utility.SaveLogDataWihValues("Inside of VerifyConnection Method init: Value of installer.isExecuteDropDb:-", Convert.ToString(installer.isExecuteDropDb));
 
@@ -1013,7 +1010,6 @@ namespace CleanTraceInstallerUI.Views
                             isWindowsAuthFail = false;
                             bool isDbOwner_Spark, isDbOwner_SparkArchive;
 
-                            // Added for drop DB option bug 5682
                             string databaseUser = string.Empty;
                             databaseUser = "Spark";
 
