@@ -624,20 +624,20 @@ namespace Torrador.Healthcare.Spark.Business
                         // three property names.
                         if (status != null)
                         {
-                            ResultStatus status1 = this.GetPendingRebootStatus();
-                            if (status1 != null && !string.IsNullOrEmpty(status1.Data as string))
+                            ResultStatus pendingRebootStatus = this.GetPendingRebootStatus();
+                            if (pendingRebootStatus != null && !string.IsNullOrEmpty(pendingRebootStatus.Data as string))
                             {
-                                pendingRestarts.Add(status1.Data as string);
-                                status.IsSuccess = status1.IsSuccess;
-                                status.ErrorMessage = status1.ErrorMessage;
+                                pendingRestarts.Add(pendingRebootStatus.Data as string);
+                                status.IsSuccess = pendingRebootStatus.IsSuccess;
+                                status.ErrorMessage = pendingRebootStatus.ErrorMessage;
                                 status.Data = pendingRestarts;
                             }
-                            ResultStatus status2 = this.GetPendingWindowsUpdateStatus();
-                            if (status2 != null && !string.IsNullOrEmpty(status2.Data as string))
+                            ResultStatus windowsUpdateStatus = this.GetPendingWindowsUpdateStatus();
+                            if (windowsUpdateStatus != null && !string.IsNullOrEmpty(windowsUpdateStatus.Data as string))
                             {
-                                pendingRestarts.Add(status2.Data as string);
-                                status.IsSuccess = status2.IsSuccess;
-                                status.ErrorMessage = status2.ErrorMessage;
+                                pendingRestarts.Add(windowsUpdateStatus.Data as string);
+                                status.IsSuccess = windowsUpdateStatus.IsSuccess;
+                                status.ErrorMessage = windowsUpdateStatus.ErrorMessage;
                                 status.Data = pendingRestarts;
                             }
                         }
@@ -1066,15 +1066,15 @@ namespace Torrador.Healthcare.Spark.Business
             try
             {
                 System.Globalization.CultureInfo culture = GetDefaultCulture();
-                DotNetFrameWork doFw = XmlUtility.Instance.ConfigurationData.DotNetFrameWork;
-                if (doFw != null)
+                DotNetFrameWork dotNetFramework = XmlUtility.Instance.ConfigurationData.DotNetFrameWork;
+                if (dotNetFramework != null)
                 {
                     using (var regitryBaseKey = RegistryFinder.OpenRegistryBaseKey()) 
                     {
                         // Each configured version overwrites the status, so the last version whose
                         // registry key exists and has subkeys decides the result. Versions whose
                         // key is missing are skipped.
-                        foreach (Version version in doFw.Versions)
+                        foreach (Version version in dotNetFramework.Versions)
                         {
                             RegistryKey regKeyAppRoot = regitryBaseKey.OpenSubKey(version.RegistryKeyPath);
                             if (regKeyAppRoot != null)
@@ -1690,13 +1690,13 @@ namespace Torrador.Healthcare.Spark.Business
                 // Data is set before the connection opens so the caller has the user name even
                 // when the query fails.
                 status.Data = sqlServerUserAccountProperty.DefaultUserName;
-                SqlCommand cmd1 = new SqlCommand(sqlServerUserAccountProperty.DatabaseUserQuery, connection);
+                SqlCommand command = new SqlCommand(sqlServerUserAccountProperty.DatabaseUserQuery, connection);
                 connection.Open();
-                using (SqlDataReader dr1 = cmd1.ExecuteReader())
+                using (SqlDataReader reader = command.ExecuteReader())
                 {
                     // Success means the configured query returned at least one row. The row
                     // contents are never read.
-                    if (dr1 != null && dr1.HasRows)
+                    if (reader != null && reader.HasRows)
                     {
                         status.IsSuccess = true;
                         status.Message = Messages.Database_SuccessMessages_UserAccount;
@@ -1756,18 +1756,18 @@ namespace Torrador.Healthcare.Spark.Business
                                     // The parent key is opened writable because DeleteSubKeyTree
                                     // needs write access on it. Parents that are absent are
                                     // skipped.
-                                    RegistryKey regkey1 = regitryBaseKey.OpenSubKey(key.Parent, true);
-                                    if (regkey1 != null)
+                                    RegistryKey parentKey = regitryBaseKey.OpenSubKey(key.Parent, true);
+                                    if (parentKey != null)
                                     {
                                         // This open only tests that the subkey exists, so a
                                         // missing subkey is skipped instead of making
                                         // DeleteSubKeyTree throw.
-                                        var regKey2 = regkey1.OpenSubKey(key.Sub);
-                                        if (regKey2 != null)
+                                        var subKey = parentKey.OpenSubKey(key.Sub);
+                                        if (subKey != null)
                                         {
                                             // Removes the subkey together with every key beneath
                                             // it.
-                                            regkey1.DeleteSubKeyTree(key.Sub);
+                                            parentKey.DeleteSubKeyTree(key.Sub);
                                         }
                                     }
                                 }
@@ -1832,12 +1832,12 @@ namespace Torrador.Healthcare.Spark.Business
                     IPAddress IP = Dns.GetHostAddresses(hostAddressList[hostAddressList.Length > 1 ? 1 : 0].ToString())[0];
                     // Each listener is started and stopped at once. A SocketException means
                     // something already holds port 1433 or 1434 on that address.
-                    TcpListener server = new TcpListener(IP, 1433);
-                    server.Start();
-                    server.Stop();
-                    TcpListener server1 = new TcpListener(IP, 1434);
-                    server1.Start();
-                    server1.Stop();
+                    TcpListener port1433Listener = new TcpListener(IP, 1433);
+                    port1433Listener.Start();
+                    port1433Listener.Stop();
+                    TcpListener port1434Listener = new TcpListener(IP, 1434);
+                    port1434Listener.Start();
+                    port1434Listener.Stop();
                     status.IsSuccess = true;
                     status.Message = Messages.Database_SuccessMessages_SQLPort;
                 }

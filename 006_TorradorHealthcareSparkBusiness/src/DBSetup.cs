@@ -2048,13 +2048,13 @@ namespace Torrador.Healthcare.Spark.Business
                     // The machine and service name are read from the server itself, so the service
                     // is controlled on whatever host serves ServerName. The caller needs
                     // service-control rights there.
-                    SqlCommand sqlCommand1 = connection.CreateCommand();
-                    SqlCommand sqlCommand2 = connection.CreateCommand();
-                    sqlCommand1.CommandText = @"SELECT SERVERPROPERTY('MachineName')";
-                    sqlCommand2.CommandText = @"select @@SERVICENAME";
+                    SqlCommand machineNameCommand = connection.CreateCommand();
+                    SqlCommand serviceNameCommand = connection.CreateCommand();
+                    machineNameCommand.CommandText = @"SELECT SERVERPROPERTY('MachineName')";
+                    serviceNameCommand.CommandText = @"select @@SERVICENAME";
                     connection.Open();
-                    MachineName = sqlCommand1.ExecuteScalar().ToString();
-                    InstanceName = sqlCommand2.ExecuteScalar().ToString();
+                    MachineName = machineNameCommand.ExecuteScalar().ToString();
+                    InstanceName = serviceNameCommand.ExecuteScalar().ToString();
                     connection.Close();
                 }
 

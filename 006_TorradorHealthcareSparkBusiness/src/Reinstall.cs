@@ -59,67 +59,67 @@ namespace Torrador.Healthcare.Spark.Business
                         if (item == "SparkSoftware")
                         {
                             Model.Installer.Instance.IsSoftware = true;
-                            RegistryKey registryKey2;
+                            RegistryKey componentKey;
                             if (is64Bit)
-                                registryKey2 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\3M_Spark\SparkSoftware");
+                                componentKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\3M_Spark\SparkSoftware");
                             else
-                                registryKey2 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\3M_Spark\SparkSoftware");
+                                componentKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\3M_Spark\SparkSoftware");
 
-                            string[] subkeyValues = registryKey2.GetValueNames();
+                            string[] subkeyValues = componentKey.GetValueNames();
 
                             // Optional values are only read when present, so their fields keep
                             // earlier values otherwise. Booleans are true only for the exact text
                             // "True".
                             if (subkeyValues.Contains("DesktopIcon"))
                             {
-                                installerinstance.IsDesktop = registryKey2.GetValue("DesktopIcon").ToString() == "True";
+                                installerinstance.IsDesktop = componentKey.GetValue("DesktopIcon").ToString() == "True";
                             }
                             if (subkeyValues.Contains("IsLocalDb"))
                             {
-                                installerinstance.IsLocalDB = registryKey2.GetValue("IsLocalDb").ToString() == "True";
+                                installerinstance.IsLocalDB = componentKey.GetValue("IsLocalDb").ToString() == "True";
                             }
                             if (subkeyValues.Contains("UserStartUpFolder"))
                             {
-                                installerinstance.UserStartupFolder = registryKey2.GetValue("UserStartUpFolder").ToString();
+                                installerinstance.UserStartupFolder = componentKey.GetValue("UserStartUpFolder").ToString();
                             }
                             if (subkeyValues.Contains("QuickLaunchIcon"))
                             {
-                                installerinstance.IsQuickLaunch = registryKey2.GetValue("QuickLaunchIcon").ToString() == "True";
+                                installerinstance.IsQuickLaunch = componentKey.GetValue("QuickLaunchIcon").ToString() == "True";
                             }
-                            installerinstance.DBName = registryKey2.GetValue("DatabaseServer").ToString();
-                            installerinstance.OrganizationName = registryKey2.GetValue("OrganizationName").ToString();
-                            installerinstance.DomainName = registryKey2.GetValue("Domain").ToString();
+                            installerinstance.DBName = componentKey.GetValue("DatabaseServer").ToString();
+                            installerinstance.OrganizationName = componentKey.GetValue("OrganizationName").ToString();
+                            installerinstance.DomainName = componentKey.GetValue("Domain").ToString();
                             // Any value other than "Forms", including an empty one, maps to
                             // LoginMode.Both.
-                            installerinstance.LoginMode = registryKey2.GetValue("AuthenticationMode").ToString() == "Forms" ? Common.LoginMode.Forms : Common.LoginMode.Both;
+                            installerinstance.LoginMode = componentKey.GetValue("AuthenticationMode").ToString() == "Forms" ? Common.LoginMode.Forms : Common.LoginMode.Both;
                         }
                         if (item == "SyncManager")
                         {
                             Model.Installer.Instance.IsSyncManager = true;
-                            RegistryKey registryKey2;
+                            RegistryKey componentKey;
                             if (is64Bit)
-                                registryKey2 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\3M_Spark\SyncManager");
+                                componentKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\3M_Spark\SyncManager");
                             else
-                                registryKey2 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\3M_Spark\SyncManager");
-                            var subkeyValues = registryKey2.GetValueNames();
+                                componentKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\3M_Spark\SyncManager");
+                            var subkeyValues = componentKey.GetValueNames();
                             if (subkeyValues.Contains("DesktopIcon"))
                             {
-                                installerinstance.IsDesktop = registryKey2.GetValue("DesktopIcon").ToString() == "True";
+                                installerinstance.IsDesktop = componentKey.GetValue("DesktopIcon").ToString() == "True";
                             }
                             if (subkeyValues.Contains("QuickLaunchIcon"))
                             {
-                                installerinstance.IsQuickLaunch = registryKey2.GetValue("QuickLaunchIcon").ToString() == "True";
+                                installerinstance.IsQuickLaunch = componentKey.GetValue("QuickLaunchIcon").ToString() == "True";
                             }
                             if (subkeyValues.Contains("IpAddress"))
                             {
-                                installerinstance.IP_Address = registryKey2.GetValue("IpAddress").ToString();
+                                installerinstance.IP_Address = componentKey.GetValue("IpAddress").ToString();
                             }
-                            installerinstance.DBName = registryKey2.GetValue("DatabaseServer").ToString();
-                            installerinstance.HostName = registryKey2.GetValue("HostName").ToString();
+                            installerinstance.DBName = componentKey.GetValue("DatabaseServer").ToString();
+                            installerinstance.HostName = componentKey.GetValue("HostName").ToString();
                             // Convert.ToInt32 turns a missing value into 0, but text that is not a
                             // number throws.
-                            installerinstance.CommonServicePortNo = Convert.ToInt32(registryKey2.GetValue("CommonServicePort"));
-                            installerinstance.DeviceServicePortNo = Convert.ToInt32(registryKey2.GetValue("DeviceServicePort"));
+                            installerinstance.CommonServicePortNo = Convert.ToInt32(componentKey.GetValue("CommonServicePort"));
+                            installerinstance.DeviceServicePortNo = Convert.ToInt32(componentKey.GetValue("DeviceServicePort"));
                         }
                     }
 

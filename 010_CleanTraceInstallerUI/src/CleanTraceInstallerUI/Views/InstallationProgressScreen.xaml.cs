@@ -22,7 +22,7 @@ namespace CleanTraceInstallerUI.Views
         // Variables
         #region Variable
 
-        private BackgroundWorker workerpen = null;
+        private BackgroundWorker installationWorker = null;
         private Step step = new Step();
         private Installer installer = Installer.Instance;
         bool isInstallSuccess = false;
@@ -103,16 +103,16 @@ namespace CleanTraceInstallerUI.Views
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            workerpen = new BackgroundWorker();
-            workerpen.WorkerReportsProgress = true;
-            workerpen.DoWork += new DoWorkEventHandler(worker_DoWork);
-            workerpen.ProgressChanged += new ProgressChangedEventHandler(worker_ProgressChanged);
-            workerpen.RunWorkerCompleted += worker_RunWorkerCompleted;
-            workerpen.RunWorkerAsync();
+            installationWorker = new BackgroundWorker();
+            installationWorker.WorkerReportsProgress = true;
+            installationWorker.DoWork += new DoWorkEventHandler(worker_DoWork);
+            installationWorker.ProgressChanged += new ProgressChangedEventHandler(worker_ProgressChanged);
+            installationWorker.RunWorkerCompleted += worker_RunWorkerCompleted;
+            installationWorker.RunWorkerAsync();
         }
 
         /// <summary>
-        /// Handles the RunWorkerCompleted event of the workerpen control.
+        /// Handles the RunWorkerCompleted event of the installationWorker control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="RunWorkerCompletedEventArgs" /> instance containing the event data.</param>
@@ -140,7 +140,7 @@ namespace CleanTraceInstallerUI.Views
         }
 
         /// <summary>
-        /// Handles the ProgressChanged event of the workerpen control.
+        /// Handles the ProgressChanged event of the installationWorker control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="ProgressChangedEventArgs" /> instance containing the event data.</param>
@@ -541,8 +541,8 @@ namespace CleanTraceInstallerUI.Views
 
             // To create a Database Objects
             installerStatus = Resource.Installing_CreatingDatabaseObjectsMessage;
-            int status1 = DBSetup.Scripts_CreateDatabaseObjects(ServerName, "Spark");
-            if (status1 == 1)
+            int databaseObjectsStatus = DBSetup.Scripts_CreateDatabaseObjects(ServerName, "Spark");
+            if (databaseObjectsStatus == 1)
             {
                 Application.Current.Dispatcher.Invoke(new Action(() => CommonHelper.ErrorMessageBox(Resource.Installing_ErrorCreatingDatabaseObjectsMessage, this)));
                 CommonHelper.CloseApplication();
@@ -550,8 +550,8 @@ namespace CleanTraceInstallerUI.Views
 
             // To Create Org Data
             installerStatus = Resource.Installing_AddingOrgMessage;
-            bool s = DBSetup.CreateOrganizationData(ServerName, "Spark");
-            if (!s)
+            bool isOrganizationDataCreated = DBSetup.CreateOrganizationData(ServerName, "Spark");
+            if (!isOrganizationDataCreated)
             {
                 Application.Current.Dispatcher.Invoke(new Action(() => CommonHelper.ErrorMessageBox(Resource.Installing_ErrorAddingOrgData, this)));
                 CommonHelper.CloseApplication();

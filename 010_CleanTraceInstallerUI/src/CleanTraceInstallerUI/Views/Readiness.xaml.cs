@@ -314,8 +314,8 @@ namespace CleanTraceInstallerUI.Views
                 bgWorkerUser.ReportProgress(4);
                 // "MDS" selects the MDS analyzer; any other value, including a missing setting,
                 // falls back to Spark.
-                string analyserType1 = System.Configuration.ConfigurationManager.AppSettings["ApplicationName"];
-                analyzer = factory.CreateAnalyzer(GetAnalyserTypeByText(analyserType1));
+                string applicationName = System.Configuration.ConfigurationManager.AppSettings["ApplicationName"];
+                analyzer = factory.CreateAnalyzer(GetAnalyserTypeByText(applicationName));
                 
                 progressRunningStatusflag = true;
                 resultStatus = CheckUser();
@@ -1290,18 +1290,18 @@ namespace CleanTraceInstallerUI.Views
         {
             try
             {
-                var verificationResultData1 = VerificationResults.Where(x => x.Category == category.ToString() && x.Code == code).FirstOrDefault();
-                if (verificationResultData1 != null)
+                var verificationResultData = VerificationResults.Where(x => x.Category == category.ToString() && x.Code == code).FirstOrDefault();
+                if (verificationResultData != null)
                 {
-                    verificationResultData1.Code = code;
-                    verificationResultData1.Category = category.ToString();
-                    verificationResultData1.Description = resultStatus.IsSuccess ? resultStatus.Message : resultStatus.ErrorMessage;
-                    verificationResultData1.IsSuccess = resultStatus.IsSuccess;
-                    verificationResultData1.Message = resultStatus.Message;
-                    verificationResultData1.ErrorMessage = resultStatus.ErrorMessage;
-                    verificationResultData1.RecommendedSolutionInSummary = string.IsNullOrEmpty(recommendedSolutionSummary) ? recommendedSolution : recommendedSolutionSummary;
-                    verificationResultData1.RecommendedSolution = recommendedSolution;
-                    verificationResultData1.IsFixed = isFixed;
+                    verificationResultData.Code = code;
+                    verificationResultData.Category = category.ToString();
+                    verificationResultData.Description = resultStatus.IsSuccess ? resultStatus.Message : resultStatus.ErrorMessage;
+                    verificationResultData.IsSuccess = resultStatus.IsSuccess;
+                    verificationResultData.Message = resultStatus.Message;
+                    verificationResultData.ErrorMessage = resultStatus.ErrorMessage;
+                    verificationResultData.RecommendedSolutionInSummary = string.IsNullOrEmpty(recommendedSolutionSummary) ? recommendedSolution : recommendedSolutionSummary;
+                    verificationResultData.RecommendedSolution = recommendedSolution;
+                    verificationResultData.IsFixed = isFixed;
                 }
             }
             catch (Exception ex)

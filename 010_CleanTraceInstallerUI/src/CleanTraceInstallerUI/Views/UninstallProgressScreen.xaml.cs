@@ -439,9 +439,9 @@ namespace CleanTraceInstallerUI.Views
                     p.Kill();
                 }
                 Process[] processNameAdb = Process.GetProcessesByName("adb");
-                foreach (Process q in processNameAdb)
+                foreach (Process adbProcess in processNameAdb)
                 {
-                    q.Kill();
+                    adbProcess.Kill();
                 }
             }
             catch(Exception ex)
