@@ -249,7 +249,7 @@ namespace CleanTraceInstallerUI.Views
             {
                 Utility.SaveLogData("Inside of installer.Isupgrade of InstallationInProgress");
                 // Validate For Dot Net Framework 4.5
-                if (ValidatingEnvironment.CheckWindowsOS() == 7)
+                if (ValidatingEnvironment.CheckWindowsOS() == (int)Windows.windows7)
                 {
                     installerStatus = Resource.Installing_ChkDotNetMessage;
                     int isDotNetInstalled = ValidatingEnvironment.CheckDotnet45();
@@ -374,7 +374,7 @@ namespace CleanTraceInstallerUI.Views
         private void FreshInstallApplication(object sender, DoWorkEventArgs e)
         {
             // Validate For Dot Net Framework 4.5
-            if (ValidatingEnvironment.CheckWindowsOS() == 7)
+            if (ValidatingEnvironment.CheckWindowsOS() == (int)Windows.windows7)
             {
                 installerStatus = Resource.Installing_ChkDotNetMessage;
                 int isDotNetInstalled = ValidatingEnvironment.CheckDotnet45();
