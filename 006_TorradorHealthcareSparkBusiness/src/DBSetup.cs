@@ -1794,7 +1794,6 @@ namespace Torrador.Healthcare.Spark.Business
             {
                 // The server name is passed in by the caller and then reused to hold the pipe
                 // name.
-                ServerName = ServerName.ToString();
                 // The server name must contain a backslash, as in "HOST\SPARK". The part after the
                 // first backslash is taken as the LocalDB instance name. A name without a
                 // backslash throws here and the method returns false.
@@ -1862,7 +1861,7 @@ namespace Torrador.Healthcare.Spark.Business
                     logConnectionString.Password = "****";
                 }
 
-	            Utility.SaveLogData(logConnectionString.ConnectionString.ToString());
+	            Utility.SaveLogData(logConnectionString.ConnectionString);
 	
                 SqlConnection conn = new SqlConnection(connectionString.ConnectionString);
                 if (conn == null)
@@ -2049,13 +2048,13 @@ namespace Torrador.Healthcare.Spark.Business
                     // The machine and service name are read from the server itself, so the service
                     // is controlled on whatever host serves ServerName. The caller needs
                     // service-control rights there.
-                    SqlCommand sqlCommand1 = connection.CreateCommand();
-                    SqlCommand sqlCommand2 = connection.CreateCommand();
-                    sqlCommand1.CommandText = @"SELECT SERVERPROPERTY('MachineName')";
-                    sqlCommand2.CommandText = @"select @@SERVICENAME";
+                    SqlCommand machineNameCommand = connection.CreateCommand();
+                    SqlCommand serviceNameCommand = connection.CreateCommand();
+                    machineNameCommand.CommandText = @"SELECT SERVERPROPERTY('MachineName')";
+                    serviceNameCommand.CommandText = @"select @@SERVICENAME";
                     connection.Open();
-                    MachineName = sqlCommand1.ExecuteScalar().ToString();
-                    InstanceName = sqlCommand2.ExecuteScalar().ToString();
+                    MachineName = machineNameCommand.ExecuteScalar().ToString();
+                    InstanceName = serviceNameCommand.ExecuteScalar().ToString();
                     connection.Close();
                 }
 
