@@ -1,6 +1,8 @@
 -- SQLite body of the SQL Server procedure GetLocationHierarchy (run by 005's ProcedureCommand).
--- Called by the sample plan, result, dashboard and archival searches (011 SamplePlan.9/.10/.12/
--- .13/.14/.16, Results, Results.2/.3, Locations.7, DataArchival) with @OrganizationId and
+-- Called by the sample plan, result, dashboard and archival searches (the data layer's
+-- SamplePlan.PlansForUser, .SelectedPlansForUser, .LocationAccess, .ActivePlanSearch,
+-- .AssignedPlanSearch, .PlanIds, Results, Results.Testers, .SamplePlansAndEdits, Locations.PlantLookups,
+-- DataArchival) with @OrganizationId and
 -- @LocationArray, the chosen location ids joined by commas ("4,9"); they read FinalPlanId.
 -- Each chosen location and every location below it, deleted ones (Status 2) left out; an empty
 -- list gives no rows.

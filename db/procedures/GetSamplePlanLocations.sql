@@ -1,5 +1,6 @@
 -- SQLite body of the SQL Server procedure GetSamplePlanLocations (run by 005's ProcedureCommand).
--- Called by 011 SamplePlan.4 GetLeveOneLocations and SamplePlan.16 GetLeveOneLocationIds with
+-- Called by the data layer's SamplePlan.LevelOneLocationsAndTestPointCheck GetLeveOneLocations and
+-- SamplePlan.PlanIds GetLeveOneLocationIds with
 -- @OrganizationId and @samplePlanId; they read LocationId and LocationName, one row per location.
 -- The top-level locations (plants) above the test points of the plan's current version.
 WITH RECURSIVE Up(LocationId, ParentLocationId) AS (

@@ -1,5 +1,6 @@
 -- SQLite body of the SQL Server procedure GetTestPointListForLocations (run by 005's
--- ProcedureCommand). Called by 011 SamplePlan.12 GetSamplePlansWithAssignedLocation with
+-- ProcedureCommand). Called by the data layer's SamplePlan.LocationAccess
+-- GetSamplePlansWithAssignedLocation with
 -- @LocationArray, location ids joined by commas; it maps the rows onto ListSamplePlanEntity
 -- (Translate) and reads TestPlanId. Its callers tell nothing that sets it apart from
 -- GetTestPointListForSelectedLocations, so it gives the same rows: the sample plans whose current

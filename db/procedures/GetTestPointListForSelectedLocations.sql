@@ -1,6 +1,7 @@
 -- SQLite body of the SQL Server procedure GetTestPointListForSelectedLocations (run by 005's
--- ProcedureCommand). Called by the sample plan, result and archival searches (011 SamplePlan.9/
--- .10/.11/.12/.13/.14/.16, Results.3, DataArchival) with @LocationArray, location ids joined by
+-- ProcedureCommand). Called by the sample plan, result and archival searches (the data layer's
+-- SamplePlan.PlansForUser, .SelectedPlansForUser, .EditUserPlanIds, .LocationAccess, .ActivePlanSearch,
+-- .AssignedPlanSearch, .PlanIds, Results.SamplePlansAndEdits, DataArchival) with @LocationArray, location ids joined by
 -- commas; they map the rows onto ListSamplePlanEntity (Translate) and read TestPlanId.
 -- The sample plans whose current version holds a test point at one of those locations.
 SELECT DISTINCT p.OrganizationId, p.TestPlanId, p.TestPlanVersion, p.TestPlanName

@@ -1,6 +1,7 @@
 -- SQLite body of the SQL Server procedure USP_UserWiseLocationHierarchyIds (run by 005's
 -- ProcedureCommand). Called by the sample plan list, the dashboard and the result searches
--- (011 SamplePlan, Dashboard.8/.9, Results.3, SamplePlan.16) with @OrganizationId and @UserId;
+-- (the data layer's SamplePlan, Dashboard.SamplePlanNames, Dashboard.TestTypeIds,
+-- Results.SamplePlansAndEdits, SamplePlan.PlanIds) with @OrganizationId and @UserId;
 -- they read LocationId.
 -- The locations a user works in: the top-level locations the user is assigned to
 -- (EntityLocationMapping, EntityType 1 = user, 013 LocationMapping.UserWise) and every location
