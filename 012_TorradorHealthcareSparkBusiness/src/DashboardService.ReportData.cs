@@ -215,7 +215,7 @@ namespace Torrador.Healthcare.Spark.Business
                     PassThreshold = d.PassThreshold,
                     Result = d.Result,
                     ResultDate = reportType != ReportType.Trend ? d.ResultDate.Value : (d.Retest == false ? d.ResultDate.Value : reportDataSet.FirstOrDefault(r => r.ResultId == d.ResultId && r.MeasurementId == d.OriginalMeasurementId && r.TestPointUniqueId == d.TestPointUniqueId && r.OrganizationId == d.OrganizationId && r.ReTestOrder == 1) != null ? reportDataSet.FirstOrDefault(r => r.ResultId == d.ResultId && r.MeasurementId == d.OriginalMeasurementId && r.TestPointUniqueId == d.TestPointUniqueId && r.OrganizationId == d.OrganizationId && r.ReTestOrder == 1).ResultDate.Value : d.ResultDate.Value),
-                    ResultDateString = CommonFunctions.getDateString(d.ResultDate != null ? (DateTime?)d.ResultDate : null, dateTimeFormat, d.TimeZoneShortName, d.TimeZoneName == null, orgTimeZoneShortName),
+                    ResultDateString = CommonFunctions.getDateString(d.ResultDate != null ? d.ResultDate : null, dateTimeFormat, d.TimeZoneShortName, d.TimeZoneName == null, orgTimeZoneShortName),
                     ResultId = d.ResultId.Value,
                     ResultValue = d.ResultValue,
                     ReTest = d.Retest,

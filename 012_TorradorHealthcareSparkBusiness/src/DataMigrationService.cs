@@ -363,15 +363,15 @@ namespace Torrador.Healthcare.Spark.Business
                             // differently leaves its id at 0.
                             if (tm.ShortName == "UXL100")
                             {
-                                uxlTestMethodId = (short)tm.TestMethodId;
+                                uxlTestMethodId = tm.TestMethodId;
                             }
                             else if (tm.ShortName == "AQT")
                             {
-                                aqtTestMethodId = (short)tm.TestMethodId;
+                                aqtTestMethodId = tm.TestMethodId;
                             }
                             else if (tm.ShortName == "AQF")
                             {
-                                aqfTestMethodId = (short)tm.TestMethodId;
+                                aqfTestMethodId = tm.TestMethodId;
                             }
                         });
 

@@ -1365,10 +1365,10 @@ namespace Torrador.Healthcare.Spark.Business
                         LastEditedBy = x.LastEditedBy,
                         CreatedDate = x.CreatedDate,
                         CreatedBy = x.CreatedBy,
-                        CountryId = (int)x.CountryId.GetValueOrDefault(),
-                        CountryName = new Locations().GetCountryName((int)x.CountryId.GetValueOrDefault()),
-                        StateId = (int)x.StateId.GetValueOrDefault(),
-                        CityId = (int)x.CityId.GetValueOrDefault(),
+                        CountryId = x.CountryId.GetValueOrDefault(),
+                        CountryName = new Locations().GetCountryName(x.CountryId.GetValueOrDefault()),
+                        StateId = x.StateId.GetValueOrDefault(),
+                        CityId = x.CityId.GetValueOrDefault(),
                         TimeZone = new Locations().GetDisplayTimeZoneName(x.Timezone)
                     }).ToList();
         }
@@ -1403,11 +1403,11 @@ namespace Torrador.Healthcare.Spark.Business
             model.LastEditedBy = location.LastEditedBy;
             model.CreatedDate = location.CreatedDate;
             model.CreatedBy = location.CreatedBy;
-            model.CountryId = (int)location.CountryId.GetValueOrDefault();
+            model.CountryId = location.CountryId.GetValueOrDefault();
             model.CountryName = geoData.Item1;
-            model.StateId = (int)location.StateId.GetValueOrDefault();
+            model.StateId = location.StateId.GetValueOrDefault();
             model.StateName = geoData.Item2;
-            model.CityId = (int)location.CityId.GetValueOrDefault();
+            model.CityId = location.CityId.GetValueOrDefault();
             model.CityName = geoData.Item3;
             model.isPlantNameSystemGenerated = geoData.Item4;
             model.TimeZone = new Locations().GetDisplayTimeZoneName(location.Timezone);

@@ -41,7 +41,7 @@ namespace Torrador.Healthcare.Spark.Business
 						// This Monday minus seven days is last Monday, and adding six days gives
 						// the Sunday that ends that week.
 						var lastWeek = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7) - 7);
-						fromDate = (DateTime)lastWeek;
+						fromDate = lastWeek;
 						toDate = lastWeek.AddDays(6);
 					break;
 				case 5: // Current Month

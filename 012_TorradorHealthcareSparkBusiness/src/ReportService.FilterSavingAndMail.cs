@@ -389,7 +389,7 @@ namespace Torrador.Healthcare.Spark.Business
             report.SchedulingType = reportData.ScheduleType;
             // Frequency is kept only when scheduling is on, so a leftover value from the client is
             // not stored.
-            if (reportData.ScheduleType == (short)Scheduler.Yes)
+            if (reportData.ScheduleType == Scheduler.Yes)
             {
                 report.ScheduleFrequency = reportData.ScheduleFrequency;
             }

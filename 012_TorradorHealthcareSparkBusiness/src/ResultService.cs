@@ -199,7 +199,7 @@ namespace Torrador.Healthcare.Spark.Business
                         ResultDate = newResult.ResultDate,
                         UtcResultDate = TimeZoneInfo.ConvertTimeToUtc(newResult.ResultDate, timeZoneInfo),
                         IsMapped = newResult.IsMapped,
-                        IsRetest = (bool)newResult.IsRetest,
+                        IsRetest = newResult.IsRetest,
                         AdhocResultId = newResult.ResultId,
                         AdhocMeasurementId = (short)newResult.MeasurementId,
                         OriginalAdhocMeasurementId = originalMeasurementId,
@@ -209,7 +209,7 @@ namespace Torrador.Healthcare.Spark.Business
                         Status = 1,
                         TestMethodId = newResult.TestMethodId,
                         TestMethodName = newResult.TestMethodName,
-                        TestPointId = (int)(newResult.TestPointId),
+                        TestPointId = newResult.TestPointId,
                         TestPointName = newResult.TestPointName,
                         TestPointLocationId = newResult.TestPointId == 0
                             ? 0
@@ -235,7 +235,7 @@ namespace Torrador.Healthcare.Spark.Business
                         Is3MSwab = true,
                         TimeZoneName = timezoneName
                     };
-                    if (!newResult.ForMapping && (bool)newResult.IsRetest)
+                    if (!newResult.ForMapping && newResult.IsRetest)
                         resultManager.AddAdhocRetestResult(measure);
                     else if (newResult.ForMapping)
                         resultManager.AddTestPointMappingToAdhocResult(measure, thresholds);

@@ -247,7 +247,7 @@ namespace Torrador.Healthcare.Spark.Business
       newObject.TestType = resultManager.GetTestType(organizationId, newObject.TestMethodId);
       adhocTestPlanResult.AdhocTestPointResult.Add(newObject);
       ResultModelEntity planResult = resultManager.AddAdhocTestPlanResult(adhocTestPlanResult);
-      return new ResultModel() { messageDetails = new MessageDetail(), MeasurementId = (int) planResult.MeasurementId, ResultId = planResult.ResultId };
+      return new ResultModel() { messageDetails = new MessageDetail(), MeasurementId = planResult.MeasurementId, ResultId = planResult.ResultId };
     }
 
     private AdhocTestPlanResult CreateAdhocTestPlanResultInstance(TestResultModel testResultData, int organizationId)
@@ -358,7 +358,7 @@ namespace Torrador.Healthcare.Spark.Business
       ResultModelEntity planResult = resultManager.AddTestPlanResult(testPlanResult);
       ResultModel resultModel = new ResultModel();
       resultModel.messageDetails = new MessageDetail();
-      resultModel.MeasurementId = (int) planResult.MeasurementId;
+      resultModel.MeasurementId = planResult.MeasurementId;
       resultModel.ResultId = planResult.ResultId;
       resultManager.UpdateTestOrderIsFinalFlag(resultModel.ResultId);
       return resultModel;

@@ -1690,7 +1690,7 @@ namespace Torrador.Healthcare.Spark.Business
                     {
                         if (userObj.Status != Convert.ToInt32(Status.ACTIVE) || userObj.CurrentRole != (int)DefaultRoleTypes.CA)
                         {
-                            return (short)ErrorMessages.USER_DEACTIVATED_CLIENTADMIN;
+                            return ErrorMessages.USER_DEACTIVATED_CLIENTADMIN;
                         }
                     }
 
@@ -1791,17 +1791,17 @@ namespace Torrador.Healthcare.Spark.Business
 
                     if (users.Count == 0)
                     {
-                        responseMessage = (short)ErrorMessages.USER_DELETE_FAILED;
+                        responseMessage = ErrorMessages.USER_DELETE_FAILED;
                         return responseMessage;
                     }
 
                     if (usersData.Delete(users, editedBy))
                     {
-                        responseMessage = (short)ErrorMessages.USER_DELETED;
+                        responseMessage = ErrorMessages.USER_DELETED;
                     }
                     else
                     {
-                        responseMessage = (short)ErrorMessages.USER_DELETE_FAILED;
+                        responseMessage = ErrorMessages.USER_DELETE_FAILED;
                     }
                 }
             }
@@ -3333,11 +3333,11 @@ namespace Torrador.Healthcare.Spark.Business
                 isUpdate = userData.UpdateFlagAndStatusResetUserPassword(user.UserId);
                 if (this.SendEmail(user, 1, string.Empty))
                 {
-                    responseMessage = (short)ErrorMessages.USER_PASSWORD_RESET;
+                    responseMessage = ErrorMessages.USER_PASSWORD_RESET;
                 }
                 else
                 {
-                    responseMessage = (short)ErrorMessages.USER_PASSWORD_CANNOT_RESET;
+                    responseMessage = ErrorMessages.USER_PASSWORD_CANNOT_RESET;
                 }
             }
             catch (Exception exception)

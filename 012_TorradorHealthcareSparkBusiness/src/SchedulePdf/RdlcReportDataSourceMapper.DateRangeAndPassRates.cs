@@ -161,7 +161,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                     case "Week":
                         // Days until the next Sunday: Monday (1) gives 6 and Sunday (0) gives 0, so a
                         // Sunday start covers that one day, as its axis label reads.
-                        int endSatrtWeekdays = ((int)7 - (int)startDate.DayOfWeek) % 7;
+                        int endSatrtWeekdays = (7 - (int)startDate.DayOfWeek) % 7;
                         numberOfTests = 0;
                         // The last partial week is cut off at endDate, but startDate still jumps
                         // past it so the loop ends.

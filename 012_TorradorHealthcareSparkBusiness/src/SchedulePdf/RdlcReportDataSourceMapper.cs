@@ -526,7 +526,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                 var endDate = end;
                 List<string> months = new List<string>();
                 // Counts whole days, and any part of a day is dropped.
-                int getDateDifferenceDays = (int)(end - start).Days;
+                int getDateDifferenceDays = (end - start).Days;
                 if (dateOptionSelected == "3" || dateOptionSelected == "4")
                 {
                     endDate = new DateTime(endDate.Year, endDate.Month, DateTime.DaysInMonth(endDate.Year, endDate.Month));
