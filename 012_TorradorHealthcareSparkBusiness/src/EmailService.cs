@@ -36,7 +36,7 @@ namespace Torrador.Healthcare.Spark.Business
                 if (ConfigurationManager.AppSettings["EmailConfigPath"] != null)
                 {
                     ExeConfigurationFileMap configFile = new ExeConfigurationFileMap();
-                    string Path = ConfigurationManager.AppSettings["EmailConfigPath"].ToString();
+                    string Path = ConfigurationManager.AppSettings["EmailConfigPath"];
 
                     // The configured path is rebuilt one character at a time, with each character
                     // passed through CommonCleanPathString before it is appended.

@@ -549,7 +549,7 @@ namespace Torrador.Healthcare.Spark.Business
         {
             if (System.Configuration.ConfigurationManager.AppSettings["EmailConfigPath"] != null)
             {
-                string fileName = System.Configuration.ConfigurationManager.AppSettings["EmailConfigPath"].ToString();
+                string fileName = System.Configuration.ConfigurationManager.AppSettings["EmailConfigPath"];
                 if (!System.IO.File.Exists(fileName))
                     throw new Exception("Email configuration file not found.");
 
@@ -676,7 +676,7 @@ namespace Torrador.Healthcare.Spark.Business
                         }
                     }
                 }
-                doc.Save(System.Configuration.ConfigurationManager.AppSettings["EmailConfigPath"].ToString());
+                doc.Save(System.Configuration.ConfigurationManager.AppSettings["EmailConfigPath"]);
                 // Save Audit Data for this Organization
                 if (emailAuditDataTable.Select("FieldName = 'Email Notification'")[0]["OldValue"].ToString() == "No")
                 {

@@ -193,7 +193,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // false.
                 if (System.Configuration.ConfigurationManager.AppSettings["ReportDownloadPath"] != null)
                 {
-                    string reportFolder = System.Configuration.ConfigurationManager.AppSettings["ReportDownloadPath"].ToString();
+                    string reportFolder = System.Configuration.ConfigurationManager.AppSettings["ReportDownloadPath"];
                     string pdfFilePath = System.IO.Path.Combine(reportFolder, fileName);
                     string safeString = string.Empty;
                     // Every character of the combined path goes through CommonCleanPathString. The

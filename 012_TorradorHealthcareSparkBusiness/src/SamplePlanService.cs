@@ -182,7 +182,7 @@ namespace Torrador.Healthcare.Spark.Business
                 errorMessage = ExceptionManager.LogException(ex, workFlowData?.OrganizationName, "SamplePlanService.GetSamplePlanListForOrganization");
                 if (string.IsNullOrEmpty(errorMessage))
                 {
-                    errorMessage = ex.Message.ToString();
+                    errorMessage = ex.Message;
                 }
             }
 

@@ -136,7 +136,7 @@ namespace Torrador.Healthcare.Spark.Business
                 if (validateUser.Value.Split(new char[] { '|' }).Length > 1)
                 {
                     string[] userInfo = validateUser.Value.Split(new char[] { '|' });
-                    letterSentBy = userInfo[3].ToString();
+                    letterSentBy = userInfo[3];
                 }
                 isCredentialExists = true;
             }
