@@ -225,12 +225,12 @@ namespace Torrador.Healthcare.Spark.Business
                 if (locationNames.Count > 0)
                 {
                     string joinedLocationNames = string.Empty;
-                    foreach (string var in locationNames)
+                    foreach (string locationName in locationNames)
                     {
                         // This builds a comma list, "North,South," for two names, and TrimEnd then
                         // drops the trailing comma. TrimEnd removes every trailing comma, so a
                         // location name that itself ends in a comma loses it too.
-                        joinedLocationNames = joinedLocationNames + var + ",";
+                        joinedLocationNames = joinedLocationNames + locationName + ",";
                     }
 
                     joinedLocationNames = joinedLocationNames.TrimEnd(',');
@@ -360,9 +360,9 @@ namespace Torrador.Healthcare.Spark.Business
                 {
                     string joinedLocationNames = string.Empty;
 
-                    foreach (string var in locationNames)
+                    foreach (string locationName in locationNames)
                     {
-                        joinedLocationNames = joinedLocationNames + var + ",";
+                        joinedLocationNames = joinedLocationNames + locationName + ",";
                     }
 
                     joinedLocationNames = joinedLocationNames.TrimEnd(',');

@@ -21,8 +21,8 @@ namespace Torrador.Healthcare.Spark.Business
         /// <summary>
         /// The fill attributes.
         /// </summary>
-        /// <param name="x">
-        /// The x.
+        /// <param name="reportFilter">
+        /// The report filter.
         /// </param>
         /// <param name="dateFormat">
         /// The date format.
@@ -47,7 +47,7 @@ namespace Torrador.Healthcare.Spark.Business
         /// .
         /// </returns>
         internal List<KeyValuePair<string, string>> FillAttributes(
-            Entities.ReportFilterMaster x,
+            Entities.ReportFilterMaster reportFilter,
             string dateFormat,
             List<Entities.LocationMaster> locations,
             List<Entities.TestPlanMaster> samplePlans,
@@ -73,11 +73,11 @@ namespace Torrador.Healthcare.Spark.Business
 
             // The range is listed only when both ends are set. A filter with just one end gets no
             // date entry at all.
-            if (x.StartDate != null)
+            if (reportFilter.StartDate != null)
             {
-                if (x.EndDate != null)
+                if (reportFilter.EndDate != null)
                 {
-                    temp = x.StartDate.Value.ToString(dateFormat) + " - " + x.EndDate.Value.ToString(dateFormat);
+                    temp = reportFilter.StartDate.Value.ToString(dateFormat) + " - " + reportFilter.EndDate.Value.ToString(dateFormat);
                     attr.Add(new KeyValuePair<string, string>(Messages.FiterSave_DateRange, temp));
                 }
             }
@@ -85,9 +85,9 @@ namespace Torrador.Healthcare.Spark.Business
             // Only an empty string means every location. A null value fails at Split, and any item
             // that is not an integer, such as the empty item left by a trailing comma, makes
             // Convert.ToInt32 throw FormatException.
-            if (x.Locations != "")
+            if (reportFilter.Locations != "")
             {
-                var locationIds = x.Locations.Split(',').Select(y => Convert.ToInt32(y)).ToList();
+                var locationIds = reportFilter.Locations.Split(',').Select(y => Convert.ToInt32(y)).ToList();
                 // Names come out in the order of the locations list, not the saved ID order. IDs
                 // with no matching location are dropped without notice. Locations are joined with
                 // " | ", while the other lists use ", ".
@@ -99,9 +99,9 @@ namespace Torrador.Healthcare.Spark.Business
                 attr.Add(new KeyValuePair<string, string>(Messages.Locations_Mail_ID, Messages.FiterSave_All));
             }
 
-            if (x.SamplePlans != "")
+            if (reportFilter.SamplePlans != "")
             {
-                var samplePlanIds = x.SamplePlans.Split(',').Select(y => Convert.ToInt32(y)).ToList();
+                var samplePlanIds = reportFilter.SamplePlans.Split(',').Select(y => Convert.ToInt32(y)).ToList();
                 // GroupBy on the name with First keeps one entry per plan name in first-seen
                 // order. For example, plans 4 and 9 both named "Dairy" show as a single "Dairy".
                 temp = string.Join(", ", samplePlans.Where(y => samplePlanIds.Contains(y.TestPlanId)).GroupBy(y => y.TestPlanName, (key, group) => group.First()).Select(y => y.TestPlanName).ToArray());
@@ -115,9 +115,9 @@ namespace Torrador.Healthcare.Spark.Business
                 attr.Add(new KeyValuePair<string, string>(Messages.SamplePlans_Mail_ID, temp));
             }
 
-            if (x.TestTypes != "")
+            if (reportFilter.TestTypes != "")
             {
-                var testTypeIds = x.TestTypes.Split(',').Select(y => Convert.ToInt32(y)).ToList();
+                var testTypeIds = reportFilter.TestTypes.Split(',').Select(y => Convert.ToInt32(y)).ToList();
                 // TestMethodId is cast to int so it can be compared with the parsed IDs.
                 temp = string.Join(", ", testTypes.Where(y => testTypeIds.Contains((int)y.TestMethodId)).GroupBy(y => y.TestMethodName, (key, group) => group.First()).Select(y => y.TestMethodName).ToArray());
                 attr.Add(new KeyValuePair<string, string>(Messages.FiterSave_TestTypes, temp));

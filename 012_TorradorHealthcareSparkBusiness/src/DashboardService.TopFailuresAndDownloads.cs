@@ -376,15 +376,15 @@ namespace Torrador.Healthcare.Spark.Business
 
         private string SerializeDashboardFilter(DashboardFilter dashboardFilter)
         {
-            StringWriter sww = new StringWriter();
+            StringWriter stringWriter = new StringWriter();
             XmlTextWriter writer = null;
             // XmlSerializer writes the filter as XML, so only its public read/write members are
             // included.
-            XmlSerializer xsSubmit = new XmlSerializer(dashboardFilter.GetType());
-            writer = new XmlTextWriter(sww);
-            xsSubmit.Serialize(writer, dashboardFilter);
-            string jsonString = sww.ToString(); // Your xml
-            return jsonString;
+            XmlSerializer serializer = new XmlSerializer(dashboardFilter.GetType());
+            writer = new XmlTextWriter(stringWriter);
+            serializer.Serialize(writer, dashboardFilter);
+            string xml = stringWriter.ToString(); // Your xml
+            return xml;
         }
 
         public List<DownloadDataModel> GetDownloadData(MessageDetail messageDetails, string language, string timezoneName, int reportId)

@@ -55,27 +55,27 @@ namespace Torrador.Healthcare.Spark.Business
 
                     var testPoint = mappingModel.TestPointMapping.MappingEntry;
 
-                    var TP1 = testPoint.Where(l3 => l3.ColumnName.Contains("Location3")).FirstOrDefault();
+                    var location3Mapping = testPoint.Where(l3 => l3.ColumnName.Contains("Location3")).FirstOrDefault();
 
-                    var TP2 = testPoint.Where(l4 => l4.ColumnName.Contains("Location4")).FirstOrDefault();
+                    var location4Mapping = testPoint.Where(l4 => l4.ColumnName.Contains("Location4")).FirstOrDefault();
 
-                    var TP3 = testPoint.Where(l5 => l5.ColumnName.Contains("Location5")).FirstOrDefault();
+                    var location5Mapping = testPoint.Where(l5 => l5.ColumnName.Contains("Location5")).FirstOrDefault();
 
-                    mappingModel.TestPointMapping.MappingEntry.Remove(TP1);
-                    mappingModel.TestPointMapping.MappingEntry.Remove(TP2);
-                    mappingModel.TestPointMapping.MappingEntry.Remove(TP3);
+                    mappingModel.TestPointMapping.MappingEntry.Remove(location3Mapping);
+                    mappingModel.TestPointMapping.MappingEntry.Remove(location4Mapping);
+                    mappingModel.TestPointMapping.MappingEntry.Remove(location5Mapping);
 
         var testResult = mappingModel.TestResultMapping.MappingEntry;
 
-                    TP1 = testResult.Where(t => t.ColumnName.Contains("Location3")).FirstOrDefault();
+                    location3Mapping = testResult.Where(t => t.ColumnName.Contains("Location3")).FirstOrDefault();
 
-                    TP2 = testResult.Where(t => t.ColumnName.Contains("Location4")).FirstOrDefault();
+                    location4Mapping = testResult.Where(t => t.ColumnName.Contains("Location4")).FirstOrDefault();
 
-                    TP3 = testResult.Where(t => t.ColumnName.Contains("Location5")).FirstOrDefault();
+                    location5Mapping = testResult.Where(t => t.ColumnName.Contains("Location5")).FirstOrDefault();
 
-                    mappingModel.TestResultMapping.MappingEntry.Remove(TP1);
-                    mappingModel.TestResultMapping.MappingEntry.Remove(TP2);
-                    mappingModel.TestResultMapping.MappingEntry.Remove(TP3);
+                    mappingModel.TestResultMapping.MappingEntry.Remove(location3Mapping);
+                    mappingModel.TestResultMapping.MappingEntry.Remove(location4Mapping);
+                    mappingModel.TestResultMapping.MappingEntry.Remove(location5Mapping);
                 }
 
                 if (fileData.testPointData != null)

@@ -557,13 +557,13 @@ namespace Torrador.Healthcare.Spark.Business
             this.UserTimeZone = TimeZoneInfo.FindSystemTimeZoneById(timezoneName);
             this.resultTimezone = resultTimezone;
 
-            DataMigration data1 = new DataMigration();
+            DataMigration dataMigration = new DataMigration();
 
-            countryId = data1.GetcountryId(countryName);
+            countryId = dataMigration.GetcountryId(countryName);
             // countryId.Value throws InvalidOperationException when no country id was found. Like
             // the time zone lookup, this happens outside the try.
-            stateId = data1.GetStateId(stateName, countryId.Value);
-            cityId = data1.GetCityId(cityName, stateId, countryId.Value);
+            stateId = dataMigration.GetStateId(stateName, countryId.Value);
+            cityId = dataMigration.GetCityId(cityName, stateId, countryId.Value);
             try
             {
                 #region Workflow Validation

@@ -2710,7 +2710,7 @@ namespace Torrador.Healthcare.Spark.Business
         /// <returns>Returns true/false</returns>
         public bool CheckFacilityIsMiddleLevel(MessageDetail messageDetails, string language, int LocationId)
         {
-            Locations abc = new Locations();
+            Locations locations = new Locations();
             // Scan the code
             short statusCode = 0;
 
@@ -2753,7 +2753,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // To check the LocationId!=0
                 if (LocationId != 0)
                 {
-                    result = abc.CheckFacilityIsMiddleLevel(organizationId, LocationId);
+                    result = locations.CheckFacilityIsMiddleLevel(organizationId, LocationId);
                 }
             }
             catch (FaultException exception)

@@ -221,7 +221,7 @@ namespace Torrador.Healthcare.Spark.Business
 
         private GenericScheduleModel EntityToModel(ScheduleDefinitionMaster sdm)
         {
-            var sde = new Schedule();
+            var schedule = new Schedule();
             string pattern = string.Empty;
 
             // Frequency 2 loads the days of week, which also overwrites sdm.ScheduleDaysOfWeek.
@@ -230,7 +230,7 @@ namespace Torrador.Healthcare.Spark.Business
             // pattern empty.
             if (sdm.ScheduleFrequencyId == 2)
             {
-                sdm.ScheduleDaysOfWeek = sde.GetScheduleDaysOfWeek(sdm.ScheduleId);
+                sdm.ScheduleDaysOfWeek = schedule.GetScheduleDaysOfWeek(sdm.ScheduleId);
                 pattern = string.Format("{0},{1},{2},{3},{4},{5},{6}"
                                                                         , sdm.ScheduleDaysOfWeek.Sunday.HasValue ? sdm.ScheduleDaysOfWeek.Sunday.Value == true ? "1" : "0" : "0"
                                                                         , sdm.ScheduleDaysOfWeek.Monday.HasValue ? sdm.ScheduleDaysOfWeek.Monday.Value == true ? "1" : "0" : "0"
@@ -241,7 +241,7 @@ namespace Torrador.Healthcare.Spark.Business
                                                                         , sdm.ScheduleDaysOfWeek.Saturday.HasValue ? sdm.ScheduleDaysOfWeek.Saturday.Value == true ? "1" : "0" : "0");
             }
 
-            var edm = new GenericScheduleModel
+            var scheduleModel = new GenericScheduleModel
             {
                 ScheduleId = sdm.ScheduleId,
                 OrganizationId = sdm.OrganizationId,
@@ -266,7 +266,7 @@ namespace Torrador.Healthcare.Spark.Business
                 ScheduleWeeklyPattern = pattern
             };
 
-            return edm;
+            return scheduleModel;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Torrador.Healthcare.Spark.Business
             logManager.Log(Category.Timing, string.Format("SaveCsvFile starts for report id - {0}.", reportFilter.ReportFilterId));
             bool filecreated = false;
             Dashboard dashboard = new Dashboard();
-            Organization org1 = new Organization();
+            Organization organization = new Organization();
             string orgName = string.Empty;
             CollectiveDashboardFilter dashboardFilter = ExtractReportFilter(reportFilter,creatorTz,false);
             List<int> testTypeIds = FetchTotalTestTypes.GetTestTypeIdsForSamplePlanGrid(dashboardFilter.Filter.TestTypeArray, dashboardFilter.Filter.OrganizationId);
@@ -47,7 +47,7 @@ namespace Torrador.Healthcare.Spark.Business
             }
             if (dashboardFilter.Filter.TestTypeArray == null || dashboardFilter.Filter.TestTypeArray.Length == 0 || dashboardFilter.Filter.SelectdAllTestTypes)
             {
-                List<int> testTypeIds1 = new List<int>();
+                List<int> orderedTestTypeIds = new List<int>();
                 CustomParameter customParameter = new CustomParameter();
                 var allTestTypes = new List<OrganizationTestMethodMasterModel>();
                 allTestTypes = customParameter.GetAllTestTypes(reportFilter.OrganizationId,
@@ -61,7 +61,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // without regard to case. So when a name appears twice, the configured method's id
                 // wins. The listed names go first, in the order given, and all other methods
                 // follow.
-                foreach (var attri in
+                foreach (var testType in
                     allTestTypes
                         .Where(p => p.TestMethodSelected && p.TestMethodDeleted != true).Where(p => p.TestMethodName != null)
                             .GroupBy(p => p.TestMethodName, StringComparer.InvariantCultureIgnoreCase).Select(grp => grp.First()).Select(x => new KeyValuePair<int, string>((int)x.TestMethodId, x.TestMethodName)).ToList()
@@ -70,9 +70,9 @@ namespace Torrador.Healthcare.Spark.Business
                         .ThenByDescending(x => x.Value.ToUpper() == "AQF 100 (Water free ATP)".ToUpper()).ThenByDescending(x => x.Value.ToUpper() == "AQT 200 (Water total ATP)".ToUpper())
                         .ThenByDescending(x => x.Value.ToUpper() == "pH".ToUpper()).ThenByDescending(x => x.Value.ToUpper() == "Temperature".ToUpper()).ThenByDescending(x => x.Value.ToUpper() == "Allergens".ToUpper()))
                 {
-                    testTypeIds1.Add(attri.Key);
+                    orderedTestTypeIds.Add(testType.Key);
                 }
-                dashboardFilter.Filter.TestTypeArray = testTypeIds1.ToArray();
+                dashboardFilter.Filter.TestTypeArray = orderedTestTypeIds.ToArray();
                 reportFilter.TestTypes = string.Join<int>(",", dashboardFilter.Filter.TestTypeArray);
                 // Only a null sample plan list is filled in from the active plans. An empty list
                 // is left as it is.
@@ -92,7 +92,7 @@ namespace Torrador.Healthcare.Spark.Business
             
             try
             {
-                orgName = org1.GetOrganizationDetails(schedule.OrganizationId).OrganizationName;
+                orgName = organization.GetOrganizationDetails(schedule.OrganizationId).OrganizationName;
                 // Any NumberFormat other than 1 is treated as the US date format.
                 bool isDateFormatUS = org.NumberFormat != 1;
                 // With no testers set, only the schedule creator's results are used.

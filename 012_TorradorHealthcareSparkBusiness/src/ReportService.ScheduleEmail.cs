@@ -94,7 +94,7 @@ namespace Torrador.Healthcare.Spark.Business
                             {
                                 // The test types are rebuilt when none remain after the expansion
                                 // above, or when all were selected.
-                                List<int> TestD2zoneTest = new List<int>();
+                                List<int> testTypeIds = new List<int>();
                                 List<int> locationPlantIds = new List<int>();
                                 if (collectiveFilter.Filter.LocationPlantArray != null && collectiveFilter.Filter.LocationPlantArray.Length > 0)
                                 {
@@ -129,10 +129,10 @@ namespace Torrador.Healthcare.Spark.Business
 
                                 foreach (var testType in filteredAllTestTypes)
                                 {
-                                    TestD2zoneTest.Add(testType.Key);
+                                    testTypeIds.Add(testType.Key);
                                 }
 
-                                collectiveFilter.Filter.TestTypeArray = TestD2zoneTest.ToArray();
+                                collectiveFilter.Filter.TestTypeArray = testTypeIds.ToArray();
 
                                 // These values are written back so the dispatch and the e-mail see
                                 // the filled lists.

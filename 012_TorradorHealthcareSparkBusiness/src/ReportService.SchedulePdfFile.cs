@@ -58,7 +58,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // OrderByDescending on a bool puts matches first, so these seven types lead in the
                 // order written. LINQ ordering is stable, so all other types keep their union
                 // order, e.g. [pH, Foo, Visual inspection] becomes [Visual inspection, pH, Foo].
-                var manageCustomTestMethodMastermanageCustomTestMethodMaster = allTestTypes
+                var orderedTestTypes = allTestTypes
                     .Union(allResultTestTypes
                    .Select(x => new KeyValuePair<int, string>(x.Key, x.Value))
                    .ToList())
@@ -73,7 +73,7 @@ namespace Torrador.Healthcare.Spark.Business
                    .ThenByDescending(x => x.Value.ToUpper() == ("Temperature").ToUpper())
                    .ThenByDescending(x => x.Value.ToUpper() == ("Allergens").ToUpper());
 
-                foreach (var eachItem in manageCustomTestMethodMastermanageCustomTestMethodMaster)
+                foreach (var eachItem in orderedTestTypes)
                 {
                     testMethodIds.Add(eachItem.Key);
                 }
@@ -174,10 +174,10 @@ namespace Torrador.Healthcare.Spark.Business
             // sides.
             string pageHeight = "11.69in", pageWidth = "13.50in", leftMargin = "0.25in";
             devinfo = "<DeviceInfo><OutputFormat>PDF</OutputFormat>" + "<PageWidth>" + pageWidth + "</PageWidth>" + "<PageHeight>" + pageHeight + "</PageHeight>" + "<MarginTop>" + leftMargin + "</MarginTop>" + "<MarginLeft>" + leftMargin + "</MarginLeft>" + "<MarginRight>" + leftMargin + "</MarginRight>" + "<MarginBottom>" + leftMargin + "</MarginBottom></DeviceInfo>";
-            Warning[] w;
-            string[] s;
-            string mime, encod, nm;
-            byte[] renderByte = viewer.LocalReport.Render("pdf", devinfo, out mime, out encod, out nm, out s, out w);
+            Warning[] warnings;
+            string[] streamIds;
+            string mime, encod, extension;
+            byte[] renderByte = viewer.LocalReport.Render("pdf", devinfo, out mime, out encod, out extension, out streamIds, out warnings);
             return renderByte;
         }
 

@@ -40,9 +40,9 @@ namespace Torrador.Healthcare.Spark.Business
                 }
                 int organizationId = (int)source.OrganizationId;
                 facilityName = source.OrganizationName;
-                TestPoint obj2 = new TestPoint();
+                TestPoint testPointManager = new TestPoint();
                 // if more than one Testpoint is passed to the method then call the sample plan method 
-                return testpointIds.Count() > 1 ? obj2.CheckSamplePlanAssociation(organizationId, testpointIds, false) : obj2.CheckTestpointAssociation(organizationId, testpointIds[0], false, testPointGroupId, isToApplyChangesToAll);
+                return testpointIds.Count() > 1 ? testPointManager.CheckSamplePlanAssociation(organizationId, testpointIds, false) : testPointManager.CheckTestpointAssociation(organizationId, testpointIds[0], false, testPointGroupId, isToApplyChangesToAll);
             }
             catch (FaultException fexp)
             {
@@ -1575,9 +1575,9 @@ namespace Torrador.Healthcare.Spark.Business
                 }
 
                 facilityName = source.OrganizationName;
-                TestPoint obj2 = new TestPoint();
+                TestPoint testPointManager = new TestPoint();
 
-                return obj2.GetLocationDescription(Location);
+                return testPointManager.GetLocationDescription(Location);
 
             }
             catch (FaultException fexp)
@@ -1653,8 +1653,8 @@ namespace Torrador.Healthcare.Spark.Business
                 }
 
                 facilityName = source.OrganizationName;
-                TestPoint obj2 = new TestPoint();
-                obj2.DeleteTestPointLinkForSamplePlan((int)source.OrganizationId, testPointId, testPointVersion, testPointName, locationId);
+                TestPoint testPointManager = new TestPoint();
+                testPointManager.DeleteTestPointLinkForSamplePlan((int)source.OrganizationId, testPointId, testPointVersion, testPointName, locationId);
 
 
             }
@@ -1695,8 +1695,8 @@ namespace Torrador.Healthcare.Spark.Business
                 }
 
                 facilityName = source.OrganizationName;
-                TestPoint obj2 = new TestPoint();
-                obj2.MakeSamplePlanInactive((int)source.OrganizationId, testpointId, testPointVersion, locationId);
+                TestPoint testPointManager = new TestPoint();
+                testPointManager.MakeSamplePlanInactive((int)source.OrganizationId, testpointId, testPointVersion, locationId);
 
 
             }

@@ -26,8 +26,8 @@ namespace Torrador.Healthcare.Spark.Business
       ResultModel response = (ResultModel) null;
       try
       {
-        string str1 = ConfigurationManager.AppSettings[Constants.LogFileBasePathKey];
-        string str2 = ConfigurationManager.AppSettings[Constants.LogFileNameKey];
+        string logFileBasePath = ConfigurationManager.AppSettings[Constants.LogFileBasePathKey];
+        string logFileName = ConfigurationManager.AppSettings[Constants.LogFileNameKey];
         WorkFlowMaster workflowDetail = CommonHelper.GetWorkflowDetail(messageDetails.Source, ref statusCode);
         if (workflowDetail == null)
         {
@@ -35,17 +35,17 @@ namespace Torrador.Healthcare.Spark.Business
           throw new Exception(Resources.Messages.WorkflowIdNotFound);
         }
         logOrganizationName = workflowDetail.OrganizationName;
-        Logger logger = new Logger(str1, logOrganizationName, str2);
+        Logger logger = new Logger(logFileBasePath, logOrganizationName, logFileName);
         if (!string.IsNullOrEmpty(workflowDetail.DeviceModelNumber))
           this.isNG3Device = workflowDetail.DeviceModelNumber.ToUpper() == "NG3";
         logger.Log(Category.Debug, "Before retrieving the last sync time.");
         DateTime utcNow = DateTime.UtcNow;
         DateTime deviceSyncTime = this.GetDeviceSyncTime(testResultData, workflowDetail, utcNow);
         logger.Log(Category.Debug, "After retrieving the last sync time.");
-        short num = this.ValidateResultData(testResultData, workflowDetail.OrganizationId.Value, deviceSyncTime);
-        if ((int) num > 0)
+        short validationCode = this.ValidateResultData(testResultData, workflowDetail.OrganizationId.Value, deviceSyncTime);
+        if ((int) validationCode > 0)
         {
-          statusCode = num;
+          statusCode = validationCode;
           throw new Exception(Resources.Messages.IncorrectResultData);
         }
         logger.Log(Category.Debug, "After validation of result data.");
@@ -129,8 +129,8 @@ namespace Torrador.Healthcare.Spark.Business
         DateTime.TryParseExact(testResultData.ResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out result);
         if (this.isNG3Device)
           result = this.GetDateInUTC(result, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId).Item2;
-        int num1 = resultManager.CheckMeasurementExist(testResultData.ResultId, testResultData.TestPointId, result, testResultData.IsAdhoc);
-        if (num1 > 0)
+        int existingMeasurementId = resultManager.CheckMeasurementExist(testResultData.ResultId, testResultData.TestPointId, result, testResultData.IsAdhoc);
+        if (existingMeasurementId > 0)
         {
           logManager.Log(Category.Debug, "Duplicate measurement found.");
           ExceptionManager.LogException(new Exception("Duplicate measurement found for ResultId=" + (object) testResultData.ResultId + " and MeasurementId=" + (object) testResultData.MeasurementId), defaultLogOrganizationName, "TestResultService.AddTestResult");
@@ -140,7 +140,7 @@ namespace Torrador.Healthcare.Spark.Business
           messageDetails.StatusCode = (short) 622;
           messageDetails.ErrorMessage = string.Empty;
           resultModel.ResultId = testResultData.ResultId;
-          resultModel.MeasurementId = num1;
+          resultModel.MeasurementId = existingMeasurementId;
           resultModel.messageDetails = messageDetails;
         }
       }
@@ -150,17 +150,17 @@ namespace Torrador.Healthcare.Spark.Business
         DateTime.TryParseExact(testResultData.OpenedDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out result);
         if (this.isNG3Device)
           result = this.GetDateInUTC(result, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId).Item2;
-        long num1 = resultManager.CheckResultExist(organizationId, testResultData.TestPlanId, result, testResultData.IsAdhoc);
-        if (num1 > 0L)
+        long existingResultId = resultManager.CheckResultExist(organizationId, testResultData.TestPlanId, result, testResultData.IsAdhoc);
+        if (existingResultId > 0L)
         {
           logManager.Log(Category.Debug, "Duplicate measurement found.");
-          ExceptionManager.LogException(new Exception("Duplicate measurement found for existing ResultId=" + (object) num1 + " and MeasurementId=" + (object) testResultData.MeasurementId), defaultLogOrganizationName, "TestResultService.AddTestResult");
+          ExceptionManager.LogException(new Exception("Duplicate measurement found for existing ResultId=" + (object) existingResultId + " and MeasurementId=" + (object) testResultData.MeasurementId), defaultLogOrganizationName, "TestResultService.AddTestResult");
           messageDetails.Destination = messageDetails.Source;
           messageDetails.Source = "SPARK_WEBAPP";
           messageDetails.Type = "TestResultServiceResponse";
           messageDetails.StatusCode = (short) 622;
           messageDetails.ErrorMessage = string.Empty;
-          resultModel.ResultId = num1;
+          resultModel.ResultId = existingResultId;
           resultModel.MeasurementId = 1;
           resultModel.messageDetails = messageDetails;
         }
@@ -273,27 +273,27 @@ namespace Torrador.Healthcare.Spark.Business
     private AdhocTestPointResult CreateAdhocTestPointResultInstance(TestResultModel testResultData, string capaComments, int organizationId)
     {
       AdhocTestPointResult adhocTestPointResult = new AdhocTestPointResult();
-      DateTime result1;
-      DateTime.TryParseExact(testResultData.ResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out result1);
-      DateTime result2;
+      DateTime resultDate;
+      DateTime.TryParseExact(testResultData.ResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out resultDate);
+      DateTime utcResultDate;
       string timeZone = testResultData.TimeZoneName;
       if (this.isNG3Device)
       {
-        Tuple<string, DateTime> dateInUtc = this.GetDateInUTC(result1, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
+        Tuple<string, DateTime> dateInUtc = this.GetDateInUTC(resultDate, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
         timeZone = dateInUtc.Item1;
-        result2 = dateInUtc.Item2;
+        utcResultDate = dateInUtc.Item2;
       }
       else
       {
-        result2 = result1;
+        utcResultDate = resultDate;
         if (string.IsNullOrEmpty(testResultData.CapturedLMResultDate))
         {
-          Tuple<string, DateTime> localDateFromUtc = this.GetLocalDateFromUTC(result2, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
+          Tuple<string, DateTime> localDateFromUtc = this.GetLocalDateFromUTC(utcResultDate, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
           timeZone = localDateFromUtc.Item1;
-          result1 = localDateFromUtc.Item2;
+          resultDate = localDateFromUtc.Item2;
         }
         else
-          DateTime.TryParseExact(testResultData.CapturedLMResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out result1);
+          DateTime.TryParseExact(testResultData.CapturedLMResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out resultDate);
       }
       adhocTestPointResult.ATPFailThreshold = new decimal?(testResultData.FailThreshold);
       adhocTestPointResult.ATPPassThreshold = new decimal?(testResultData.PassThreshold);
@@ -304,8 +304,8 @@ namespace Torrador.Healthcare.Spark.Business
       adhocTestPointResult.IsRetest = testResultData.IsRetest;
       adhocTestPointResult.ThresholdType = new short?(testResultData.ThresholdType);
       adhocTestPointResult.Result = new short?(testResultData.Result);
-      adhocTestPointResult.ResultDate = new DateTime?(result1);
-      adhocTestPointResult.UtcResultDate = new DateTime?(result2);
+      adhocTestPointResult.ResultDate = new DateTime?(resultDate);
+      adhocTestPointResult.UtcResultDate = new DateTime?(utcResultDate);
       adhocTestPointResult.ResultTakenBy = new int?(testResultData.ResultTakenBy);
       adhocTestPointResult.ResultValue = testResultData.ResultValue;
       adhocTestPointResult.Status = (short) 1;
@@ -375,27 +375,27 @@ namespace Torrador.Healthcare.Spark.Business
 
     private TestPointResult CreateTestPointResultInstance(TestResultModel testResultData, string capaComments, int organizationId)
     {
-      DateTime result1;
-      DateTime.TryParseExact(testResultData.ResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out result1);
-      DateTime result2;
+      DateTime resultDate;
+      DateTime.TryParseExact(testResultData.ResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out resultDate);
+      DateTime utcResultDate;
       string timeZone = testResultData.TimeZoneName;
       if (this.isNG3Device)
       {
-        Tuple<string, DateTime> dateInUtc = this.GetDateInUTC(result1, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
+        Tuple<string, DateTime> dateInUtc = this.GetDateInUTC(resultDate, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
         timeZone = dateInUtc.Item1;
-        result2 = dateInUtc.Item2;
+        utcResultDate = dateInUtc.Item2;
       }
       else
       {
-        result2 = result1;
+        utcResultDate = resultDate;
         if (string.IsNullOrEmpty(testResultData.CapturedLMResultDate))
         {
-          Tuple<string, DateTime> localDateFromUtc = this.GetLocalDateFromUTC(result2, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
+          Tuple<string, DateTime> localDateFromUtc = this.GetLocalDateFromUTC(utcResultDate, organizationId, testResultData.SerialNo, testResultData.TestPointLocationId);
           timeZone = localDateFromUtc.Item1;
-          result1 = localDateFromUtc.Item2;
+          resultDate = localDateFromUtc.Item2;
         }
         else
-          DateTime.TryParseExact(testResultData.CapturedLMResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out result1);
+          DateTime.TryParseExact(testResultData.CapturedLMResultDate, "yyyy-MM-dd\\THH:mm:ss.fff\\Z", (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out resultDate);
       }
       TestPointResult testPointResult = new TestPointResult();
       testPointResult.ATPFailThreshold = new decimal?(testResultData.FailThreshold);
@@ -407,8 +407,8 @@ namespace Torrador.Healthcare.Spark.Business
       testPointResult.IsRetest = testResultData.IsRetest;
       testPointResult.ThresholdType = new short?(testResultData.ThresholdType);
       testPointResult.Result = new short?(testResultData.Result);
-      testPointResult.ResultDate = new DateTime?(result1);
-      testPointResult.UtcResultDate = new DateTime?(result2);
+      testPointResult.ResultDate = new DateTime?(resultDate);
+      testPointResult.UtcResultDate = new DateTime?(utcResultDate);
       testPointResult.ResultTakenBy = new int?(testResultData.ResultTakenBy);
       testPointResult.ResultValue = new double?(testResultData.ResultValue);
       testPointResult.Status = (short) 1;
@@ -434,33 +434,33 @@ namespace Torrador.Healthcare.Spark.Business
 
     private Tuple<string, DateTime> GetDateInUTC(DateTime date, int organizationId, string serialNo, int locationId)
     {
-      string str = new DeviceManager().GetLeveloneTimeZoneForLM(serialNo, organizationId);
-      if (string.IsNullOrEmpty(str))
-        str = new Torrador.Healthcare.Spark.Data.Locations().GetPlantTZForLocation(organizationId, locationId);
-      TimeZoneInfo systemTimeZoneById = TimeZoneInfo.FindSystemTimeZoneById(str);
+      string timeZoneId = new DeviceManager().GetLeveloneTimeZoneForLM(serialNo, organizationId);
+      if (string.IsNullOrEmpty(timeZoneId))
+        timeZoneId = new Torrador.Healthcare.Spark.Data.Locations().GetPlantTZForLocation(organizationId, locationId);
+      TimeZoneInfo systemTimeZoneById = TimeZoneInfo.FindSystemTimeZoneById(timeZoneId);
       DateTime dateTime = DateTime.SpecifyKind(date, DateTimeKind.Unspecified);
       DateTime utc = TimeZoneInfo.ConvertTimeToUtc(dateTime, systemTimeZoneById);
-      return new Tuple<string, DateTime>(str, utc);
+      return new Tuple<string, DateTime>(timeZoneId, utc);
     }
 
     private short ValidateResultData(TestResultModel testResultData, int organizationId, DateTime lastSyncTime)
     {
-      short num = 0;
+      short validationCode = 0;
       if (testResultData.IsAdhoc)
       {
         if (string.IsNullOrEmpty(testResultData.SerialNo))
-          num = (short) 619;
+          validationCode = (short) 619;
         else if (string.IsNullOrEmpty(testResultData.OpenedDate))
-          num = (short) 625;
+          validationCode = (short) 625;
         else if (string.IsNullOrEmpty(testResultData.TestPlanName))
-          num = (short) 626;
+          validationCode = (short) 626;
         else if (string.IsNullOrEmpty(testResultData.TestPointName))
-          num = (short) 627;
+          validationCode = (short) 627;
         else if (string.IsNullOrEmpty(testResultData.TestPointLocationName))
-          num = (short) 628;
+          validationCode = (short) 628;
         else if (testResultData.TestId <= 0)
         {
-          num = (short) 621;
+          validationCode = (short) 621;
         }
         else
         {
@@ -469,22 +469,22 @@ namespace Torrador.Healthcare.Spark.Business
         }
       }
       else if (testResultData.TestPlanId <= 0)
-        num = (short) 617;
+        validationCode = (short) 617;
       else if (string.IsNullOrEmpty(testResultData.SerialNo))
-        num = (short) 619;
+        validationCode = (short) 619;
       else if (testResultData.TestPointId <= 0)
-        num = (short) 620;
+        validationCode = (short) 620;
       else if (testResultData.TestId <= 0)
-        num = (short) 621;
+        validationCode = (short) 621;
       else if (string.IsNullOrEmpty(testResultData.OpenedDate))
-        num = (short) 625;
+        validationCode = (short) 625;
       else if (string.IsNullOrEmpty(testResultData.TestPlanName))
-        num = (short) 626;
+        validationCode = (short) 626;
       else if (string.IsNullOrEmpty(testResultData.TestPointName))
-        num = (short) 627;
+        validationCode = (short) 627;
       else if (string.IsNullOrEmpty(testResultData.TestPointLocationName))
-        num = (short) 628;
-      if ((int) num == 0)
+        validationCode = (short) 628;
+      if ((int) validationCode == 0)
       {
         ResultManager resultManager = new ResultManager();
         bool flag = true;
@@ -519,20 +519,20 @@ namespace Torrador.Healthcare.Spark.Business
           testResultData.TestMethodName = resultManager.GetDownloadedTestMethodName(organizationId, (int) testResultData.TestId, (int) testResultData.TestMethodVersion);
         }
         else
-          num = (short) 629;
+          validationCode = (short) 629;
       }
-      return num;
+      return validationCode;
     }
 
     private Tuple<string, DateTime> GetLocalDateFromUTC(DateTime date, int organizationId, string serialNo, int locationId)
     {
-      string str = new DeviceManager().GetLeveloneTimeZoneForLM(serialNo, organizationId);
-      if (string.IsNullOrEmpty(str))
-        str = new Torrador.Healthcare.Spark.Data.Locations().GetPlantTZForLocation(organizationId, locationId);
-      TimeZoneInfo systemTimeZoneById = TimeZoneInfo.FindSystemTimeZoneById(str);
+      string timeZoneId = new DeviceManager().GetLeveloneTimeZoneForLM(serialNo, organizationId);
+      if (string.IsNullOrEmpty(timeZoneId))
+        timeZoneId = new Torrador.Healthcare.Spark.Data.Locations().GetPlantTZForLocation(organizationId, locationId);
+      TimeZoneInfo systemTimeZoneById = TimeZoneInfo.FindSystemTimeZoneById(timeZoneId);
       DateTime dateTime = DateTime.SpecifyKind(date, DateTimeKind.Unspecified);
       DateTime local = TimeZoneInfo.ConvertTimeFromUtc(dateTime, systemTimeZoneById);
-      return new Tuple<string, DateTime>(str, local);
+      return new Tuple<string, DateTime>(timeZoneId, local);
     }
   }
 }

@@ -1420,8 +1420,8 @@ namespace Torrador.Healthcare.Spark.Business
         /// <returns>Email configured or not.</returns>
         public bool isEmailSettingConfigured()
         {
-            EmailService es1 = new EmailService();
-            EmailSettingModel emailSetting = es1.GetEmailSetting("PELDERIO", false);
+            EmailService emailService = new EmailService();
+            EmailSettingModel emailSetting = emailService.GetEmailSetting("PELDERIO", false);
             bool flag = true;
             if (!string.IsNullOrEmpty(emailSetting.IsEmailNotificationEnabled) && emailSetting.IsEmailNotificationEnabled == "1")
             {
@@ -1456,8 +1456,8 @@ namespace Torrador.Healthcare.Spark.Business
             string mailBody = string.Empty;
             string subject = string.Empty;
 
-            EmailService es1 = new EmailService();
-            EmailSettingModel emailSetting = es1.GetEmailSetting("PELDERIO", false);
+            EmailService emailService = new EmailService();
+            EmailSettingModel emailSetting = emailService.GetEmailSetting("PELDERIO", false);
             if (string.IsNullOrEmpty(emailSetting.FromEmail) || string.IsNullOrEmpty(emailSetting.PortNumber) || string.IsNullOrEmpty(emailSetting.SMTPServerName) || string.IsNullOrEmpty(user.Email))
             {
                 return false;
@@ -1584,7 +1584,7 @@ namespace Torrador.Healthcare.Spark.Business
 
             emailModel.MessageBody = mailBody;
 
-            if (es1.SendMail(emailModel))
+            if (emailService.SendMail(emailModel))
             {
                 sent = true;
             }
@@ -2339,8 +2339,8 @@ namespace Torrador.Healthcare.Spark.Business
                 authenticationMode = (AuthenticationMode)Enum.Parse(typeof(AuthenticationMode), ConfigurationManager.AppSettings[Constants.AuthenticationModeKey]);
             }
 
-            EmailService es1 = new EmailService();
-            EmailSettingModel emailSetting = es1.GetEmailSetting("PELDERIO", false);
+            EmailService emailService = new EmailService();
+            EmailSettingModel emailSetting = emailService.GetEmailSetting("PELDERIO", false);
             if (string.IsNullOrEmpty(emailSetting.FromEmail) || string.IsNullOrEmpty(emailSetting.PortNumber) || string.IsNullOrEmpty(emailSetting.SMTPServerName))
             {
                 return false;
@@ -2376,7 +2376,7 @@ namespace Torrador.Healthcare.Spark.Business
                 emailModel.Subject = subject;
                 emailModel.MessageBody = mailBody;
 
-                if (es1.SendMail(emailModel))
+                if (emailService.SendMail(emailModel))
                 {
                     sent = true;
                 }
@@ -2956,16 +2956,16 @@ namespace Torrador.Healthcare.Spark.Business
 
             if (model.Preferences != null)
             {
-                UserPreferencesMasterModel userPref1 = new UserPreferencesMasterModel();
-                userPref1.CreatedBy = model.Preferences.CreatedBy;
-                userPref1.CreatedDate = model.Preferences.CreatedDate;
-                userPref1.LastEditDate = model.Preferences.LastEditDate;
-                userPref1.LastEditedBy = model.Preferences.LastEditedBy;
-                userPref1.PreferredLocale = model.Preferences.PreferredLocale;
-                userPref1.SecretAnswer = model.Preferences.SecretAnswer;
-                userPref1.SecretQuestion = model.Preferences.SecretQuestion;
-                userPref1.UserId = model.Preferences.UserId;
-                returnUser.Preferences = userPref1;
+                UserPreferencesMasterModel userPref = new UserPreferencesMasterModel();
+                userPref.CreatedBy = model.Preferences.CreatedBy;
+                userPref.CreatedDate = model.Preferences.CreatedDate;
+                userPref.LastEditDate = model.Preferences.LastEditDate;
+                userPref.LastEditedBy = model.Preferences.LastEditedBy;
+                userPref.PreferredLocale = model.Preferences.PreferredLocale;
+                userPref.SecretAnswer = model.Preferences.SecretAnswer;
+                userPref.SecretQuestion = model.Preferences.SecretQuestion;
+                userPref.UserId = model.Preferences.UserId;
+                returnUser.Preferences = userPref;
             }
 
             returnUser = UserService.DeserilizeDashboardFilter(userData.GetDashboardFilter(model.UserId), returnUser);
