@@ -237,10 +237,10 @@ namespace Torrador.Healthcare.Spark.Business
             List<Model.TestPlanGridItem> RtestPlanData = null;
             // When ResultFilter is 1, any row qualifies and retest is passed as true. Otherwise at
             // least one row must match the mapped resultFilter, or testPlanData stays null.
-            if (dashboardView.Any(x => dashboardFilter.ResultFilter != 1 ? x.Result == resultFilter : true))
+            if (dashboardView.Any(x => dashboardFilter.ResultFilter != (int)ResultFilter.All ? x.Result == resultFilter : true))
             {
                 Dictionary<string, DateTime> dateRange = GetDateRange(dashboardFilter);
-                bool retest = dashboardFilter.ResultFilter == 1;
+                bool retest = dashboardFilter.ResultFilter == (int)ResultFilter.All;
                 // GetNextScheduledDate returns DateTime.MaxValue when there is no date, and that
                 // becomes null. Any other value is converted from UTC to the filter's time zone.
                 testPlanData = dashboardService.GetCustomDashboardSamplePlanView(dashboardFilter.OrganizationId,
@@ -260,13 +260,13 @@ namespace Torrador.Healthcare.Spark.Business
                      }).ToList();
             }
 
-            if (dashboardView.Any(x => dashboardFilter.ResultFilter != 1 ? x.Result == resultFilter : true))
+            if (dashboardView.Any(x => dashboardFilter.ResultFilter != (int)ResultFilter.All ? x.Result == resultFilter : true))
             {
                 // Rows of test plan 1 are left out of the planned grid and are grouped here by
                 // location instead, newest ResultDate first. The name comes from the row with the
                 // highest ResultId. A null location counts ad hoc test points for location 0.
                 // UnplannnedAtpCount counts rows whose Result is 0.
-                RtestPlanData = dashboardView.Where(x => x.TestPlanId == 1).Where(x => dashboardFilter.ResultFilter != 1 ? x.Result == resultFilter : true).GroupBy(x => x.LocationId).OrderByDescending(x => x.Max(y => y.ResultDate)).Select(x => new TestPlanGridItem()
+                RtestPlanData = dashboardView.Where(x => x.TestPlanId == 1).Where(x => dashboardFilter.ResultFilter != (int)ResultFilter.All ? x.Result == resultFilter : true).GroupBy(x => x.LocationId).OrderByDescending(x => x.Max(y => y.ResultDate)).Select(x => new TestPlanGridItem()
                 {
                     TestPlanId = x.FirstOrDefault().TestPlanId,
                     TestPlanName = x.FirstOrDefault(y => y.ResultId == x.Max(z => z.ResultId)).TestPlanName,

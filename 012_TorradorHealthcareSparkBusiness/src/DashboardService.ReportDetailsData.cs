@@ -200,7 +200,7 @@ namespace Torrador.Healthcare.Spark.Business
                     // ResultFilter 1 keeps every outcome. Any other value keeps only rows whose
                     // Result equals the mapped code. This runs after the additional filters.
                     IEnumerable<ReportDashBoardView> fetchAllResultCollection = dashboardViewCollection
-                        .Where(x => dashboardFilter.ResultFilter == 1 || x.Result == resultFilter);
+                        .Where(x => dashboardFilter.ResultFilter == (int)ResultFilter.All || x.Result == resultFilter);
 
                     List<IEnumerable<ReportDashBoardView>> retestGroupList = new List<IEnumerable<ReportDashBoardView>>();
                     long maxRetestOrder = dashboardViewCollection.Any() ? dashboardViewCollection.Max(x => x.ReTestOrder).Value : 0;

@@ -228,7 +228,7 @@ namespace Torrador.Healthcare.Spark.Business
             // The pattern is seven flags starting with Sunday, and a null day counts as "0".
             // Monday and Friday only gives "0,1,0,0,0,1,0". Every other frequency leaves the
             // pattern empty.
-            if (sdm.ScheduleFrequencyId == 2)
+            if (sdm.ScheduleFrequencyId == (int)ScheduleFrequenceType.FixedWeekly)
             {
                 sdm.ScheduleDaysOfWeek = schedule.GetScheduleDaysOfWeek(sdm.ScheduleId);
                 pattern = string.Format("{0},{1},{2},{3},{4},{5},{6}"

@@ -2022,14 +2022,14 @@ namespace Torrador.Healthcare.Spark.Business
                 // The daily times and interval are filled only for frequency 1, and only when both
                 // OccuranceCount and DailyInterval are present. Otherwise they keep their
                 // defaults.
-                if (schedulePlanModel.DailyInterval.HasValue && schedulePlanModel.ScheduleFrequencyId == 1)
+                if (schedulePlanModel.DailyInterval.HasValue && schedulePlanModel.ScheduleFrequencyId == (int)ScheduleFrequenceType.FixedTime)
                 {
                     scheduleModel.ScheduleDailyPatternTimes = Convert.ToInt32(schedulePlanModel.OccuranceCount);
                     scheduleModel.ScheduleDailyPatternDays = Convert.ToInt32(schedulePlanModel.DailyInterval);
                 }
             }
 
-            if (schedulePlanModel.ScheduleFrequencyId == 2)
+            if (schedulePlanModel.ScheduleFrequencyId == (int)ScheduleFrequenceType.FixedWeekly)
             {
                 if (schedulePlanModel.DailyInterval.HasValue)
                 {
