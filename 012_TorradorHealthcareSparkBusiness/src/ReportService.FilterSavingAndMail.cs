@@ -193,7 +193,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // false.
                 if (System.Configuration.ConfigurationManager.AppSettings["ReportDownloadPath"] != null)
                 {
-                    string reportFolder = System.Configuration.ConfigurationManager.AppSettings["ReportDownloadPath"].ToString();
+                    string reportFolder = System.Configuration.ConfigurationManager.AppSettings["ReportDownloadPath"];
                     string pdfFilePath = System.IO.Path.Combine(reportFolder, fileName);
                     string safeString = string.Empty;
                     // Every character of the combined path goes through CommonCleanPathString. The
@@ -389,7 +389,7 @@ namespace Torrador.Healthcare.Spark.Business
             report.SchedulingType = reportData.ScheduleType;
             // Frequency is kept only when scheduling is on, so a leftover value from the client is
             // not stored.
-            if (reportData.ScheduleType == (short)Scheduler.Yes)
+            if (reportData.ScheduleType == Scheduler.Yes)
             {
                 report.ScheduleFrequency = reportData.ScheduleFrequency;
             }
