@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Serves the business services (012) with fastcgi-mono-server4 behind nginx on 127.0.0.1:
 # http://127.0.0.1:$TORRADOR_SERVICES_PORT/<Service>.svc/<Operation> (POST, JSON), port 8081 by
-# default. Creates the SQLite database 012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db
+# default. Creates the SQLite database Torrador.Healthcare.Spark.Business/App_Data/spark.db
 # from db/ when it does not exist yet. Build before: dotnet build Torrador.sln.
 # Stop with scripts/stop-services.sh. Settings (environment):
 #   TORRADOR_SERVICES_PORT          nginx port (default 8081)
@@ -14,7 +14,7 @@
 #                                   schedules in that window (ReportScheduleStartTime, ReportScheduleEndTime)
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
-SITE="$ROOT/012_TorradorHealthcareSparkBusiness/src"
+SITE="$ROOT/Torrador.Healthcare.Spark.Business"
 RUN="${TORRADOR_SERVICES_RUN:-/tmp/torrador-services}"
 PORT="${TORRADOR_SERVICES_PORT:-8081}"
 FASTCGI_PORT="${TORRADOR_SERVICES_FASTCGI_PORT:-9081}"

@@ -5,7 +5,7 @@
 # Stop with scripts/stop-web.sh. Runtime files (nginx config, pids, logs) go to $TORRADOR_WEB_RUN.
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
-WEBROOT="$ROOT/007_TorradorHealthcareSparkWeb/src"
+WEBROOT="$ROOT/Torrador.Healthcare.Spark.Web"
 RUN="${TORRADOR_WEB_RUN:-/tmp/torrador-web}"
 PORT=8080
 FASTCGI_PORT=9080

@@ -236,7 +236,7 @@ namespace Scheduler.Tests
         /// </summary>
         private void RunTick(string archivalUrl)
         {
-            var config = XDocument.Load(Path.Combine(this.services.Root, "009_TORRADORHealthcareSparkWindowsSe/src/App.config"));
+            var config = XDocument.Load(Path.Combine(this.services.Root, "TORRADOR.Healthcare.Spark.WindowsServices/App.config"));
             foreach (var section in config.Descendants("Section"))
             {
                 string url = section.Attribute("Name").Value == "IDataArchivalService" && archivalUrl != null

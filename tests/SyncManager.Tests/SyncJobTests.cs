@@ -73,7 +73,7 @@ namespace SyncManager.Tests
             {
                 USB_Interface_global.IsLinuxApp = linux;
                 var offer = client.CheckSoftwareUpdate("1.0.0", "0.9.0", "1.0.0", "1.0.0");
-                Assert.Equal(File.ReadAllBytes(Path.Combine(this.services.Root, "012_TorradorHealthcareSparkBusiness/src", offer.ApplicationFileName)), client.DownloadFile(offer.ApplicationFileName));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(this.services.Root, "Torrador.Healthcare.Spark.Business", offer.ApplicationFileName)), client.DownloadFile(offer.ApplicationFileName));
                 return offer.ApplicationVersionNumber + " " + offer.ApplicationFileName;
             }).ToList();
             USB_Interface_global.IsLinuxApp = false;

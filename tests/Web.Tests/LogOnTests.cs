@@ -76,7 +76,7 @@ namespace Web.Tests
         public async Task SessionTimeIsTheOrganizationsMinutes()
         {
             using (var client = await ServicesFoundationTests.LogOn(this.site))
-            using (var db = new SQLiteConnection("Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db")).OpenAndReturn())
+            using (var db = new SQLiteConnection("Data Source=" + Path.Combine(this.site.Root, "Torrador.Healthcare.Spark.Business/App_Data/spark.db")).OpenAndReturn())
             {
                 var minutes = new SQLiteCommand("SELECT SessionTimeout FROM OrganizationConfiguration WHERE OrganizationId = 1", db).ExecuteScalar();
                 Assert.Contains("\"SessionTimeout\":" + minutes + "}", await ServicesFoundationTests.Post(client, "/Home/ResetSessionTime", "url=/Dashboard/Index"));

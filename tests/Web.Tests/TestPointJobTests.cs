@@ -240,7 +240,7 @@ namespace Web.Tests
         private List<string[]> Rows(string sql)
         {
             var rows = new List<string[]>();
-            using (var db = new SQLiteConnection("Data Source=" + Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/App_Data/spark.db")).OpenAndReturn())
+            using (var db = new SQLiteConnection("Data Source=" + Path.Combine(this.site.Root, "Torrador.Healthcare.Spark.Business/App_Data/spark.db")).OpenAndReturn())
             using (var reader = new SQLiteCommand(sql, db).ExecuteReader())
             {
                 while (reader.Read())

@@ -87,7 +87,7 @@ namespace Web.Tests
                 // A file that is no picture is refused; a picture is kept, and the configuration's
                 // save (the fields the logo page's script sets) stores it.
                 Assert.Contains("class=\"error\"", await (await client.PostAsync(upload, Logo(new byte[] { 1, 2, 3 }, "logo.txt"))).Content.ReadAsStringAsync());
-                Assert.Contains("UpdateLogo.value = 'true'", await (await client.PostAsync(upload, Logo(File.ReadAllBytes(Path.Combine(this.site.Root, "007_TorradorHealthcareSparkWeb/src/Images/3m_blank.png")), "logo.png"))).Content.ReadAsStringAsync());
+                Assert.Contains("UpdateLogo.value = 'true'", await (await client.PostAsync(upload, Logo(File.ReadAllBytes(Path.Combine(this.site.Root, "Torrador.Healthcare.Spark.Web/Images/3m_blank.png")), "logo.png"))).Content.ReadAsStringAsync());
                 var fields = Fields(html, "organizationConfiguration").Select(f => f.Key == "UpdateLogo" ? Field(f.Key, "true") : f.Key == "LogoFileName" ? Field(f.Key, "logo.png") : f);
                 await client.PostAsync("/Configuration/OrganizationConfiguration/SetOrganizationConfiguration", new FormUrlEncodedContent(fields));
 
@@ -140,7 +140,7 @@ namespace Web.Tests
         {
             var organization = ViewPagesTests.Row(this.site.Database, "SELECT CurrentStep, ConfigurationComplete, OrganizationName FROM OrganizationMaster WHERE OrganizationId = 1");
             var timeZone = ViewPagesTests.Row(this.site.Database, "SELECT TimezoneName FROM OrganizationConfiguration WHERE OrganizationId = 1");
-            var mailSettings = Path.Combine(this.site.Root, "012_TorradorHealthcareSparkBusiness/src/EmailConfig.config");
+            var mailSettings = Path.Combine(this.site.Root, "Torrador.Healthcare.Spark.Business/EmailConfig.config");
             var mail = File.ReadAllBytes(mailSettings);
             ViewPagesTests.Row(this.site.Database, "UPDATE OrganizationMaster SET CurrentStep = @p0, ConfigurationComplete = @p1 WHERE OrganizationId = 1", 1, 0);
             try
