@@ -31,9 +31,9 @@ namespace Torrador.Healthcare.Spark.Business
             // Only parameters with at least one version are kept. The last version in the
             // collection supplies the version number and name that import rows are matched
             // against.
-            List<al<int, int, short, string>> orgParametersSimplified = OrgCustomParameters
+            List<SimplifiedCustomParameter<int, int, short, string>> orgParametersSimplified = OrgCustomParameters
                         .Where(x => x.OrganizationCustomParameterVersions.Count > 0)
-                        .Select(x => new al<int, int, short, string>(
+                        .Select(x => new SimplifiedCustomParameter<int, int, short, string>(
                             x.OrganizationCategoryId,
                             x.ParameterId,
                             x.OrganizationCustomParameterVersions.LastOrDefault().ParameterVersion,
@@ -108,7 +108,7 @@ namespace Torrador.Healthcare.Spark.Business
                     // to the original result, never to the retest.
                     if (!string.IsNullOrEmpty(x.Parameter1))
                     {
-                        al<int, int, short, string> param1 = orgParametersSimplified.Where(y => y.name.ToLower() == x.Parameter1.ToLower()).FirstOrDefault();
+                        SimplifiedCustomParameter<int, int, short, string> param1 = orgParametersSimplified.Where(y => y.name.ToLower() == x.Parameter1.ToLower()).FirstOrDefault();
                         if (param1 != null)
                         {
                             parameterMapping.Add(new TestResultCustomParameterMapping()
@@ -123,7 +123,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                     if (!string.IsNullOrEmpty(x.Parameter2))
                     {
-                        al<int, int, short, string> param2 = orgParametersSimplified.Where(y => y.name.ToLower() == x.Parameter2.ToLower()).FirstOrDefault();
+                        SimplifiedCustomParameter<int, int, short, string> param2 = orgParametersSimplified.Where(y => y.name.ToLower() == x.Parameter2.ToLower()).FirstOrDefault();
                         if (param2 != null)
                         {
                             parameterMapping.Add(new TestResultCustomParameterMapping()
@@ -138,7 +138,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                     if (!string.IsNullOrEmpty(x.Parameter3))
                     {
-                        al<int, int, short, string> param3 = orgParametersSimplified.Where(y => y.name.ToLower() == x.Parameter3.ToLower()).FirstOrDefault();
+                        SimplifiedCustomParameter<int, int, short, string> param3 = orgParametersSimplified.Where(y => y.name.ToLower() == x.Parameter3.ToLower()).FirstOrDefault();
                         if (param3 != null)
                         {
                             parameterMapping.Add(new TestResultCustomParameterMapping()

@@ -589,7 +589,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
 
                 // Labels and pass rates are paired by position, so extra items on either side get
                 // no row. Example: labels [a, b, c] and rates [x, y] give (a, x) and (b, y).
-                var result = months.Zip(monthPassrate, (s, i) => new ar<string, string>(s, i)).ToList();
+                var result = months.Zip(monthPassrate, (s, i) => new MonthPassRate<string, string>(s, i)).ToList();
 
                 cDatatable = ToDataTable(result);
                 if (cDatatable.Rows.Count == 0)

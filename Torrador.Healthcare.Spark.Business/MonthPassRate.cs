@@ -3,12 +3,12 @@ namespace Torrador.Healthcare.Spark.Business
     /// <summary>
     /// A month of the first-pass trend with its pass rate: one row of the report's table.
     /// </summary>
-    public class ar<TMonthValue, TPassRate>
+    public class MonthPassRate<TMonthValue, TPassRate>
     {
         /// <summary>
         /// Initializes a new instance of the class.
         /// </summary>
-        public ar(TMonthValue monthValue, TPassRate passRate)
+        public MonthPassRate(TMonthValue monthValue, TPassRate passRate)
         {
             this.MonthValue = monthValue;
             this.PassRate = passRate;

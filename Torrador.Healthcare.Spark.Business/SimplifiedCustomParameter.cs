@@ -4,12 +4,12 @@ namespace Torrador.Healthcare.Spark.Business
     /// A custom parameter reduced to what the result import matches on: its category, id,
     /// current version and name.
     /// </summary>
-    public class al<TOrganizationCategoryId, TParameterId, TVersion, TName>
+    public class SimplifiedCustomParameter<TOrganizationCategoryId, TParameterId, TVersion, TName>
     {
         /// <summary>
         /// Initializes a new instance of the class.
         /// </summary>
-        public al(TOrganizationCategoryId organizationCategoryId, TParameterId parameterId, TVersion version, TName name)
+        public SimplifiedCustomParameter(TOrganizationCategoryId organizationCategoryId, TParameterId parameterId, TVersion version, TName name)
         {
             this.OrganizationCategoryId = organizationCategoryId;
             this.ParameterId = parameterId;
