@@ -448,7 +448,8 @@ namespace Torrador.Healthcare.Spark.Business
                     //Create new workflow id
                     workflowDetail = new WorkFlowMaster();
                     workflowDetail.WorkFlowId = workFlowId;
-                    workflowDetail.IsAuthenticated = true;
+                    // A user name or e-mail check gives no password, so it leaves the workflow unauthenticated.
+                    workflowDetail.IsAuthenticated = userInformation.RequestType != (int)UserLoginRequestType.UserNameOrEmail;
                     workflowDetail.LastUsedDate = DateTime.UtcNow;
                     workflowDetail.OrganizationName = organizationName;
                     workflowDetail.OrganizationId = organizationId;

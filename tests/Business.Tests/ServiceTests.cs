@@ -58,6 +58,10 @@ namespace Business.Tests
 
             // A request of no known type (none set) checks no credentials, so it is refused too.
             Assert.Throws<ProtocolException>(() => LogOn(AdministratorPassword, 0));
+
+            // A user name check (request type 3) takes no password, so its workflow may not call a service.
+            var nameChecked = new MessageDetail { Type = "EstablishConnection", Source = LogOn(string.Empty, 3).Destination, Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+            Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<ILocationService>().GetCountryName(nameChecked, "en-US", 1)));
         }
 
         [Fact]
