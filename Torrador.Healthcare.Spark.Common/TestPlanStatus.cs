@@ -7,10 +7,10 @@ namespace Torrador.Healthcare.Spark.Common
     /// </summary>
     public enum TestPlanStatus
     {
-        [Description("TestPlanStatus_Active")]
+        [Description("TestPlanStatus_Inactive")]
         Inactive = 0,
 
-        [Description("TestPlanStatus_Inactive")]
+        [Description("TestPlanStatus_Active")]
         Active = 1,
 
         [Description("TestPlanStatus_Deleted")]
