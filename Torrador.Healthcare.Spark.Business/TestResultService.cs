@@ -182,7 +182,7 @@ namespace Torrador.Healthcare.Spark.Business
           throw new Exception(Resources.Messages.WorkflowIdNotFound);
         }
         logOrganizationName = workflowDetail.OrganizationName;
-        new ResultManager().CompleteTestResultSynchronization(resultId, isAdhoc);
+        new ResultManager().CompleteTestResultSynchronization(resultId, workflowDetail.OrganizationId.Value, isAdhoc);
         messageDetails.Source = "SPARK_WEBAPP";
         messageDetails.Destination = workflowDetail.WorkFlowId.ToString();
         messageDetails.Type = messageDetails.Type + "Response";

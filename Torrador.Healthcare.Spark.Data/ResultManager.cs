@@ -552,25 +552,26 @@ namespace Torrador.Healthcare.Spark.Data
         /// Completes the test result synchronization.
         /// </summary>
         /// <param name="resultId">The result identifier.</param>
+        /// <param name="organizationId">The organization identifier.</param>
         /// <param name="isAdhoc">if set to <c>true</c> [is adhoc].</param>
-        public void CompleteTestResultSynchronization(long resultId, bool isAdhoc)
+        public void CompleteTestResultSynchronization(long resultId, int organizationId, bool isAdhoc)
         {
             using (var context = new DataModelContainer())
             {
                 if (isAdhoc)
                 {
-                    var adhocResult = context.AdhocTestPlanResult.Where(expression => expression.AdhocResultId == resultId).FirstOrDefault();
+                    var adhocResult = context.AdhocTestPlanResult.Where(expression => expression.AdhocResultId == resultId && expression.OrganizationId == organizationId).FirstOrDefault();
                     if (adhocResult != null)
                     {
-                        // Status 1 marks the result's sync as complete, and an unknown id changes
-                        // nothing.
+                        // Status 1 marks the result's sync as complete, and an unknown id, or one
+                        // of another organization, changes nothing.
                         adhocResult.Status = 1;
                         context.SaveChanges();
                     }
                 }
                 else
                 {
-                    var result = context.TestPlanResult.Where(expression => expression.ResultId == resultId).FirstOrDefault();
+                    var result = context.TestPlanResult.Where(expression => expression.ResultId == resultId && expression.OrganizationId == organizationId).FirstOrDefault();
                     if (result != null)
                     {
                         result.Status = 1;

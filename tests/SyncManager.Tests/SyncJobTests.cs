@@ -124,6 +124,20 @@ namespace SyncManager.Tests
             Assert.Equal(new[] { "Drain 85.0 150 300 1", "Drain 180.0 150 300 2", "Door 85.0 50 200 2", "Door 250.0 50 200 3" }, Rows("SELECT TestPointName || ' ' || ResultValue || ' ' || ATPPassThreshold || ' ' || ATPFailThreshold || ' ' || Result FROM TestPointResult WHERE TestMethodId = 1 ORDER BY UtcResultDate"));
         }
 
+        [Fact]
+        public void CompletingASyncLeavesAResultOfAnotherOrganizationUnmarked()
+        {
+            // A result of organization 2 not yet synchronized (status 0); the sync manager is
+            // signed in to organization 1 and completes the sync of that result's id.
+            SignInTests.FinishSetUp(this.services);
+            SignInTests.SignInAdministrator();
+            Sql("INSERT INTO TestPlanResult (OrganizationId, TestPlanId, TestPlanVersion, TestPlanName, LocationId, LocationVersion, Status, OpenedDate, OpenedBy) VALUES (2, 1, 1, 'Other', 1, 1, 0, '2024-01-01', 1)");
+            long resultId = long.Parse(Rows("SELECT CAST(MAX(ResultId) AS TEXT) FROM TestPlanResult WHERE OrganizationId = 2").Single());
+
+            Assert.Equal(200, new WebServiceClass(UserSession.GetInstance()).CompleteTestResultSynchronization(resultId, false).StatusCode);
+            Assert.Equal("0", Rows("SELECT CAST(Status AS TEXT) FROM TestPlanResult WHERE ResultId = " + resultId).Single());
+        }
+
         private void Sql(string sql, params object[] values)
         {
             using (var database = new SQLiteConnection("Data Source=" + this.services.DatabasePath))
