@@ -83,6 +83,10 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
             ReportParameter rptIsFailures = new ReportParameter("isFailures", isFail);
             ReportParameter rptIsTrend = new ReportParameter("isTrend", isTrendSection);
 
+            // Both tables are shared by every report, so each starts empty and keeps no rows of
+            // an earlier report when this one finds none or fails to load them.
+            trendsChartData = new DataTable();
+            firstTestDataCount = new DataTable();
             try
             {
                 List<TrendChartNewModel> Data = GetTrendDetailChart(ScheduleEntity.dataFilter);

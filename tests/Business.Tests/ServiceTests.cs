@@ -2,11 +2,14 @@ namespace Business.Tests
 {
     using Spark.Tests;
     using System;
+    using System.Data.SQLite;
     using System.IO;
+    using System.Linq;
     using System.Net;
     using System.Runtime.Serialization.Json;
     using System.ServiceModel;
     using System.Text;
+    using System.Text.RegularExpressions;
     using Torrador.Healthcare.Spark.Common;
     using Torrador.Healthcare.Spark.Model;
     using Torrador.Healthcare.Spark.Services.Interfaces;
@@ -23,8 +26,11 @@ namespace Business.Tests
         private const string AdministratorPassword = "Spark@123";
         private const string SeededPlantName = "Main Plant";
 
+        private readonly ServicesFixture services;
+
         public ServiceTests(ServicesFixture services)
         {
+            this.services = services;
         }
 
         [Fact]
@@ -85,6 +91,36 @@ namespace Business.Tests
             Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<ILocationService>().GetCountryName(message, "en-US", 1)));
         }
 
+        [Fact]
+        public void AScheduledPdfWithNoTrendDataListsNoneOfAnEarlierReportsTrend()
+        {
+            // An ATP result of yesterday, which the dashboard loads and the report PDFs' trend chart reads.
+            var session = LogOn(AdministratorPassword);
+            DateTime today = DateTime.UtcNow.Date;
+            Sql("INSERT INTO TestPlanResult (OrganizationId, TestPlanId, TestPlanVersion, TestPlanName, LocationId, LocationVersion, Status, OpenedDate, OpenedBy) VALUES (1, 1, 1, 'Trend plan', 1, 1, 1, @p0, 2)", today.AddDays(-1).AddHours(8));
+            Sql("INSERT INTO TestPointResult (ResultId, MeasurementId, TestPointId, TestPointVersion, TestPointName, TestPointLocationId, TestMethodId, TestMethodVersion, TestMethodName, TestType, IsRetest, IsAdhoc, Status, Result, ResultValue, ResultDate, Is3MSwab, TestOrder) SELECT MAX(ResultId), 1, 1, 1, 'Trend sink', 1, 1, 1, 'UXL 100 (Surface ATP)', 0, 0, 0, 1, 1, 123, @p0, 1, 1 FROM TestPlanResult", today.AddDays(-1).AddHours(8));
+            var message = new MessageDetail { Type = "EstablishConnection", Source = session.Destination, Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+            ServiceHelper.GetServiceChannel<IDashboardService>().GetDashboardData(new DashboardFilter { OrganizationId = 1, UserId = 2, StartDate = today.AddDays(-2), EndDate = today, TimeZoneName = "UTC" }, message, "en-US", (int)ReportType.MSSReport, false, false);
+
+            // Two saved reports, each scheduled daily as a PDF saved to its own folder: the first of
+            // the last three days, the second of three days in 2001, which have no result.
+            var folders = new[] { today.AddDays(-2), new DateTime(2001, 1, 1) }.Select((start, i) =>
+            {
+                string folder = Directory.CreateDirectory(Path.Combine(ServicesFixture.RunFolder, "trend-report-" + i)).FullName;
+                Array.ForEach(Directory.GetFiles(folder), File.Delete);
+                Sql("INSERT INTO ReportFilterMaster (OrganizationId, ReportFilterId, FilterName, ReportId, IsFavorite, TimePeriod, StartDate, EndDate, SamplePlans, ResultFilter, TestTypes, IncludeRetest, Locations, Parameters, AdditionalResultFilter, Testers, CreatedDate, CreatedBy, DateOptionSelected, ReportStatus) VALUES (1, @p0, @p1, 1, 0, 5, @p2, @p3, '1', 1, '1', 0, '1', '', '', '', @p3, 2, 11, 1)", 900 + i, "Trend" + i, start, start.AddDays(2));
+                Sql("INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleName, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions, ScheduleFormat, DeliveryOption, PdfSection, RecipientsId, ScheduleReportPath) VALUES (1, @p0, @p1, 2, 1, @p2, '00:00:00', 1, @p2, @p0, 0, @p2, 2, 0, '2', '1', '3', '2', @p3)", 900 + i, "Trend" + i, today, folder);
+                return folder;
+            }).ToList();
+            ServiceHelper.GetServiceChannel<IReportService>().ExecuteScheduler();
+
+            // The first lists its day with a result between the range's two ends; the second only
+            // the empty row a report with no trend data gets.
+            var pdfs = folders.Select(folder => PdfText(File.ReadAllBytes(Directory.GetFiles(folder, "*.pdf").Single()))).ToList();
+            Assert.Contains("dsTrendData \\(3 rows\\)", pdfs[0]);
+            Assert.Contains("dsTrendData \\(1 rows\\)", pdfs[1]);
+        }
+
         /// <summary>
         /// The error message of the fault a call answers: the client's own, or that of the MessageDetail in the response.
         /// </summary>
@@ -100,6 +136,37 @@ namespace Business.Tests
             using (var body = response.GetResponseStream())
             {
                 return ((MessageDetail)new DataContractJsonSerializer(typeof(MessageDetail)).ReadObject(body)).ErrorMessage;
+            }
+        }
+
+        /// <summary>
+        /// The text of a PDF: its content streams, inflated.
+        /// </summary>
+        private static string PdfText(byte[] pdf)
+        {
+            var latin1 = Encoding.GetEncoding(28591);
+            return string.Concat(Regex.Matches(latin1.GetString(pdf), "FlateDecode>>stream\r?\n(.*?)endstream", RegexOptions.Singleline).Cast<Match>().Select(stream =>
+            {
+                var bytes = latin1.GetBytes(stream.Groups[1].Value);
+                using (var inflated = new System.IO.Compression.DeflateStream(new MemoryStream(bytes, 2, bytes.Length - 2), System.IO.Compression.CompressionMode.Decompress))
+                {
+                    return new StreamReader(inflated, latin1).ReadToEnd();
+                }
+            }));
+        }
+
+        private void Sql(string sql, params object[] values)
+        {
+            using (var database = new SQLiteConnection("Data Source=" + this.services.DatabasePath))
+            using (var command = new SQLiteCommand(sql, database))
+            {
+                database.Open();
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("@p" + i, values[i] is DateTime ? ((DateTime)values[i]).ToString("yyyy-MM-dd HH:mm:ss") : values[i]);
+                }
+
+                command.ExecuteNonQuery();
             }
         }
 
