@@ -66,7 +66,7 @@ namespace Torrador.Healthcare.Spark.Data
                 // Get category locations mapping based on location
                 var categories = context.CustomParameterLocationMapping.Where(x => locationIds.Contains(x.LocationId) && x.OrganizationId == organizationId)
                     .Select(y => new CustomParameterViewModel { CategoryId = y.CategoryId, ParameterId = y.ParameterId, OrganizationId = y.OrganizationId, AssignedLocation = context.EntityLocationMapping.Where(ex => ex.EntityID == y.ParameterId && ex.EntityType == 3).Select(x => x.LocationId).ToList() }).ToList();
-                categories.ForEach(x => Common.Common.DeleteCategoryLocation(context));
+                categories.ForEach(x => Common.Common.DeleteCategoryLocation(context, x));
             }
         }
 

@@ -146,6 +146,25 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void DeletingAPlantsCleaningVariablesKeepsAnotherOrganizationsAtTheSameLocationId()
+        {
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                context.LocationMaster.Single(l => l.LocationId == 1).Status = (short)LocationStatus.Deleted;
+                context.CustomParameterLocationMapping.Add(new Torrador.Healthcare.Spark.Entities.CustomParameterLocationMapping { OrganizationId = 1, CategoryId = 3, ParameterId = 1, LocationId = 1 });
+                context.CustomParameterLocationMapping.Add(new Torrador.Healthcare.Spark.Entities.CustomParameterLocationMapping { OrganizationId = 2, CategoryId = 3, ParameterId = 1, LocationId = 1 });
+                context.SaveChanges();
+            }
+
+            new Locations().DeleteCleaningVariables(new List<int> { 1 }, 1, 2);
+
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                Assert.Equal(new[] { 2 }, context.CustomParameterLocationMapping.Select(m => m.OrganizationId).ToList());
+            }
+        }
+
+        [Fact]
         public void SavingAUsersPlantsKeepsHisPlantsOfAnotherOrganization()
         {
             using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
