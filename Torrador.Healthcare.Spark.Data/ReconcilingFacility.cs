@@ -872,7 +872,7 @@ namespace Torrador.Healthcare.Spark.Data
                         }
 
                         //// Delete the old test methods
-                        var allTestTypes = context.OrganizationTestMethodMaster.Where(x => !newlocationIds.Contains((int)x.LocationId)).ToList();
+                        var allTestTypes = context.OrganizationTestMethodMaster.Where(x => x.OrganizationId == organizationId && !newlocationIds.Contains((int)x.LocationId)).ToList();
                         foreach (var testType in allTestTypes)
                         {
                             testType.IsDeleted = true;

@@ -72,6 +72,24 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void UpgradingOneOrganizationLeavesAnotherOrganizationsTestTypes()
+        {
+            // Organization 2 numbers its plant and test type from 1 as organization 1.
+            using (var context = new DataModelContainer())
+            {
+                context.OrganizationTestMethodMaster.Add(new OrganizationTestMethodMaster { OrganizationId = 2, TestMethodId = 1, ApplicationId = 4, IsApplicable = true, IsDeleted = false, CreatedDate = DateTime.UtcNow, CreatedBy = 2, LocationId = 1 });
+                context.SaveChanges();
+            }
+
+            new ReconcilingFacility().UpgradeWithNewLocationData(1, 2, "Location", new List<ReconcilingFacilityViewModel> { new ReconcilingFacilityViewModel { LocationName = "Site A", Timezone = "UTC", ChildLocationIds = new List<int> { 1 } } });
+
+            using (var context = new DataModelContainer())
+            {
+                Assert.False(context.OrganizationTestMethodMaster.Single(t => t.OrganizationId == 2).IsDeleted);
+            }
+        }
+
+        [Fact]
         public void CountryAndItsTimeZonesAreFoundWithoutRegardToCase()
         {
             var timeZones = new ApplicationTimeZone();
