@@ -681,7 +681,7 @@ namespace Torrador.Healthcare.Spark.Data
                                 if (testResults != null && testResults.Count > 0)
                                 {
                                     var testMethodIds = testResults.Select(x => x.TestMethodId).ToList().Distinct().ToList();
-                                    UpdateTestPointTestResults(testMethodIds, testmethod.TestMethodId);
+                                    UpdateTestPointTestResults(orgnizationId, testMethodIds, testmethod.TestMethodId);
                                 }
                             }
                         }
@@ -701,17 +701,18 @@ namespace Torrador.Healthcare.Spark.Data
         /// <summary>
         /// Updates the new test type ids to tp results.
         /// </summary>
+        /// <param name="orgnizationId">The organization whose results are updated.</param>
         /// <param name="ttList">List of older test type ids.</param>
         /// <param name="testMethodId">New test type id.</param>
-        private void UpdateTestPointTestResults(List<short> ttList, short testMethodId)
+        private void UpdateTestPointTestResults(int orgnizationId, List<short> ttList, short testMethodId)
         {
             using (var context = new DataModelContainer())
             {
                 try
                 {
-                    // The filter is on method id only, so every result carrying one of these ids
-                    // is rewritten, whatever its location.
-                    var existingTpResults = context.TestPointResult.Where(x => ttList.Contains(x.TestMethodId)).ToList();
+                    // Test type ids run per organization, so only this organization's results are
+                    // taken; each carrying one of these ids is rewritten, whatever its location.
+                    var existingTpResults = context.TestPointResult.Where(x => x.TestPlanResult.OrganizationId == orgnizationId && ttList.Contains(x.TestMethodId)).ToList();
                     existingTpResults.ForEach(e => { e.TestMethodId = testMethodId; });
                     context.SaveChanges();
                 }
@@ -908,7 +909,7 @@ namespace Torrador.Healthcare.Spark.Data
 
                                 // Child sites drop their own preference rows; the facility keeps
                                 // the row created with it above.
-                                context.LocationPreference.RemoveRange(context.LocationPreference.Where(x => record.ChildLocationIds.Contains(x.LocationId)).ToList());
+                                context.LocationPreference.RemoveRange(context.LocationPreference.Where(x => x.OrganizationId == organizationId && record.ChildLocationIds.Contains(x.LocationId)).ToList());
                                 context.SaveChanges();
                             }
                         }

@@ -72,12 +72,18 @@ namespace Data.Tests
         }
 
         [Fact]
-        public void UpgradingOneOrganizationLeavesAnotherOrganizationsTestTypes()
+        public void UpgradingOneOrganizationLeavesAnotherOrganizationsTestTypesPreferencesAndResults()
         {
-            // Organization 2 numbers its plant and test type from 1 as organization 1.
+            // Organization 2 numbers its plant, test type and test point from 1, as organization 1
+            // does (Sink is its test point 1).
+            StoredProcedureTests.AddTestPoint("Sink");
             using (var context = new DataModelContainer())
             {
                 context.OrganizationTestMethodMaster.Add(new OrganizationTestMethodMaster { OrganizationId = 2, TestMethodId = 1, ApplicationId = 4, IsApplicable = true, IsDeleted = false, CreatedDate = DateTime.UtcNow, CreatedBy = 2, LocationId = 1 });
+                context.LocationPreference.Add(new LocationPreference { OrganizationId = 2, LocationId = 1, NumberFormat = 1, TemperatureUnit = 1, IsMilitaryTime = false });
+                var planResult = new TestPlanResult { OrganizationId = 2, TestPlanId = 1, TestPlanVersion = 1, LocationId = 1, LocationVersion = 1, Status = 1, OpenedDate = DateTime.UtcNow, OpenedBy = 2 };
+                planResult.TestPointResult.Add(new TestPointResult { MeasurementId = 1, TestPointId = 1, TestPointVersion = 1, TestPointLocationId = 1, TestMethodId = 1, TestMethodVersion = 1, Status = 1 });
+                context.TestPlanResult.Add(planResult);
                 context.SaveChanges();
             }
 
@@ -86,6 +92,8 @@ namespace Data.Tests
             using (var context = new DataModelContainer())
             {
                 Assert.False(context.OrganizationTestMethodMaster.Single(t => t.OrganizationId == 2).IsDeleted);
+                Assert.True(context.LocationPreference.Any(p => p.OrganizationId == 2 && p.LocationId == 1));
+                Assert.Equal(1, context.TestPointResult.Single().TestMethodId);
             }
         }
 
