@@ -759,15 +759,22 @@ namespace Torrador.Healthcare.Spark.Data
         /// </returns>
         private List<OrganizationTestMethodVersions> GetTestMethodVersions(int organizationId, DataModelContainer context)
         {
-            // The list has one entry per test method that has versions in the organisation, and
-            // only the organisation and method ids are filled.
+            // The list has one entry per test method that has versions in the organisation, with
+            // the threshold type and ranges of its current version.
             List<OrganizationTestMethodVersions> results = context.TestMethodVersions
                                                         .Where(
                                                             testmethodData =>
                                                             testmethodData.OrganizationId == organizationId)
                                             .GroupBy(testmethodData => testmethodData.TestMethodId)
                                             .Select(y =>
-                                                    new OrganizationTestMethodVersions { OrganizationId = organizationId, TestMethodId = y.Key }).ToList();
+                                                    new OrganizationTestMethodVersions
+                                                    {
+                                                        OrganizationId = organizationId,
+                                                        TestMethodId = y.Key,
+                                                        ThresholdType = y.OrderByDescending(v => v.IsCurrent).Select(v => v.ThresholdType).FirstOrDefault(),
+                                                        MinRange = y.OrderByDescending(v => v.IsCurrent).Select(v => v.MinRange).FirstOrDefault(),
+                                                        MaxRange = y.OrderByDescending(v => v.IsCurrent).Select(v => v.MaxRange).FirstOrDefault()
+                                                    }).ToList();
             return results;
         }
         /// <summary>
