@@ -60,6 +60,7 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 catch
                 {
+                    throw;
                 }
                 finally
                 {
@@ -112,6 +113,7 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 catch
                 {
+                    throw;
                 }
                 finally
                 {

@@ -165,6 +165,21 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void AnAdHocImportWhoseSecondBatchFailsSavesNothingAndThrows()
+        {
+            var import = Enumerable.Range(1, 31).Select(n => new Torrador.Healthcare.Spark.Entities.AdhocTestPlanResult { OrganizationId = 1, TestPlanName = "Unplanned Test", Status = 1 }).ToList();
+            // The 31st, in the second batch, holds two measurements numbered alike.
+            import[30].AdhocTestPointResult = new[] { 1, 1 }.Select(n => new Torrador.Healthcare.Spark.Entities.AdhocTestPointResult { AdhocMeasurementId = (short)n, TestPointLocationId = 1, TestMethodId = 1 }).ToList();
+
+            Assert.ThrowsAny<Exception>(() => new DataMigration().AddBulkAdHocTestPlanResult(import.Select(r => new KeyValuePair<Torrador.Healthcare.Spark.Entities.AdhocTestPlanResult, List<Torrador.Healthcare.Spark.Entities.TestResultCustomParameterMapping>>(r, new List<Torrador.Healthcare.Spark.Entities.TestResultCustomParameterMapping>())).ToList(), 1));
+
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                Assert.Empty(context.AdhocTestPlanResult);
+            }
+        }
+
+        [Fact]
         public void SavingAUsersPlantsKeepsHisPlantsOfAnotherOrganization()
         {
             using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
