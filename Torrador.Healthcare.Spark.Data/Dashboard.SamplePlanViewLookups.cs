@@ -113,8 +113,8 @@ namespace Torrador.Healthcare.Spark.Data
                 }
 
                 // Date bounds are inclusive, and a null bound leaves that side open. Only
-                // organization, plan and dates are filtered in the database; the location checks
-                // run in memory on the rows returned.
+                // organization, plan and dates are filtered in the database; the test type and
+                // location checks run in memory on the rows returned.
                 List<DashBoardView> dashboardRows = dataModel.DashBoardView.Where(
                     x => x.OrganizationId == organizationId
                     && (x.TestPlanId == samplePlanId)
@@ -122,7 +122,8 @@ namespace Torrador.Healthcare.Spark.Data
             .AsEnumerable()
       .Where(
            x =>
-            ((locations == null || locations.Length == 0
+            (testTypes == null || testTypes.Contains(x.TestMethodId))
+            && ((locations == null || locations.Length == 0
             || locations.Contains(x.LocationId ?? 0))) && ((locationPlantArray == null || locationPlantArray.Length == 0
             || x.LocationId == 0
             || locationPlantArray.Contains(x.LocationId ?? 0)))).ToList();

@@ -112,6 +112,19 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void ThePlansDashboardViewShowsOnlyTheTestTypesAskedFor()
+        {
+            int sink = AddTestPoint("Sink");
+            AddPlan(2, "Daily", sink);
+            AddResult(sink, 2, 500, TestResult.Fail);
+            Execute("UPDATE TestPointResult SET TestMethodId = 2 WHERE IsRetest = 1");
+
+            List<DashBoardView> rows = new Dashboard().GetDashboardViewForSamplePlan(1, Yesterday.AddHours(-1), DateTime.UtcNow, new[] { 2 }, 2, new[] { 1 }, null);
+
+            Assert.Equal(new short[] { 2 }, rows.Select(row => row.TestMethodId));
+        }
+
+        [Fact]
         public void ADueArchivalMovesItsPlansResultsToTheArchive()
         {
             int sink = AddTestPoint("Sink");
