@@ -146,6 +146,40 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void DeletingAPlantsCleaningVariablesKeepsAnotherOrganizationsAtTheSameLocationId()
+        {
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                context.LocationMaster.Single(l => l.LocationId == 1).Status = (short)LocationStatus.Deleted;
+                context.CustomParameterLocationMapping.Add(new Torrador.Healthcare.Spark.Entities.CustomParameterLocationMapping { OrganizationId = 1, CategoryId = 3, ParameterId = 1, LocationId = 1 });
+                context.CustomParameterLocationMapping.Add(new Torrador.Healthcare.Spark.Entities.CustomParameterLocationMapping { OrganizationId = 2, CategoryId = 3, ParameterId = 1, LocationId = 1 });
+                context.SaveChanges();
+            }
+
+            new Locations().DeleteCleaningVariables(new List<int> { 1 }, 1, 2);
+
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                Assert.Equal(new[] { 2 }, context.CustomParameterLocationMapping.Select(m => m.OrganizationId).ToList());
+            }
+        }
+
+        [Fact]
+        public void AnAdHocImportWhoseSecondBatchFailsSavesNothingAndThrows()
+        {
+            var import = Enumerable.Range(1, 31).Select(n => new Torrador.Healthcare.Spark.Entities.AdhocTestPlanResult { OrganizationId = 1, TestPlanName = "Unplanned Test", Status = 1 }).ToList();
+            // The 31st, in the second batch, holds two measurements numbered alike.
+            import[30].AdhocTestPointResult = new[] { 1, 1 }.Select(n => new Torrador.Healthcare.Spark.Entities.AdhocTestPointResult { AdhocMeasurementId = (short)n, TestPointLocationId = 1, TestMethodId = 1 }).ToList();
+
+            Assert.ThrowsAny<Exception>(() => new DataMigration().AddBulkAdHocTestPlanResult(import.Select(r => new KeyValuePair<Torrador.Healthcare.Spark.Entities.AdhocTestPlanResult, List<Torrador.Healthcare.Spark.Entities.TestResultCustomParameterMapping>>(r, new List<Torrador.Healthcare.Spark.Entities.TestResultCustomParameterMapping>())).ToList(), 1));
+
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                Assert.Empty(context.AdhocTestPlanResult);
+            }
+        }
+
+        [Fact]
         public void SavingAUsersPlantsKeepsHisPlantsOfAnotherOrganization()
         {
             using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
