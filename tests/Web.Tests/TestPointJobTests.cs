@@ -154,6 +154,22 @@ namespace Web.Tests
         }
 
         [Fact]
+        public Task NewlyCreatedTestPointsJoinThePicksOfThePlanAndTheSuggestionsFindThem()
+        {
+            return this.WithWizardDone(async client =>
+            {
+                await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=Basin&Description=Newly" + Row);
+                var point = this.Rows("SELECT TestPointId FROM TestPointMaster WHERE TestPointName = 'Basin'").Single()[0];
+                await client.GetStringAsync("/Masters/SamplePlan/Create");
+                await Post(client, "/Masters/SamplePlan/UpdateSelectedTestpointSession", "selectedIds=" + point);
+
+                // The points just made are added to those picked, and the search over the picks still answers.
+                Assert.Contains("\"ErrorMessage\":\"\"", await client.GetStringAsync("/Masters/SamplePlan/GetNewlyCreatedTestPoints"));
+                Assert.Contains("\"Suggestions\":[\"Basin\"]", await Post(client, "/Masters/SamplePlan/GetSelectTPSearchSuggestionInPlan", "SearchText=asi"));
+            });
+        }
+
+        [Fact]
         public Task BatchEditChangesTheTestTypesWithLimitsAndTheCleaningVariableOfTheChosenTestPoints()
         {
             return this.WithWizardDone(async client =>

@@ -277,21 +277,21 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
         {
             string errorMessageTestPlan = string.Empty;
             string successMessageTestPlan = string.Empty;
-            List<TestPointModel> testPointslist = new List<TestPointModel>();
+            List<TestPointTestPlanModel> testPointslist = new List<TestPointTestPlanModel>();
             try
             {
                 ITestPointService testPointServiceChannel = ServiceHelper.GetServiceChannel<ITestPointService>();
                 MessageDetail message = CommonFunctions.GetMessageDetailInstance(false);
                 CultureInfo culture = CultureInfo.CurrentCulture;
-                // The service items are projected field by field into TestPointModel, the type
-                // this action stores in the session.
-                testPointslist = (from item in testPointServiceChannel.GetNewlyCreatedTestPointDetails(message, culture.Name) select new TestPointModel { TestPointId = item.TestPointId, LocationName = item.LocationName, TestPointName = item.TestPointName, TestPointVersion = item.TestPointVersion, Description = item.Description, LocationId = item.LocationId, ChangeTestPointThreshold = item.ChangeTestPointThreshold, CreatedDate = item.CreatedDate, Status = item.Status, LocationStatus = item.LocationStatus, HierarchicalLocationName = item.HierarchicalLocationName, SamplePlanName = item.SamplePlanName }).ToList();
+                // The service items are projected field by field into TestPointTestPlanModel, the
+                // type every action of this controller keeps in this session entry.
+                testPointslist = (from item in testPointServiceChannel.GetNewlyCreatedTestPointDetails(message, culture.Name) select new TestPointTestPlanModel { TestPointId = item.TestPointId, TestPointName = item.TestPointName, TestPointDescription = item.Description, LocationId = item.LocationId, TestPointLocationId = item.LocationId, Status = item.Status, HierarchicalLocationName = item.HierarchicalLocationName, SamplePlanName = item.SamplePlanName, AssociatedTestTypeName = item.AssociatedTestTypeName }).ToList();
                 successMessageTestPlan = Resources.CreateSamplePlan_Success;
 
-                List<TestPointModel> sessionValue = new List<TestPointModel>();
+                List<TestPointTestPlanModel> sessionValue = new List<TestPointTestPlanModel>();
                 if (Session["SP_SelectedTestPointResult"] != null)
                 {
-                    sessionValue = (List<TestPointModel>)Session["SP_SelectedTestPointResult"];
+                    sessionValue = (List<TestPointTestPlanModel>)Session["SP_SelectedTestPointResult"];
                 }
 
                 // The newly created points come first, then the points already selected in the
