@@ -1750,8 +1750,9 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
                     hasDataAssociated = false;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                return Json(new { Error = CommonFunctions.LogException(e, "LocationController.CheckTestPointAssociation") }, JsonRequestBehavior.AllowGet);
             }
 
             return Json(new
