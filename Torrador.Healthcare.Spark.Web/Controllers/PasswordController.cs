@@ -436,11 +436,11 @@ namespace Torrador.Healthcare.Spark.Web.Controllers
 
                 returnState = serviceChannel.GetUserDetailsForForgotPasswordEmail(LoginName, localeInformation, organizationPath);
 
-                if (fromLoggedInUser && returnState == Constants.Success)
+                if (fromLoggedInUser && returnState == Constants.Success && this.Session["LoggedInUser"] != null)
                 {
                     LoginUserModel loginUserModel = new LoginUserModel();
                     loginUserModel.UserName = LoginName;
-                    loginUserModel.Password = EncryptionHelper.Decrypt(serviceChannel.GetPassword(Convert.ToInt32(this.Session["UserId"]), localeInformation));
+                    loginUserModel.Password = EncryptionHelper.Decrypt(serviceChannel.GetPassword(((UserModel)this.Session["LoggedInUser"]).UserId, localeInformation));
                     LogOnAfterPasswordReset(loginUserModel);
                 }
 

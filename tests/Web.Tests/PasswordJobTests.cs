@@ -77,6 +77,42 @@ namespace Web.Tests
             }
         }
 
+        [Fact]
+        public async Task ResetMailAskedAsTheLoggedInUserDoesNotLogOnAVisitorWhoOpenedTheResetLink()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "spark-mail-" + Guid.NewGuid().ToString("N"));
+            var sink = StartSink(this.site.Root, folder);
+            try
+            {
+                var email = await this.AddUser("visitor");
+                using (var client = this.site.NewClient())
+                {
+                    await Post(client, "/LogOn/LogOnUserNameOrEmail", "UserName=" + email);
+                    await Post(client, "/LogOn/LogOn", "UserName=" + email + "&Password=First@2024");
+                }
+
+                using (var client = this.site.NewClient())
+                {
+                    Assert.Contains("Updated Successfully", await Post(client, "/Password/ResetPasswordSendEmail", "LoginName=" + email));
+                    var mail = Directory.GetFiles(folder, "*.eml").Select(File.ReadAllText).Single(text => text.Contains("resetpassword"));
+                    await client.GetStringAsync(Regex.Match(mail, "href=\"([^\"]*password/resetpassword[^\"]*)\"").Groups[1].Value);
+
+                    // No one is logged on in this session, so the flag logs no one on.
+                    Assert.Contains("Updated Successfully", await Post(client, "/Password/ResetPasswordSendEmail", "LoginName=" + email + "&fromLoggedInUser=true"));
+                    var response = await client.GetAsync("/Masters/User/List");
+                    Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                    Assert.Contains("name=\"Password\"", await client.GetStringAsync(response.Headers.Location));
+                }
+            }
+            finally
+            {
+                if (!sink.HasExited)
+                {
+                    sink.Kill();
+                }
+            }
+        }
+
         private async Task<string> AddUser(string name)
         {
             var email = name + DateTime.Now.Ticks + "@spark.org";
