@@ -1,3 +1,7 @@
+// The test sets an environment variable; another test's thread reading the environment meanwhile
+// can crash the host, so this assembly's tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Common.Tests
 {
     using System;
