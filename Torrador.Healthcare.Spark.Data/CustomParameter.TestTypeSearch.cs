@@ -47,7 +47,7 @@ namespace Torrador.Healthcare.Spark.Data
                 }
                 if (testtypeFilter != null)
                 {
-                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => testtypeFilter.Contains(x.LocationId.ToString())).ToList();
+                    TypeOfTestMasterlist = TypeOfTestMasterlist.Where(x => testtypeFilter.Contains(x.TestMethodId.ToString())).ToList();
                 }
                 if (pageViewModel.LocationID != null)
                 {

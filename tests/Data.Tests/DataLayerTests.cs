@@ -146,6 +146,13 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void TheTestTypeSearchKeepsOnlyTheTestTypesOfTheFilter()
+        {
+            // Main Plant (1) holds the seven default test types, the ATP type 1 among them.
+            Assert.Equal(new[] { "UXL 100 (Surface ATP)" }, new CustomParameter().GetTestTypeSearchResults(1, new PageViewModel(), null, new[] { "1" }));
+        }
+
+        [Fact]
         public void DeletingAPlantsCleaningVariablesKeepsAnotherOrganizationsAtTheSameLocationId()
         {
             using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
