@@ -9,7 +9,8 @@ namespace Torrador.Healthcare.Spark.Data
     public partial class Results
     {
         /// <summary>
-        /// This is static, so every pass-rate call replaces the list for all readers.
+        /// No call sets this any more: the services are called concurrently, so each pass-rate or
+        /// count call reads its own rows of the view instead of sharing one static list.
         /// </summary>
         public static List<DashBoardView> DashboardResultView { get; set; }
 
@@ -56,8 +57,8 @@ namespace Torrador.Healthcare.Spark.Data
                 var locationid = testpoint.LocationId;
                 using (var ctx = new DataModelContainer())
                 {
-                    DashboardResultView = ctx.DashBoardView.Where(x => x.OrganizationId == orgId && x.ResultDate >= startDate && x.ResultDate < endDate && x.TestPointName == testpointname && x.TestMethodName == testTypeName).ToList();
-                    List<long?> testtypenameResultId = DashboardResultView.Where(x => x.MethodName == testTypeName).Select(x => x.ResultId).ToList();
+                    var dashboardResultView = ctx.DashBoardView.Where(x => x.OrganizationId == orgId && x.ResultDate >= startDate && x.ResultDate < endDate && x.TestPointName == testpointname && x.TestMethodName == testTypeName).ToList();
+                    List<long?> testtypenameResultId = dashboardResultView.Where(x => x.MethodName == testTypeName).Select(x => x.ResultId).ToList();
                     // Only results whose ResultId was picked from the view are counted, and a null
                     // IsRetest counts as not a retest.
                     var result = from testPointResult in ctx.TestPointResult

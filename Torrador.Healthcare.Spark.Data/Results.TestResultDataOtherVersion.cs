@@ -38,8 +38,8 @@ namespace Torrador.Healthcare.Spark.Data
                     TestPointMaster objdetails = objtestpoint.GetTestPointDetails(orgId, testpoint);
                     string tpName = objdetails.TestPointName;
                     int tpLocId = objdetails.LocationId;
-                    // Filter query using TestType and TestPointNam
-                    var resultList = DashboardResultView.Where(x => x.TestTypeName == testTypeName).Select(x => new { x.ResultId, x.MeasurementId, x.ThresholdType }).ToList();
+                    // Filter query using TestType and TestPointName, read from the view for this call
+                    var resultList = context.DashBoardView.Where(x => x.OrganizationId == orgId && x.ResultDate >= startDate && x.ResultDate < endDate && x.TestPointName == tpName && x.TestTypeName == testTypeName).Select(x => new { x.ResultId, x.MeasurementId, x.ThresholdType }).ToList();
                     var ResultId = resultList.Select(x => x.ResultId);
                     var measurementId = resultList.Select(x => x.MeasurementId);
                     var thresholdType = resultList.Select(x => x.ThresholdType);

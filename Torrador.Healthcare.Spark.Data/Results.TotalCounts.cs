@@ -40,9 +40,10 @@ namespace Torrador.Healthcare.Spark.Data
                     // point sharing this name are counted.
                     var tpName = testPoint.TestPointName;
                     var tpLocId = testPoint.LocationId;
-                    // The result ids for the test type are collected first and used as a list in
-                    // the query below; an empty list matches nothing and gives a count of 0.
-                    var testtypenameResultId = DashboardResultView.Where(x => x.TestTypeName == testtypeName).Select(x => x.ResultId).ToList();
+                    // The result ids of the test point's results of the test type in the dates are
+                    // read from the view, as the pass rate reads them, and used as a list in the
+                    // query below; an empty list matches nothing and gives a count of 0.
+                    var testtypenameResultId = entities.DashBoardView.Where(x => x.OrganizationId == orgId && x.ResultDate >= sDate && x.ResultDate < eDate && x.TestPointName == tpName && x.TestTypeName == testtypeName).Select(x => x.ResultId).ToList();
                     // Both date bounds are inclusive, and retests are excluded so only first
                     // attempts count.
                     var filteredResult = entities.TestPointResult.AsNoTracking().Join(entities.TestPointMaster.AsNoTracking(),
@@ -97,7 +98,7 @@ namespace Torrador.Healthcare.Spark.Data
                     var testPoint = testPointModel.GetTestPointDetails(orgId, locId);
                     var tpName = testPoint.TestPointName;
                     var tpLocId = testPoint.LocationId;
-                    var testtypenameResultId = DashboardResultView.Where(x => x.TestTypeName == testtypeName).Select(x => x.ResultId).ToList();
+                    var testtypenameResultId = entities.DashBoardView.Where(x => x.OrganizationId == orgId && x.ResultDate >= sDate && x.ResultDate < eDate && x.TestPointName == tpName && x.TestTypeName == testtypeName).Select(x => x.ResultId).ToList();
                     var filteredResult = entities.TestPointResult.AsNoTracking().Join(entities.TestPointMaster.AsNoTracking(),
                         testPointResult => testPointResult.TestPointId,
                         testpointmaster => testpointmaster.TestPointId, (testPointResult,

@@ -125,6 +125,22 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void ATestPointsCountsAreOfTheDatesAskedForWhateverPassRateWasAskedBefore()
+        {
+            int sink = AddTestPoint("Sink");
+            AddPlan(2, "Daily", sink);
+            AddResult(sink, 2, 120, TestResult.Pass);
+            var results = new Results();
+
+            // Another request asks for the pass rate of days without results.
+            Assert.Equal(0, results.GetPassRateForTestPointDetail(Yesterday.AddDays(-3), Yesterday.AddDays(-2), sink.ToString(), "ATP", 1));
+
+            Assert.Equal(1, results.GetTotalCount(Yesterday.Date, DateTime.UtcNow, sink.ToString(), "ATP", 1));
+            Assert.Equal(1, results.GetTotalPassCount(Yesterday.Date, DateTime.UtcNow, sink.ToString(), "ATP", 1));
+            Assert.Equal(100, results.GetPassRateForTestPointDetail(Yesterday.Date, DateTime.UtcNow, sink.ToString(), "ATP", 1));
+        }
+
+        [Fact]
         public void ADueArchivalMovesItsPlansResultsToTheArchive()
         {
             int sink = AddTestPoint("Sink");
