@@ -166,7 +166,8 @@ namespace Torrador.Healthcare.Spark.Data
         public List<UserListViewModel> GetNameList_v1(string searchText, int? organizationId = 0, int plantId = 0, string roleFilter = "0", int pageIndex = 1, int resultCount = Constants.Constants.SearchResultCount)
         {
             // Paging works as in GetNameList, but this overload always uses the started-editing
-            // procedure.
+            // procedure. The page's users are then kept only in the roles of roleFilter.
+            var roleFilterArray = roleFilter.ToRoleArrayListOfAll();
             var rowLimit = pageIndex * Constants.Constants.LookupPageSize;
             using (var context = new SparkEntities(DataHelper.GetEntityConnectionStringByNameForCurrentUser(organizationId ?? 0, "SparkEntities")))
             {
@@ -175,8 +176,10 @@ namespace Torrador.Healthcare.Spark.Data
                     UserId = aut.UserId,
                     FirstName = aut.FirstName,
                     LastName = aut.LastName,
-                    Name = aut.FirstName + " " + aut.LastName
+                    Name = aut.FirstName + " " + aut.LastName,
+                    RoleId = aut.RoleId
                 })
+                    .Where(x => roleFilterArray.Contains(x.RoleId))
                     .Distinct()
                     .ToList();
             }
@@ -232,7 +235,8 @@ namespace Torrador.Healthcare.Spark.Data
         {
             // A null selectedIds makes string.Join throw ArgumentNullException. Unlike
             // GetNameList, there is no fallback to the started-editing procedure for an empty
-            // selection.
+            // selection. The page's users are kept only in the roles of roleFilter.
+            var roleFilterArray = roleFilter.ToRoleArrayListOfAll();
             var rowLimit = pageIndex * Constants.Constants.LookupPageSize;
             using (var context = new SparkEntities(DataHelper.GetEntityConnectionStringByNameForCurrentUser(organizationId ?? 0, "SparkEntities")))
             {
@@ -241,8 +245,10 @@ namespace Torrador.Healthcare.Spark.Data
                     UserId = aut.UserId,
                     FirstName = aut.FirstName,
                     LastName = aut.LastName,
-                    Name = aut.FirstName + " " + aut.LastName
+                    Name = aut.FirstName + " " + aut.LastName,
+                    RoleId = aut.RoleId
                 })
+                    .Where(x => roleFilterArray.Contains(x.RoleId))
                     .Distinct()
                     .ToList();
             }
