@@ -45,7 +45,9 @@ namespace Torrador.Healthcare.Spark.Data
                     // query below; an empty list matches nothing and gives a count of 0.
                     var testtypenameResultId = entities.DashBoardView.Where(x => x.OrganizationId == orgId && x.ResultDate >= sDate && x.ResultDate < eDate && x.TestPointName == tpName && x.TestTypeName == testtypeName).Select(x => x.ResultId).ToList();
                     // Both date bounds are inclusive, and retests are excluded so only first
-                    // attempts count.
+                    // attempts count. Test point ids run per organization, so only this
+                    // organization's test points are joined, else a result would count once more
+                    // for another organization's test point of the same id and name.
                     var filteredResult = entities.TestPointResult.AsNoTracking().Join(entities.TestPointMaster.AsNoTracking(),
                         testPointResult => testPointResult.TestPointId,
                         testpointmaster => testpointmaster.TestPointId, (testPointResult,
@@ -55,7 +57,7 @@ namespace Torrador.Healthcare.Spark.Data
                             testpointmaster
                         })
                                     .Where(h => (h.testPointResult.ResultDate) >= (sDate) && (h.testPointResult.ResultDate) <= (eDate)
-                                    && h.testpointmaster.TestPointName.Equals(tpName) && testtypenameResultId.Contains(h.testPointResult.ResultId)
+                                    && h.testpointmaster.OrganizationId == orgId && h.testpointmaster.TestPointName.Equals(tpName) && testtypenameResultId.Contains(h.testPointResult.ResultId)
                                     && !h.testPointResult.IsRetest);
                     var results = filteredResult.Select(h => h.testPointResult.Result).ToList();
                     count = results.Count();
@@ -108,7 +110,7 @@ namespace Torrador.Healthcare.Spark.Data
                             testpointmaster
                         })
                         .Where(h => (h.testPointResult.ResultDate) >= (sDate) && (h.testPointResult.ResultDate) <= (eDate)
-                        && h.testpointmaster.TestPointName.Equals(tpName) && testtypenameResultId.Contains(h.testPointResult.ResultId)
+                        && h.testpointmaster.OrganizationId == orgId && h.testpointmaster.TestPointName.Equals(tpName) && testtypenameResultId.Contains(h.testPointResult.ResultId)
                         && !h.testPointResult.IsRetest);
                     var results = filteredResult.Select(h => h.testPointResult.Result).ToList();
                     // This uses the same filter as GetTotalCount, so the result is never above

@@ -141,6 +141,20 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void ATestPointsCountsLeaveOutAnotherOrganizationsTestPointOfTheSameIdAndName()
+        {
+            int sink = AddTestPoint("Sink");
+            AddPlan(2, "Daily", sink);
+            AddResult(sink, 2, 120, TestResult.Pass);
+            // Organization 2 numbers its test points from 1 too, and names its first one Sink.
+            Execute("INSERT INTO TestPointMaster (OrganizationId, TestPointId, TestPointVersion, TestPointName, LocationId, Status, IsCurrent, TestPointGroupId, CreatedBy, CreatedDate) VALUES (2, " + sink + ", 1, 'Sink', 1, 1, 1, 1, 2, '2024-01-01 00:00:00')");
+            var results = new Results();
+
+            Assert.Equal(1, results.GetTotalCount(Yesterday.Date, DateTime.UtcNow, sink.ToString(), "ATP", 1));
+            Assert.Equal(1, results.GetTotalPassCount(Yesterday.Date, DateTime.UtcNow, sink.ToString(), "ATP", 1));
+        }
+
+        [Fact]
         public void ADueArchivalMovesItsPlansResultsToTheArchive()
         {
             int sink = AddTestPoint("Sink");
