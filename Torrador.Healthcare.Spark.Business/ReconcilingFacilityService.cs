@@ -103,7 +103,7 @@ namespace Torrador.Healthcare.Spark.Business
                 param.Add("Locale", language);
                 param.Add("OrganizationName", orgName);
                 organizationId = workflow.OrganizationId.Value;
-                return Spark.Data.ReconcilingFacility.isHavingMultiLocationSamplePlan();
+                return Spark.Data.ReconcilingFacility.isHavingMultiLocationSamplePlan(organizationId);
             }
             catch (FaultException ex)
             {

@@ -47,14 +47,13 @@ namespace Torrador.Healthcare.Spark.Data
             return locationDetails;
         }
 
-        public static bool isHavingMultiLocationSamplePlan()
+        public static bool isHavingMultiLocationSamplePlan(int organizationId)
         {
             using (var context = new DataModelContainer())
             {
-                // No filter is applied, so the flag is read from the first organization row
-                // returned. An empty table gives null here, and the property access throws
-                // NullReferenceException.
-                return context.OrganizationMaster.FirstOrDefault().IsHavingMultiLocationSamplePlan;
+                // The flag is read from the caller's organization. An unknown organization gives
+                // null here, and the property access throws NullReferenceException.
+                return context.OrganizationMaster.FirstOrDefault(o => o.OrganizationId == organizationId).IsHavingMultiLocationSamplePlan;
             }
         }
 

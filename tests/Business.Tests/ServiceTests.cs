@@ -83,6 +83,17 @@ namespace Business.Tests
         }
 
         [Fact]
+        public void TheMultiLocationPlanFlagIsThatOfTheCallersOrganization()
+        {
+            // A second organization has plans over several locations, the seeded one none; the session stands for its user.
+            var message = new MessageDetail { Type = "EstablishConnection", Source = LogOn(AdministratorPassword).Destination, Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+            Sql("INSERT OR IGNORE INTO OrganizationMaster (OrganizationId, OrganizationName, IsHavingMultiLocationSamplePlan, Status, CreatedDate) VALUES (2, 'Second', 1, 1, @p0)", DateTime.UtcNow);
+            Sql("UPDATE WorkFlowMaster SET OrganizationId = 2, OrganizationName = 'Second' WHERE OrganizationId = 1");
+
+            Assert.True(ServiceHelper.GetServiceChannel<IReconcilingFacilityService>().isHavingMultiLocationSamplePlan(message, "en-US"));
+        }
+
+        [Fact]
         public void TestTypeIdsOfAnUnknownWorkflowAreAFault()
         {
             // The variables page reads the ids with a workflow the services no longer know (an ended session).
