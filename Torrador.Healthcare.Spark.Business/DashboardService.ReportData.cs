@@ -78,11 +78,13 @@ namespace Torrador.Healthcare.Spark.Business
                 if (resultSet.TestPlanTrend != null)
                 {
                     // Plan 1 rows are split per location and appended to the same TestPlanTrend
-                    // list, so one list serves both plans and locations.
+                    // list, so one list serves both plans and locations. Each location's entry
+                    // takes the negated LocationId (0 when there is none) as its plan id, as its
+                    // report rows do below.
                     var listTestPlanByLocationModel = DashBoard.Where(x => x.TestPlanId == 1).GroupBy(x => x.LocationId)
                         .Select(y => new TestPlanTrendModel
                         {
-                            TestPlanId = y.FirstOrDefault().TestPlanId,
+                            TestPlanId = y.Key == null ? 0 : -y.Key.Value,
                             TestPlanName = y.FirstOrDefault().TestPlanName,
                             PassPercentage =
                                 y.Count(z => z.Result == Convert.ToInt32(R12Status.Pass)) / (double)y.Count() * 100,
@@ -106,7 +108,7 @@ namespace Torrador.Healthcare.Spark.Business
                     var listTestPlanByLocationModel = DashBoard.Where(x => x.TestPlanId == 1).GroupBy(x => x.LocationId)
                         .Select(y => new TestPlanTrendModel
                         {
-                            TestPlanId = y.FirstOrDefault().TestPlanId,
+                            TestPlanId = y.Key == null ? 0 : -y.Key.Value,
                             TestPlanName = y.FirstOrDefault().TestPlanName,
                             PassPercentage =
                                 y.Count(z => z.Result == Convert.ToInt32(R12Status.Pass)) / (double)y.Count() * 100,
@@ -183,7 +185,7 @@ namespace Torrador.Healthcare.Spark.Business
                 // otherwise uses FailThreshold itself. With FailThreshold 100, a reading of 250
                 // stays 250, while 450 or a null reading becomes 100.
                 var sparkReportWithNoStatusDefinition = 3;
-                var resultTrendByTestplan = resultSet.TestPlanTrend.FirstOrDefault(x => x.TestPlanId == d.TestPlanId);
+                var resultTrendByTestplan = resultSet.TestPlanTrend.FirstOrDefault(x => x.TestPlanId == (d.TestPlanId == 1 ? (d.LocationId == null ? 0 : -d.LocationId.Value) : d.TestPlanId));
                 // Only points with at least one fail have an entry. When there is none, the null
                 // TrendValue converts to 0.
                 var resultFailTrendByTestpoint = trendPerFailedTestPoint.FirstOrDefault(z => z.TestPointUniqueId.Equals(d.TestPointUniqueId, StringComparison.InvariantCultureIgnoreCase) && z.TestMethodType == d.TestMethodId && z.TestPlanId == d.TestPlanId);

@@ -125,6 +125,26 @@ namespace Business.Tests
             Assert.Contains("dsTrendData \\(1 rows\\)", pdfs[1]);
         }
 
+        [Fact]
+        public void TheReportsAdHocRowsTakeTheTrendOfTheirOwnLocation()
+        {
+            // Ad hoc (plan 1) results over two days at two plants, one a result, of test method 0 (the
+            // one the report's trend reads): getting worse at plant 281, better at plant 282.
+            var outcomes = new[] { "PPPPFPFFFF", "FFFFPFPPPP" };
+            for (int i = 0; i < 20; i++)
+            {
+                Result(92800 + i, 281 + i / 10, 1, "Wall", 0, false, outcomes[i / 10][i % 10] == 'P' ? 1 : 3, 10, new DateTime(2005, 5, 9).AddHours(5 * (i % 10)));
+            }
+
+            var filter = new DashboardFilter { OrganizationId = 1, UserId = 2, TimePeriod = 5, StartDate = new DateTime(2005, 5, 9), EndDate = new DateTime(2005, 5, 10), TimeZoneName = "UTC", SamplePlanArray = new[] { 1 } };
+            string pdf = PdfCells(ServiceHelper.GetServiceChannel<IDashboardService>().GetReportData(filter, new AdditionalDashboardFilter { LocationId = new[] { 281, 282 } }, (short)ReportType.Summary, "en-US"));
+
+            // Each row's plan (the plant's negated id) and its plan trend, eleven columns after its
+            // tester: worsening (2) at 281, improving (1) at 282.
+            var trends = Regex.Matches(pdf, @"\|-(28\d)\|.*?\|Ann\|(?:\d+\|){10}(\d)\|").Cast<Match>().Select(m => m.Groups[1].Value + ":" + m.Groups[2].Value);
+            Assert.Equal(new[] { "281:2", "282:1" }, trends.Distinct().OrderBy(x => x));
+        }
+
         /// <summary>
         /// The error message of the fault a call answers: the client's own, or that of the MessageDetail in the response.
         /// </summary>
@@ -157,6 +177,27 @@ namespace Business.Tests
                     return new StreamReader(inflated, latin1).ReadToEnd();
                 }
             }));
+        }
+
+        /// <summary>
+        /// The strings a PDF shows, in order, each followed by "|": its table cells, cut where they wrap.
+        /// </summary>
+        private static string PdfCells(byte[] pdf)
+        {
+            return "|" + string.Concat(Regex.Matches(PdfText(pdf), @"\(((?:\\.|[^\\)])*)\)Tj").Cast<Match>().Select(cell => Regex.Replace(cell.Groups[1].Value, @"\\(.)", "$1") + "|"));
+        }
+
+        /// <summary>
+        /// A measurement by Ann at a plant (made when missing) of a result (made with the first),
+        /// numbered in its result, as is its test point at the plant.
+        /// </summary>
+        private void Result(int resultId, int plant, int plan, string point, int method, bool retest, int result, double value, DateTime date)
+        {
+            Sql("INSERT OR IGNORE INTO LocationMaster (OrganizationId, LocationId, LocationVersion, LocationName, Description, Level, ParentLocationId, Status, IsCurrent, CountryId, StateId, CityId, Timezone, CreatedDate, CreatedBy) VALUES (1, @p0, 1, @p1, @p1, 1, 0, 1, 1, 0, 0, 0, 'Atlantic/Reykjavik', @p2, 2)", plant, "Plant " + plant, date);
+            Sql("INSERT OR IGNORE INTO TestPlanResult (ResultId, OrganizationId, TestPlanId, TestPlanVersion, TestPlanName, LocationId, LocationVersion, Status, OpenedDate, OpenedBy) VALUES (@p0, 1, @p1, 1, @p2, @p3, 1, 1, @p4, 2)", resultId, plan, plan == 1 ? "Ad hoc" : "Plan " + plan, plant, date);
+            Sql("INSERT INTO TestPointResult (ResultId, MeasurementId, TestPointId, TestPointVersion, TestPointName, TestPointLocationId, TestMethodId, TestMethodVersion, TestMethodName, TestType, IsRetest, IsAdhoc, Status, Result, ResultValue, ResultDate, ResultTakenBy, ResultTakenByName, Is3MSwab, TestOrder) "
+                + "SELECT @p0, COUNT(*) + 1, COALESCE((SELECT MAX(TestPointId) FROM TestPointResult WHERE TestPointName = @p1 AND TestPointLocationId = @p2), (SELECT IFNULL(MAX(TestPointId), 0) + 1 FROM TestPointResult)), 1, @p1, @p2, @p3, 1, 'UXL 100 (Surface ATP)', 0, @p4, 1, 1, @p5, @p6, @p7, 2, 'Ann', 1, COUNT(*) + 1 FROM TestPointResult WHERE ResultId = @p0",
+                resultId, point, plant, method, retest ? 1 : 0, result, value, date);
         }
 
         private void Sql(string sql, params object[] values)
