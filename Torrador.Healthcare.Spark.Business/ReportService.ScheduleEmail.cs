@@ -48,9 +48,13 @@ namespace Torrador.Healthcare.Spark.Business
                 string XUserId = schedule.CreatedBy.ToString(); // Gets Last edited UserId.
                 string XUserName;
                 string XLastName;
+                DateTime? savedEndDate = reportFilter.EndDate;
 
                 foreach (var item in recipientList)
                 {
+                    // Each recipient's report starts from the saved end date, not the one an earlier
+                    // recipient's report moved on below.
+                    reportFilter.EndDate = savedEndDate;
                     // The editor lookup expects "first|last". A result without '|' throws
                     // IndexOutOfRangeException and stops the loop.
                     usermaster = userData.GetEmailByUserId(Convert.ToInt32(item));
@@ -80,8 +84,8 @@ namespace Torrador.Healthcare.Spark.Business
                             // The dates are compared as strings in the organization's date format,
                             // so the time of day is ignored. reportFilter is shifted first, and the
                             // Filter end takes the same value: an end of the 10th gives 11th for
-                            // both. reportFilter is shared across the loop, so later recipients
-                            // see the shifted value.
+                            // both. reportFilter is shared across the loop, so its end date is set
+                            // back to the saved one for each recipient above.
                             if (Convert.ToDateTime(reportFilter.EndDate).ToString(orgConfig.DateFormat) == DateTime.Now.ToString(orgConfig.DateFormat))
                             {
                                 reportFilter.EndDate = reportFilter.EndDate.Value.AddDays(1);

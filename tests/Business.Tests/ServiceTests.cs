@@ -3,13 +3,16 @@ namespace Business.Tests
     using Spark.Tests;
     using System;
     using System.Data.SQLite;
+    using System.Diagnostics;
     using System.IO;
     using System.Linq;
     using System.Net;
+    using System.Net.Sockets;
     using System.Runtime.Serialization.Json;
     using System.ServiceModel;
     using System.Text;
     using System.Text.RegularExpressions;
+    using System.Threading;
     using Torrador.Healthcare.Spark.Common;
     using Torrador.Healthcare.Spark.Model;
     using Torrador.Healthcare.Spark.Services.Interfaces;
@@ -145,6 +148,34 @@ namespace Business.Tests
             Assert.Equal(new[] { "281:2", "282:1" }, trends.Distinct().OrderBy(x => x));
         }
 
+        [Fact]
+        public void EveryRecipientOfAScheduledPdfEndingTodayGetsTodaysFailures()
+        {
+            // A failure today, in a report of this week (saved with today as its end date) mailed
+            // to two users.
+            Result(93100, 31, 2, "Drain", 1, false, 3, 700, DateTime.Today.AddMinutes(30));
+            Sql("INSERT INTO UserMaster (UserId, LoginName, FirstName, LastName, Email, Status, DefaultOrganization, CurrentRole, ResetPassword, IsLoginRequired, IsEnableLuminometerPin, PreferencesSet, IsUserNotifiedForPasswordExpiry, IsDashboardLoaded, CreatedDate, CreatedBy) VALUES (3, 'second@spark.local', 'Second', 'Reader', 'second@spark.local', 1, 1, 2, 0, 1, 0, 1, 0, 0, @p0, 2)", DateTime.Today);
+            ScheduleReport(931, 31, 2, 11, DateTime.Today.AddDays(-2), DateTime.Today, false, false, "2,3");
+
+            string mail = Directory.CreateDirectory(Path.Combine(ServicesFixture.RunFolder, "report-mail")).FullName;
+            Array.ForEach(Directory.GetFiles(mail), File.Delete);
+            using (var sink = Process.Start(new ProcessStartInfo("python3", "scripts/smtp-sink.py " + mail + " 2525") { UseShellExecute = false, WorkingDirectory = this.services.Root }))
+            {
+                while (!Listens(2525) && !sink.HasExited)
+                {
+                    Thread.Sleep(100);
+                }
+
+                ServiceHelper.GetServiceChannel<IReportService>().ExecuteScheduler();
+                sink.Kill();
+            }
+
+            // Both mails' PDFs list the failure.
+            var pdfs = Directory.GetFiles(mail, "*.eml").Select(file => PdfCells(Convert.FromBase64String(Regex.Match(File.ReadAllText(file), @"filename=\S+\.pdf\r?\n\r?\n([A-Za-z0-9+/=\r\n]+)").Groups[1].Value))).ToList();
+            Assert.Equal(2, pdfs.Count);
+            Assert.All(pdfs, pdf => Assert.Contains("|dsAllFailureGrid (1 rows)|", pdf));
+        }
+
         /// <summary>
         /// The error message of the fault a call answers: the client's own, or that of the MessageDetail in the response.
         /// </summary>
@@ -187,6 +218,19 @@ namespace Business.Tests
             return "|" + string.Concat(Regex.Matches(PdfText(pdf), @"\(((?:\\.|[^\\)])*)\)Tj").Cast<Match>().Select(cell => Regex.Replace(cell.Groups[1].Value, @"\\(.)", "$1") + "|"));
         }
 
+        private static bool Listens(int port)
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", port).Close();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
         /// <summary>
         /// A measurement by Ann at a plant (made when missing) of a result (made with the first),
         /// numbered in its result, as is its test point at the plant.
@@ -198,6 +242,20 @@ namespace Business.Tests
             Sql("INSERT INTO TestPointResult (ResultId, MeasurementId, TestPointId, TestPointVersion, TestPointName, TestPointLocationId, TestMethodId, TestMethodVersion, TestMethodName, TestType, IsRetest, IsAdhoc, Status, Result, ResultValue, ResultDate, ResultTakenBy, ResultTakenByName, Is3MSwab, TestOrder) "
                 + "SELECT @p0, COUNT(*) + 1, COALESCE((SELECT MAX(TestPointId) FROM TestPointResult WHERE TestPointName = @p1 AND TestPointLocationId = @p2), (SELECT IFNULL(MAX(TestPointId), 0) + 1 FROM TestPointResult)), 1, @p1, @p2, @p3, 1, 'UXL 100 (Surface ATP)', 0, @p4, 1, 1, @p5, @p6, @p7, 2, 'Ann', 1, COUNT(*) + 1 FROM TestPointResult WHERE ResultId = @p0",
                 resultId, point, plant, method, retest ? 1 : 0, result, value, date);
+        }
+
+        /// <summary>
+        /// Saves a report of sample plan 2's results at a plant, with the time period, date option,
+        /// dates and tests given, and schedules it daily as a PDF of its failures and trends: mailed
+        /// to the recipients or, with none, saved to a new, empty folder, which it returns.
+        /// </summary>
+        private string ScheduleReport(int id, int plant, short timePeriod, int dateOption, DateTime start, DateTime end, bool firstTests, bool finalTests, string recipients = null)
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(ServicesFixture.RunFolder, "report-" + id)).FullName;
+            Array.ForEach(Directory.GetFiles(folder), File.Delete);
+            Sql("INSERT INTO ReportFilterMaster (OrganizationId, ReportFilterId, FilterName, ReportId, IsFavorite, TimePeriod, StartDate, EndDate, SamplePlans, ResultFilter, TestTypes, IncludeRetest, Locations, Parameters, AdditionalResultFilter, Testers, CreatedDate, CreatedBy, DateOptionSelected, includeFirstTest, includeFinalTest, ReportStatus) VALUES (1, @p0, @p1, 1, 0, @p2, @p3, @p4, '2', 1, '1', 0, @p5, '', '', '', @p4, 2, @p6, @p7, @p8, 1)", id, "Report" + id, timePeriod, start, end, plant.ToString(), dateOption, firstTests ? 1 : 0, finalTests ? 1 : 0);
+            Sql("INSERT INTO ScheduleDefinitionMaster (OrganizationId, ScheduleId, ScheduleName, ScheduleType, ScheduleFrequencyId, StartDate, ExecutionTime, IsEnabled, NextScheduleDateTime, ScheduleSourceId, IsOneTimeOnly, CreatedDate, CreatedBy, NoOfExecutions, ScheduleFormat, DeliveryOption, PdfSection, RecipientsId, ScheduleReportPath) VALUES (1, @p0, @p1, 2, 1, @p2, '00:00:00', 1, @p2, @p0, 0, @p2, 2, 0, '2', @p3, '2,3', @p4, @p5)", id, "Report" + id, DateTime.Today, recipients == null ? "1" : "2", recipients ?? "2", folder);
+            return folder;
         }
 
         private void Sql(string sql, params object[] values)
