@@ -534,6 +534,9 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                 if (dateOptionSelected == "3" || dateOptionSelected == "4")
                 {
                     endDate = new DateTime(endDate.Year, endDate.Month, DateTime.DaysInMonth(endDate.Year, endDate.Month));
+                    // A week's pass rates are one a day from Monday, so they get the seven day
+                    // labels, Monday first.
+                    months = new List<string> { Resources.Messages.Monday_Abbreviation_MSS_Report, Resources.Messages.Tuesday_Abbreviation_MSS_Report, Resources.Messages.Wednesday_Abbreviation_MSS_Report, Resources.Messages.Thursday_Abbreviation_MSS_Report, Resources.Messages.Friday_Abbreviation_MSS_Report, Resources.Messages.Saturday_Abbreviation_MSS_Report, Resources.Messages.Sunday_Abbreviation_MSS_Report };
                 }
                 else if (dateOptionSelected == "5" || dateOptionSelected == "6" || (dateOptionSelected.StartsWith("11") && getDateDifferenceDays >= 7 && getDateDifferenceDays < 31))
                 {

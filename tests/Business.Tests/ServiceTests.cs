@@ -176,6 +176,18 @@ namespace Business.Tests
             Assert.All(pdfs, pdf => Assert.Contains("|dsAllFailureGrid (1 rows)|", pdf));
         }
 
+        [Fact]
+        public void AScheduledPdfOfTheCurrentWeekLabelsItsFirstTestPassRatesByDay()
+        {
+            string folder = ScheduleReport(933, 1, 5, 3, DateTime.Today, DateTime.Today, false, false);
+            ServiceHelper.GetServiceChannel<IReportService>().ExecuteScheduler();
+
+            // One pass rate a day from Monday to today, each under its day's name.
+            string pdf = PdfCells(File.ReadAllBytes(Directory.GetFiles(folder, "*.pdf").Single()));
+            Assert.Contains("|dsFirstTestPassPer (" + (((int)DateTime.Today.DayOfWeek + 6) % 7 + 1) + " rows)|", pdf);
+            Assert.Contains("|MonthValue|PassRate|Mon|", pdf);
+        }
+
         /// <summary>
         /// The error message of the fault a call answers: the client's own, or that of the MessageDetail in the response.
         /// </summary>
