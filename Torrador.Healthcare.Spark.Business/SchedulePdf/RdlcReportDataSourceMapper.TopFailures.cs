@@ -145,8 +145,11 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                         if (filteredDataforFinalTest != null && filteredDataforFinalTestSecond != null)
                         {
                             // Union removes rows that are both the newest and the first of their
-                            // group, using the type's equality.
+                            // group, using the type's equality. A group of retests only has no
+                            // first test, and Union keeps at most one such null, so a single Remove
+                            // clears it.
                             filteredDataforFinalTest = filteredDataforFinalTest.Union(filteredDataforFinalTestSecond).ToList();
+                            filteredDataforFinalTest.Remove(null);
                         }
                     }
                     else if (additionalFilter.IncludeOnlyFinalTest && !additionalFilter.IncludeFirstTest && additionalFilter.IncludeOnlyRTestFilter)
@@ -203,7 +206,7 @@ namespace Torrador.Healthcare.Spark.Business.SchedulePdf
                             // of 4 rows with 1 failure gives FailedCount 1 and TotalTest 4.
                             filteredDataFromDashboardView = filteredDataforFinalTest
                              .GroupBy(y => new { y.TestPointName, y.TestMethodName })
-                             .Select(x => new TopFailuresModel { ResultId = x.FirstOrDefault().ResultId, FailedCount = x.Count(y => y.Result == failValue), TotalTest = x.Count(), TestPointId = x.FirstOrDefault().TestPointUniqueId, TestPointName = x.FirstOrDefault().TestPointName, Id = x.FirstOrDefault().TesterId.Value, TestTypeName = x.FirstOrDefault().TestMethodName, HierarchicalLocationName = x.FirstOrDefault().HierarchicalLocationName, SpNames = x.Select(y => y.TestPlanName).Distinct().OrderBy(y => y).ToList(), TestTypeOrder = x.FirstOrDefault().TestTypeOrder, LocationId = Convert.ToInt32(x.FirstOrDefault().LocationId), LevelOneLocationName = x.FirstOrDefault().LevelOneLocationName, FailAverage = Math.Round(x.Select(t => t.ResultValue).Sum().Value / x.Count(y => y.Result == failValue), 1), firstTestGraphResult = x.Where(tp => !tp.Retest).Select(d => d.Result).ToList(), firstTestGraphResultValue = x.Where(tp => !tp.Retest).Select(y => y.ThresholdType == 1 ? (y.Result == 1 ? 100 : 500) : y.ResultValue).ToList(), FailThreshold = x.FirstOrDefault().FailThreshold, ThresholdType = x.FirstOrDefault().ThresholdType })
+                             .Select(x => new TopFailuresModel { ResultId = x.FirstOrDefault().ResultId, FailedCount = x.Count(y => y.Result == failValue), TotalTest = x.Count(), TestPointId = x.FirstOrDefault().TestPointUniqueId, TestPointName = x.FirstOrDefault().TestPointName, Id = x.FirstOrDefault().TesterId.Value, TestTypeName = x.FirstOrDefault().TestMethodName, HierarchicalLocationName = x.FirstOrDefault().HierarchicalLocationName, SpNames = x.Select(y => y.TestPlanName).Distinct().OrderBy(y => y).ToList(), TestTypeOrder = x.FirstOrDefault().TestTypeOrder, LocationId = Convert.ToInt32(x.FirstOrDefault().LocationId), LevelOneLocationName = x.FirstOrDefault().LevelOneLocationName, FailAverage = Math.Round(x.Where(r => r.Result == failValue).Select(t => t.ResultValue).Sum().Value / x.Count(y => y.Result == failValue), 1), firstTestGraphResult = x.Where(tp => !tp.Retest).Select(d => d.Result).ToList(), firstTestGraphResultValue = x.Where(tp => !tp.Retest).Select(y => y.ThresholdType == 1 ? (y.Result == 1 ? 100 : 500) : y.ResultValue).ToList(), FailThreshold = x.FirstOrDefault().FailThreshold, ThresholdType = x.FirstOrDefault().ThresholdType })
                              .GroupBy(grp => new { grp.ResultId, grp.LevelOneLocationName, grp.TestTypeName })
                              .Select(grp => grp.LastOrDefault()).ToList().Where(x => x.FailedCount > 0).OrderByDescending(x => x.FailedPercentage).ThenBy(x => x.TestPointName).ToList();
                         }

@@ -188,6 +188,25 @@ namespace Business.Tests
             Assert.Contains("|MonthValue|PassRate|Mon|", pdf);
         }
 
+        [Fact]
+        public void AScheduledPdfOfFinalAndFirstTestsListsAPointOnlyRetestedInItsDays()
+        {
+            // A tap failing its first test and passing its retest; a sink whose first test was the
+            // day before the report's, failing its retest.
+            var day = new DateTime(2003, 3, 10);
+            Result(94000, 40, 2, "Tap 40", 1, false, 3, 400, day.AddHours(8));
+            Result(94000, 40, 2, "Tap 40", 1, true, 1, 50, day.AddHours(9));
+            Result(94001, 40, 2, "Sink 40", 1, false, 3, 300, day.AddHours(-16));
+            Result(94001, 40, 2, "Sink 40", 1, true, 3, 500, day.AddHours(8));
+            string folder = ScheduleReport(940, 40, 5, 11, day, day.AddDays(1), true, true);
+            ServiceHelper.GetServiceChannel<IReportService>().ExecuteScheduler();
+
+            // The top failures (point, failed, tested, %, trend, average, plan) hold both, each
+            // averaging its failed values alone.
+            string pdf = PdfCells(File.ReadAllBytes(Directory.GetFiles(folder, "*.pdf").Single()));
+            Assert.Contains("|TestPlanName|Sink 40|1|1|100|NoChange|500|Plan 2|Tap 40|1|2|50|NoChange|400|Plan 2|", pdf);
+        }
+
         /// <summary>
         /// The error message of the fault a call answers: the client's own, or that of the MessageDetail in the response.
         /// </summary>
