@@ -207,6 +207,19 @@ namespace Business.Tests
             Assert.Contains("|TestPlanName|Sink 40|1|1|100|NoChange|500|Plan 2|Tap 40|1|2|50|NoChange|400|Plan 2|", pdf);
         }
 
+        [Fact]
+        public void AScheduledPdfOfFinalTestsAveragesEachPointsOwnFailure()
+        {
+            var day = new DateTime(2004, 4, 12);
+            Result(94800, 48, 2, "Tap 48", 1, false, 3, 400, day.AddHours(8));
+            Result(94801, 48, 2, "Sink 48", 1, false, 3, 600, day.AddHours(9));
+            string folder = ScheduleReport(948, 48, 5, 11, day, day.AddDays(1), false, true);
+            ServiceHelper.GetServiceChannel<IReportService>().ExecuteScheduler();
+
+            string pdf = PdfCells(File.ReadAllBytes(Directory.GetFiles(folder, "*.pdf").Single()));
+            Assert.Contains("|TestPlanName|Sink 48|1|1|100|NoChange|600|Plan 2|Tap 48|1|1|100|NoChange|400|Plan 2|", pdf);
+        }
+
         /// <summary>
         /// The error message of the fault a call answers: the client's own, or that of the MessageDetail in the response.
         /// </summary>
