@@ -55,9 +55,9 @@ namespace Torrador.Healthcare.Spark.Business
                         string headerLine = "Sample plan ID, Sample plan name, Sample plan creation Date , Sample plan created By ,Sample plan Schedule, Status";
                         StringBuilder objStringBuilder = GenericObjectToCsvMapper<SamplePlanEntity>.MapObjectToCsv(objListOfSamplePlanEntity, headerLine);
 
-                        // Encoding.ASCII writes every character outside the ASCII range as '?', so
-                        // such characters in any field do not reach the file unchanged.
-                        byte[] byteCsvString = Encoding.ASCII.GetBytes(objStringBuilder.ToString());
+                        // UTF-8, as the other CSV exports write, keeps characters outside the ASCII
+                        // range (accented names, comments) as they are.
+                        byte[] byteCsvString = Encoding.UTF8.GetBytes(objStringBuilder.ToString());
                         listOfSampleCsvBaytes.Add(byteCsvString);
                         headerLine = string.Empty;
 
@@ -114,7 +114,7 @@ namespace Torrador.Healthcare.Spark.Business
                         string headerLine = "TP_ID,Custom test point ID,Test point description,Sample plan ID ,Sample plan name,Test point Id, Test point name ,LocationId,Primary Level 1, Facility Level 2,Facility Level 3,Facility Level 4,Facility Level 5,Test Type, Pass value ,Fail value, Sample order, Status,Cleaning chemicals";
                         StringBuilder objStringBuilder = GenericObjectToCsvMapper<TestPointEntity>.MapObjectToCsv(objListOfTestPointEntity, headerLine);
 
-                        byte[] byteCsvString = Encoding.ASCII.GetBytes(objStringBuilder.ToString());
+                        byte[] byteCsvString = Encoding.UTF8.GetBytes(objStringBuilder.ToString());
                         listOfSampleCsvBaytes.Add(byteCsvString);
                         headerLine = string.Empty;
                         skip = next;
@@ -161,7 +161,7 @@ namespace Torrador.Healthcare.Spark.Business
                         string headerLine = "OrganizationId,ResultId,MeasurementId,Sample plan ID,Sample plan name,Imported TestPoint ID,Sample Plan Description,TestPointId,TestMethodId,Test type,TestMethodVersion,LocationId,Primary level 1,Facility level 2,Facility level 3,Facility level 4,Facility level 5,Test point name,Test point description,Result taken by ID,Result taken by name,CreatedDate,Result date and time,Result Status,Result Value,P Value,F Value,IsEdited,IsRetest,Is3MSwab,Comment Result,Chemicals,LastEditDate,LastEditedBy";
                         StringBuilder objStringBuilder = GenericObjectToCsvMapper<TestResultEntity>.MapObjectToCsv(objListOfTestResultEntity, headerLine);
 
-                        byte[] byteCsvString = Encoding.ASCII.GetBytes(objStringBuilder.ToString());
+                        byte[] byteCsvString = Encoding.UTF8.GetBytes(objStringBuilder.ToString());
                         listOfSampleCsvBaytes.Add(byteCsvString);
                         headerLine = string.Empty;
                         skip = next;
@@ -207,7 +207,7 @@ namespace Torrador.Healthcare.Spark.Business
                         string headerLine = "OrganizationId,ResultId,MeasurementId,Sample plan ID,Sample plan name,Imported TestPoint ID,Sample Plan Description,TestPointId,TestMethodId,Test type,TestMethodVersion,LocationId,Primary level 1,Facility level 2,Facility level 3,Facility level 4,Facility level 5,Test point name,Test point description,Result taken by ID,Result taken by name,CreatedDate,Result date and time,Result Status,Result Value,P Value,F Value,IsEdited,IsRetest,Is3MSwab,Comment Result,Chemicals,LastEditDate,LastEditedBy";
                         StringBuilder objStringBuilder = GenericObjectToCsvMapper<TestResultEntity>.MapObjectToCsv(objListOfTestResultEntity, headerLine);
 
-                        byte[] byteCsvString = Encoding.ASCII.GetBytes(objStringBuilder.ToString());
+                        byte[] byteCsvString = Encoding.UTF8.GetBytes(objStringBuilder.ToString());
                         listOfSampleCsvBaytes.Add(byteCsvString);
                         headerLine = string.Empty;
                         skip = next;

@@ -70,6 +70,20 @@ namespace Web.Tests
         }
 
         [Fact]
+        public Task TestPointsAreExportedWithTheirAccentedNames()
+        {
+            return this.WithWizardDone(async client =>
+            {
+                await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=Crème brûlée bowl&Description=Café counter" + Row);
+                var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "export-" + DateTime.UtcNow.Ticks)).FullName;
+                Assert.Contains("\"IsSuccess\":true", await PageForms.Post(client, await client.GetStringAsync("/Masters/DataExport/Index"), "ExportDataBaseFiles", "isTestPointSelected=true", "downloadPath=" + folder));
+                var exported = File.ReadAllText(Directory.GetFiles(folder, "*TestPoints*").Single());
+                Assert.Contains(",Café counter,", exported);
+                Assert.Contains(",Crème brûlée bowl,", exported);
+            });
+        }
+
+        [Fact]
         public Task SamplePlanIsMadeWithItsTestPointsInOrderUserAndDailyScheduleThenOpened()
         {
             return this.WithWizardDone(async client =>
