@@ -1145,7 +1145,11 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exp)
             {
-                exceptionMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointDetailsWithoutLocation");
+                exMsg = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointDetailsWithoutLocation");
+                if (string.IsNullOrEmpty(exMsg))
+                {
+                    exMsg = Resources.Messages.GenericExceptionMessage;
+                }
             }
             if (!string.IsNullOrEmpty(exMsg))
             {
@@ -1268,7 +1272,11 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exp)
             {
-                exceptionMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointDetailsWithLocation");
+                exMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointDetailsWithLocation");
+                if (string.IsNullOrEmpty(exMessage))
+                {
+                    exMessage = Resources.Messages.GenericExceptionMessage;
+                }
             }
             if (!string.IsNullOrEmpty(exMessage))
             {
@@ -1346,7 +1354,11 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exp)
             {
-                exceptionMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointDetailsWithoutLocation");
+                exMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointDetailsWithoutLocation");
+                if (string.IsNullOrEmpty(exMessage))
+                {
+                    exMessage = Resources.Messages.GenericExceptionMessage;
+                }
             }
             if (!string.IsNullOrEmpty(exMessage))
             {
@@ -2279,7 +2291,11 @@ namespace Torrador.Healthcare.Spark.Business
             }
             catch (Exception exp)
             {
-                exceptionMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointsLocation");
+                exMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.UpdateTestPointsLocation");
+                if (string.IsNullOrEmpty(exMessage))
+                {
+                    exMessage = Resources.Messages.GenericExceptionMessage;
+                }
             }
             if (!string.IsNullOrEmpty(exMessage))
             {

@@ -70,6 +70,24 @@ namespace Web.Tests
         }
 
         [Fact]
+        public Task AnEditThatCannotBeSavedShowsItsErrorAndChangesNothing()
+        {
+            return this.WithWizardDone(async client =>
+            {
+                await Post(client, "/Masters/TestPoint/SaveTestPointDetails", "TestPointName=Sieve&Description=Unsaved" + Row);
+                var saved = this.Rows("SELECT TestPointId, TestPointGroupId FROM TestPointMaster WHERE TestPointName = 'Sieve'").Single();
+                var form = "isToApplyChangesToAll=false&TestPointId=" + saved[0] + "&Description=Unsaved" + Row.Replace("TestPointGroupId=0", "TestPointGroupId=" + saved[1]);
+
+                // A pass value mistyped with a letter, and the form sent with no location chosen to
+                // either save: each is refused, and the test point keeps its name.
+                Assert.Contains("\"successMessage\":\"\"", await Post(client, "/Masters/TestPoint/EditTestPointDetailsExceptLocations", "isLocationToBeUpdated=false&TestPointName=Sieve B&" + form.Replace("Value=100", "Value=1o0")));
+                Assert.Contains("\"successMessage\":\"\"", await Post(client, "/Masters/TestPoint/EditTestPointDetailsExceptLocations", "isLocationToBeUpdated=true&TestPointName=Sieve C&" + form.Replace("&SelectedLocationIds=1", string.Empty)));
+                Assert.Contains("\"successMessage\":\"\"", await Post(client, "/Masters/TestPoint/EditTestPointDetailsWithLocations", "isLocationToBeUpdated=true&TestPointName=Sieve D&" + form.Replace("&SelectedLocationIds=1", string.Empty)));
+                Assert.Equal(new[] { "Sieve" }, this.Rows("SELECT TestPointName FROM TestPointMaster WHERE TestPointGroupId = " + saved[1]).Select(row => row[0]));
+            });
+        }
+
+        [Fact]
         public Task TestPointsAreExportedWithTheirAccentedNames()
         {
             return this.WithWizardDone(async client =>
