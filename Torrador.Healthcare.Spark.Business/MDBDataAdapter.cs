@@ -31,8 +31,8 @@ namespace Torrador.Healthcare.Spark.Business
         /// <summary>
         /// Builds the whole import model. The same object is returned and also handed back through
         /// result. Log entries from the plant-filtered reads are gathered in reading order:
-        /// locations, then test points, then results. On any exception the method returns null,
-        /// while result and logMessageout keep whatever was filled before the failure.
+        /// locations, then test points, then results. On any exception the method returns null and
+        /// result is null too, while logMessageout keeps whatever was filled before the failure.
         /// </summary>
         public NG3SchemaModel ReadMDBSchema(bool isNewPlant, List<string> firstLevelLocations, List<string> firstLevelMappedLocations, out NG3SchemaModel result, out List<ImportLogContainer> logMessageout)
         {
@@ -91,6 +91,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 ExceptionManager.LogException(ex, OrganizationName, "MDBDataAdapter.ReadMDBSchema");
+                result = null;
                 return null;
             }
             return result;
@@ -593,7 +594,7 @@ namespace Torrador.Healthcare.Spark.Business
                         {
                             // Two inputs make .Value throw: a status other than pass, caution or
                             // fail, or a result date that does not parse. The catch then logs it
-                            // and TestPointsResultsOut stays empty for the whole table. ImportId
+                            // and rethrows, so ReadMDBSchema fails the whole read. ImportId
                             // joins the "Xcel Name" and "Date Time" texts with no separator, so
                             // "Line7" and "42" give "Line742".
                             result.Add(new TestResultImport
@@ -697,6 +698,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 ExceptionManager.LogException(ex, OrganizationName, "MDBDataAdapter.ReadTestPointResults");
+                throw;
             }
             finally
             {
@@ -708,7 +710,7 @@ namespace Torrador.Healthcare.Spark.Business
 
         /// <summary>
         /// Reads unplanned results from Measurement_Points_Local_Unplanned with no plant filter.
-        /// Field parsing matches ReadTestPointResults, and the method returns null on failure.
+        /// Field parsing matches ReadTestPointResults, and a failure is logged and rethrown.
         /// </summary>
         private List<TestResultImport> ReadAdHocResults()
         {
@@ -775,6 +777,7 @@ namespace Torrador.Healthcare.Spark.Business
             catch (Exception ex)
             {
                 ExceptionManager.LogException(ex, OrganizationName, "MDBDataAdapter.ReadAdHocResults");
+                throw;
             }
             finally
             {
