@@ -374,7 +374,7 @@ namespace Torrador.Healthcare.Spark.Business
             result.TestPointResult.Where(x => x.TestMethod.ToLower() == "clean-trace").ToList().ForEach(x => x.TestMethod = "AQT200");
 
 
-            result.TestPoints.Where(x => x.TestMethod.ToLower() == "clean-trace").ToList().ForEach(x => x.TestMethod = "UXL100");
+            result.TestPoints.Where(x => x.TestMethod.ToLower() == "clean-trace").ToList().ForEach(x => x.TestMethod = "ATP");
             result.TestPoints.Where(x => x.TestMethod.ToLower() == "clean-trace").ToList().ForEach(x => x.TestMethod = "AQF100");
             result.TestPoints.Where(x => x.TestMethod.ToLower() == "clean-trace").ToList().ForEach(x => x.TestMethod = "AQT200");
             result.TestPoints.Where(x => x.TestMethod.ToLower() == "clean-trace").ToList().ForEach(x => x.TestMethod = "ATP");
