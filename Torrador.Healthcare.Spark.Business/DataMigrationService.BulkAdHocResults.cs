@@ -56,6 +56,8 @@ namespace Torrador.Healthcare.Spark.Business
             AdhocTestPointResult adHocTestPointResult = null;
             AdhocTestPointResult retest = null;
             OrganizationTestMethodMaster testMethod = null;
+            // Each row's parameter mappings, kept with the row's result until it is numbered.
+            var rowParameters = new Dictionary<AdhocTestPointResult, List<TestResultCustomParameterMapping>>();
             try
             {
                 importData.ForEach(x =>
@@ -238,6 +240,7 @@ namespace Torrador.Healthcare.Spark.Business
                     lock (addTestPointThreadLock)
                     {
                         testResults.Add(new KeyValuePair<AdhocTestPointResult, AdhocTestPointResult>(adHocTestPointResult, retest));
+                        rowParameters.Add(adHocTestPointResult, parameterMapping);
                     }
                 });
 
@@ -251,6 +254,8 @@ namespace Torrador.Healthcare.Spark.Business
                     testResults.OrderBy(x => x.Key.ResultDate).ToList().ForEach(x =>
                     {
                         x.Key.AdhocMeasurementId = measurementId++;
+                        // The row's parameters belong to its original measurement, not to the retest.
+                        rowParameters[x.Key].ForEach(p => p.MeasurementId = x.Key.AdhocMeasurementId);
                         if (x.Value != null)
                         {
                             x.Value.AdhocMeasurementId = measurementId++;
@@ -278,7 +283,7 @@ namespace Torrador.Healthcare.Spark.Business
                     };
                     lock (syncRoot)
                     {
-                        testPlan.Add(new KeyValuePair<AdhocTestPlanResult, List<TestResultCustomParameterMapping>>(adHocTestPlanResult, parameterMapping));
+                        testPlan.Add(new KeyValuePair<AdhocTestPlanResult, List<TestResultCustomParameterMapping>>(adHocTestPlanResult, rowParameters.Values.SelectMany(p => p).ToList()));
                         // Counts plans added, not imported rows.
                         successCount += 1;
                         adHocTestPlanResult = null;
