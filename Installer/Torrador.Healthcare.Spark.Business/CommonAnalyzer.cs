@@ -1071,11 +1071,12 @@ namespace Torrador.Healthcare.Spark.Business
                 {
                     using (var regitryBaseKey = RegistryFinder.OpenRegistryBaseKey()) 
                     {
-                        // Each configured version overwrites the status, so the last version whose
-                        // registry key exists and has subkeys decides the result. Versions whose
-                        // key is missing are skipped.
+                        // Every configured version is required. Each starts a fresh status, and
+                        // the first version not found (its registry key missing or without
+                        // subkeys, or no subkey name containing it) ends the check as failed.
                         foreach (Version version in dotNetFramework.Versions)
                         {
+                            status = new ResultStatus();
                             RegistryKey regKeyAppRoot = regitryBaseKey.OpenSubKey(version.RegistryKeyPath);
                             if (regKeyAppRoot != null)
                             {
@@ -1097,6 +1098,10 @@ namespace Torrador.Healthcare.Spark.Business
                                         status.ErrorMessage = Messages.Software_ErrorMessages_DotNetFramework;
                                     }
                                 }
+                            }
+                            if (!status.IsSuccess)
+                            {
+                                break;
                             }
                         }
                     }

@@ -36,6 +36,20 @@ namespace Installer.Tests
         }
 
         [Fact]
+        public void SparkAnalyzerFailsTheFrameworkCheckWhenAnEarlierRequiredVersionIsMissing()
+        {
+            Torrador.Healthcare.Spark.Model.Installer.Instance.PreferedLocale = "en-US";
+            TestRegistry.SetValue(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full", "Release", 528040);
+            IAnalyzer analyzer = new AnalyzerFactory().CreateAnalyzer(AnalyzerType.Spark);
+            // The requirements ask for v3.5 before v4; the machine has v4 only.
+            XmlUtility.Instance.ConfigurationData.DotNetFrameWork.Versions.Insert(0, new Version { RegistryKeyPath = @"SOFTWARE\Microsoft\NET Framework Setup\NDP", VersionName = "v3.5" });
+
+            ResultStatus status = analyzer.ValidateDotNetFrameWork();
+            Assert.False(status.IsSuccess);
+            Assert.Equal("The required .NET Framework is not installed.", status.ErrorMessage);
+        }
+
+        [Fact]
         public void SparkAnalyzerChecksThePortsOnAHostWithOneAddress()
         {
             // The test machine's host name resolves to the one address 127.0.0.1.
