@@ -52,7 +52,7 @@ namespace Torrador.Healthcare.Spark.Data
                     (short?)context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber && expression.OrganizationId == organizationId).OrderByDescending(expression => expression.LastSyncTime).FirstOrDefault().SyncMode : null,
                     SyncBy = context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber && expression.OrganizationId == organizationId).Count() > 0 ?
                     (from user in context.UserMaster
-                     from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber && expression.OrganizationId == organizationId)
+                     from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber && expression.OrganizationId == organizationId).OrderByDescending(expression => expression.LastSyncTime).Take(1)
                      where device.SyncBy.HasValue && device.SyncBy.Value == user.UserId
                      select user.FirstName + " " + user.LastName).FirstOrDefault() : string.Empty,
                     TimeZoneName = (from LPM in context.LuminometerPlantMapping.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber)
@@ -63,16 +63,16 @@ namespace Torrador.Healthcare.Spark.Data
                      select L.Timezone).FirstOrDefault() : string.Empty
                 }).ToList();
                 // These values are filled in memory after the query has run. SyncByName is empty
-                // when no sync row of the device links to a user.
+                // when the device's latest sync row links to no user.
                 deviceDetail.ForEach(luminometer =>
                 {
                     luminometer.PlantListName = string.Join(", ", luminometer.PlantNameList.ToList());
                     luminometer.SyncByName = (from user in context.UserMaster
-                                              from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometer.DeviceSerialNumber && expression.OrganizationId == organizationId)
+                                              from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometer.DeviceSerialNumber && expression.OrganizationId == organizationId).OrderByDescending(expression => expression.LastSyncTime).Take(1)
                                               where device.SyncBy.HasValue && device.SyncBy.Value == user.UserId
                                               select user.FirstName + " " + user.LastName).Count() > 0 ?
                     (from user in context.UserMaster
-                     from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometer.DeviceSerialNumber && expression.OrganizationId == organizationId)
+                     from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometer.DeviceSerialNumber && expression.OrganizationId == organizationId).OrderByDescending(expression => expression.LastSyncTime).Take(1)
                      where device.SyncBy.HasValue && device.SyncBy.Value == user.UserId
                      select user.FirstName + " " + user.LastName).FirstOrDefault() : string.Empty;
                 });

@@ -51,7 +51,7 @@ namespace Torrador.Healthcare.Spark.Data
                                      OrganizationId = organizationId,
                                      SyncBy = context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber && expression.OrganizationId == organizationId).Count() > 0 ?
                                          (from user in context.UserMaster
-                                          from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber && expression.OrganizationId == organizationId)
+                                          from device in context.DeviceSyncDetails.Where(expression => expression.DeviceSerialNumber == luminometerM.DeviceSerialNumber && expression.OrganizationId == organizationId).OrderByDescending(expression => expression.LastSyncTime).Take(1)
                                           where device.SyncBy.HasValue && device.SyncBy.Value == user.UserId
                                           select user.FirstName + " " + user.LastName).FirstOrDefault() : string.Empty,
                                  }).FirstOrDefault();

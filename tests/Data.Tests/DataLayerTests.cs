@@ -202,5 +202,23 @@ namespace Data.Tests
                 Assert.Equal(new[] { "1:1", "2:5" }, context.EntityLocationMapping.Where(m => m.EntityType == 1 && m.EntityID == 2).OrderBy(m => m.OrganizationId).ToList().Select(m => m.OrganizationId + ":" + m.LocationId));
             }
         }
+
+        [Fact]
+        public void TheLuminometerListsNameTheUserOfTheDevicesLatestSync()
+        {
+            // The administrator synced the device first, a second user of the organization last.
+            using (var context = new Torrador.Healthcare.Spark.Entities.DataModelContainer())
+            {
+                context.Database.ExecuteSqlCommand("INSERT INTO UserMaster (UserId, LoginName, FirstName, LastName, Email, Status, DefaultOrganization, CurrentRole, ResetPassword, IsLoginRequired, IsEnableLuminometerPin, PreferencesSet, IsUserNotifiedForPasswordExpiry, IsDashboardLoaded, CreatedDate, CreatedBy) VALUES (3, 'second@spark.local', 'Second', 'Syncer', 'second@spark.local', 1, 1, 2, 0, 1, 0, 1, 0, 0, '2024-01-01 00:00:00', 2)");
+            }
+
+            var devices = new DeviceManager();
+            devices.RegisterDevice(new Torrador.Healthcare.Spark.Entities.LuminometerMaster { OrganizationId = 1, DeviceSerialNumber = "SN-7", Name = "Lab", CreatedDate = DateTime.UtcNow });
+            devices.AddDeviceSyncDetail(new Torrador.Healthcare.Spark.Entities.DeviceSyncDetails { OrganizationId = 1, DeviceSerialNumber = "SN-7", LastSyncTime = new DateTime(2024, 3, 1), SyncMode = 1, SyncBy = 2 });
+            devices.AddDeviceSyncDetail(new Torrador.Healthcare.Spark.Entities.DeviceSyncDetails { OrganizationId = 1, DeviceSerialNumber = "SN-7", LastSyncTime = new DateTime(2024, 3, 2), SyncMode = 2, SyncBy = 3 });
+
+            var listed = devices.GetLuminometerDetailList(1, new PageViewModel { PageNumber = 1 }, new List<int>()).Item1.Single();
+            Assert.Equal(new[] { "Second Syncer" }, new[] { devices.GetLuminometerDetails(1).Single().SyncBy, devices.GetLuminometerData(1, "SN-7").SyncBy, listed.SyncBy, listed.SyncByName }.Distinct());
+        }
     }
 }
