@@ -526,7 +526,7 @@ namespace Torrador.Healthcare.Spark.Business
                             TestTypeOrder = x.FirstOrDefault().TestTypeOrder,
                             LocationId = Convert.ToInt32(x.FirstOrDefault().LocationId),
                             LevelOneLocationName = x.FirstOrDefault().LevelOneLocationName,
-                            FailAverage = Math.Round(x.Where(r => r.Result == (int)failValue).Sum(t => t.ResultValue).Value / x.Count(y => y.Result == (int)failValue && (additionalFilter.IncludeOnlyRTestFilter ? (additionalFilter.IncludeFirstTest || y.Retest) : ((!additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyFinalTest) || !y.Retest))), 1),
+                            FailAverage = Math.Round(x.Where(r => r.Result == (int)failValue && (additionalFilter.IncludeOnlyRTestFilter ? (additionalFilter.IncludeFirstTest || r.Retest) : ((!additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyFinalTest) || !r.Retest))).Sum(t => t.ResultValue).Value / x.Count(y => y.Result == (int)failValue && (additionalFilter.IncludeOnlyRTestFilter ? (additionalFilter.IncludeFirstTest || y.Retest) : ((!additionalFilter.IncludeFirstTest && !additionalFilter.IncludeOnlyFinalTest) || !y.Retest))), 1),
                             firstTestGraphResult = x.Where(tp => (tp.Retest == false)).Select(d => d.Result).ToList(),
                             firstTestGraphResultValue = x.Where(tp => (tp.Retest == false)).Select(y => y.ThresholdType == 1 ? (y.Result == 1 ? 100 : 500) : y.ResultValue).ToList(),
                             FailThreshold = x.FirstOrDefault().FailThreshold,

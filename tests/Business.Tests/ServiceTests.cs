@@ -349,5 +349,25 @@ namespace Business.Tests
             var user = new LoginUserModel { UserName = AdministratorUserName, Password = EncryptionHelper.Encrypt(password), RequestType = requestType };
             return ServiceHelper.GetServiceChannel<IUserAuthentication>().AuthenticateUser(message, user, "en-US");
         }
+
+        [Fact]
+        public void TopFailuresOfFirstTestsAverageTheFailedFirstTestsAlone()
+        {
+            // A tap failing its first test and, the same day, its retest: a report of first tests alone.
+            var day = new DateTime(2006, 6, 12);
+            Result(95300, 53, 2, "Tap 53", 1, false, 3, 400, day.AddHours(8));
+            Result(95300, 53, 2, "Tap 53", 1, true, 3, 600, day.AddHours(9));
+            string folder = ScheduleReport(953, 53, 5, 11, day, day.AddDays(1), true, false);
+            ServiceHelper.GetServiceChannel<IReportService>().ExecuteScheduler();
+
+            // The PDF's top failures and its failure grid, and the report page's top failures, give
+            // one failure of one first test, of 400.
+            string pdf = PdfCells(File.ReadAllBytes(Directory.GetFiles(folder, "*.pdf").Single()));
+            Assert.Contains("|TestPlanName|Tap 53|1|1|100|NoChange|400|Plan 2|", pdf);
+            Assert.Contains("|TrendValue|1|1|100|Tap 53|Plan 2|UXL 100 (Surface ATP)|400|NoChange|", pdf);
+            var filter = new DashboardFilter { OrganizationId = 1, UserId = 2, TimePeriod = 5, DateOptionSelected = "11", StartDate = day, EndDate = day.AddDays(1), TimeZoneName = "UTC", ResultFilter = 1, SamplePlanArray = new[] { 2 }, TestTypeArray = new[] { 1 }, LocationPlantArray = new[] { 53 } };
+            var failure = ServiceHelper.GetServiceChannel<IDashboardService>().GetAllReportTopFailures(filter, new PageModel(), null, new AdditionalDashboardFilter { IncludeFirstTest = true, LocationId = new[] { 53 } }).Single();
+            Assert.Equal(new object[] { "Tap 53", 1, 1, 400d }, new object[] { failure.TestPointName, failure.FailedCount, failure.TotalTest, failure.FailAverage });
+        }
     }
 }
