@@ -637,13 +637,13 @@ namespace Torrador.Healthcare.Spark.Business
                 exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.SaveLocationHierarchy");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
 
                     // Assigns the generic message
-                    exceptionMessage = resourceManager.GetResourceKeyValue(string.Empty);
+                    exceptionMessage = resourceManager.GetResourceKeyValue("GenericExceptionMessage");
                 }
             }
 
@@ -738,13 +738,13 @@ namespace Torrador.Healthcare.Spark.Business
                 exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.DeleteMidOrLastLevelFacility");
 
                 // Check if the exception massege is not empty
-                if (string.IsNullOrEmpty(this.exceptionMessage))
+                if (string.IsNullOrEmpty(exceptionMessage))
                 {
                     // Initializes the Resource Manager
                     ResourceManager resourceManager = new ResourceManager();
 
                     // Assigns the generic message
-                    exceptionMessage = resourceManager.GetResourceKeyValue(string.Empty);
+                    exceptionMessage = resourceManager.GetResourceKeyValue("GenericExceptionMessage");
                 }
             }
 
@@ -2451,12 +2451,12 @@ namespace Torrador.Healthcare.Spark.Business
             catch (FaultException exception)
             {
                 // Logs the expeption and get message
-                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetDisplayTimeZoneName");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.isValidPlantName");
             }
             catch (Exception exception)
             {
                 // Logs the expeption and get message
-                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.GetDisplayTimeZoneName");
+                exceptionMessage = ExceptionManager.LogException(exception, organizationName, "LocationService.isValidPlantName");
 
                 // Check if the exception massege is not empty
                 if (string.IsNullOrEmpty(exceptionMessage))
@@ -2465,7 +2465,7 @@ namespace Torrador.Healthcare.Spark.Business
                     ResourceManager resourceManager = new ResourceManager();
 
                     // Assigns the generic message
-                    exceptionMessage = resourceManager.GetResourceKeyValue(string.Empty);
+                    exceptionMessage = resourceManager.GetResourceKeyValue("GenericExceptionMessage");
                 }
             }
 

@@ -349,5 +349,22 @@ namespace Business.Tests
             var user = new LoginUserModel { UserName = AdministratorUserName, Password = EncryptionHelper.Encrypt(password), RequestType = requestType };
             return ServiceHelper.GetServiceChannel<IUserAuthentication>().AuthenticateUser(message, user, "en-US");
         }
+
+        [Fact]
+        public void APlantNameCheckThatCannotReadThePlantsIsAFault()
+        {
+            // The plants' table cannot be read (renamed away), so the check answers the generic
+            // fault, not the false of a name another plant has.
+            var message = new MessageDetail { Type = "EstablishConnection", Source = LogOn(AdministratorPassword).Destination, Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+            Sql("ALTER TABLE LocationMaster RENAME TO LocationMasterAway");
+            try
+            {
+                Assert.Contains("unknown error", FaultMessage(() => ServiceHelper.GetServiceChannel<ILocationService>().isValidPlantName(message, "en-US", 0, "Another Plant")));
+            }
+            finally
+            {
+                Sql("ALTER TABLE LocationMasterAway RENAME TO LocationMaster");
+            }
+        }
     }
 }

@@ -172,6 +172,29 @@ namespace Web.Tests
             }
         }
 
+        [Fact]
+        public Task ALevelTheDatabaseRefusesToSaveShowsTheError()
+        {
+            return PageForms.WithWizardDone(this.site, async () =>
+            {
+                using (var client = await PageForms.LogOn(this.site))
+                {
+                    // The database refuses the levels' rows, so the level's save fails: the page
+                    // answers the error, not an answer with neither error nor success.
+                    var page = await client.GetStringAsync("/Masters/Location/AddNewLocationDetails");
+                    this.Query("CREATE TRIGGER RefuseLevels BEFORE INSERT ON LocationLevelMaster BEGIN SELECT RAISE(ABORT, 'refused'); END; SELECT 1");
+                    try
+                    {
+                        Assert.Contains("\"Error\":\"An unknown error", await PageForms.Post(client, page, "AddLevel", "LevelName=Refused"));
+                    }
+                    finally
+                    {
+                        this.Query("DROP TRIGGER RefuseLevels; SELECT 1");
+                    }
+                }
+            });
+        }
+
         private string[] Query(string sql, params object[] values)
         {
             return PageForms.Row(this.site, sql, values);

@@ -1624,7 +1624,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception e)
             {
-                CommonFunctions.LogException(e, "LocationController.SaveLocationHierarchy");
+                throw new FaultException(CommonFunctions.LogException(e, "LocationController.SaveLocationHierarchy"));
             }
             return hierarchyCreationSuccessful;
         }
@@ -1653,7 +1653,7 @@ namespace Torrador.Healthcare.Spark.Web.Areas.Masters.Controllers
             }
             catch (Exception e)
             {
-                CommonFunctions.LogException(e, "LocationController.DeleteMidOrLastLevelFacility");
+                throw new FaultException(CommonFunctions.LogException(e, "LocationController.DeleteMidOrLastLevelFacility"));
             }
             return isDeleted;
         }
