@@ -369,5 +369,22 @@ namespace Business.Tests
             var failure = ServiceHelper.GetServiceChannel<IDashboardService>().GetAllReportTopFailures(filter, new PageModel(), null, new AdditionalDashboardFilter { IncludeFirstTest = true, LocationId = new[] { 53 } }).Single();
             Assert.Equal(new object[] { "Tap 53", 1, 1, 400d }, new object[] { failure.TestPointName, failure.FailedCount, failure.TotalTest, failure.FailAverage });
         }
+
+        [Fact]
+        public void APlantNameCheckThatCannotReadThePlantsIsAFault()
+        {
+            // The plants' table cannot be read (renamed away), so the check answers the generic
+            // fault, not the false of a name another plant has.
+            var message = new MessageDetail { Type = "EstablishConnection", Source = LogOn(AdministratorPassword).Destination, Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+            Sql("ALTER TABLE LocationMaster RENAME TO LocationMasterAway");
+            try
+            {
+                Assert.Contains("unknown error", FaultMessage(() => ServiceHelper.GetServiceChannel<ILocationService>().isValidPlantName(message, "en-US", 0, "Another Plant")));
+            }
+            finally
+            {
+                Sql("ALTER TABLE LocationMasterAway RENAME TO LocationMaster");
+            }
+        }
     }
 }
