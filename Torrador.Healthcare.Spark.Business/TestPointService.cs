@@ -1601,12 +1601,18 @@ namespace Torrador.Healthcare.Spark.Business
                 exceptionMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.GetLocationDescription");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
-                    ResourceManager _ResourceManager = new ResourceManager();
-                    exceptionMessage = _ResourceManager.GetResourceKeyValue("");
+                    exceptionMessage = Resources.Messages.GenericExceptionMessage;
                 }
             }
 
-
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = responseCode == 0 ? Convert.ToInt16(Status.Error) : responseCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
+            }
 
             return null;
 
@@ -1679,14 +1685,17 @@ namespace Torrador.Healthcare.Spark.Business
                 exceptionMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.DeleteTestPointLinkForSamplePlan");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
-                    ResourceManager _ResourceManager = new ResourceManager();
-                    exceptionMessage = _ResourceManager.GetResourceKeyValue("");
+                    exceptionMessage = Resources.Messages.GenericExceptionMessage;
                 }
             }
-
-
-
-
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = responseCode == 0 ? Convert.ToInt16(Status.Error) : responseCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
+            }
         }
 
         // mark sample plan Inactive
@@ -1721,9 +1730,16 @@ namespace Torrador.Healthcare.Spark.Business
                 exceptionMessage = ExceptionManager.LogException(exp, facilityName, "TestPointService.MakeSamplePlanInactive");
                 if (string.IsNullOrEmpty(exceptionMessage))
                 {
-                    ResourceManager _ResourceManager = new ResourceManager();
-                    exceptionMessage = _ResourceManager.GetResourceKeyValue("");
+                    exceptionMessage = Resources.Messages.GenericExceptionMessage;
                 }
+            }
+            if (!string.IsNullOrEmpty(exceptionMessage))
+            {
+                messageDetails.Destination = messageDetails.Source;
+                messageDetails.Source = "SPARK_WEBAPP";
+                messageDetails.StatusCode = responseCode == 0 ? Convert.ToInt16(Status.Error) : responseCode;
+                messageDetails.ErrorMessage = exceptionMessage;
+                throw new WebFaultException<MessageDetail>(messageDetails, HttpStatusCode.BadRequest);
             }
         }
 

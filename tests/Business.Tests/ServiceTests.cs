@@ -349,5 +349,21 @@ namespace Business.Tests
             var user = new LoginUserModel { UserName = AdministratorUserName, Password = EncryptionHelper.Encrypt(password), RequestType = requestType };
             return ServiceHelper.GetServiceChannel<IUserAuthentication>().AuthenticateUser(message, user, "en-US");
         }
+
+        [Fact]
+        public void ATestPointsPlanLinkChangeThatFailsIsAFault()
+        {
+            // A workflow the services no longer know (an ended session): unlinking a test point from
+            // its plans, making those plans inactive and reading location descriptions each answer
+            // the fault, not nothing.
+            var unknown = new MessageDetail { Type = "EstablishConnection", Source = Guid.NewGuid().ToString(), Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+            Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<ITestPointService>().DeleteTestPointLinkForSamplePlan(unknown, "en-US", 1, 1, 1, "Sink", new[] { "1" })));
+            Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<ITestPointService>().MakeSamplePlanInactive(unknown, "en-US", 1, 1, 1, new[] { "1" })));
+            Assert.Contains("workflow id not exist", FaultMessage(() => ServiceHelper.GetServiceChannel<ITestPointService>().GetLocationDescription(unknown, "en-US", new[] { "1" })));
+
+            // An error of no message of its own (a location id that is no number) answers the generic one.
+            var message = new MessageDetail { Type = "EstablishConnection", Source = LogOn(AdministratorPassword).Destination, Destination = "SPARK_WEBAPP", SessionType = "SPARK" };
+            Assert.Contains("unknown error occurred", FaultMessage(() => ServiceHelper.GetServiceChannel<ITestPointService>().DeleteTestPointLinkForSamplePlan(message, "en-US", 1, 1, 1, "Sink", new[] { "x" })));
+        }
     }
 }
