@@ -1459,7 +1459,7 @@ namespace Torrador.Healthcare.Spark.Business
 
                 customParameter.IsApplicable = parameterViewModel[i].IsApplicable;
                 customParameter.OrganizationId = parameterViewModel[i].OrganizationId;
-                customParameter.UniqueId = Convert.ToInt16(string.Format("{0}{1}", parameterViewModel[i].CategoryId, parameterViewModel[i].ParameterId));
+                customParameter.UniqueId = Convert.ToInt64(string.Format("{0}{1}", parameterViewModel[i].CategoryId, parameterViewModel[i].ParameterId));
                 if (customParameter.IsApplicable)
                 {
                     customParameter.CategorySelected = true;

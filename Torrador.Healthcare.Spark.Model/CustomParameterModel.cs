@@ -51,7 +51,7 @@ namespace Torrador.Healthcare.Spark.Model
         /// <summary>
         /// Gets or sets the id that identifies the variable in lists.
         /// </summary>
-        public short UniqueId { get; set; }
+        public long UniqueId { get; set; }
 
         /// <summary>
         /// Gets or sets the status of the variable.

@@ -299,5 +299,26 @@ namespace Web.Tests
 
             return rows;
         }
+
+        [Fact]
+        public Task TheTestPointFormListsAVariableOfAFourDigitId()
+        {
+            return this.WithWizardDone(async client =>
+            {
+                // The thousandth variable the variables page adds (category 8, id 1000).
+                this.Rows("INSERT INTO OrganizationCustomParameterMaster (OrganizationId, OrganizationCategoryId, ParameterId, IsApplicable, CreatedDate, CreatedBy) VALUES (1, 8, 1000, 1, '2024-01-01', 2)");
+                this.Rows("INSERT INTO OrganizationCustomParameterVersions (OrganizationId, OrganizationCategoryId, ParameterId, ParameterVersion, ParameterName, Status, IsCurrent, CreatedDate, CreatedBy) VALUES (1, 8, 1000, 1, 'Brush', 1, 1, '2024-01-01', 2)");
+                try
+                {
+                    var variables = await (await client.PostAsync("/Masters/TestPoint/PopulateAllApplicableCustomParameters", new StringContent(string.Empty))).Content.ReadAsStringAsync();
+                    Assert.Contains("\"ParameterName\":\"Brush\",\"ParameterNumericValue\":null,\"UniqueId\":81000", variables);
+                }
+                finally
+                {
+                    this.Rows("DELETE FROM OrganizationCustomParameterVersions WHERE OrganizationCategoryId = 8 AND ParameterId = 1000");
+                    this.Rows("DELETE FROM OrganizationCustomParameterMaster WHERE OrganizationCategoryId = 8 AND ParameterId = 1000");
+                }
+            });
+        }
     }
 }
