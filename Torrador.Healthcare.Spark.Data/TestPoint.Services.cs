@@ -180,14 +180,15 @@ namespace Torrador.Healthcare.Spark.Data
         }
 
         /// <summary>
-        /// The applicable test types of the organization at the locations (and of no location).
+        /// The applicable test types of the organization at the locations (and of no location), with
+        /// their versions (read once the context is gone).
         /// </summary>
         public List<OrganizationTestMethodMaster> GetTestTypesList(int organizationId, IEnumerable<int> locationIds)
         {
             var locations = (locationIds ?? new int[0]).ToList();
             using (var context = new DataModelContainer())
             {
-                return context.OrganizationTestMethodMaster
+                return context.OrganizationTestMethodMaster.Include("OrganizationTestMethodVersions")
                     .Where(x => x.OrganizationId == organizationId && x.IsApplicable && x.IsDeleted != true && (x.LocationId == null || locations.Contains(x.LocationId.Value)))
                     .OrderBy(x => x.Order).ToList();
             }

@@ -320,5 +320,15 @@ namespace Web.Tests
                 }
             });
         }
+
+        [Fact]
+        public Task TheTestPointFormListsTheTestTypesOfItsLocation()
+        {
+            return this.WithWizardDone(async client =>
+            {
+                // The form of a new test point at the plant: its test types, UXL 100 chosen.
+                Assert.Contains("\"Selected\":true,\"Text\":\"UXL 100 (Surface ATP)\"", await Post(client, "/Masters/TestPoint/PopulateAllApplicableEntities", "locationId=1"));
+            });
+        }
     }
 }
