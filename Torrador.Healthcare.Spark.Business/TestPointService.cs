@@ -1516,7 +1516,7 @@ namespace Torrador.Healthcare.Spark.Business
 
         private List<TestPointModel> ConvertToTestPointModel(List<TestPointViewModel> testPointViewModel)
         {
-            return testPointViewModel.AsParallel().Select(x => new TestPointModel
+            return testPointViewModel.AsParallel().AsOrdered().Select(x => new TestPointModel
             {
                 TestPointId = x.TestPointId,
                 LocationName = x.LocationName,
